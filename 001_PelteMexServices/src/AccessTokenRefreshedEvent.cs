@@ -1,0 +1,4 @@
+namespace PelteMex.Services
+    {
+    public delegate void AccessTokenRefreshedEvent(AccessTokenRefreshedEventArgs e);
+    }

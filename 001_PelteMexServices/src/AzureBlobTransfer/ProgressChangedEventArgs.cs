@@ -1,0 +1,21 @@
+using Atlas.Core.BMO.Common;
+using Domain=Atlas.Core.BMO;
+
+namespace PelteMex.Services.AzureBlobTransfer
+{
+    using bmoCommon = Atlas.Core.BMO.Common;
+    using System;
+
+    internal class ProgressChangedEventArgs : EventArgs
+    {
+        private long bytesRead;
+        public ProgressChangedEventArgs(long bytesRead, long totalLength)
+        {
+            this.bytesRead = bytesRead;
+            this.totalLength = totalLength;
+        }
+        public long BytesRead { get { return bytesRead; } set { bytesRead = value; } }
+        private long totalLength;
+        public long TotalLength { get { return totalLength; } set { totalLength = value; } }
+    }
+}

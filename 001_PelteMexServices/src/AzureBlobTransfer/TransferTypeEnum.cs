@@ -1,0 +1,8 @@
+namespace PelteMex.Services.AzureBlobTransfer
+    {
+    internal enum TransferTypeEnum
+        {
+        Download,
+        Upload
+        }
+    }

@@ -1,0 +1,7 @@
+namespace CLI
+{
+    /// <summary>
+    /// Takes no arguments and returns nothing.
+    /// </summary>
+    public delegate void PlaybackCompleteDelegate();
+}

@@ -1,0 +1,40 @@
+using System.Drawing.Drawing2D;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Forms;
+using System.Security.Permissions;
+using Microsoft.Win32;
+
+namespace PelteMex.WinControls
+{
+    #region Enumerations
+
+    public enum State
+    {
+        Normal,
+        Pressed,
+        Hot,
+        Disabled
+    }
+
+    /// <summary>
+    /// The Flat values are the flat counterparts of Normal and Split.
+    /// </summary>
+    public enum DvToolbarButtonType
+    {
+        Normal,
+        Drop,
+        Split,
+        Close,
+        FlatNormal,
+        FlatSplit,
+        GradTextOnly
+    }
+
+    public enum DvToolbarType
+    {
+        Normal,
+        Flat
+    }
+
+    #endregion
+}

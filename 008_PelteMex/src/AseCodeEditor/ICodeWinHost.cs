@@ -1,0 +1,31 @@
+using System.Drawing;
+
+using PelteMex.AseCodeGenerator;
+
+namespace PelteMex.AseCodeEditor
+{
+	public enum CodeWinHostResult
+	{
+		Cancel		= 0,
+		OK			= 1,
+		OkNext		= 2,
+		OkPrev		= 3,
+		CancelNext	= 4,
+		CancelPrev	= 5,
+		/// <summary>
+		/// Pending means the edit has not finished yet.
+		/// </summary>
+		Pending		= 6
+	}
+
+	public interface ICodeWinHost : PelteMex.WinControls.IControlHost
+	{
+		void	SetFont(Font font);
+		void	NotifyMsg(string title, string msg);
+		/// <summary>
+		/// The result reports how editing ended, including moves to the next or previous parameter.
+		/// </summary>
+		string	DisplayEditor(CodeParamChunk param, int x, int y, out CodeWinHostResult res);
+		string	DisplayBrowser(CodeParamChunk param, int x, int y, out CodeWinHostResult res);
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+
+using PelteMex.AseCore.Compiler;
+using PelteMex.AseCore.Metadata;
+
+namespace PelteMex.AseCore.Engine
+{
+	#region instance
+
+	public enum AseContextEventType
+	{
+		Paused,
+		Ended
+	}
+
+	public enum AseContextState
+	{
+		Idle = 0,
+		Running = 1,
+		Finished = 2
+	}
+
+	/// <summary>
+	/// Controls how a new script context relates to ones already running.
+	/// </summary>
+	public enum AseInterruptType
+	{
+		Exclusive = 0,
+		Interrupt = 1,
+		Concurrent = 2,
+		/// <summary>
+		/// Uses the interrupt level chosen by the user.
+		/// </summary>
+		Default = 3			// the interrupt level they chose
+	}
+
+	/// <summary>
+	/// Continue means the context needs more updates; Done means it finished.
+	/// </summary>
+	public enum AseUpdateResult
+	{
+		Error = 0,
+		Ok = 1,
+		Done = 2,
+		Continue = 3
+	}
+
+	#endregion
+
+	#region interfaces
+
+	/// <summary>
+	/// Script type wrapper that can report and perform conversion to a .NET type.
+	/// </summary>
+	public interface IAseType
+	{
+		string			Name						{ get; }
+		bool			IsValueType					{ get; }
+
+		bool			CanConvertToType(Type destType);
+		object			ConvertToType(Type destType);
+	}
+
+	#endregion
+}
