@@ -25,6 +25,7 @@ namespace DataManager
 		Folder = 2,
 		File = 3,
 		AltStream = 4,
+		Book = 5,
 	}
 
 	// record compression types
