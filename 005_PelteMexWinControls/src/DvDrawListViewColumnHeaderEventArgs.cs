@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PelteMex.Common;
 
 namespace PelteMex.WinControls {
 /// <summary>

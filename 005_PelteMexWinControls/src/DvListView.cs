@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
-using PelteMex.Utilities;
 using PelteMex.Core;
 
 namespace PelteMex.WinControls

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using PelteMex.Common;
 
 namespace PelteMex.WinControls {
 /// <summary>

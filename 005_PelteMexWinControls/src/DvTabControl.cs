@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PelteMex.Core;
 using System.Windows.Forms.VisualStyles;
-using PelteMex.Controls;
 
 using ControlResources = PelteMex.WinControls.TabControl.Resources;
 

@@ -27,13 +27,26 @@ namespace PelteMex.WinControls
         Close,
         FlatNormal,
         FlatSplit,
-        GradTextOnly
+        GradTextOnly,
+
+        // Names the callers use for the same kinds: every type from Flat up draws flat.
+        Flat = FlatNormal,
+        Button = Normal,
+        PUSH_BUTTON = Normal,
+        Toggle = Normal,
+        CheckBox = Normal,
+        DropDown = Drop,
+        SPLIT_BUTTON = Split,
+        SplitToggle = Split,
+        SplitDown = FlatSplit,
+        Text = GradTextOnly
     }
 
     public enum DvToolbarType
     {
         Normal,
-        Flat
+        Flat,
+        Fixed
     }
 
     #endregion

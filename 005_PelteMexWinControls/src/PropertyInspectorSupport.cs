@@ -44,7 +44,23 @@ namespace PelteMex.WinControls
         /// </summary>
         Incremental         = 0x00000004,
         Invalidate          = 0x00000008,
-        InvalidateEditors   = 0x00000010
+        InvalidateEditors   = 0x00000010,
+        /// <summary>
+        /// The pane lays its editors out again, as the editor's size changed.
+        /// </summary>
+        ResizeControl       = 0x00000020,
+        /// <summary>
+        /// The pane leaves the other editors' shown values as they are.
+        /// </summary>
+        RefreshNotNeeded    = 0x00000040,
+        Commit              = 0x00000080,
+        Instance            = 0x00000100,
+        DataUpdatedSentenceColorWorkAround = 0x00000200,
+
+        // Names the editors use for the flags above.
+        None                = Normal,
+        Refresh             = Invalidate,
+        Transient           = Incremental
     }
 
     /// <summary>
