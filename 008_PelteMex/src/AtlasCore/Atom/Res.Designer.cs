@@ -725,5 +725,203 @@ namespace PelteMex.AtlasCore.Atom {
                 return ResourceManager.GetString("Wednesday", resourceCulture);
             }
         }
+        
+        public static string Active {
+            get {
+                return ResourceManager.GetString("Active", resourceCulture);
+            }
+        }
+        
+        public static string Appearance {
+            get {
+                return ResourceManager.GetString("Appearance", resourceCulture);
+            }
+        }
+        
+        public static string Bg {
+            get {
+                return ResourceManager.GetString("Bg", resourceCulture);
+            }
+        }
+        
+        public static string BgGradient {
+            get {
+                return ResourceManager.GetString("BgGradient", resourceCulture);
+            }
+        }
+        
+        public static string BgGradientColor {
+            get {
+                return ResourceManager.GetString("BgGradientColor", resourceCulture);
+            }
+        }
+        
+        public static string BkgImageNormal {
+            get {
+                return ResourceManager.GetString("BkgImageNormal", resourceCulture);
+            }
+        }
+        
+        public static string Border {
+            get {
+                return ResourceManager.GetString("Border", resourceCulture);
+            }
+        }
+        
+        public static string BorderLine {
+            get {
+                return ResourceManager.GetString("BorderLine", resourceCulture);
+            }
+        }
+        
+        public static string BorderWidth {
+            get {
+                return ResourceManager.GetString("BorderWidth", resourceCulture);
+            }
+        }
+        
+        public static string CaptionRichText {
+            get {
+                return ResourceManager.GetString("CaptionRichText", resourceCulture);
+            }
+        }
+        
+        public static string CaptionText {
+            get {
+                return ResourceManager.GetString("CaptionText", resourceCulture);
+            }
+        }
+        
+        public static string ContentMargin {
+            get {
+                return ResourceManager.GetString("ContentMargin", resourceCulture);
+            }
+        }
+        
+        public static string DragType {
+            get {
+                return ResourceManager.GetString("DragType", resourceCulture);
+            }
+        }
+        
+        public static string Events {
+            get {
+                return ResourceManager.GetString("Events", resourceCulture);
+            }
+        }
+        
+        public static string Font {
+            get {
+                return ResourceManager.GetString("Font", resourceCulture);
+            }
+        }
+        
+        public static string HAlign {
+            get {
+                return ResourceManager.GetString("HAlign", resourceCulture);
+            }
+        }
+        
+        public static string HorzAlign {
+            get {
+                return ResourceManager.GetString("HorzAlign", resourceCulture);
+            }
+        }
+        
+        public static string Image {
+            get {
+                return ResourceManager.GetString("Image", resourceCulture);
+            }
+        }
+        
+        public static string Locked {
+            get {
+                return ResourceManager.GetString("Locked", resourceCulture);
+            }
+        }
+        
+        public static string Name {
+            get {
+                return ResourceManager.GetString("Name", resourceCulture);
+            }
+        }
+        
+        public static string RowSpacing {
+            get {
+                return ResourceManager.GetString("RowSpacing", resourceCulture);
+            }
+        }
+        
+        public static string Selectable {
+            get {
+                return ResourceManager.GetString("Selectable", resourceCulture);
+            }
+        }
+        
+        public static string Shape {
+            get {
+                return ResourceManager.GetString("Shape", resourceCulture);
+            }
+        }
+        
+        public static string Show {
+            get {
+                return ResourceManager.GetString("Show", resourceCulture);
+            }
+        }
+        
+        public static string SoundCaption {
+            get {
+                return ResourceManager.GetString("SoundCaption", resourceCulture);
+            }
+        }
+        
+        public static string Symbol {
+            get {
+                return ResourceManager.GetString("Symbol", resourceCulture);
+            }
+        }
+        
+        public static string SymbolLayout {
+            get {
+                return ResourceManager.GetString("SymbolLayout", resourceCulture);
+            }
+        }
+        
+        public static string Symbolate {
+            get {
+                return ResourceManager.GetString("Symbolate", resourceCulture);
+            }
+        }
+        
+        public static string TextBackground {
+            get {
+                return ResourceManager.GetString("TextBackground", resourceCulture);
+            }
+        }
+        
+        public static string TextColor {
+            get {
+                return ResourceManager.GetString("TextColor", resourceCulture);
+            }
+        }
+        
+        public static string Type {
+            get {
+                return ResourceManager.GetString("Type", resourceCulture);
+            }
+        }
+        
+        public static string VAlign {
+            get {
+                return ResourceManager.GetString("VAlign", resourceCulture);
+            }
+        }
+        
+        public static string VertAlign {
+            get {
+                return ResourceManager.GetString("VertAlign", resourceCulture);
+            }
+        }
     }
 }
