@@ -23,7 +23,7 @@ namespace PelteMex.WinControls
 
 		protected override void OnDropControlClicked(MouseEventArgs e)
 		{
-			SendMouseToParent(this, NativeConstants.WM_LBUTTONDOWN, e.Location);
+			SendMouseToParent(this, NativeMethods.WM_LBUTTONDOWN, e.Location);
 		}
 
 		public static void SendMouseToParent(Control child, int msg, Point pos)

@@ -66,8 +66,8 @@ namespace PelteMex.Core
                 // the loop from spinning at full speed.
                 while (!_itemCompleted && !_haltSeen)
                 {
-                    NativeMethods.MSG msg;
-                    if (NativeMethods.PeekMessage(out msg, 0, 0, 0, NativeMethods.PeekMessageOption.PM_REMOVE))
+                    NativeMethods.MSG msg = new NativeMethods.MSG();
+                    if (NativeMethods.PeekMessage(ref msg, 0, 0, 0, NativeMethods.PeekMessageOption.PM_REMOVE))
                     {
                         NativeMethods.TranslateMessage(ref msg);
                         NativeMethods.DispatchMessage(ref msg);

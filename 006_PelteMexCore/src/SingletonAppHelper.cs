@@ -194,12 +194,12 @@ namespace PelteMex.Core
 			{
 				uint cb = 0;
 				NativeMethods.GetTokenInformation(token, NativeMethods.TOKEN_INFORMATION_CLASS.TokenUser,
-												  IntPtr.Zero, 0, out cb);
+												  IntPtr.Zero, 0, ref cb);
 				if (cb == 0)
 					return false;
 				tu = Marshal.AllocHGlobal(Convert.ToInt32(cb));
 				bool ok = NativeMethods.GetTokenInformation(token, NativeMethods.TOKEN_INFORMATION_CLASS.TokenUser,
-															tu, cb, out cb);
+															tu, cb, ref cb);
 				if (ok)
 				{
 					tokUser =
@@ -232,7 +232,7 @@ namespace PelteMex.Core
 			SID = IntPtr.Zero;
 			try
 			{
-				if (NativeMethods.OpenProcessToken(pToken, dwAccess, out hToken))
+				if (NativeMethods.OpenProcessToken(pToken, dwAccess, ref hToken))
 				{
 					ok = ProcessTokenToSid(hToken, out SID);
 					NativeMethods.CloseHandle(hToken);

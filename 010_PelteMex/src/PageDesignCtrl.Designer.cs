@@ -136,7 +136,7 @@ namespace PelteMex
             _vRuler.MouseTrackingOn = true;
             _vRuler.Name = "_vRuler";
             _vRuler.Orientation = RulerOrientation.Vertical;
-            _vRuler.ScaleMode = PelteMex.Core.UnitType.MilliMeter;
+            _vRuler.ScaleMode = PelteMex.Core.UnitType.Millimeters;
             _vRuler.Size = new Size(20, 412);
             _vRuler.StartValue = 0;
             _vRuler.TabIndex = 1;
@@ -154,7 +154,7 @@ namespace PelteMex
             _hRuler.MouseTrackingOn = true;
             _hRuler.Name = "_hRuler";
             _hRuler.Orientation = RulerOrientation.Horizontal;
-            _hRuler.ScaleMode = PelteMex.Core.UnitType.MilliMeter;
+            _hRuler.ScaleMode = PelteMex.Core.UnitType.Millimeters;
             _hRuler.Size = new Size(652, 20);
             _hRuler.StartValue = 0;
             _hRuler.TabIndex = 0;

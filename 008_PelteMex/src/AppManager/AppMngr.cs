@@ -1145,34 +1145,34 @@ namespace PelteMex.AppManager
                             pb.AppendSpeechStyle(MyPromptItemType.Volume, tag.IntValue);
                             break;
                         case TextMarkupTagType.Speed:
-                            pb.AppendSpeechStyle(MyPromptItemType.Rate, tag.IntValue);
+                            pb.AppendSpeechStyle(MyPromptItemType.Speed, tag.IntValue);
                             break;
                         case TextMarkupTagType.Pitch:
-                            pb.AppendSpeechStyle(MyPromptItemType.PitchAbsolute, tag.IntValue);
+                            pb.AppendSpeechStyle(MyPromptItemType.Pitch, tag.IntValue);
                             break;
                         case TextMarkupTagType.Emph:
-                            pb.AppendSpeechStyle(tag.BoolValue ? MyPromptItemType.EmphasisStart : MyPromptItemType.EmphasisEnd, 0);
+                            pb.AppendSpeechStyle(tag.BoolValue ? MyPromptItemType.Emphasis : MyPromptItemType.EndEmphasis, 0);
                             break;
                         case TextMarkupTagType.Spell:
-                            pb.AppendSpeechStyle(tag.BoolValue ? MyPromptItemType.SayAsIsSpellOnStart : MyPromptItemType.SayAsIsSpellOnEnd, 0);
+                            pb.AppendSpeechStyle(tag.BoolValue ? MyPromptItemType.Spell : MyPromptItemType.EndSpell, 0);
                             break;
                         case TextMarkupTagType.Context:
                             pb.AppendSpeechContext(tag.MPIContextValue);
                             break;
                         case TextMarkupTagType.EndContext:
-                            pb.AppendSpeechStyle(MyPromptItemType.ContextEnd, 0);
+                            pb.AppendSpeechStyle(MyPromptItemType.EndContext, 0);
                             break;
                         case TextMarkupTagType.EndPitch:
-                            pb.AppendSpeechStyle(MyPromptItemType.PitchReset, 0);
+                            pb.AppendSpeechStyle(MyPromptItemType.EndPitch, 0);
                             break;
                         case TextMarkupTagType.EndSpeed:
-                            pb.AppendSpeechStyle(MyPromptItemType.RateReset, 0);
+                            pb.AppendSpeechStyle(MyPromptItemType.EndSpeed, 0);
                             break;
                         case TextMarkupTagType.EndVoice:
-                            pb.AppendSpeechStyle(MyPromptItemType.VoiceReset, 0);
+                            pb.AppendSpeechStyle(MyPromptItemType.EndVoice, 0);
                             break;
                         case TextMarkupTagType.EndVolume:
-                            pb.AppendSpeechStyle(MyPromptItemType.VolumeReset, 0);
+                            pb.AppendSpeechStyle(MyPromptItemType.EndVolume, 0);
                             break;
                         case TextMarkupTagType.SpeechEffect:
                             pb.AppendSpeechEffect(tag.StringValue);

@@ -1634,10 +1634,10 @@ namespace PelteMex.AppManager
 
         string MakeCoordinateString(System.Drawing.Rectangle r, UnitType unit, int unk)
         {
-            Unit x = new Unit(r.X, UnitType.pixel);
-            Unit y = new Unit(r.Y, UnitType.pixel);
-            Unit w = new Unit(r.Width, UnitType.pixel);
-            Unit h = new Unit(r.Height, UnitType.pixel);
+            Unit x = new Unit(r.X, UnitType.Pixels);
+            Unit y = new Unit(r.Y, UnitType.Pixels);
+            Unit w = new Unit(r.Width, UnitType.Pixels);
+            Unit h = new Unit(r.Height, UnitType.Pixels);
 
             Unit dispX = x.To(unit);
             Unit dispY = y.To(unit);

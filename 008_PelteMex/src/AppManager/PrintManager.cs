@@ -472,7 +472,7 @@ namespace PelteMex.AppManager
 		
         private void PrintAtomScaleToFit(Atom.Atom atomToPrint, AtomDC dc, Rectangle printableArea, PrintPageEventArgs ev)
         {
-            Rectangle adjustedPgRect = Common.AspectRect(atomToPrint.BoundingBox.Width, atomToPrint.BoundingBox.Height, printableArea, HorizontalJust.Center, VerticalJust.Middle);
+            Rectangle adjustedPgRect = Common.AspectRect(atomToPrint.BoundingBox.Width, atomToPrint.BoundingBox.Height, printableArea, HorizontalJust.Center, VerticalJust.Center);
 
             // Scale the object so that it fits on the printable area
             float newScale = 1.0f;

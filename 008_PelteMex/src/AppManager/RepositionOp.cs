@@ -835,7 +835,7 @@ namespace PelteMex.AppManager
                     {
                         Label labelAtom = (Label)curItem.Atom;
 
-                        labelAtom.HorzJust = HorizontalJust.CenterJust;
+                        labelAtom.HorzJust = HorizontalJust.Center;
                     }
                 }
             }

@@ -665,7 +665,7 @@ namespace PelteMex.AppManager
 					int startTick = System.Environment.TickCount;
 
 					while ( _running ) {
-						if ( NativeMethods.PeekMessage( out msg, 0, 0, 0, NativeMethods.PeekMessageOption.Remove ) ) {
+						if ( NativeMethods.PeekMessage( ref msg, 0, 0, 0, NativeMethods.PeekMessageOption.PM_REMOVE ) ) {
 							// skip most mouse events after the up event
 							if ( msg.message == NativeMethods.WM_MOUSEACTIVATE || msg.message == NativeMethods.WM_MOUSEMOVE ||
 								msg.message == NativeMethods.WM_NCMOUSEMOVE || msg.message == NativeMethods.WM_LBUTTONDOWN ||

@@ -54,7 +54,7 @@ namespace PelteMex.AseAtom {
 							text,
 							DefaultTextFormat(),
 							HorizontalJust.Center,
-							VerticalJust.Middle,
+							VerticalJust.Center,
 							(Rectangle)rect);
 			labelAtom.Name = name;
 			AddAtomToCurrentPage(context, labelAtom);

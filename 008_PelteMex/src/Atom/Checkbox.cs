@@ -82,7 +82,7 @@ namespace PelteMex.Atom
 			{
 				if (!HasLabel)
 				{
-					Atom label = new Label(_mainWindow, value, GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.VCenter, ClientRect);
+					Atom label = new Label(_mainWindow, value, GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Center, ClientRect);
 					AddChild(label);
 
 					SymbolLayout = SmartSymLayout.LabelRightSymbolLeft;
@@ -107,7 +107,7 @@ namespace PelteMex.Atom
 			{
 				if (!HasLabel)
 				{
-					Atom label = new Label(_mainWindow, "", GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.VCenter, ClientRect);
+					Atom label = new Label(_mainWindow, "", GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Center, ClientRect);
 					AddChild(label);
 
 					SymbolLayout = SmartSymLayout.LabelRightSymbolLeft;
@@ -652,7 +652,7 @@ namespace PelteMex.Atom
 			bool hasTextSettings = false;
 			string markedUpText = "";
 			HorizontalJust textPosition = HorizontalJust.Right;
-			Label label = new Label(MainWindow, "", GetTextFormattingStyle(), HorizontalJust.Right, VerticalJust.VCenter, new Rectangle(0, 0, 0, 0));
+			Label label = new Label(MainWindow, "", GetTextFormattingStyle(), HorizontalJust.Right, VerticalJust.Center, new Rectangle(0, 0, 0, 0));
 
 			// version 1.0 files hold the text settings on the check box itself
 			if (version.Equals("1.0", StringComparison.OrdinalIgnoreCase))

@@ -101,7 +101,7 @@ namespace PelteMex.Atom
             // touch both; the style constructors set Style after this constructor has run, so both
             // children already exist.
             _label = new Label(mainWindow, null, GetTextFormattingStyle(), HorizontalJust.Left,
-                     VerticalJust.Middle, new Rectangle(0,0,100,100));          
+                     VerticalJust.Center, new Rectangle(0,0,100,100));          
             // Capabilities are removed so that editing and saving go through the drop-down as a
             // whole, not through its internal children.
             _label.RemoveCapabilities(Capability.Selectable | Capability.Editable | Capability.Modifiable | Capability.Saveable);
@@ -189,7 +189,7 @@ namespace PelteMex.Atom
             TextFormatting tf = new TextFormatting(fdescr, Color.Black, Color.Transparent);
             _label.SetTextFormat(tf);
             _label.HorzJust = HorizontalJust.Left;
-            _label.VertJust = VerticalJust.Middle;
+            _label.VertJust = VerticalJust.Center;
             _textBox.SetAllTextFormat(tf);
         }
 

@@ -2223,7 +2223,7 @@ namespace PelteMex.Atom
 
 				if (_currentWordPos != null)
 				{
-					if (info.Type == TTSHighlightType.HighlightWord)
+					if (info.Type == TTSHighlightType.Word)
 					{
 						_currentWordEnd = _textContent.FindWordEnd(_currentWordPos, true);
 						if (_currentWordEnd == null)
@@ -2234,7 +2234,7 @@ namespace PelteMex.Atom
 						// The end moves one step past the word so the next search starts after it.
 						_currentWordEnd = _textContent.NextPosition(_currentWordEnd);
 					}
-					else if (info.Type == TTSHighlightType.HighlightSentence)
+					else if (info.Type == TTSHighlightType.Sentence)
 					{
 						TextPosition senStart, senEnd;
 						_textContent.SentenceBoundaryFromPosition(_currentWordPos, out senStart, out senEnd);
@@ -2243,7 +2243,7 @@ namespace PelteMex.Atom
 						// Don't care about this end marker, we just need to find where this word begins in the new sentence
 						_currentWordEnd = _textContent.FindWordEnd(_currentWordPos, true);
 					}
-					else if (info.Type == TTSHighlightType.HighlightSentenceAndWord)
+					else if (info.Type == TTSHighlightType.TwoLevelWord)
 					{
 						TextPosition senStart, senEnd;
 						_textContent.SentenceBoundaryFromPosition(_currentWordPos, out senStart, out senEnd);
@@ -2257,7 +2257,7 @@ namespace PelteMex.Atom
 							AddToHighlights(_currentWordPos, _currentWordEnd, info.Style1, info.Color1);
 						}
 					}
-					else if (info.Type == TTSHighlightType.HighlightSymbol)
+					else if (info.Type == TTSHighlightType.SymbolateButton)
 					{
 						SymButtonChunk tmp = _textContent.ChunkFromPosition(_currentWordPos) as SymButtonChunk;
 						// Only one symbol is highlighted at a time; the previous one is turned off

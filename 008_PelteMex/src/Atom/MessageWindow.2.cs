@@ -605,7 +605,7 @@ namespace PelteMex.Atom
 
 		protected virtual void DrawBackground(AtomDC dc)
 		{
-			_propHelper.Draw(dc, this.LocalRect, Enabled ? ControlState.normal : ControlState.disabled);
+			_propHelper.Draw(dc, this.LocalRect, Enabled ? ControlState.Normal : ControlState.Disabled);
 		}
 
 		private void DrawMisspellings(AtomDC dc)

@@ -433,9 +433,9 @@ namespace PelteMex.Atom
                     // Ctrl+Shift+E centers vertically and Ctrl+E centers horizontally. L and R
                     // follow the same pattern, with Shift giving bottom and top.
                     if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.CenterJustify);
+                        SetVertJust(VerticalJust.Center);
                     else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.CenterJustify);
+                        SetHorzJust(HorizontalJust.Center);
                     break;
                 case CtrlKey.F:
                     if((ModifierKeys & Keys.Shift) == Keys.Shift
@@ -460,9 +460,9 @@ namespace PelteMex.Atom
                     break;
                 case CtrlKey.L:
                     if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.BottomJustify);
+                        SetVertJust(VerticalJust.Bottom);
                     else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.LeftJustify);
+                        SetHorzJust(HorizontalJust.Left);
                     break;
                 case CtrlKey.N:
                     Clear();
@@ -478,9 +478,9 @@ namespace PelteMex.Atom
                     break;
                 case CtrlKey.R:
                     if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.TopJustify);
+                        SetVertJust(VerticalJust.Top);
                     else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.RightJustify);
+                        SetHorzJust(HorizontalJust.Right);
                     break;
                 case CtrlKey.S:
                     SaveFile();

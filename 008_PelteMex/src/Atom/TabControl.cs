@@ -296,7 +296,7 @@ namespace PelteMex.Atom
 				{
 					return tab.SmartSymbol.VertJust;
 				}
-				return PelteMex.Core.VerticalJust.Middle;
+				return PelteMex.Core.VerticalJust.Center;
 			}
 			set
 			{

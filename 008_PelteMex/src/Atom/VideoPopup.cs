@@ -159,7 +159,7 @@ namespace PelteMex.Atom
 
 			BoundingBox = workingRect;
 
-			return base.ShowDialog(overlayColor, workingRect.Location, HorizontalJust.Middle, VerticalJust.Middle);
+			return base.ShowDialog(overlayColor, workingRect.Location, HorizontalJust.Center, VerticalJust.Center);
 		}
 
 		/// <summary>
@@ -172,7 +172,7 @@ namespace PelteMex.Atom
 		{
 			BoundingBox = rect;
 
-			return base.ShowDialog(overlayColor, rect.Location, HorizontalJust.Middle, VerticalJust.Middle);
+			return base.ShowDialog(overlayColor, rect.Location, HorizontalJust.Center, VerticalJust.Center);
 		}
 		#endregion
 

@@ -175,14 +175,14 @@ namespace PelteMex.CoreDialogs
 	        // repaint once drawing is back on.
 	        if (_drawingEnabled)
 	        {
-		        NativeMethods.SendMessage(this.Handle, NativeConstantsAndStructures.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+		        NativeMethods.SendMessage(this.Handle, NativeMethods.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 this.Refresh();
 		        this.ResumeLayout(false);
 	        }
 	        else
 	        {
 		        this.SuspendLayout();
-		        NativeMethods.SendMessage(this.Handle, NativeConstantsAndStructures.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
+		        NativeMethods.SendMessage(this.Handle, NativeMethods.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
 	        }
 
 	        return bPrev;

@@ -103,7 +103,7 @@ namespace PelteMex.CoreDialogs
             Graphics g = Graphics.FromImage(_thumbnail);
 
             WinControl.DrawFramedImage(g, new WinControl.ImgFrame(Resources.PageFrame, new Padding(6, 6, 6, 6), new Padding(1, 1, 6, 6)), 
-                                       img, new Rectangle(0, 0, THUMBNAIL_SIZE, THUMBNAIL_SIZE), HorizontalJust.center, VerticalJust.center);
+                                       img, new Rectangle(0, 0, THUMBNAIL_SIZE, THUMBNAIL_SIZE), HorizontalJust.Center, VerticalJust.Center);
             
             g.Dispose();
          }

@@ -50,7 +50,7 @@ namespace PelteMex.Dialogs
 
             // SetupSpinCtrl is given pixel values from DesignManager, so the spinners are
             // converted from Pixel into the saved display unit once, after both are set up.
-            SetSpinnerUnit(UnitType.Pixel, _curUnit);
+            SetSpinnerUnit(UnitType.Pixels, _curUnit);
         }
 
         protected override void OnSaveSettings()
@@ -67,14 +67,14 @@ namespace PelteMex.Dialogs
 
             // The spinner holds the value in the display unit, so it is converted back to pixels
             // and rounded half up, e.g. 12.6 px becomes 13 and 12.4 px becomes 12.
-            int sprayVal = (int) (GetSpinCtrlVal(_spraySpinner, _curUnit, UnitType.Pixel) + .5);
+            int sprayVal = (int) (GetSpinCtrlVal(_spraySpinner, _curUnit, UnitType.Pixels) + .5);
             Owner.AppManager.DesignManager.SprayToolSpacingX = sprayVal;
             // Spray spacing is one setting in the UI, so X and Y always get the same value.
             Owner.AppManager.DesignManager.SprayToolSpacingY = sprayVal;
 
             // Grid size is saved in pixels, rounded like spray spacing; the spinner minimum of 1
             // keeps it from being zero.
-            Owner.AppManager.DesignManager.GridSize = (int) (GetSpinCtrlVal(_gridSpaceSpinner, _curUnit, UnitType.Pixel) + .5);
+            Owner.AppManager.DesignManager.GridSize = (int) (GetSpinCtrlVal(_gridSpaceSpinner, _curUnit, UnitType.Pixels) + .5);
         }
 
         protected override void Dispose(bool disposing)

@@ -898,10 +898,10 @@ namespace PelteMex.Dialogs
 
                     // Store the new size.
                     // Always use points as the measurement.
-                    SizeF sz = dlg.GetPageSize(UnitType.Point);
+                    SizeF sz = dlg.GetPageSize(UnitType.Points);
 
                     _customSize = new PageSize("Custom", "Custom page size", sz.Width, sz.Height,
-                                                    false, UnitType.Point);
+                                                    false, UnitType.Points);
                     _list.SelectedItems[0].Tag = _customSize;
                 }
 
@@ -935,7 +935,7 @@ namespace PelteMex.Dialogs
 
 
                     // Points are rounded to whole units, e.g. 612.4 x 791.6 becomes 612 x 792.
-                    SizeF sz = size.GetSize(UnitType.Point);
+                    SizeF sz = size.GetSize(UnitType.Points);
                     data.Size = Size.Round(sz);
 
                     // This compares descriptions because _customSize is replaced by
@@ -993,7 +993,7 @@ namespace PelteMex.Dialogs
                 // The zero size is a placeholder. ValidateResult asks for the real size before it
                 // is used.
                 _customSize = new PageSize("Custom", "Custom page size", 0, 0,
-                                false, UnitType.Point);
+                                false, UnitType.Points);
                 ListViewItem customItem = _list.Items.Add(_customSize.Name, 0); 
                 customItem.ToolTipText = _customSize.Description;
                 customItem.Group = _blankGroup;

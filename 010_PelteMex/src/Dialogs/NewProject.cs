@@ -457,7 +457,7 @@ namespace PelteMex.Dialogs
 
 		private void _previewBox_Paint(object sender, PaintEventArgs e)
 		{
-			WinControl.DrawFramedImage(e.Graphics, new WinControl.ImgFrame(Resources.PageFrame, new Padding(6, 6, 6, 6), new Padding(1, 1, 6, 6)), _previewImg, _previewBox.ClientRectangle, HorizontalJust.CENTER, VerticalJust.TOP);
+			WinControl.DrawFramedImage(e.Graphics, new WinControl.ImgFrame(Resources.PageFrame, new Padding(6, 6, 6, 6), new Padding(1, 1, 6, 6)), _previewImg, _previewBox.ClientRectangle, HorizontalJust.Center, VerticalJust.Top);
 		}
 
 		private void cont_ItemDoubleClick(object sender, EventArgs e)

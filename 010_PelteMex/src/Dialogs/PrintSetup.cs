@@ -991,12 +991,12 @@ namespace PelteMex.Dialogs
 				Rectangle	paperSize = _paperSize;
 
 				Unit		paperUnitW, paperUnitH;
-				paperUnitW = new Unit(paperSize.Width, UnitType.FloatThousandths);
-				paperUnitH = new Unit(paperSize.Height, UnitType.FloatThousandths);
+				paperUnitW = new Unit(paperSize.Width, UnitType.Thousandth);
+				paperUnitH = new Unit(paperSize.Height, UnitType.Thousandth);
 
 				Rectangle	paperRect = new Rectangle(0, 0,
-					(int)paperUnitW.To(UnitType.Pixel).Value,
-					(int)paperUnitH.To(UnitType.Pixel).Value);
+					(int)paperUnitW.To(UnitType.Pixels).Value,
+					(int)paperUnitH.To(UnitType.Pixels).Value);
 				// Fits the paper's aspect into the available box; only the resulting size is used,
 				// with the origin reset to 0,0 below.
 				Rectangle	pictRect = Common.AspectRect(paperRect.Width, paperRect.Height, maxsize.Width, maxsize.Height);

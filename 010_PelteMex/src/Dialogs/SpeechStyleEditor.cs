@@ -95,7 +95,7 @@ namespace PelteMex.Dialogs
 			{
 				// NORMAL is left out of the list. Unchecking Context stores NORMAL instead (see
 				// SetStyleFromDialog).
-				if (contextType == Core.MPIContextType.MPI_CONTEXT_TYPE_NORMAL)
+				if (contextType == Core.MPIContextType.None)
 					continue; // this style can't be overridden
 				String contextName = Core.SpeechStyle.MPIContextTypeName(contextType);
 
@@ -137,7 +137,7 @@ namespace PelteMex.Dialogs
 				int selectedIndex = 0;
 				// NORMAL never appears in the combo, so searching for it is pointless and the
 				// first item is used.
-				if (_style.ContextType != Core.MPIContextType.MPI_CONTEXT_TYPE_NORMAL) 
+				if (_style.ContextType != Core.MPIContextType.None) 
 				{
 					for (int i = 0; i < _contextCombo.Items.Count; ++i)
 					{
@@ -227,7 +227,7 @@ namespace PelteMex.Dialogs
 			}
 			else
 			{
-				_style.ContextType = Core.MPIContextType.MPI_CONTEXT_TYPE_NORMAL;
+				_style.ContextType = Core.MPIContextType.None;
 			}
 
 			// Volume

@@ -186,7 +186,7 @@ namespace PelteMex.Dialogs
                                     , image.Height
                                     , rect
                                     , HorizontalJust.Center
-                                    , VerticalJust.Middle
+                                    , VerticalJust.Center
                                     , false );
             }
             

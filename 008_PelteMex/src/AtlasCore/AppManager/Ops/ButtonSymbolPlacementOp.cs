@@ -146,7 +146,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
                         // The button becomes a Group with a symbol-only layout, so the new label
                         // and the inserted symbol are laid out as separate children.
                         ParentButton.ButtonType = ButtonType.Group;
-                        PelteMex.Atom.Label lbl = new PelteMex.Atom.Label(ParentButton.MainWindow, label, txtStyle, HorizontalJust.Left, VerticalJust.Middle, rect);
+                        PelteMex.Atom.Label lbl = new PelteMex.Atom.Label(ParentButton.MainWindow, label, txtStyle, HorizontalJust.Left, VerticalJust.Center, rect);
                         ParentButton.AddChild(lbl);
                         lbl.HorizontalAlignment = HorizontalAlign.Center;
                         lbl.AutoGrow = AutogrowLabel.Both;
