@@ -397,6 +397,7 @@ namespace Charity
 		/// Fourth value after Full, Short and Brief, numbered 4.
 		/// </summary>
 		Series5=4,
+		Series8=5,
 	}
 
 
@@ -404,6 +405,7 @@ namespace Charity
 	public enum TagRelationClassEnum {
 		Unknown=0,
 		Categorical=1,
+		Any=2,
 	}
 
 

@@ -1,5 +1,4 @@
 using System;
-using Common.Wiktionary;
 
 namespace Charity
 {
@@ -97,7 +96,7 @@ namespace Charity
 			{
 				if (this.IsNegated) return false;
 
-				if (this.TagType != TagTypeEnum.GeneralTag)
+				if (this.TagType != TagTypeEnum.Generic)
 				{
 					return false;
 				}

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Common;
 using System.IO;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Charity.Common.WinControls;
 
 namespace Charity
 {

@@ -278,7 +278,7 @@ namespace Charity {
 
 			// Rules within one Filter are combined by the Filter itself, while separate Filters
 			// must all pass. The grab mode decides which of the two a rule joins.
-			if ((filterList.Count == 0) || (filterGrab == FilterGrabEnum.NoGrab)) {
+			if ((filterList.Count == 0) || (filterGrab == FilterGrabEnum.New)) {
 				filter = new Filter(filterRule);
 				filterList.Add(filter);
 				return filter;

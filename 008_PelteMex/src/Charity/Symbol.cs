@@ -699,7 +699,7 @@ namespace Charity
 		/// label, then its SafetyLabel. Other languages use the symbol's own labels and fall back
 		/// to SafetyLabel only when allowSafetyLabel is set.
 		/// </summary>
-		public string GetBestLabel(Sense defaultSense, string isoLanguageName, bool allowSafetyLabel)
+		public string GetBestLabel(Sense defaultSense, string isoLanguageName, bool allowSafetyLabel = false)
 		{
 			if (isoLanguageName == "en-US")
 			{

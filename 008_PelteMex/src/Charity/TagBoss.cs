@@ -1683,7 +1683,7 @@ namespace Charity
 		/// <param name="IsSearchMatch">The match function</param>
 		/// <param name="searchEntry">The pattern to match</param>
 		/// <returns>A list of matching tag cores, which may be empty</returns>
-		public List<TagCore> GetMatchingTagCoreList(IsSearchMatchDelegate IsSearchMatch, SearchEntry searchEntry)
+		public List<TagCore> GetMatchingTagCoreList(IsSearchMatchDelegate IsSearchMatch, PelteMex.LWData.SearchEntry searchEntry)
 		{
 			List<TagCore> resultList = new List<TagCore>();
 
@@ -1713,7 +1713,7 @@ namespace Charity
 		/// <param name="includeReferences">Should we include references</param>
 		/// <param name="recurseReferences">Should we include the child references of the specified tag core?</param>
 		/// <param name="searchResultType">The type of result list to include</param>
-		public void AddFoldersToResultList(List<SearchResult> resultList, TagCore parentTagCore, Comparison<SearchResult> compareResults, bool includeReferences, bool recurseReferences, SearchResultType searchResultType)
+		public void AddFoldersToResultList(List<PelteMex.LWData.SearchResult> resultList, TagCore parentTagCore, Comparison<PelteMex.LWData.SearchResult> compareResults, bool includeReferences, bool recurseReferences, PelteMex.LWData.SearchResultType searchResultType)
 		{
 			// A null start means browsing from the generic class. This fails if GenericTagClass
 			// was never assigned.
@@ -1724,8 +1724,8 @@ namespace Charity
 			{
 				foreach (TagCore childTagCore in parentTagCore.ChildList)
 				{
-					SearchResult searchResult = new SearchResult(childTagCore, SearchResultType.Folder);
-					searchResult.ResultOrigin = ResultOriginEnum.CurrentTagMatch;
+					PelteMex.LWData.SearchResult searchResult = new PelteMex.LWData.SearchResult(childTagCore, PelteMex.LWData.SearchResultType.Folder);
+					searchResult.ResultOrigin = PelteMex.LWData.ResultOriginEnum.CurrentTagMatch;
 					searchResult.BestString = childTagCore.GetFullName(CultureBoss.PrimaryLanguage.ISOName, CultureBoss.DefaultLanguage.ISOName);
 					// The full name falls back to the core's default name when no localized name
 					// exists in either the primary or the default language.
@@ -1750,7 +1750,7 @@ namespace Charity
 		/// <param name="compareResults">A sorting comparison method</param>
 		/// <param name="recurseReferences">Should we include the child references of the specified tag core?</param>
 		/// <param name="searchResultType">The type of result list to include</param>
-		public void AddFolderReferencesToResultList(List<SearchResult> resultList, TagCore parentTagCore, Comparison<SearchResult> compareResults, bool recurseReferences, SearchResultType searchResultType)
+		public void AddFolderReferencesToResultList(List<PelteMex.LWData.SearchResult> resultList, TagCore parentTagCore, Comparison<PelteMex.LWData.SearchResult> compareResults, bool recurseReferences, PelteMex.LWData.SearchResultType searchResultType)
 		{
 			// Handle the references
 			if (parentTagCore.HasReferences)
@@ -1767,8 +1767,8 @@ namespace Charity
 						// skipped.
 						if (token != null && token.IsActive)
 						{
-							SearchResult searchResult = new SearchResult(token, searchResultType);
-							searchResult.ResultOrigin = ResultOriginEnum.CurrentTagMatch;
+							PelteMex.LWData.SearchResult searchResult = new PelteMex.LWData.SearchResult(token, searchResultType);
+							searchResult.ResultOrigin = PelteMex.LWData.ResultOriginEnum.CurrentTagMatch;
 							searchResult.BestString = token.SafetyLabel;
 							if (searchResult.BestString == null)
 								searchResult.BestString = token.SafetyLabel;
@@ -1817,7 +1817,7 @@ namespace Charity
 		/// <param name="IsSearchMatch"></param>
 		/// <param name="ScoreText"></param>
 		/// <param name="CompareResults"></param>
-		public void GetMatches(List<SearchResult> resultList, SearchEntry searchEntry, IsSearchMatchDelegate IsSearchMatch, ScoreTextDelegate ScoreText, Comparison<SearchResult> CompareResults)
+		public void GetMatches(List<PelteMex.LWData.SearchResult> resultList, PelteMex.LWData.SearchEntry searchEntry, IsSearchMatchDelegate IsSearchMatch, ScoreTextDelegate ScoreText, Comparison<PelteMex.LWData.SearchResult> CompareResults)
 		{
 
 		}
@@ -1830,9 +1830,9 @@ namespace Charity
 		/// <param name="CompareResults">A sorting comparison method</param>
 		/// <param name="getReferences">Should we include references</param>
 		/// <param name="recurseReferences">Should we include the child references?</param>
-		public void GetDirectories(object startDir, List<SearchResult> resultList, Comparison<SearchResult> CompareResults, bool getReferences, bool recurseReferences)
+		public void GetDirectories(object startDir, List<PelteMex.LWData.SearchResult> resultList, Comparison<PelteMex.LWData.SearchResult> CompareResults, bool getReferences, bool recurseReferences)
 		{
-			AddFoldersToResultList(resultList, startDir as TagCore, CompareResults, getReferences, recurseReferences, SearchResultType.Symbol);
+			AddFoldersToResultList(resultList, startDir as TagCore, CompareResults, getReferences, recurseReferences, PelteMex.LWData.SearchResultType.Symbol);
 		}
 
 		#endregion

@@ -1228,7 +1228,7 @@ namespace Charity
 				xw.WriteAttributeString("Description", Description);
 			}
 
-			if (DefaultRelation != TagRelationEnum.Undefined)
+			if (DefaultRelation != TagRelationEnum.None)
 			{
 				xw.WriteAttributeString("DefaultRelation", DefaultRelation.ToString());
 			}
@@ -1429,7 +1429,7 @@ namespace Charity
 		/// <param name="token">The tagged token.</param>
 		/// <param name="actualTag">The actual tag.</param>
 		/// <param name="checkForDuplicates">if set to <c>true</c> [check for duplicates].</param>
-		public TagReference AddReference(Token token, Tag actualTag, bool checkForDuplicates)
+		public TagReference AddReference(Token token, Tag actualTag, bool checkForDuplicates = false)
 		{
 			// Parteme and Lexeme both map to Lemma. Anything not recognised is stored as Unknown.
 			if (token is Sense)
@@ -1448,7 +1448,7 @@ namespace Charity
 		/// </summary>
 		/// <param name="taggedObject">The tagged object.</param>
 		/// <returns></returns>
-		public TagReference AddReference(TagReferenceType referenceType, object taggedObject, Tag actualTag, bool checkForDuplicates)
+		public TagReference AddReference(TagReferenceType referenceType, object taggedObject, Tag actualTag, bool checkForDuplicates = false)
 		{
 			return AddReference(new TagReference(taggedObject, referenceType, actualTag), checkForDuplicates);
 		}

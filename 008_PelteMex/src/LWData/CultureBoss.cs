@@ -42,8 +42,8 @@ namespace PelteMex.LWData
             {
                 if (AppManager == null || AppManager.AppUI == null || AppManager.AppUI.CurrentWindow == null)
                     return SearchLanguage;
-                LaunchpadMode LaunchpadMode = AppManager.AppUI.CurrentWindow.Mode;
-                if (LaunchpadMode == LaunchpadMode.All)
+                PelteMex.Atom.ApplicationMode LaunchpadMode = AppManager.AppUI.CurrentWindow.Mode;
+                if (LaunchpadMode == PelteMex.Atom.ApplicationMode.Use)
                     return CurrentLanguage;
                 return SearchLanguage;
             }

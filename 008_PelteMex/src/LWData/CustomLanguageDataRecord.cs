@@ -22,7 +22,7 @@ namespace PelteMex.LWData
     /// </summary>
     public override int ObjectTypeID
     {
-      get { return ((int)LWDataManager.ObjectTypes.DmCustomLanguageRecord); }
+      get { return ((int)SymbolObjectType.CustomLanguageRecord); }
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
-using PelteMex.LWData.Common;
 using System.Collections.Generic;
 using Charity;
 using DataManager;
-using LabelWizard;
 
 namespace PelteMex.LWData
 {
@@ -75,7 +73,7 @@ namespace PelteMex.LWData
                 _definitionManager.Open(_definitionsPath);
             }
 
-            if (heritageSource == HeritageSourceEnum.Any)
+            if (heritageSource == HeritageSourceEnum.Default)
                 heritageSource = GetDefaultHeritageSource();
 
             DataManager.SortedDataFolder sdfSources = (DataManager.SortedDataFolder)_definitionManager.GetRecord(heritageSource.ToString());
@@ -298,7 +296,7 @@ namespace PelteMex.LWData
 
         public string GetFormattedDefinitions(string word, HeritageSourceEnum heritageSource, HeritagePOSEnum pos)
         {
-            if (heritageSource == HeritageSourceEnum.Any)
+            if (heritageSource == HeritageSourceEnum.Default)
                 heritageSource = GetDefaultHeritageSource();
 
             word = word.Trim();
@@ -323,7 +321,7 @@ namespace PelteMex.LWData
 
         public List<string[]> GetAllDefinitions(string word, HeritageSourceEnum heritageSource, HeritagePOSEnum pos)
         {
-            if (heritageSource == HeritageSourceEnum.Any)
+            if (heritageSource == HeritageSourceEnum.Default)
                 heritageSource = GetDefaultHeritageSource();
 
             word = word.Trim();

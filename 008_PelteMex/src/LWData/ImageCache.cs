@@ -57,7 +57,7 @@ namespace PelteMex.LWData
 
         public override int ObjectTypeID
         {
-            get { return (int)BookObjectEnum.ImageCacheRecord; }
+            get { return (int)ImageCacheObjectType.ImageCacheRecord; }
         }
 
         public override bool CopyOrClone(DataRecord srcRecord, bool bCopy)
@@ -193,7 +193,7 @@ namespace PelteMex.LWData
 
         public override int ObjectTypeID
         {
-            get { return (int)BookObjectEnum.ImageCacheFolder; }
+            get { return (int)ImageCacheObjectType.ImageCacheFolder; }
         }
 
         public override bool CopyOrClone(DataRecord srcRecord, bool bCopy)

@@ -85,10 +85,10 @@ namespace PelteMex.LWData
 
 		protected override DataManager.DataRecord CreateRecord(int objectType)
 		{
-			switch ((ObjectType)objectType)
+			switch ((ImageCacheObjectType)objectType)
 			{
-				case ObjectType.ImageCacheRecord:	return new ImageCacheRecord();
-				case ObjectType.ImageCacheFolder:	return new ImageCacheFolder(null);
+				case ImageCacheObjectType.ImageCacheRecord:	return new ImageCacheRecord();
+				case ImageCacheObjectType.ImageCacheFolder:	return new ImageCacheFolder(null);
 			}
 
 			return base.CreateRecord(objectType);

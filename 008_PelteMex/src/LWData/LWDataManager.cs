@@ -8,14 +8,9 @@ using PelteMex.AppManager;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.Interfaces;
 using PelteMex.Prediction;
-using PelteMex.ProjectSys;
-using PelteMex.Resources;
-using PelteMex.VBFunctionLib;
-using PelteMex.WordData;
+using ProjectSys;
 
-using Glossary = Charity.MakePlural.Glossary;
 using LemmaBoss = Charity.LemmaBoss;
-using Pair = PelteMex.Prediction.WordFormPair;
 using Parteme = Charity.Parteme;
 using System.Diagnostics;
 

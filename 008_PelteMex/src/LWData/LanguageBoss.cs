@@ -1638,7 +1638,7 @@ namespace PelteMex.LWData
             }
             else
             {
-                if (tokenType == TokenTypeEnum.None)
+                if (tokenType == TokenTypeEnum.Unknown)
                 {
                     // if the token type is adaptive
                     // this should go in the token browse code

@@ -43,7 +43,7 @@ namespace PelteMex.LWData
     /// </summary>
     public override int ObjectTypeID
     {
-      get { return ((int)LWDataManager.ObjectTypes.DmNewLanguageDataRecord); }
+      get { return ((int)SymbolObjectType.LanguageRecord); }
     }
 
     /// <summary>

@@ -5,9 +5,9 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using PelteMex.Charity;
+using Charity;
 using PelteMex.Core;
-using PelteMex.ProjectSys;
+using ProjectSys;
 
 namespace PelteMex.LWData {
   #region - Abbreviations -

@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using PelteMex.Interfaces;
 using PelteMex.Core;
-using PelteMex.ProjectSys;
+using ProjectSys;
 
 namespace PelteMex.LWData
 {
@@ -11,7 +11,7 @@ namespace PelteMex.LWData
 	/// Searchable catalogue of project files from the given directories, kept as a category tree, a
 	/// flat list of all projects and a recent list.
 	/// </summary>
-	public class ProjectCache : PelteMex.Interfaces.ISearchable, IDisposable
+	public class ProjectCache : ISearchable, IDisposable
 	{
 		private DataManager.DataFolder	_rootFolder;		// folder structure -> projects
 		private DataManager.DataFolder	_allProjectsFolder;	// flat list of all projects

@@ -1,4 +1,4 @@
-using PelteMex.ProjectSys;
+using ProjectSys;
 
 namespace PelteMex.LWData
 {
@@ -9,7 +9,7 @@ namespace PelteMex.LWData
 	public class ProjectCacheRecord: DataManager.DataRecord
 	{
 		private string						_friendlyName;
-		private PelteMex.ProjectSys.ContentPropertyList	_propList;
+		private ProjectSys.ContentPropertyList	_propList;
 		private bool						_isSample;
 
 

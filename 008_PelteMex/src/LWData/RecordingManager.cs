@@ -1,4 +1,4 @@
-using PelteMex.DataManager;
+using DataManager;
 
 namespace PelteMex.LWData
 {

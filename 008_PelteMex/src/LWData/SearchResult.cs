@@ -6,8 +6,6 @@ using PelteMex.LWData;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Charity;
-using PelteMex.Languages;
-using PelteMex.Words;
 using System.Threading;
 using PelteMex.Core;
 using PelteMex.Interfaces;

@@ -32,7 +32,7 @@ namespace PelteMex.LWData
     /// </summary>
     public override int ObjectTypeID
     {
-      get { return ((int)LWDataManager.ObjectTypes.DmSymbolFolder); }
+      get { return ((int)SymbolObjectType.SymbolFolder); }
     }
     /// <summary>
     /// indicates if this lexicon is editable i.e. we can assume that the colors 

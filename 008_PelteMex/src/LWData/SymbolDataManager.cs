@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using PelteMex.DataManager;
-using PelteMex.Languages;
+using DataManager;
 using System.Drawing;
 using System.IO;
 
@@ -134,19 +133,19 @@ namespace PelteMex.LWData
 
 		protected override DataRecord CreateRecord(int objectType)
 		{
-			if (objectType == (int)LWObjectTypeEnum.Symbol)
+			if (objectType == (int)SymbolObjectType.SymbolRecord)
 			{
 				return new SymbolDataRecord();
 			}
-			if (objectType == (int)LWObjectTypeEnum.SymbolFolder)
+			if (objectType == (int)SymbolObjectType.SymbolFolder)
 			{
 				return new SymbolDataFolder();
 			}
-			if (objectType == (int)LWObjectTypeEnum.LanguageRecord)
+			if (objectType == (int)SymbolObjectType.LanguageRecord)
 			{
 				return new LanguageDataRecord();
 			}
-			if (objectType == (int)LWObjectTypeEnum.CustomLanguage)
+			if (objectType == (int)SymbolObjectType.CustomLanguageRecord)
 			{
 				return new CustomLanguageDataRecord();
 			}
@@ -164,7 +163,7 @@ namespace PelteMex.LWData
 
 		public Image GetImage(string id)
 		{
-			return GetImage(id, ColorPreferenceEnum.ColorOnly);
+			return GetImage(id, ColorPreferenceEnum.Color);
 		}
 
 		public Image GetImage(string id, ColorPreferenceEnum colorPreference)
@@ -175,7 +174,7 @@ namespace PelteMex.LWData
 				return null;
 			}
 
-			if (colorPreference == ColorPreferenceEnum.ColorOnly)
+			if (colorPreference == ColorPreferenceEnum.Color)
 			{
 				return symbolRecord.LoadImage(0);
 			}

@@ -29,7 +29,7 @@ namespace PelteMex.LWData
     /// </summary>
     public override int ObjectTypeID
     {
-      get { return ((int)LWDataManager.ObjectTypes.DmSymbolRecord); }
+      get { return ((int)SymbolObjectType.SymbolRecord); }
     }
 
     /// <summary>

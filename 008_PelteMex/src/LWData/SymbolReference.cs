@@ -1235,7 +1235,7 @@ namespace PelteMex.LWData
                     return;
                 // Vector and untyped records are rasterised from the library onto a white
                 // background; other records are copied at their native size.
-                if (rec.SymbolType == SymbolImageType.EMF || rec.SymbolType == SymbolImageType.None)
+                if (rec.SymbolType == SymbolImageType.EMF || rec.SymbolType == SymbolImageType.Unknown)
                 {
                     bmp = symRef.GetLibraryBitmap(imageIndex, width, height, ImgSizeFlags.Scale | ImgSizeFlags.ReduceSizesToFit | ImgSizeFlags.PreserveAspectRatio, Brushes.White);
                 }

@@ -583,7 +583,7 @@ namespace PelteMex.LWData {
             TokenType token;
 
             if ((token = tokenizer.GetToken()) != TokenType.String) {
-                if (token == TokenType.EOF) {
+                if (token == TokenType.NoMoreTokens) {
                     return (false);
                 }
                 System.IO.FileInfo finfo = new FileInfo(_fileName);

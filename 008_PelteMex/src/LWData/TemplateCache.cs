@@ -1,4 +1,4 @@
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Core;
 
 namespace PelteMex.LWData

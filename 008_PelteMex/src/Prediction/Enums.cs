@@ -111,7 +111,7 @@ namespace PelteMex.Prediction
 
 	public  enum ModelElementEnum
 	{
-		Unknown = 0,
+		None = 0,
 		Character = 1,
 		Word = 2,
 		Class = 3,

@@ -7,7 +7,7 @@ namespace PelteMex.Prediction
     /// Interface to the the prediction object.
     /// </summary>
     [ComVisible(true), Guid("DC796F71-4828-45b4-B6DB-3B2EFF9CFB0F")]
-    public interface IPelteMexPredictBoss
+    public partial interface IPelteMexPredictBoss
     {
         /// <summary>
         /// The DispIds are the numbers that late-bound COM clients call through. Renumbering or

@@ -8,20 +8,13 @@ namespace PelteMex.Prediction
 	//====================================================
 	//  Boss Interface : IPelteMexPredictBoss
 	//====================================================
-	public interface IPelteMexPredictBoss
+	public partial interface IPelteMexPredictBoss
 		{
-		void InitializeBasicPrediction(string wordPath);
 		void InitializeBasicPrediction(string wordPath, string classPath);
 		void DoPrediction(string context);
-		string[] GetPredictionArray(string context);
 		List<string> GetPredictionList(string context);
 		System.Collections.Generic.List<string> GetSimplePredictionList(string context);
-		string[] RefillPredictionArray();
 		List<string> RefillPredictionList();
-		void RemoveExcludedWords();
-		void AddExcludedWords(string[] excludedWords);
-		void EnableRecency(bool enableRecency);
-		void EnableContext(bool enableContext);
 		}
 
 	//=============================================================

@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using PelteMex.Serialization;
-using PelteMex.Form;
 
 namespace PelteMex.Prediction
 {
@@ -1239,7 +1237,7 @@ namespace PelteMex.Prediction
     public int GetSecondOrderViterbiIndex()
     {
       ListNode parentNode;
-      ListPile parentPile;
+      ListPile parentPile           = null;
       ListNode childNode            = null;
       ListNode btNode               = null;
       ListNode bbtNode              = null;

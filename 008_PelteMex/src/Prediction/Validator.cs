@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelteMex.Words;
-using PelteMex.Hashing;
-using PelteMex.Prediction.AACActions;
 
 
 namespace PelteMex.Prediction
