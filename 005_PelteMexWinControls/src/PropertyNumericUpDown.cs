@@ -8,7 +8,7 @@ namespace PelteMex.WinControls
 	{
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			if ((msg.Msg == NativeConstants.WM_KEYDOWN) && (keyData == Keys.Return))
+			if ((msg.Msg == NativeMethods.WM_KEYDOWN) && (keyData == Keys.Return))
 			{
 				// Enter is sent on as Tab, as in TextPropertyEditor, so leaving the field commits
 				// the value.

@@ -186,7 +186,7 @@ namespace PelteMex.WinControls
 		// Trap the return key and send it to tab
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			if ((msg.Msg == NativeConstants.WM_KEYDOWN) && (keyData == Keys.Return))
+			if ((msg.Msg == NativeMethods.WM_KEYDOWN) && (keyData == Keys.Return))
 			{
 				// Enter is turned into Tab so focus moves on and the lost-focus handling runs.
 				SendKeys.Send("\t");

@@ -24,7 +24,7 @@ namespace PelteMex.WinControls
                 if (_moveArrowCursor == null)
                 {
                     _moveArrowCursor = new CustomCursor();
-                    _moveArrowCursor.Create(Properties.Resources.cursor_move_arrow, 2,2);
+                    _moveArrowCursor.Create(Resources.cursor_move_arrow, 2,2);
                 }
                 return _moveArrowCursor.Cursor;
             }
@@ -37,7 +37,7 @@ namespace PelteMex.WinControls
                 if (_gadgetPlacementCursor == null)
                 {
                     _gadgetPlacementCursor = new CustomCursor();
-                    _gadgetPlacementCursor.Create(Properties.Resources.cursor_gadget_placement,10,10);
+                    _gadgetPlacementCursor.Create(Resources.cursor_gadget_placement,10,10);
                 }
                 return _gadgetPlacementCursor.Cursor;
             }
@@ -50,7 +50,7 @@ namespace PelteMex.WinControls
                 if (_symbolPlacementCursor == null)
                 {
                     _symbolPlacementCursor = new CustomCursor();
-                    _symbolPlacementCursor.Create(Properties.Resources.cursor_symbol_placement,10,10);
+                    _symbolPlacementCursor.Create(Resources.cursor_symbol_placement,10,10);
                 }
                 return _symbolPlacementCursor.Cursor;
             }

@@ -13,6 +13,7 @@ namespace PelteMex.Core
 	public enum AnimFlag
 	{
 		Normal		= 0,
+		None		= Normal,
 		Spring		= 0x01,
 		Loop		= 0x02,
 		Bounce		= 0x04,
@@ -27,6 +28,7 @@ namespace PelteMex.Core
 	{
 		None			= 0,
 		Running			= 0x01,
+		Started			= Running,
 		VectorChanged	= 0x02,
 		DragStarted		= 0x04,
 		DragMoved		= 0x08

@@ -15,6 +15,7 @@ namespace PelteMex.Native
 		public const int WM_SETCURSOR		= 0x0020;
 		public const int WM_MOUSEACTIVATE	= 0x0021;
 		public const int WM_NCMOUSEMOVE		= 0x00A0;
+		public const int WM_KEYDOWN			= 0x0100;
 		public const int WM_MOUSEMOVE		= 0x0200;
 		public const int WM_LBUTTONDOWN		= 0x0201;
 		public const int WM_LBUTTONUP		= 0x0202;

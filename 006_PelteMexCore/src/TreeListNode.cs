@@ -60,6 +60,19 @@ namespace PelteMex.Core
 			return _children.Add(node);
 		}
 
+		/// <summary>
+		/// True when node is this node's parent, or its parent's parent, and so on up.
+		/// </summary>
+		public bool HasAnscestor(T node)
+		{
+			for (T parent = _parent; parent != null; parent = parent._parent)
+			{
+				if (parent == node)
+					return true;
+			}
+			return false;
+		}
+
 		public virtual void OnAdded()
 		{
 		}
