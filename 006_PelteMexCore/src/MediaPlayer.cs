@@ -442,7 +442,7 @@ namespace PelteMex.Core
                 return 0;
             // The native scale is twice this one, because SetVol multiplies by 2. A native 100
             // reads back as 50.
-            var r = (int)(_mediaPlayer.volume/2f);
+            var r = (int)(_mediaPlayer.get_volume()/2f);
             if (r > VolumeFull)
                 r = VolumeFull;
             else if (r < 0)
@@ -604,12 +604,12 @@ namespace PelteMex.Core
 
         private long GetPosition()
         {
-            return _mediaPlayer.position;
+            return _mediaPlayer.get_position();
         }
 
         private long GetDuration()
         {
-            return _mediaPlayer.duration;
+            return _mediaPlayer.get_duration();
         }
 
         /// <summary>
@@ -617,7 +617,7 @@ namespace PelteMex.Core
         /// </summary>
         private bool SetPosition(long pos)
         {
-            _mediaPlayer.position = pos;
+            _mediaPlayer.set_position(pos);
             return true;
         }
 
@@ -629,11 +629,11 @@ namespace PelteMex.Core
         private PlayerState GetState()
         {
             // Any native state not listed maps to None.
-            switch (_mediaPlayer.state)
+            switch (_mediaPlayer.get_state())
             {
                 case CLI.PlayerState.Paused:
                     return PlayerState.Paused;
-                case CLI.PlayerState.Running:
+                case CLI.PlayerState.Started:
                     return PlayerState.Running;
                 case CLI.PlayerState.Stopped:
                     return PlayerState.Stopped;

@@ -6,14 +6,14 @@ using SpeechLib;
 
 namespace PelteMex.Core
 {
-	enum VoiceGender
+	public enum VoiceGender
 	{
 		NotSet,
 		Male,
 		Female
 	}
 
-	enum VoiceAge
+	public enum VoiceAge
 	{
 		NotSet,
 		Child,

@@ -71,6 +71,36 @@ namespace PelteMex.Core
             _syncContext = SynchronizationContext.Current;
         }
 
+        /// <summary>
+        /// Makes the SAPI voice and listens to its events; fails when SAPI has no voice of that
+        /// name.
+        /// </summary>
+        public override bool Initialize(string voiceName)
+        {
+            _spVoice = new SpVoiceClass();
+            _spVoice.Word += _spVoice_Word;
+            _spVoice.EndStream += _spVoice_EndStream;
+            _spVoice.Bookmark += _spVoice_Bookmark;
+            return HasVoice(voiceName);
+        }
+
+        /// <summary>
+        /// Drops what is queued, cuts off what is being spoken and stops listening to the voice.
+        /// </summary>
+        public override void CloseEngine()
+        {
+            if (_spVoice == null)
+            {
+                return;
+            }
+
+            _spVoice.Speak(null, SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak);
+            _spVoice.Word -= _spVoice_Word;
+            _spVoice.EndStream -= _spVoice_EndStream;
+            _spVoice.Bookmark -= _spVoice_Bookmark;
+            _spVoice = null;
+        }
+
         public override bool InitializeFromSoundThread()
         {
             // No need to do anything special in this case.
@@ -84,6 +114,7 @@ namespace PelteMex.Core
 
         void _spVoice_Word(int StreamNumber, object StreamPosition, int CharacterPosition, int Length)
         {
+            BookmarkTask(TTSBookmarkCallbackType.Word, null, false);
         }
 
         void _spVoice_EndStream(int StreamNumber, object StreamPosition)
