@@ -1,0 +1,62 @@
+using System.IO;
+using PelteMex.Prediction;
+using Xunit;
+
+namespace PelteMex.Tests.Language
+{
+	public class PredictionTests
+	{
+		// A word data file made by the program's own writer from a corpus of one token a line.
+		static string MakeWordData(string folder)
+		{
+			string corpus = Path.Combine(folder, "corpus.txt");
+			var tokens = new System.Collections.Generic.List<string>();
+			for (int i = 0; i < 20; i++)
+				tokens.AddRange(new[] { "I", "want", "to", "eat", "cake", ".", "I", "want", "to", "drink", "milk", "." });
+			tokens.AddRange(new[] { "we", "like", "to", "eat", "." });
+			File.WriteAllLines(corpus, tokens);
+			var lexicon = new Lexicon("Global Lexicon");
+			lexicon.CreateDatabase(corpus, 3);
+			string wordPath = Path.Combine(folder, "Prediction.wnga");
+			lexicon.SaveToASCII(wordPath, true);
+			return wordPath;
+		}
+
+		[Fact]
+		public void PredictsWordsFromContextAndPrefix()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			var boss = new PredictBoss();
+			boss.InitializeBasicPrediction(MakeWordData(folder));
+
+			var list = boss.GetPredictionList("I want to d");
+			Assert.Equal("drink", list[0]);
+			Assert.All(list, w => Assert.StartsWith("d", w.ToLower()));
+			Assert.Contains("eat", boss.GetPredictionList("I want to "));
+		}
+	
+		[Fact]
+		public void UserWordsAreSavedBesideTheWordDataAndCanBeDeleted()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			string wordPath = MakeWordData(folder);
+			var boss = new PredictBoss();
+			boss.InitializeBasicPrediction(wordPath);
+			Assert.DoesNotContain("zebra", boss.GetPredictionList("I want to z"));
+
+			Assert.True(boss.AddUserWord("Zebra", 100, 0));
+			Assert.False(boss.AddUserWord("not a word", 100, 0));
+			Assert.Contains("zebra", boss.GetPredictionList("I want to z"));
+
+			var reopened = new PredictBoss();
+			reopened.InitializeBasicPrediction(wordPath);
+			Assert.Equal(100, reopened.GetUserWordFrequency("zebra"));
+			Assert.Contains("zebra", reopened.GetPredictionList("I want to z"));
+
+			reopened.DeleteUserWord("zebra");
+			var third = new PredictBoss();
+			third.InitializeBasicPrediction(wordPath);
+			Assert.DoesNotContain("zebra", third.GetPredictionList("I want to z"));
+		}
+	}
+}
