@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using PelteMex.WinControls;
 using PelteMex.Core;
 
-using Common;
 
 namespace PelteMex
 {

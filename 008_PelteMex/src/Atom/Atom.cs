@@ -18,14 +18,11 @@ using System.Xml.XPath;
 
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
-using PelteMex.AseCoreExtended.Controls;
-using PelteMex.AseCoreExtended.Designer;
 using PelteMex.Core;
-using PelteMex.Globalization;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 using PelteMex.Native;
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.WinControls;
 

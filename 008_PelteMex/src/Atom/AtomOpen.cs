@@ -9,7 +9,7 @@ using System.Xml.XPath;
 using PelteMex.AppManager;
 using PelteMex.Core;
 using PelteMex.LWData;
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.WinControls;
 

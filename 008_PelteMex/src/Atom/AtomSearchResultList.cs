@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using PelteMex.LWData;
-using PelteMex.Common;
 using PelteMex.WinControls;
 
 namespace PelteMex.Atom

@@ -9,8 +9,6 @@ using PelteMex.Core;
 using PelteMex.Themes;
 using Res = PelteMex.AtlasCore.Atom.Res;
 using LW = PelteMex.LWData;
-using PelteMex.Launcher;
-using PelteMex.Voices;
 using PelteMex.WinControls;
 
 namespace PelteMex.Atom
@@ -196,7 +194,7 @@ namespace PelteMex.Atom
 			}
 		}
 
-		public override PelteMex.Forms.FontDescr PropertyFont
+		public override FontDescr PropertyFont
 		{
 			get
 			{

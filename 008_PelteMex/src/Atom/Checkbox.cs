@@ -6,11 +6,9 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using PelteMex.ApplicationLibrary;
-using PelteMex.Configuration;
 using PelteMex.Core;
 using PelteMex.LWData;
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.WinControls;
 

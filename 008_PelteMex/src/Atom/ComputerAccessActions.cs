@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PelteMex.AseActionCommon;
-using PelteMex.Windows;
 using PelteMex.Core;
 
 namespace PelteMex.Atom

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 
 using PelteMex.Core;
 
-using PelteMex.Text;
 
 namespace PelteMex.Atom
 {

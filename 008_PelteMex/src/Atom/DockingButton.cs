@@ -3,9 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 
 using PelteMex.Core;
-using PelteMex.Windows;
 using PelteMex.Themes;
-using PelteMex.Print;
 
 namespace PelteMex.Atom
 {

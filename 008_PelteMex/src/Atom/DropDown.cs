@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.Windows;
-using PelteMex.Print;
 
 namespace PelteMex.Atom
 {

@@ -10,7 +10,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Windows.Forms;
 using PelteMex.Core;
-using PelteMex.CoreDebug;
 using PelteMex.Themes;
 using System.Threading;
 using System.Timers;

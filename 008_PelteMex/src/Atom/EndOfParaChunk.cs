@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PelteMex.Controls;
 using PelteMex.WinControls;
 using PelteMex.Core;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PelteMex.LWData;
 using PelteMex.AppManager;
-using PelteMex.CoreUtilities;
 using PelteMex.Native;
 
 namespace PelteMex.Atom

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.LWData;
-using PelteMex.CoreUtilities;
 
 
 

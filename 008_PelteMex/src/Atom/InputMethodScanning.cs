@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using PelteMex.LWData;
 using PelteMex.Native;
 using PelteMex.Themes;
-using PelteMex.Windows.Forms;
 using PelteMex.AtlasCore.Atom;
 namespace PelteMex.Atom
 {

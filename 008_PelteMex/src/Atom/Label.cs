@@ -14,7 +14,6 @@ using PelteMex.LWData;
 using ProjectSys;
 
 using IExportDiscovery = PelteMex.Interfaces.IExportDiscovery;
-using IExportSource = PelteMex.Interfaces.IExportSource;
 using IAtomSymbolatable = PelteMex.Interfaces.IAtomSymbolatable;
 using SymbolateProperties = PelteMex.Interfaces.SymbolateProperties;
 using SymbolateLocation = PelteMex.Interfaces.SymbolateLocation;

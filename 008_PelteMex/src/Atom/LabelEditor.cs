@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using PelteMex;
-using PelteMex.Agency;
 using PelteMex.Themes;
 using PelteMex.Core;
 using PelteMex.WinControls;

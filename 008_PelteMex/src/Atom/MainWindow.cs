@@ -13,7 +13,6 @@ using PelteMex.LWData;
 using PelteMex.AppManager;
 using DataManager;
 using ProjectSys;
-using PelteMex.Script;
 using PelteMex.Themes;
 
 using Params = DataManager.DataProperty.Parameters;

@@ -14,7 +14,6 @@ using Charity;
 using PelteMex;
 using PelteMex.LWData;
 using PelteMex.Interfaces;
-using PelteMex.Log;
 using PelteMex.Core;
 using PelteMex.Themes;
 
@@ -22,21 +21,6 @@ namespace PelteMex.Atom
 {
 	public partial class MessageWindow : AtomOpen, IThemeable, IAtomSymbolatable
 	{
-		#region Message Window Actions
-		public enum MsgWndActionType 
-		{ 
-			Undefined, Insert, Backspace, Delete, Cut, Paste, Clear, ClearSelection, Move,
-		};
-
-		public enum MsgWndResponse 
-		{
-			Speak, Launch, Both, LaunchThenSpeak
-		};
-
-		private bool _isPassword = false;
-		private bool _saveInPlayMode = false;
-		#endregion
-
 		#region XML Loading
 		/// <summary>
 		/// Child elements are matched by name, ignoring case, in any order, and unknown names are
@@ -414,10 +398,6 @@ namespace PelteMex.Atom
 
 		#region Printing
 		#region Print Doc Stuff
-		TextContent _printTextContent;
-		TextLine _printCurrentLine;
-		AtomDC _printDC;
-
 		public void Print()
 		{
 			System.Drawing.Printing.PrintDocument printDoc = new System.Drawing.Printing.PrintDocument();

@@ -9,7 +9,6 @@ using PelteMex.Core;
 using PelteMex.LWData;
 using PelteMex.Interfaces;
 using PelteMex.Dialogs;
-using PelteMex.Language;
 using PelteMex.Themes;
 
 namespace PelteMex.Atom

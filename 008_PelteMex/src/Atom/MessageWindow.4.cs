@@ -7,7 +7,6 @@ namespace PelteMex.Atom
 	using System.IO;
 	using PelteMex.Core;
 	using PelteMex.Themes;
-	using WindowsInterop;
 	using PelteMex.LWData;
 	using PelteMex.Interfaces;
 	using ProjectSys;

@@ -17,15 +17,9 @@ using Point = System.Drawing.Point;
 using PelteMex.LWData;
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.Utils;
-using PelteMex.Comm;
-using PelteMex.Data;
-using PelteMex.Media;
 using PelteMex.AppManager;
 
 using PelteMex.Interfaces;
-using PelteMex.Utils.TTS;
-using PelteMex.Utils.WritingSupport;
 
 namespace PelteMex.Atom
 {

@@ -9,11 +9,7 @@ namespace PelteMex.Atom
 	using System.Drawing.Drawing2D;
 	using System.Windows.Forms;
 	using PelteMex.Core;
-	using PelteMex.Schemas;
-	using PelteMex.Table;
 	using PelteMex.Native;
-	using PelteMex.TextEntry;
-	using PelteMex.Focus;
 	using Microsoft.Win32;
     using PelteMex.LWData;
     using PelteMex.Interfaces;

@@ -12,14 +12,9 @@ using System.Windows.Forms;
 using System.Xml.XPath;
 
 using PelteMex.Core;
-using PelteMex.ECL;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
-using PelteMex.LWData.Management;
-using PelteMex.Publishing;
-using PelteMex.Schema.AAC.Profile;
 using PelteMex.Themes;
-using PelteMex.Utilities;
 using PelteMex.WinControls;
 
 #endregion

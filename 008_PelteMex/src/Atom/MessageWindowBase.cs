@@ -5,20 +5,10 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO;
 
-using Logger = ATLib.Log.LogWriter;
-using MSXML = ATLib.MSXML;
 
-using Common;
-using Common.Interfaces;
-using Common.Text;
-using Common.Xml;
 
-using PelteMex.AseCore.Ast.Loader;
 using PelteMex.Atom;
-using PelteMex.Cache;
 using PelteMex.Core;
-using PelteMex.CoreStyle;
-using PelteMex.CoreUI;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 

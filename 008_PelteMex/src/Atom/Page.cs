@@ -1,8 +1,6 @@
 using DataManager;
-using PelteMex.Content;
 using PelteMex.Core;
 using PelteMex.Interfaces;
-using PelteMex.IO;
 using PelteMex.LWData;
 using PelteMex.Native;
 using PelteMex.Themes;
@@ -18,11 +16,9 @@ using System.Xml;
 using System.Xml.XPath;
 using AseContext = PelteMex.AseCore.Engine.AseContext;
 using AseThread = PelteMex.AseCore.Engine.AseThread;
-using AseSymbolType = PelteMex.Content.AseSymbolType;
 using System.Security;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using PelteMex.Security;
 
 namespace PelteMex.Atom
 {

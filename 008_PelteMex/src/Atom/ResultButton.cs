@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Xml.XPath;
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.Runtime;
 
 namespace PelteMex.Atom
 {

@@ -5,12 +5,9 @@ using System.Xml;
 using System.Windows.Forms;
 
 using PelteMex.Core;
-using PelteMex.Event;
 using PelteMex.Interfaces;
-using PelteMex.Utilities;
 using PelteMex.WinControls;
 using PelteMex.LWData;
-using PelteMex.AccessMethods;
 
 
 using TextConverter=PelteMex.Core.TextConverter;

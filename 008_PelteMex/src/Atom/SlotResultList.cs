@@ -4,13 +4,10 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using PelteMex.Core;
-using PelteMex.Event;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 using PelteMex.Themes;
-using PelteMex.Utilities;
 using PelteMex.WinControls;
-using PelteMex.AccessMethods;
 
 using TextConverter=PelteMex.Core.TextConverter;
 using Res=PelteMex.AtlasCore.Atom.Res;

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.XPath;
 using PelteMex.AppManager;
 using PelteMex.Core;
-using PelteMex.HotSpot;
 using PelteMex.LWData;
 using ProjectSys;
 using PelteMex.Themes;

@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using PelteMex.Core;
-using PelteMex.Sound;
 using PelteMex.WinControls;
 using LWDataManagerClass = PelteMex.LWData.LWDataManager;
 

@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using PelteMex.Core;
 using PelteMex.Themes;
 using PelteMex.LWData;
-using PelteMex.Runtime;
 
 namespace PelteMex.Atom
 {

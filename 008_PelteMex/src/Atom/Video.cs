@@ -6,9 +6,7 @@ using System.Drawing;
 using System.Xml;
 using System.Xml.XPath;
 
-using ApplicationData;
 using Microsoft.Win32;
-using GSI.Interfaces;
 using System.Runtime.InteropServices;
 using PelteMex.Core;
 using PelteMex.LWData;

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using PelteMex.Themes;
 using PelteMex.Core;
 using PelteMex.WinControls;
-using PelteMex.Text;
-using PelteMex.SymbolDatabase;
 using PelteMex.LWData;
 using PelteMex.Native;
 

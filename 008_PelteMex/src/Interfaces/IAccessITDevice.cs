@@ -1,4 +1,3 @@
-using PelteMex.ConduitCommon;
 
 namespace PelteMex.Interfaces
 {
