@@ -18,7 +18,8 @@ namespace PelteMex.Core
 		Loop		= 0x02,
 		Bounce		= 0x04,
 		EaseIn		= 0x08,
-		EaseOut		= 0x10
+		EaseOut		= 0x10,
+		Ease		= EaseIn | EaseOut
 	};
 
 	/// <summary>
@@ -31,7 +32,13 @@ namespace PelteMex.Core
 		Started			= Running,
 		VectorChanged	= 0x02,
 		DragStarted		= 0x04,
-		DragMoved		= 0x08
+		DragMoved		= 0x08,
+		/// <summary>
+		/// A vector animation reports only that its vector changed; page objects read that as a
+		/// change of place and of size.
+		/// </summary>
+		Position		= VectorChanged,
+		Size			= VectorChanged
 	};
 
 	public enum AnimResult

@@ -180,7 +180,7 @@ namespace PelteMex
 									 int bx, int by, DialogReturn rtrnValue)
 			{
 				Button btn = new Button(_mainWindow, new Rectangle(bx, by, btnWd, btnHgt),
-					null, text, SmartSymLayout.LabelOnlyCenter, format);
+					(PelteMex.LWData.SymbolReference)null, text, SmartSymLayout.LabelOnlyCenter, format);
 				btn.AddCapabilities(Capability.SystemButton);
 				btn.LayoutType = AtomLayoutType.Fill;
 				btn.OnButtonSelect += new Button.OnButtonSelectHandler(button_OnButtonSelect);

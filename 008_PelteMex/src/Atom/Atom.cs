@@ -141,7 +141,7 @@ namespace PelteMex.Atom
 
         protected void NotifyScanChange()
         {
-            if (HasCapability(Capability.Selectable, true) && Mode == ApplicationMode.Run)
+            if (HasCapability(Capability.Selectable, true) && Mode == ApplicationMode.Use)
                 _mainWindow.SetChildRectChanged();
         }
 
@@ -1704,7 +1704,7 @@ namespace PelteMex.Atom
             if (!Visible)
             {
                 if (IsEmbedded ||
-                    Mode == ApplicationMode.Run ||
+                    Mode == ApplicationMode.Use ||
                     _mainWindow.InSystemDialog() ||
                     (Mode == ApplicationMode.Design && !HasCapability(Capability.Editable)) ||
                     (Mode == ApplicationMode.Modify && !HasCapability(Capability.Modifiable)) ||

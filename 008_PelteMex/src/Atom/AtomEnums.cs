@@ -182,6 +182,7 @@ namespace PelteMex.Atom
 	[Flags]
 	public enum AtomTransformType
 	{
+		None = 0,
 		Position = 1,
 		Size = 2,
 		Scale = 4,

@@ -207,7 +207,7 @@ namespace PelteMex.Atom
             {
                 // Bitmap is built at draw size times scale, e.g. 40x30 at scale 2x2 gives an 80x60
                 // bitmap; with a -1 size the requested size is negative.
-                _symbolRef.InitBitmap(_drawWd * scaleX, _drawHgt * scaleY, ImgSizeFlags.FillEntire);
+                _symbolRef.InitBitmap(_drawWd * scaleX, _drawHgt * scaleY, ImgSizeFlags.FillEntire, null);
 
                 _imageValid        = true;
                 _imageMacroScaleX  = scaleX;

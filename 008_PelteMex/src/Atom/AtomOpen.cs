@@ -1709,7 +1709,7 @@ namespace PelteMex.Atom
 			foreach (Atom child in _children)
 			{
 				// Scrollbars are skipped so the grid never repositions them.
-				if (child.HasCapability(Atom.Capability.Movable) && child.Locked == false
+				if (child.HasCapability(Capability.Movable) && child.Locked == false
 					&& child != _scroll[ScrollH] && child != _scroll[ScrollV])
 				{
 					Point loc = child.GridLocation;
@@ -2116,7 +2116,7 @@ namespace PelteMex.Atom
 
 		protected virtual void PostDrawChildren(AtomDC dc)
 		{
-			bool bConfigFrame = this.Visible == false && this.Mode != ApplicationMode.Play;
+			bool bConfigFrame = this.Visible == false && this.Mode != ApplicationMode.Use;
 			bool bPostDraw = this.QueryDoPostDraw();
 			if (bPostDraw == false && bConfigFrame == false)
 				return;
@@ -2645,7 +2645,7 @@ namespace PelteMex.Atom
 				else
 					flg = ScreenModelItem.ItemFlags.IsGroup;
             }
-            else if (_movableType != AtomMovableType.None)
+            else if (_movableType != MovableObjectType.None)
             {
                 flg = ScreenModelItem.ItemFlags.IsSelectable;
             }

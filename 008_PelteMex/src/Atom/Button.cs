@@ -1247,7 +1247,7 @@ namespace PelteMex.Atom
 			if (LW.LWDataManager.Settings == null)
 				return false;
 
-			if (SuppressUsage || Mode != ApplicationMode.Normal || !AppMngr.SettingsCache.DisplayButtonUsage)
+			if (SuppressUsage || Mode != ApplicationMode.Use || !AppMngr.SettingsCache.DisplayButtonUsage)
 				return false;
 
 			return true;

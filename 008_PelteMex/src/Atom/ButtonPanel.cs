@@ -49,7 +49,7 @@ namespace PelteMex.Atom
 
 			TextFormatting format = GetTextFormattingStyle();
 
-			Button button = new Button(MainWindow, new Rectangle(), null, title, SmartSymLayout.LabelOnlyCenter, format);
+			Button button = new Button(MainWindow, new Rectangle(), (PelteMex.LWData.SymbolReference)null, title, SmartSymLayout.LabelOnlyCenter, format);
 			button.Capabilities = Capability.Selectable;
 			button.SubClassId = new ThemeSubClassId(ThemeSubClassGroup.System, 1, 0);
 			// The closing handler is attached before the caller's handler.

@@ -466,7 +466,7 @@ namespace PelteMex.Atom
 
         public override Atom EditInPlace(EditInPlaceCmd eCmd, Point p)
         {
-            if (eCmd == EditInPlaceCmd.Begin)
+            if (eCmd == EditInPlaceCmd.Start)
             {
                 if (SymFrameRect.Contains(p))
                 {
@@ -899,7 +899,7 @@ namespace PelteMex.Atom
 			else 
 			{
 				// radio button behavior is different during run time.
-				if (Mode == ApplicationMode.Run)
+				if (Mode == ApplicationMode.Use)
 				{
 					// only turn it on
 					Checked = true;
@@ -913,7 +913,7 @@ namespace PelteMex.Atom
 			}
 			// The Selected script event fires only at run time. StartChecked passes false, so
 			// setting the start state in design never runs scripts.
-			if( fireEvent && Mode == ApplicationMode.Run )
+			if( fireEvent && Mode == ApplicationMode.Use )
 				HandleEvent( ScriptEventType.Selected );
 		}//eof (DoCheckChange() Overloaded)
 
@@ -1049,7 +1049,7 @@ namespace PelteMex.Atom
 				if (!_showFrame)
 					return base.SymbolPadding;
 
-                return new Padding(_propHelper.GetPartSize(_checkboxType == CheckboxType.CheckBox ? ThemePart.CheckBoxFrame : ThemePart.RadioButtonFrame, ThemePart.ThemePartDimension.Thickness));
+                return new Padding(_propHelper.GetPartSize(_checkboxType == CheckboxType.CheckBox ? (int)ThemeStateControlClass.Part.CheckFrame : (int)ThemeStateControlClass.Part.RadioFrame, ThemePart.ThemePartDimension.Thickness));
 			}
 		}
 
@@ -1078,11 +1078,11 @@ namespace PelteMex.Atom
 
 			// draw frame (checkbox/radio-button)
 			if( _showFrame )
-                _propHelper.DrawPart(dc, _checkboxType == CheckboxType.CheckBox ? ThemePart.CheckBoxFrame : ThemePart.RadioButtonFrame, SymFrameRect, state);
+                _propHelper.DrawPart(dc, _checkboxType == CheckboxType.CheckBox ? (int)ThemeStateControlClass.Part.CheckFrame : (int)ThemeStateControlClass.Part.RadioFrame, SymFrameRect, state);
 
 			// draw check mark or radio button dot
             if (SymbolRef == null)
-                _propHelper.DrawPart(dc, _checkboxType == CheckboxType.CheckBox ? ThemePart.CheckBoxMark : ThemePart.RadioButtonMark, SymImageRect, state);
+                _propHelper.DrawPart(dc, _checkboxType == CheckboxType.CheckBox ? (int)ThemeStateControlClass.Part.CheckCheck : (int)ThemeStateControlClass.Part.RadioRadio, SymImageRect, state);
 			else
                 base.DoDrawImage(dc);
 		}
@@ -1104,7 +1104,7 @@ namespace PelteMex.Atom
 			// A checked control draws its background as pressed unless it is hovered, so the
 			// checked state shows even when the mouse is away.
 			ControlState state = (_isChecked && _state != ControlState.Hover) ? ControlState.Pressed : _state;
-            _propHelper.DrawPart(dc, ThemePart.Background, LocalRect, Disabled ? ControlState.Disabled : state);
+            _propHelper.DrawPart(dc, (int)ThemeStateControlClass.Part.Background, LocalRect, Disabled ? ControlState.Disabled : state);
 
 			// next draw inherited components
 			base.OnDraw(dc);

@@ -587,8 +587,8 @@ namespace PelteMex.Atom
         /// </summary>
         protected override void OnDraw(AtomDC dc)
         {
-            _propHelper.DrawPart(dc, (int)ThemeParts.DropDownBody, LocalRect, !Enabled ? ControlState.Disabled : _state);
-            _propHelper.DrawPart(dc, (int)ThemeParts.DropDownButton, _ButtonRect, !Enabled ? ControlState.Disabled : _state);
+            _propHelper.DrawPart(dc, (int)ThemedComboBox.Part.ComboBackground, LocalRect, !Enabled ? ControlState.Disabled : _state);
+            _propHelper.DrawPart(dc, (int)ThemedComboBox.Part.ComboButton, _ButtonRect, !Enabled ? ControlState.Disabled : _state);
         }
 
 

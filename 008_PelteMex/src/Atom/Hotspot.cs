@@ -59,7 +59,7 @@ namespace PelteMex.Atom
 		protected override void OnDraw(AtomDC dc)
 		{
 			// At run time a hotspot draws nothing, so it stays invisible but can still be clicked.
-			if(Mode == ApplicationMode.Run)
+			if(Mode == ApplicationMode.Use)
 				return;
 
 			// draw animated border

@@ -361,7 +361,7 @@ namespace PelteMex.Atom
 
 			if (target != null &&
 				(_modelFlags & ScreenModelFlags.DragSource) != 0 &&
-				target.DragType != DragType.None)
+				target.DragType != MovableObjectType.None)
 				_modelDragAtom = target;
 			else
 				_modelDragAtom = null;

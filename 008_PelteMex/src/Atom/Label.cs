@@ -1068,7 +1068,7 @@ namespace PelteMex.Atom
 				return false;
 			}
 
-			if (Mode != AtomMode.Runtime)
+			if (Mode != ApplicationMode.Use)
 			{
 				return true;
 			}
@@ -1222,7 +1222,7 @@ namespace PelteMex.Atom
 			// still reads the content's justification.
 			if (_textContent == null || IsBlank())
 			{
-				if (Mode != AtomMode.Runtime)
+				if (Mode != ApplicationMode.Use)
 				{
 					System.Drawing.Font font = SystemFontManager.GetFont(Font.Name, Font.Size);
 
@@ -1263,7 +1263,7 @@ namespace PelteMex.Atom
 				_textContent.Draw(dc, rect.X, rect.Y, _startLine, _endLine, _highlights);
 			}
 
-			if (!Visible && Mode != AtomMode.Runtime)
+			if (!Visible && Mode != ApplicationMode.Use)
 			{
 				ThemeHelper.DrawHiddenRect(dc.Graphics, LocalRect);
 			}
@@ -1772,7 +1772,7 @@ namespace PelteMex.Atom
 			_textContent.Clear();
 
 			SymbolReference symRef;
-			if (Mode == AtomMode.Runtime)
+			if (Mode == ApplicationMode.Use)
 			{
 				// At runtime symbols are looked up through the media manager; in design mode none
 				// is passed.
@@ -1803,7 +1803,7 @@ namespace PelteMex.Atom
 						}
 						else
 						{
-							if (Mode == AtomMode.Runtime)
+							if (Mode == ApplicationMode.Use)
 							{
 								symRef = LWDataManager.GetBestSymbolRef(chunk, SymbolateWhat, SymbolateWords, this.MainWindow.MediaManager);
 							}

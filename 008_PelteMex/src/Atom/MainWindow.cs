@@ -954,7 +954,7 @@ namespace PelteMex.Atom
 				pages = GetDirtyPages();
 				for (int i = 0; i < pages.Length; i++)
 				{
-					if ((pages[i].Location == Page.PageLocation.System))
+					if ((pages[i].Location == Page.PageLocation.Unknown))
 						PageJustClose(pages[i]);
 				}
 			}
@@ -1112,7 +1112,7 @@ namespace PelteMex.Atom
 			if (null == page) return false;
 			bool success = false;
 
-			if (saveAs || (page.Location == Page.PageLocation.System))
+			if (saveAs || (page.Location == Page.PageLocation.Unknown))
 			{ // prompt and save a new file
 				SavePageData data = new SavePageData();
 				if (_appMngr.AppUI.QueryPageName(page, saveAs, data) == QueryResult.Yes)
@@ -1379,14 +1379,14 @@ namespace PelteMex.Atom
 			this.Focus = null;
 			for (int i = _pageList.Count-1; i >= 0 && null == mw; i--)
 			{
-				PelteMex.Atom.Page page = _pageList[i].Page;
-				if (null == page) continue;
-				if (null != (mw = page.FindMessageWindow()))
+				PelteMex.Atom.Page listPage = _pageList[i].Page;
+				if (null == listPage) continue;
+				if (null != (mw = listPage.FindMessageWindow()))
 				{
 					if ((0 == (mw.Capabilities & Capability.Focusable)) || !mw.AcceptsFocusNow() || !mw.Visible)
 						mw = null;
 				}
-				if (page.Modal && InSystemDialog())
+				if (listPage.Modal && InSystemDialog())
 					break;
 			}
 			if (null == mw)

@@ -878,7 +878,7 @@ namespace PelteMex.Atom
 					OpenEditorTaskBar();
 					break;
 
-				case EditInPlaceCmd.End:
+				case EditInPlaceCmd.Finish:
 				// Any command other than Start ends editing, clears the selection and closes the
 				// taskbar.
 				default:

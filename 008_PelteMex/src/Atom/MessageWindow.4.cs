@@ -501,9 +501,10 @@ namespace PelteMex.Atom
 			{
 				// Runs of spaces and punctuation become one chunk; hasPunc is set if any character
 				// in the run is punctuation.
+				char c;
 				do
 				{
-					char c = _textContent.CharacterAt(pos);
+					c = _textContent.CharacterAt(pos);
 					if (char.IsPunctuation(c))
 						hasPunc = true;
 					textChunk += c.ToString();;
@@ -571,7 +572,7 @@ namespace PelteMex.Atom
 				{
 					string symbolateText = BuildLabelFromTextPairs(pairs, idx, j);
 
-					if (Mode == ApplicationMode.User)
+					if (Mode == ApplicationMode.Use)
 						symbolRef = LWDataManager.GetBestSymbolRef(symbolateText, SymbolateWhat, SymbolateWords, MainWindow.MediaManager);
 					else
 						symbolRef = LWDataManager.GetBestSymbolRef(symbolateText, SymbolateWhat, SymbolateWords, null);
@@ -594,7 +595,7 @@ namespace PelteMex.Atom
 			{
 				// In these modes every pair is looked up alone, without building phrases.
 				label = pairs[idx++].Text;
-				if (Mode == ApplicationMode.User)
+				if (Mode == ApplicationMode.Use)
 					symbolRef = LWDataManager.GetBestSymbolRef(label, SymbolateWhat, null, MainWindow.MediaManager);
 				else
 					symbolRef = LWDataManager.GetBestSymbolRef(label, SymbolateWhat, null, null);
@@ -925,7 +926,7 @@ namespace PelteMex.Atom
 		public void InsertAtom(Atom atom)
 		{
 			// An atom placed inline has CanResize removed before it is inserted.
-			atom.Capabilities &= ~Capability.CanResize;	// Inline atoms can't be resized.
+			atom.Capabilities &= ~Capability.Sizable;	// Inline atoms can't be resized.
 			_mainWindow.PreMsgWndInsert(this, "");
 			if (HasSelection())
 				DeleteSelection();
@@ -1025,7 +1026,7 @@ namespace PelteMex.Atom
 		public override void OnDragDrop(DragEventArgs e)
 		{
 			// Drops are taken in User mode, and in Design mode only when not in EditMode.
-			if (Mode != ApplicationMode.User)
+			if (Mode != ApplicationMode.Use)
 			{
 				if (Mode != ApplicationMode.Design || _editMode == MessageWindowEditMode.EditMode)
 					return;

@@ -426,13 +426,13 @@ namespace PelteMex.Atom
                 case CtrlKey.E:
                     // Ctrl+Shift+E centers vertically and Ctrl+E centers horizontally. L and R
                     // follow the same pattern, with Shift giving bottom and top.
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
                         SetVertJust(VerticalJust.Center);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         SetHorzJust(HorizontalJust.Center);
                     break;
                 case CtrlKey.F:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift
                         && DoInteractiveWritingSupportAction())
                         ChooseAndSetFont();
                     else
@@ -453,9 +453,9 @@ namespace PelteMex.Atom
                     InsertKeyboardKey();
                     break;
                 case CtrlKey.L:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
                         SetVertJust(VerticalJust.Bottom);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         SetHorzJust(HorizontalJust.Left);
                     break;
                 case CtrlKey.N:
@@ -471,9 +471,9 @@ namespace PelteMex.Atom
                     AskAndInsertSpeechEffect();
                     break;
                 case CtrlKey.R:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
                         SetVertJust(VerticalJust.Top);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         SetHorzJust(HorizontalJust.Right);
                     break;
                 case CtrlKey.S:
@@ -500,7 +500,7 @@ namespace PelteMex.Atom
                 case CtrlKey.LeftBracket:
                     // The left bracket shrinks the font only when Control is held, while the right
                     // bracket grows it with no check.
-                    if((ModifierKeys & Keys.Control) == Keys.Control)
+                    if((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         DecreaseSelectedFontSize();
                     break;
 

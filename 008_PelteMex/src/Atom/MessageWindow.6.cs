@@ -282,7 +282,7 @@ namespace PelteMex.Atom
 				ClearNext = false;
 
 				SpeechStyleChunk speechChunk = chunk as SpeechStyleChunk;
-				using (PelteMex.Interfaces.ISpeechStyleEditor dlg = AppMngr.GetSystemDialog<PelteMex.Interfaces.ISpeechStyleEditor>( _mainWindow )) {
+				using (ISpeechStyleEditor dlg = AppMngr.GetSystemDialog<ISpeechStyleEditor>( _mainWindow )) {
 					dlg.InitializeDialog( speechChunk.TheSpeechStyle );
 
                     // This blocks the modal dialog's focus change from ending in-place editing
@@ -519,8 +519,8 @@ namespace PelteMex.Atom
 
 			// The symbol editor opens only outside runtime. In runtime a right-click on a button
 			// returns false from here.
-			if ( Mode != ApplicationMode.Runtime ) {
-				using (PelteMex.Interfaces.ISymbolateBtnEditor dlg = AppMngr.GetSystemDialog<PelteMex.Interfaces.ISymbolateBtnEditor>(null)) {
+			if ( Mode != ApplicationMode.Use ) {
+				using (ISymbolateBtnEditor dlg = AppMngr.GetSystemDialog<ISymbolateBtnEditor>(null)) {
 					if (dlg == null)
 						return false;
 
@@ -560,7 +560,7 @@ namespace PelteMex.Atom
                     TextPosition sentenceStartPos;
                     String sentence = GetSentenceAtPosition(startPos, out sentenceStartPos);
 
-                    using (PelteMex.Interfaces.ISpellCheckDialog dlg = AppMngr.GetSystemDialog<PelteMex.Interfaces.ISpellCheckDialog>(this.MainWindow)) {
+                    using (ISpellCheckDialog dlg = AppMngr.GetSystemDialog<ISpellCheckDialog>(this.MainWindow)) {
                         Page thisPage = PageOf();
                         // Removal is offered everywhere except on project manager pages. A window
                         // with no page allows it.
@@ -713,7 +713,7 @@ namespace PelteMex.Atom
                         ProjectSys.MpsMediaCacheManager mediaManager = null;
                         // The media manager is passed only in runtime mode. In other modes symbol
                         // lookup gets null.
-                        if (msgWnd != null  &&  msgWnd.Mode == ApplicationMode.Runtime)
+                        if (msgWnd != null  &&  msgWnd.Mode == ApplicationMode.Use)
                             mediaManager = mainWindow.MediaManager;
 
                         PelteMex.LWData.SymbolReference symbolRefNew;
@@ -1008,7 +1008,7 @@ namespace PelteMex.Atom
                 // At the start of a paragraph or of the text, prediction starts from an empty
                 // context.
                 if ((CurrentPosition == paraStart) || (prevPos = _textContent.PrevPosition(CurrentPosition)) == null) {
-                    if (Mode == ApplicationMode.Runtime)
+                    if (Mode == ApplicationMode.Use)
                         _mainWindow.ThePredictor.Predict(string.Empty, _mainWindow.MediaManager);
                     else
                         _mainWindow.ThePredictor.Predict(string.Empty, null);
@@ -1035,7 +1035,7 @@ namespace PelteMex.Atom
 					sentence = GetText(sentenceStart, prevPos, GetTextType.Plain, false, false, false);
 				}
 
-                if (Mode == ApplicationMode.Runtime)
+                if (Mode == ApplicationMode.Use)
                     _mainWindow.ThePredictor.Predict(sentence, _mainWindow.MediaManager);
                 else
                     _mainWindow.ThePredictor.Predict(sentence, null);

@@ -107,7 +107,7 @@ namespace PelteMex.Atom
         public virtual bool GetsOrSetsState()
         {
             // Save/restore only in Compose when not saving in play mode
-            return EditMode == MessageWindowEditMode.Compose && !_saveInPlayMode;
+            return EditMode == MessageWindowEditMode.PlayMode && !_saveInPlayMode;
         }
         
         /// <summary>
@@ -756,7 +756,7 @@ namespace PelteMex.Atom
         /// </summary>
         protected override void PostCheckChanged()
         {
-            if (Question != null && (CheckboxType == CheckboxType.Radio || Checked))
+            if (Question != null && (CheckboxType == CheckboxType.RadioButton || Checked))
             {
                 Question.SelectedAnswer = this;
                 Question.HandleEvent(ScriptEventType.Selected);

@@ -1245,7 +1245,7 @@ namespace PelteMex.Atom
       /// </summary>
       private TextLine MakePositionVisible(TextLine curStart, TextPosition pos)
       {
-         if (ScrollMode == MessageWindowScrollMode.NoScroll)
+         if (ScrollMode == MessageWindowScrollMode.Scroll)
             return _textContent.MakePositionVisible(curStart, pos);
          else
          {
@@ -1414,7 +1414,7 @@ namespace PelteMex.Atom
       /// <param name="n"></param>
       public void GoToPage(int n)
       {
-         if (ScrollMode == MessageWindowScrollMode.NoScroll)
+         if (ScrollMode == MessageWindowScrollMode.Scroll)
             return;
 
          TextLine start, end;
@@ -1441,7 +1441,7 @@ namespace PelteMex.Atom
       public int CurrentPageNumber()
       {
          // -1 means paging is not used or there is no content. Valid page numbers start at 0.
-         if (ScrollMode == MessageWindowScrollMode.NoScroll)
+         if (ScrollMode == MessageWindowScrollMode.Scroll)
             return -1;
 
          TextLine start, end;
@@ -1465,7 +1465,7 @@ namespace PelteMex.Atom
 
       public int NumPages()
       {
-         if (ScrollMode == MessageWindowScrollMode.NoScroll)
+         if (ScrollMode == MessageWindowScrollMode.Scroll)
             return -1;
 
          TextLine start, end;

@@ -722,7 +722,7 @@ namespace PelteMex.Atom
 			{
 				RespondToMouseSelection(e, wasCapture);
 
-				if (Mode == ApplicationMode.Play)
+				if (Mode == ApplicationMode.Use)
 				{
 					HandleEvent(ScriptEventType.Selected);
 				}
@@ -731,7 +731,7 @@ namespace PelteMex.Atom
 			{
 				RespondToRightMouseSelection(e);
 
-				if (Mode == ApplicationMode.Play)
+				if (Mode == ApplicationMode.Use)
 				{
 					HandleEvent(ScriptEventType.RightSelected);
 				}
@@ -890,7 +890,7 @@ namespace PelteMex.Atom
 		{
 			if (e.Delta > 0)
 			{
-				if (ScrollMode == MessageWindowScrollMode.PerLine)
+				if (ScrollMode == MessageWindowScrollMode.Scroll)
 				{
 					ScrollToLine(_textContent.PrevLine(_startLine));
 				}
@@ -901,7 +901,7 @@ namespace PelteMex.Atom
 			}
 			else if (e.Delta < 0 && _endLine != _textContent.GetLastLine())
 			{
-				if (ScrollMode == MessageWindowScrollMode.PerLine)
+				if (ScrollMode == MessageWindowScrollMode.Scroll)
 				{
 					ScrollToLine(_textContent.NextLine(_startLine));
 				}
@@ -939,7 +939,7 @@ namespace PelteMex.Atom
 					// Call it the same way that it would be called when the mouse is used.
 					RespondToMouseSelection(e, true);
 
-					if (Mode == ApplicationMode.Play)
+					if (Mode == ApplicationMode.Use)
 					{
 						HandleEvent(ScriptEventType.Selected);
 					}
@@ -1033,7 +1033,7 @@ namespace PelteMex.Atom
 					{
 						if (schunk is SymButtonChunk || schunk is SlotButtonChunk)
 						{
-							string text = schunk.GetText();
+							string text = schunk.GetText(-1, -1);
 							if (text != null && text.Length > 0)
 							{
 								AppMngr.ProcessAndSpeakText(_mainWindow.MediaManager, text, true, false);
@@ -1098,10 +1098,10 @@ namespace PelteMex.Atom
 			}
 			string word = _textContent.GetText(startPos, endPos);
 			// In play mode the lookup also takes the media manager.
-			if (Mode == ApplicationMode.Play) {
+			if (Mode == ApplicationMode.Use) {
 				symbolRef = PelteMex.LWData.LWDataManager.GetBestSymbolRef(word, MainWindow.MediaManager);
 			} else {
-				symbolRef = PelteMex.LWData.LWDataManager.GetBestSymbolRef(word);
+				symbolRef = PelteMex.LWData.LWDataManager.GetBestSymbolRef(word, null);
 			}
 			if (symbolRef == null) {
 				return false;

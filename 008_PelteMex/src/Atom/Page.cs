@@ -272,7 +272,7 @@ namespace PelteMex.Atom
         {
             return (ChildFind(null, typeof(MessageWindow),
                               false,(AtomCallbackDelegate)null,
-                              true) as MessageWindow);
+                              true, false) as MessageWindow);
         }
 
         //====[ SortButtonsByCoord ]=====================================
@@ -501,10 +501,10 @@ namespace PelteMex.Atom
 
             // pre-fireup might be a better term, but we don't want to change
             // the name of the script calls.
-            if (MainWindowHost.Mode == MainWindowHost.ApplicationMode.Reader)
+            if (MainWindowHost.Mode == ApplicationMode.Use)
             {
                 OnActivate(true);
-                HandleEvent(ScriptEventType.PageOpen, new EventObjectSetting(EventObjectType.ThisObject,this));
+                HandleEvent(ScriptEventType.PageOpen, new EventObjectSetting[] { new EventObjectSetting(EventObjectType.ThisObject,this) });
             }
             return true;
         }

@@ -27,6 +27,9 @@ namespace PelteMex.Atom
 			VJust = vJust;
 		}
 
+		public PageListItem(Page page, bool modal) : this(page, modal, null)
+		{ }
+
 		public PageListItem(Page page, bool modal, Atom prevFocus) : 
 			this(page, modal, prevFocus, new Point(0, 0), HorizontalJust.Left, VerticalJust.Top)
 		{ }

@@ -52,6 +52,7 @@ namespace PelteMex.Atom
 			Identifier = id;
 			AudioCue = audioCue;
 			Flags = flags;
+			HighlightStyleOverride = HighlightStyle.Default;
 		}
 	}
 }

@@ -341,7 +341,7 @@ namespace PelteMex.Atom
 		{
 			// Going from Design to Normal searches again so that setting changes made in Design
 			// show at once.
-			if (oldMode == ApplicationMode.Design && newMode == ApplicationMode.Normal)
+			if (oldMode == ApplicationMode.Design && newMode == ApplicationMode.Use)
 			{
 				DoSearch();
 			}

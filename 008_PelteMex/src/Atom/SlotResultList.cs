@@ -373,7 +373,7 @@ namespace PelteMex.Atom
 				else
 				{
 					SearchResult result = _list.SelectedItems[0].Tag as SearchResult;
-					if (result != null && result.ResultType != SearchResultType.NoResult)
+					if (result != null && result.ResultType != SearchResultType.NoneItem)
 					{
 						deleteEnabled = true;
 					}
@@ -388,7 +388,7 @@ namespace PelteMex.Atom
 
 			// After the delete state is updated, modes other than Normal, Design and None stop
 			// here, so editing selections never reach the parent.
-			if (Mode != ApplicationMode.Normal && Mode != ApplicationMode.Design && Mode != ApplicationMode.None)
+			if (Mode != ApplicationMode.Use && Mode != ApplicationMode.Design && Mode != ApplicationMode.None)
 			{
 				return;
 			}

@@ -513,7 +513,7 @@ namespace PelteMex.Atom
                 return false;
             }
             // Outside Normal mode the whole bounds respond, so the element can always be picked.
-            if (this.Mode != AtomMode.Normal)
+            if (this.Mode != ApplicationMode.Use)
             {
                 return true;
             }

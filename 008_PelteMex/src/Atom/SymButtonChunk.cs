@@ -611,7 +611,7 @@ namespace PelteMex.Atom
 			if (refetchSymbol && iAtomSym != null) {
 				// Only NormalMode passes the window's media manager to the lookup; other modes
 				// look up without it.
-				if (OwningTextContent.Owner.Mode == AtomMode.NormalMode)
+				if (OwningTextContent.Owner.Mode == ApplicationMode.Use)
 					_symbolRef = LWDataManager.GetBestSymbolRef (_text,
 						iAtomSym.SymbolateWhat, iAtomSym.SymbolateWords,
 						OwningTextContent.Owner.MainWindow.MediaManager);

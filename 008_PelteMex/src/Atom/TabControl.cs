@@ -769,7 +769,7 @@ namespace PelteMex.Atom
 				return;
 			}
 
-			_propHelper.DrawPart(dc, (int)ControlParts.TabControlBody, r, (Enabled) ? ControlState.Normal : ControlState.Disabled);
+			_propHelper.DrawPart(dc, (int)ThemedTabControl.Part.Body, r, (Enabled) ? ControlState.Normal : ControlState.Disabled);
 		}
 
 		protected virtual void DrawTabs(AtomDC dc)
@@ -803,7 +803,7 @@ namespace PelteMex.Atom
 
 		protected virtual void DrawTabBackground(AtomDC dc, Rectangle tabRect)
 		{
-			_propHelper.DrawPart(dc, (int)ControlParts.TabControlBackground, tabRect, ControlState.Normal);
+			_propHelper.DrawPart(dc, (int)ThemedTabControl.Part.TabBackground, tabRect, ControlState.Normal);
 		}
 
 		protected virtual void DrawTab(AtomDC dc, Tab tab)
@@ -819,15 +819,15 @@ namespace PelteMex.Atom
 			int tabIdx = TabPageCollection.IndexOf(tab);
 			if (tabIdx == 0)
 			{
-				_propHelper.DrawPart(dc, (int)ControlParts.TabControlLeftTab, tab.TabRect, state);
+				_propHelper.DrawPart(dc, (int)ThemedTabControl.Part.TabLeft, tab.TabRect, state);
 			}
 			else if (tabIdx == Children.Count - 1)
 			{
-				_propHelper.DrawPart(dc, (int)ControlParts.TabControlRightTab, tab.TabRect, state);
+				_propHelper.DrawPart(dc, (int)ThemedTabControl.Part.TabRight, tab.TabRect, state);
 			}
 			else
 			{
-				_propHelper.DrawPart(dc, (int)ControlParts.TabControlMiddleTab, tab.TabRect, state);
+				_propHelper.DrawPart(dc, (int)ThemedTabControl.Part.TabMiddle, tab.TabRect, state);
 			}
 
 			tab.SmartSymbol.Draw(dc);
@@ -1133,7 +1133,7 @@ namespace PelteMex.Atom
 
 		public override Atom EditInPlace(EditInPlaceCmd eCmd, Point p)
 		{
-			if (eCmd == EditInPlaceCmd.Begin)
+			if (eCmd == EditInPlaceCmd.Start)
 			{
 				//treat this just a mouse-up to determine which tab is clicked
 				this.OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
@@ -1166,7 +1166,7 @@ namespace PelteMex.Atom
 			if ((tab != null) && (tab != GetActiveTab()))
 			{
 				SetActiveTab(tab);
-				if (Mode == ApplicationMode.Normal)
+				if (Mode == ApplicationMode.Use)
 				{
 					HandleEvent(ScriptEventType.Selected);
 					// we make a seperate call to "actually" set the focus
@@ -1263,7 +1263,7 @@ namespace PelteMex.Atom
 
 				Tab activeTab = GetActiveTab();
                 // LayoutType is delegated to the active tab; with no active tab it reports Normal.
-                int layoutType = activeTab != null ? (int)activeTab.LayoutType : (int)AtomLayoutType.Normal;
+                int layoutType = activeTab != null ? (int)activeTab.LayoutType : (int)AtomLayoutType.FreeForm;
 
 				_inLayoutType = false;
 				return (AtomLayoutType)layoutType;

@@ -386,6 +386,11 @@ namespace PelteMex.Atom
 			DontAllowSymbols = false;
 		}
 
+		public TextContent(Atom owner, string markedUpText, float wd, float hgt, TextFormatting textForm, ParaFormatting paraForm, VerticalJust vJust) :
+			this(owner, markedUpText, wd, hgt, textForm, paraForm, vJust, false, false)
+		{
+		}
+
 		public TextContent(Atom owner, string markedUpText, float wd, float hgt, TextFormatting textForm, ParaFormatting paraForm, VerticalJust vJust, bool showCode, bool isPassword) :
 			this(owner, markedUpText, wd, hgt, textForm, paraForm, vJust, showCode, isPassword, false)
 		{

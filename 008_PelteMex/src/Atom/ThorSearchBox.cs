@@ -597,7 +597,7 @@ namespace PelteMex.Atom
                     InsertAtPos(_tmplBtns[1], pos, null);
                 }
             }
-            else if (Mode == ApplicationMode.Runtime)
+            else if (Mode == ApplicationMode.Use)
             {
                 // The return value is ignored.
                 ExecuteSearchQuery();

@@ -21,7 +21,10 @@ namespace PelteMex.Atom
 		/// </summary>
 		PlayMode = 0,
 		DesignMode = 1,
-		PlayAndDesignMode = 2
+		PlayAndDesignMode = 2,
+		EditMode = 3,
+		PublishedValues = 4,
+		MessageWindow = 5
 	};
 
 	public enum MessageWindowScrollMode
@@ -77,6 +80,7 @@ namespace PelteMex.Atom
         Invert, // Invert style : the one that inverts the colors of the area of the atom
         Overlay, // Overlay style : symbol matrix toggles or word predictor toggles
         Zoom, // Zoom style : zooms selected atom
+        Default = -1, // no override: the access method's own style
     }
 
 	public enum OcclusionType

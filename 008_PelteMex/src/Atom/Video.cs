@@ -291,7 +291,7 @@ namespace PelteMex.Atom
 		{
 			PlayListItem item = _mediaPlayer.Current;
 			if (item == null)
-                return PlayerState.Unknown;
+                return PlayerState.None;
 
 			return item.GetState();
 		}
@@ -510,7 +510,7 @@ namespace PelteMex.Atom
 			{
 				// The state is read before pausing, because pausing changes it. Re-enabling then
 				// resumes only what was actually playing.
-				_wasPlaying = (GetState() == PlayerState.Playing);
+				_wasPlaying = (GetState() == PlayerState.Running);
 				// A stopped clip is left alone. Only playing or paused items get Pause.
 				if (GetState() != PlayerState.Stopped)
 					Pause();
@@ -781,7 +781,7 @@ namespace PelteMex.Atom
 
                     // If we are not playing something or the media player has an error, draw a black rectangle
                     if (_mediaPlayer.AudioOnly ||
-                        (state == PlayerState.Stopped) || (state == PlayerState.Unknown))
+                        (state == PlayerState.Stopped) || (state == PlayerState.None))
                     {
                         dc.Graphics.FillRectangle(brush, videoRect);
                         // if there was an error, tell the designer to fix it 
@@ -866,7 +866,7 @@ namespace PelteMex.Atom
 			if (!_touchControl)
 				return;
 
-			if (GetState() != PlayerState.Playing)
+			if (GetState() != PlayerState.Running)
 				Play();
 			else
 				Pause();
@@ -979,7 +979,7 @@ namespace PelteMex.Atom
 		{
 			// Showing does nothing unless a clip is playing, so a paused or stopped clip keeps its
 			// drawn frame or preview.
-			if (GetState() == PlayerState.Playing)
+			if (GetState() == PlayerState.Running)
 			{
 				CalcVideoPosition();
 				_mediaPlayer.SetVideoVisible(true);

@@ -346,7 +346,7 @@ namespace PelteMex.Atom
 
 			// Anything other than Playing, including Paused and Stopped, is treated as a request
 			// to play.
-			if(_videoBox.GetState() != MediaPlayer.PlayerState.Playing)
+			if(_videoBox.GetState() != MediaPlayer.PlayerState.Running)
 			{
 				_videoBox.Play();
 
@@ -451,7 +451,7 @@ namespace PelteMex.Atom
 				return;
 			}
 
-			if( _videoBox.GetState() != MediaPlayer.PlayerState.Playing )
+			if( _videoBox.GetState() != MediaPlayer.PlayerState.Running )
 			{
 				// We're waiting for the video player to finish rendering the video. DO NOT DO
 				// ANYTHING ELSE. If we do we'll contribute to a crash.
@@ -622,7 +622,7 @@ namespace PelteMex.Atom
 
 			if(_playBtn != null)
 			{
-				if(state == MediaPlayer.PlayerState.Playing)
+				if(state == MediaPlayer.PlayerState.Running)
 				{
 					// Change to pause
 					_playBtn.Image = AtlasCore.Atom.Res.Pause;

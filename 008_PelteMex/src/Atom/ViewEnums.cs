@@ -67,7 +67,10 @@ namespace PelteMex.Atom
     {
         Down,
         Up,
-        Cancel
+        Cancel,
+        Hold,
+        Self,
+        Hover
     }
 
     public enum MouseActionType
@@ -150,7 +153,8 @@ namespace PelteMex.Atom
     {
         BeforeContent,
         AfterContent,
-        All
+        All,
+        Editing
     }
 
     /// <summary>

@@ -220,7 +220,7 @@ namespace PelteMex.Atom
 		protected void DrawBody(AtomDC dc)
 		{
 			if (BgColor.CurVal.A > 0 || BgGradientColor.CurVal.A > 0) {
-				Color bgColor = ThemeHelper.StateColor(BgColor, this.State);
+				Color bgColor = ThemeHelper.StateColor(BgColor, _state);
 				dc.Graphics.FillPath(ThemeHelper.CreateBrush(LocalRect, BgGradient.CurVal, bgColor, BgGradientColor.CurVal), _graphicsPath);
 			}
 		}
@@ -229,7 +229,7 @@ namespace PelteMex.Atom
 		{
 			// In the editor, a shape with no fill and no visible border gets a grey dash-dot
 			// outline so it can still be seen and picked.
-			if (Mode != AtomMode.Runtime && (Color)this.BgColor == Color.Transparent)
+			if (Mode != ApplicationMode.Use && (Color)this.BgColor == Color.Transparent)
 				if ((Color)this.BorderColor == Color.Transparent || this.BorderWidth == 0) {
 					System.Drawing.Pen dashPen = new System.Drawing.Pen(Color.Gray);
 					dashPen.Width = 2;
@@ -365,7 +365,7 @@ namespace PelteMex.Atom
 
 		protected override void OnDraw(AtomDC dc)
 		{
-			if (Mode != AtomMode.Runtime)
+			if (Mode != ApplicationMode.Use)
 				ThemeHelper.DrawInterleaveBorder(dc.Graphics, this._graphicsPath, Hotspot.INTERLEAVE_LINE_WIDTH, Hotspot.INTERLEAVE_COLOR1, Hotspot.INTERLEAVE_COLOR2);
 		}
 

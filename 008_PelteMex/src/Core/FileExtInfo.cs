@@ -7,17 +7,17 @@ namespace PelteMex.Core
     public class FileExtInfo
     {
         public string Description { get; private set; }
-        public string[] Extensions { get; private set; }
+        public string[] ExtensionList { get; private set; }
 
         public string DefaultExtension
         {
-            get { return Extensions.Length > 0 ? Extensions[0] : ""; }
+            get { return ExtensionList.Length > 0 ? ExtensionList[0] : ""; }
         }
 
         public FileExtInfo(string description, params string[] extensions)
         {
             Description = description;
-            Extensions = extensions;
+            ExtensionList = extensions;
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace PelteMex.Core
         {
             get
             {
-                string patterns = Extensions.Length == 0 ? "*.*" : "*" + string.Join(";*", Extensions);
+                string patterns = ExtensionList.Length == 0 ? "*.*" : "*" + string.Join(";*", ExtensionList);
                 return Description + " (" + patterns + ")|" + patterns;
             }
         }

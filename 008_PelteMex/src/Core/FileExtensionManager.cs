@@ -68,7 +68,7 @@ namespace PelteMex.Core
             if (type == FileType.All)
                 return true;
             string ext = Path.GetExtension(fileName);
-            foreach (string known in GetFileInfo(type).Extensions)
+            foreach (string known in GetFileInfo(type).ExtensionList)
             {
                 if (string.Equals(known, ext, StringComparison.OrdinalIgnoreCase))
                     return true;
