@@ -17,7 +17,17 @@ namespace PelteMex.Core
 		Loop		= 0x02,
 		Bounce		= 0x04,
 		EaseIn		= 0x08,
-		EaseOut		= 0x10
+		EaseOut		= 0x10,
+		Discrete	= 0x20,
+		Absolute	= 0x40,
+
+		// other names the callers use
+		None		= Normal,
+		Linear		= Normal,
+		Ease		= EaseIn | EaseOut,
+		InEnter		= EaseIn,
+		InLeave		= EaseOut,
+		Recurring	= Loop
 	};
 
 	/// <summary>
@@ -29,14 +39,25 @@ namespace PelteMex.Core
 		Running			= 0x01,
 		VectorChanged	= 0x02,
 		DragStarted		= 0x04,
-		DragMoved		= 0x08
+		DragMoved		= 0x08,
+
+		// other names the callers use: a drag is under way, or has moved; the value has changed
+		Animating		= DragStarted,
+		Started			= DragStarted,
+		Pressure		= DragMoved,
+		Position		= VectorChanged,
+		Size			= VectorChanged
 	};
 
 	public enum AnimResult
 	{
 		Cancelled,
 		Done,
-		HitExtent
+		HitExtent,
+
+		// other names the callers use
+		Completed	= Done,
+		Reject		= HitExtent
 	}
 
 	/// <summary>

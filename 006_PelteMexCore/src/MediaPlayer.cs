@@ -47,6 +47,12 @@ namespace PelteMex.Core
             Running = 1, // Executing
             Paused = 2, // Paused playback.
             Stopped = 3, // Stopped
+
+            // other names the callers use: nothing loaded, playing, loaded and ready to play
+            Unknown = None,
+            Uninitialized = None,
+            Playing = Running,
+            Loaded = Stopped,
         }
 
         /// <summary>

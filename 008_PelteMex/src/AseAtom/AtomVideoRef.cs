@@ -1,7 +1,7 @@
 using PelteMex.AseCore.Engine;
 using PelteMex.Atom;
 using PelteMex.LWData;
-using PelteMex.Core.MediaPlayer;
+using static PelteMex.Core.MediaPlayer;
 using Atom = PelteMex.Atom.Atom;
 using Rectangle = System.Drawing.Rectangle;
 using JetBrains.Annotations;
@@ -306,8 +306,8 @@ namespace PelteMex.AseAtom {
             DescriptionC = "TogglePlayPause_object_desc")]
         public bool TogglePlayPause() {
             var state = _video.GetState();
-            // Plays only from the uninitialised or loaded states; every other state, including
-            // paused or stopped, goes to Pause, so this does not resume a paused video.
+            // Plays only from the uninitialised or loaded (stopped) states; every other state,
+            // including paused, goes to Pause, so this does not resume a paused video.
             if (state == PlayerState.Uninitialized || state == PlayerState.Loaded)
                 return _video.Play();
             return _video.Pause(); 

@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 
-namespace PelteMex.Core
+namespace PelteMex.WinControls
 {
 	/// <summary>
 	/// A mouse cursor made from an image, with its hot spot at the given point of the image.
