@@ -2,6 +2,7 @@ using System.Windows.Forms;
 
 using Charity;
 using PelteMex.LWData;
+using SearchResult = PelteMex.LWData.SearchResult;
 using PelteMex.Interfaces;
 using PelteMex.Atom;
 using PelteMex.Common;

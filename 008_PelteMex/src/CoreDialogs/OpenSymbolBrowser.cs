@@ -3,6 +3,8 @@ using System.Windows.Forms;
 using PelteMex.Atom;
 using Charity;
 using PelteMex.LWData;
+using SearchResult = PelteMex.LWData.SearchResult;
+using SearchResultType = PelteMex.LWData.SearchResultType;
 using System.Drawing;
 using PelteMex.Core;
 using ProjectSys;

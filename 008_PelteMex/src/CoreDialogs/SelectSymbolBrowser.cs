@@ -6,6 +6,8 @@ using Charity;
 using PelteMex.Interfaces;
 using PelteMex.AppManager;
 using PelteMex.LWData;
+using SearchResult = PelteMex.LWData.SearchResult;
+using SearchResultType = PelteMex.LWData.SearchResultType;
 using PelteMex.WinControls;
 
 namespace PelteMex.CoreDialogs

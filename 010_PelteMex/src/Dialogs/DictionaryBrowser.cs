@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Charity;
 using PelteMex.CoreDialogs;
 using PelteMex.LWData;
+using SearchResultType = PelteMex.LWData.SearchResultType;
 using PelteMex.Interfaces;
 using PelteMex.DesignerCore.Properties;
 

@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using PelteMex.Interfaces;
 using Charity;
 using PelteMex.LWData;
+using SearchEntry = PelteMex.LWData.SearchEntry;
+using SearchResult = PelteMex.LWData.SearchResult;
+using SearchResultType = PelteMex.LWData.SearchResultType;
 
 namespace PelteMex.Dialogs
 {

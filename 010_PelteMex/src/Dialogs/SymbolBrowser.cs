@@ -7,6 +7,8 @@ using Charity;
 using DataManager;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
+using SearchResult = PelteMex.LWData.SearchResult;
+using SearchResultType = PelteMex.LWData.SearchResultType;
 using PelteMex.WinControls;
 using PelteMex.Core;
 using PelteMex.AppManager;
