@@ -2257,7 +2257,7 @@ namespace PelteMex.LWData
                     Image colorImage = null;
                     if (titanSymbol.ColorSymbolHelper.Type == SymbolHelperType.TitanWMF)
                     {
-                        colorImage = MetafileHelper.GetMetafileFromData(titanSymbol.ColorSymbolHelper.Buffer, out colorStream);
+                        colorImage = MetafileHelper.GetMetafileFromData(titanSymbol.ColorSymbolHelper.Buffer, ref colorStream);
                     }
                     else
                     {
@@ -2302,7 +2302,7 @@ namespace PelteMex.LWData
                         colorStream = null;
                         if (titanSymbol.MonoSymbolHelper.Type == SymbolHelperType.TitanWMF)
                         {
-                            colorImage = MetafileHelper.GetMetafileFromData(titanSymbol.MonoSymbolHelper.Buffer, out colorStream);
+                            colorImage = MetafileHelper.GetMetafileFromData(titanSymbol.MonoSymbolHelper.Buffer, ref colorStream);
                         }
                         else
                         {
