@@ -23,7 +23,6 @@ namespace PelteMex.Core
 		Absolute	= 0x40,
 
 		// other names the callers use
-		None		= Normal,
 		Linear		= Normal,
 		Ease		= EaseIn | EaseOut,
 		InEnter		= EaseIn,
@@ -45,7 +44,6 @@ namespace PelteMex.Core
 
 		// other names the callers use: a drag is under way, or has moved; the value has changed
 		Animating		= DragStarted,
-		Started			= DragStarted,
 		Pressure		= DragMoved,
 		Position		= VectorChanged,
 		Size			= VectorChanged
