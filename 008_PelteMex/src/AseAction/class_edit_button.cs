@@ -7,13 +7,9 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AseActionCommon;
 using PelteMex.AseAtom;
 using PelteMex.Atom;
-using PelteMex.App;
 using PelteMex.Core;
-using PelteMex.DesignAtom;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
-using PelteMex.Odin.Shared.Symbols;
-using PelteMex.Source;
 using ProjectSys;
 
 namespace PelteMex.AseAction

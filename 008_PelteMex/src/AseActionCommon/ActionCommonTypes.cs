@@ -117,7 +117,15 @@ namespace PelteMex.AseActionCommon
 		/// <summary>
 		/// Used with the isPowerUser argument of EnumActions to filter what is listed.
 		/// </summary>
-		PowerUser	= 128
+		PowerUser	= 128,
+		/// <summary>
+		/// The action returns a value, so it can stand in an expression or a condition.
+		/// </summary>
+		Conditional	= 256,
+		/// <summary>
+		/// The action returns nothing and can only stand as a statement.
+		/// </summary>
+		NonConditional	= 512
 	}
 
 	public enum ActionNumberSliderType
@@ -157,7 +165,11 @@ namespace PelteMex.AseActionCommon
 		FilePicker		= 26,
 		ExeFilePicker	= 27,
 		FileSaver		= 28,
-		Recording		= 29
+		Recording		= 29,
+		/// <summary>
+		/// A parameter declared without an ActionParam attribute.
+		/// </summary>
+		Object			= 30
 	}
 
 	/// <summary>

@@ -3,11 +3,8 @@ using System.Reflection;
 using System.Drawing;
 using PelteMex.Atom;
 using PelteMex.Core;
-using PelteMex.Core.Reflection;
-using PelteMex.Core.Resources;
 using PelteMex.AseActionCommon;
 using PelteMex.AseCore.Engine;
-using PelteMex.AseCore.Exceptions;
 
 namespace PelteMex.AseAtom
 {

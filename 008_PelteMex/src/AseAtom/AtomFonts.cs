@@ -5,11 +5,6 @@ using System.Drawing;
 
 using PelteMex.AseActionCommon;
 using PelteMex.AseCore.Engine;
-using PelteMex.AseCore.Actions;
-using PelteMex.AseCore.Button;
-using PelteMex.AseCore.Graph;
-using PelteMex.AseCore.Grid;
-using PelteMex.AseCore.Window;
 using PelteMex.Atom;
 using PelteMex.AseCore;
 using PelteMex.Core;

@@ -8,7 +8,6 @@ using PelteMex.Interfaces;
 using PelteMex.AseAtom;
 using PelteMex.Atom;
 
-using AseActionMenuMode = PelteMex.AseAction.AseActionMenuMode;
 using ProjectSys;
 using PelteMex.AseActionCommon;
 

@@ -390,7 +390,7 @@ namespace PelteMex.AseCodeGenerator
                 AstVariable variable = node as AstVariable;
                 // A Dynamic variable is written as {name expression}; one without a name node
                 // writes only its indices.
-                if (variable.VarType == AstVariableType.Normal)
+                if (variable.VarType == AstVariableType.Regular)
                     AppendText(variable.Name, node.Color, FontStyle.Italic, false);
                 else if (variable.VarType == AstVariableType.Dynamic && variable.NameNode != null)
                 {

@@ -11,12 +11,7 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AseCore.Ast;
 using PelteMex.AseAtom;
 using AseEval = PelteMex.AseCore.Compiler.AseEvaluator;
-using PelteMex.App;
-using PelteMex.App.Algorithm.Resource;
-using PelteMex.Source;
-using PelteMex.AseAction.Actions.CraftHelpers;
 using ProjectSys;
-using PelteMex.Control;
 using PelteMex.AtlasCore.EvneliaMasterSrv;
 
 

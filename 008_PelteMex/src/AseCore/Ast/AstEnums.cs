@@ -43,6 +43,11 @@ namespace PelteMex.AseCore.Ast
 
 	public enum AseValueType
 	{
+		/// <summary>
+		/// No type chosen yet (a new list or table column); Unknown is the same value.
+		/// </summary>
+		None		= -1,
+		Unknown		= None,
 		Object		= 0,
 		Text		= 1,
 		Number		= 2,

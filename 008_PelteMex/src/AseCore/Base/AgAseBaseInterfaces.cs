@@ -22,7 +22,9 @@ namespace PelteMex.AseCore.Base
 		ContextAdded,
 		ContextRemoved,
 		ContextPaused,
-		ContextUnpaused
+		ContextUnpaused,
+		Added = ContextAdded,
+		Removed = ContextRemoved
 	}
 
 	public interface IAseFunctionInfoStore

@@ -31,7 +31,11 @@ namespace PelteMex.AseCore.Engine
 		/// <summary>
 		/// Uses the interrupt level chosen by the user.
 		/// </summary>
-		Default = 3			// the interrupt level they chose
+		Default = 3,			// the interrupt level they chose
+		/// <summary>
+		/// The event joins the queue of the events raised with it and runs after them.
+		/// </summary>
+		None = 4
 	}
 
 	/// <summary>
@@ -42,7 +46,19 @@ namespace PelteMex.AseCore.Engine
 		Error = 0,
 		Ok = 1,
 		Done = 2,
-		Continue = 3
+		Continue = 3,
+		/// <summary>
+		/// Nothing was running, so nothing was updated.
+		/// </summary>
+		NoUpdate = 4,
+		/// <summary>
+		/// Some context ran but is not finished (it waits or sleeps).
+		/// </summary>
+		Updated = 5,
+		/// <summary>
+		/// A child context finished and its parent is told so.
+		/// </summary>
+		NotifyChildrenDone = 6
 	}
 
 	#endregion

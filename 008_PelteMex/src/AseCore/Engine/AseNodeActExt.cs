@@ -3,11 +3,7 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AseCore.Base;
 using PelteMex.AseCore.Metadata;
 using PelteMex.AseAtom;
-using PelteMex.AAC;
 using PelteMex.Core;
-using PelteMex.Parsing;
-using PelteMex.Source;
-using PelteMex.XmlSource;
 
 namespace PelteMex.AseCore.Engine
 {
@@ -36,7 +32,7 @@ namespace PelteMex.AseCore.Engine
 	/// </summary>
 	public enum XmlSortNoResultBehavior
 	{
-		PlaceAtBeginning = 0,
+		PlaceAtFront = 0,
 		PlaceAtEnd = 1,
 		Delete = 2
 	}

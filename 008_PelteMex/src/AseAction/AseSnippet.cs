@@ -1,0 +1,8 @@
+using System;
+
+namespace PelteMex.AseActions
+{
+	public class AseSnippet
+	{
+	}
+}
