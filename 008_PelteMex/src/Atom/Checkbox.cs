@@ -6,11 +6,9 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using PelteMex.ApplicationLibrary;
-using PelteMex.Configuration;
 using PelteMex.Core;
 using PelteMex.LWData;
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.WinControls;
 
@@ -82,7 +80,7 @@ namespace PelteMex.Atom
 			{
 				if (!HasLabel)
 				{
-					Atom label = new Label(_mainWindow, value, GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.VCenter, ClientRect);
+					Atom label = new Label(_mainWindow, value, GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Center, ClientRect);
 					AddChild(label);
 
 					SymbolLayout = SmartSymLayout.LabelRightSymbolLeft;
@@ -107,7 +105,7 @@ namespace PelteMex.Atom
 			{
 				if (!HasLabel)
 				{
-					Atom label = new Label(_mainWindow, "", GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.VCenter, ClientRect);
+					Atom label = new Label(_mainWindow, "", GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Center, ClientRect);
 					AddChild(label);
 
 					SymbolLayout = SmartSymLayout.LabelRightSymbolLeft;
@@ -652,7 +650,7 @@ namespace PelteMex.Atom
 			bool hasTextSettings = false;
 			string markedUpText = "";
 			HorizontalJust textPosition = HorizontalJust.Right;
-			Label label = new Label(MainWindow, "", GetTextFormattingStyle(), HorizontalJust.Right, VerticalJust.VCenter, new Rectangle(0, 0, 0, 0));
+			Label label = new Label(MainWindow, "", GetTextFormattingStyle(), HorizontalJust.Right, VerticalJust.Center, new Rectangle(0, 0, 0, 0));
 
 			// version 1.0 files hold the text settings on the check box itself
 			if (version.Equals("1.0", StringComparison.OrdinalIgnoreCase))
