@@ -59,8 +59,6 @@ namespace PelteMex.AseCore.Engine
 		/// </summary>
 		public static AseType CreateByClassName(string className)
 		{
-			if (string.Equals(className, "xml", StringComparison.OrdinalIgnoreCase))
-				className = typeof(AseXmlNode).Name;
 			foreach (Type type in typeof(AseType).Assembly.GetTypes())
 			{
 				if (type.Name == className && typeof(AseType).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
