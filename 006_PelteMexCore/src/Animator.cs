@@ -19,7 +19,15 @@ namespace PelteMex.Core
 		Bounce		= 0x04,
 		EaseIn		= 0x08,
 		EaseOut		= 0x10,
-		Ease		= EaseIn | EaseOut
+		Discrete	= 0x20,
+		Absolute	= 0x40,
+
+		// other names the callers use
+		Linear		= Normal,
+		Ease		= EaseIn | EaseOut,
+		InEnter		= EaseIn,
+		InLeave		= EaseOut,
+		Recurring	= Loop
 	};
 
 	/// <summary>
@@ -33,10 +41,10 @@ namespace PelteMex.Core
 		VectorChanged	= 0x02,
 		DragStarted		= 0x04,
 		DragMoved		= 0x08,
-		/// <summary>
-		/// A vector animation reports only that its vector changed; page objects read that as a
-		/// change of place and of size.
-		/// </summary>
+
+		// other names the callers use: a drag is under way, or has moved; the value has changed
+		Animating		= DragStarted,
+		Pressure		= DragMoved,
 		Position		= VectorChanged,
 		Size			= VectorChanged
 	};
@@ -45,7 +53,11 @@ namespace PelteMex.Core
 	{
 		Cancelled,
 		Done,
-		HitExtent
+		HitExtent,
+
+		// other names the callers use
+		Completed	= Done,
+		Reject		= HitExtent
 	}
 
 	/// <summary>
