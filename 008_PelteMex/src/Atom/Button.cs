@@ -9,8 +9,6 @@ using PelteMex.Core;
 using PelteMex.Themes;
 using Res = PelteMex.AtlasCore.Atom.Res;
 using LW = PelteMex.LWData;
-using PelteMex.Launcher;
-using PelteMex.Voices;
 using PelteMex.WinControls;
 
 namespace PelteMex.Atom
@@ -196,7 +194,7 @@ namespace PelteMex.Atom
 			}
 		}
 
-		public override PelteMex.Forms.FontDescr PropertyFont
+		public override FontDescr PropertyFont
 		{
 			get
 			{
@@ -1249,7 +1247,7 @@ namespace PelteMex.Atom
 			if (LW.LWDataManager.Settings == null)
 				return false;
 
-			if (SuppressUsage || Mode != ApplicationMode.Normal || !AppMngr.SettingsCache.DisplayButtonUsage)
+			if (SuppressUsage || Mode != ApplicationMode.Use || !AppMngr.SettingsCache.DisplayButtonUsage)
 				return false;
 
 			return true;

@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using PelteMex.Configuration;
 using PelteMex.LWData;
-using PelteMex.ProjectSys;
-using PelteMex.ScanInput;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.Core;
 using PelteMex.WinControls;
@@ -61,7 +59,7 @@ namespace PelteMex.Atom
 		protected override void OnDraw(AtomDC dc)
 		{
 			// At run time a hotspot draws nothing, so it stays invisible but can still be clicked.
-			if(Mode == ApplicationMode.Run)
+			if(Mode == ApplicationMode.Use)
 				return;
 
 			// draw animated border

@@ -17,15 +17,9 @@ using Point = System.Drawing.Point;
 using PelteMex.LWData;
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.Utils;
-using PelteMex.Comm;
-using PelteMex.Data;
-using PelteMex.Media;
 using PelteMex.AppManager;
 
 using PelteMex.Interfaces;
-using PelteMex.Utils.TTS;
-using PelteMex.Utils.WritingSupport;
 
 namespace PelteMex.Atom
 {
@@ -432,13 +426,13 @@ namespace PelteMex.Atom
                 case CtrlKey.E:
                     // Ctrl+Shift+E centers vertically and Ctrl+E centers horizontally. L and R
                     // follow the same pattern, with Shift giving bottom and top.
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.CenterJustify);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.CenterJustify);
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
+                        SetVertJust(VerticalJust.Center);
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
+                        SetHorzJust(HorizontalJust.Center);
                     break;
                 case CtrlKey.F:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift
                         && DoInteractiveWritingSupportAction())
                         ChooseAndSetFont();
                     else
@@ -459,10 +453,10 @@ namespace PelteMex.Atom
                     InsertKeyboardKey();
                     break;
                 case CtrlKey.L:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.BottomJustify);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.LeftJustify);
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
+                        SetVertJust(VerticalJust.Bottom);
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
+                        SetHorzJust(HorizontalJust.Left);
                     break;
                 case CtrlKey.N:
                     Clear();
@@ -477,10 +471,10 @@ namespace PelteMex.Atom
                     AskAndInsertSpeechEffect();
                     break;
                 case CtrlKey.R:
-                    if((ModifierKeys & Keys.Shift) == Keys.Shift)
-                        SetVertJust(VerticalJust.TopJustify);
-                    else if((ModifierKeys & Keys.Control) == Keys.Control)
-                        SetHorzJust(HorizontalJust.RightJustify);
+                    if((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
+                        SetVertJust(VerticalJust.Top);
+                    else if((Control.ModifierKeys & Keys.Control) == Keys.Control)
+                        SetHorzJust(HorizontalJust.Right);
                     break;
                 case CtrlKey.S:
                     SaveFile();
@@ -506,7 +500,7 @@ namespace PelteMex.Atom
                 case CtrlKey.LeftBracket:
                     // The left bracket shrinks the font only when Control is held, while the right
                     // bracket grows it with no check.
-                    if((ModifierKeys & Keys.Control) == Keys.Control)
+                    if((Control.ModifierKeys & Keys.Control) == Keys.Control)
                         DecreaseSelectedFontSize();
                     break;
 

@@ -1,8 +1,6 @@
 using DataManager;
-using PelteMex.Content;
 using PelteMex.Core;
 using PelteMex.Interfaces;
-using PelteMex.IO;
 using PelteMex.LWData;
 using PelteMex.Native;
 using PelteMex.Themes;
@@ -18,11 +16,9 @@ using System.Xml;
 using System.Xml.XPath;
 using AseContext = PelteMex.AseCore.Engine.AseContext;
 using AseThread = PelteMex.AseCore.Engine.AseThread;
-using AseSymbolType = PelteMex.Content.AseSymbolType;
 using System.Security;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using PelteMex.Security;
 
 namespace PelteMex.Atom
 {
@@ -276,7 +272,7 @@ namespace PelteMex.Atom
         {
             return (ChildFind(null, typeof(MessageWindow),
                               false,(AtomCallbackDelegate)null,
-                              true) as MessageWindow);
+                              true, false) as MessageWindow);
         }
 
         //====[ SortButtonsByCoord ]=====================================
@@ -505,10 +501,10 @@ namespace PelteMex.Atom
 
             // pre-fireup might be a better term, but we don't want to change
             // the name of the script calls.
-            if (MainWindowHost.Mode == MainWindowHost.ApplicationMode.Reader)
+            if (MainWindowHost.Mode == ApplicationMode.Use)
             {
                 OnActivate(true);
-                HandleEvent(ScriptEventType.PageOpen, new EventObjectSetting(EventObjectType.ThisObject,this));
+                HandleEvent(ScriptEventType.PageOpen, new EventObjectSetting[] { new EventObjectSetting(EventObjectType.ThisObject,this) });
             }
             return true;
         }
