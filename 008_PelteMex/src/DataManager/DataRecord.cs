@@ -333,6 +333,28 @@ namespace DataManager
 			return stream != null && DataManager.InternalSaveRecord(stream._vfat, stream, fileName);
 		}
 
+		/// <summary>Frees stream index; the streams after it move down one.</summary>
+		public bool RemoveAltStream(int index)
+		{
+			AltStream stream = GetAltStream(index);
+			if (stream == null)
+				return false;
+			DataManager manager = DataManager;
+			if (manager != null && stream.RecordID >= 0 && !manager.InternalRemoveRecord(stream._vfat, stream))
+				return false;
+			_altStreams.RemoveAt(index);
+			for (int i = index; i < _altStreams.Count; i++)
+			{
+				AltStream later = _altStreams[i];
+				if (later == null)
+					continue;
+				later._vfat._streamIndex = i;
+				if (manager != null && later.RecordID >= 0)
+					manager.InternalSaveRecordHeader(later._vfat);
+			}
+			return true;
+		}
+
 		/// <summary>Adds a copy of another record's stream, from this file or another, as a new stream.</summary>
 		public int AddAltStream(AltStream source)
 		{
@@ -384,6 +406,13 @@ namespace DataManager
 					return true;
 				}, null);
 				return bytes;
+			}
+
+			/// <summary>Writes the stream's data, as it is stored, to a file.</summary>
+			public bool Export(string fileName)
+			{
+				DataManager manager = DataManager;
+				return manager != null && manager.InternalExportRecord(_vfat, this, fileName);
 			}
 
 			public Image LoadImage()

@@ -21,10 +21,12 @@ namespace DataManager
 	// kinds of data records
 	public enum DataRecordType {
 		Unknown = 0,
+		None = Unknown,
 		RootFolder = 1,
 		Folder = 2,
 		File = 3,
 		AltStream = 4,
+		Stream = AltStream,
 		Book = 5,
 	}
 

@@ -51,7 +51,11 @@ namespace ProjectSys
             EmbedSymbols,
             HasPerfEvents,
             HasScore,
-            HasCompletion
+            HasCompletion,
+            ProductId,
+            ProductUrl,
+            ProjectSku,
+            ProjectOwner
         }
 
         private const string XmlNode_Properties = "properties";

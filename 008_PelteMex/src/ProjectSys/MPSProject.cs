@@ -12,7 +12,6 @@ using PelteMex.CoreDialogs;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.AseCore.Engine;
-using PelteMex.Content;
 
 namespace ProjectSys {
     /// <summary>
@@ -30,6 +29,8 @@ namespace ProjectSys {
 
 
         private ScriptEvents _events;
+
+        public const int TREE_ID = (int)MpsObjectType.Project;
 
         public override int ObjectTypeID { get { return (int)MpsObjectType.Project; } }
 //=============================================================================================
@@ -290,7 +291,7 @@ namespace ProjectSys {
                     }
                 }
                 else {
-                    MpsRecord subRecord = prj.GetRecord(s);
+                    DataRecord subRecord = prj.GetRecord(s);
                     // Make sure we found the project.  Don't create it if we didn't (orphan page).
                     if (subRecord is MpsProject) {
                         prj = (MpsProject)subRecord;

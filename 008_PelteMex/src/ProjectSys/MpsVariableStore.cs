@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml.XPath;
 using System.Xml;
 using PelteMex.AseCore.Ast;
-using Common;
 
 namespace ProjectSys
 {
@@ -328,7 +327,7 @@ namespace ProjectSys
             LoadData();
         }
 
-        public override bool CopyOrClone(Charity.DataManager.DataRecord srcRecord, bool bCopy)
+        public override bool CopyOrClone(DataManager.DataRecord srcRecord, bool bCopy)
         {
             MpsVariableStore srcStore = srcRecord as MpsVariableStore;
             if (srcStore == null)

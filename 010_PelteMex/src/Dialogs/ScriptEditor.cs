@@ -1079,7 +1079,7 @@ namespace PelteMex.Dialogs
             List<MpsMacro> macros;
             if (_context != null)
             {
-                macros = _context.GetMacros(true, true);
+                macros = new List<MpsMacro>(_context.GetMacros(true, true));
             }
             else
             {

@@ -154,7 +154,7 @@ namespace PelteMex.DesignerCore.LCL
 			_mpsManager.RootProject.ResetAllVariables(true);
 			// Queued pages are processed only after the whole tree has been walked, so pages
 			// created from the stack are not visited by this walk.
-			RunEventsLCLRecurse(_mpsManager.RootProject, _mpsManager.RootProject.GetFullPath());
+			RunEventsLCLRecurse(_mpsManager.RootProject, _mpsManager.RootProject.GetFullPathName());
 			ProcessQueuedPages();
 			
 			// Propagate any variables that should end up in the final project.
