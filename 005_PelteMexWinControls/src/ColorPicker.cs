@@ -447,12 +447,13 @@ namespace PelteMex.WinControls
             // zero.
             Color c = Color.FromName(selected);
 
+            // Named colors are opaque, so opacity is forced to full before the color is rebuilt.
+            // That comes first: the opacity handler reads the channels back from the old color.
+            _a = 255;
+            _opacity.Value = _a;
             _r = c.R;
             _g = c.G;
             _b = c.B;
-            _a = 255;
-            // Named colors are opaque, so opacity is forced to full before the color is rebuilt.
-            _opacity.Value = _a;
 
             UpdateColor();
         }

@@ -199,11 +199,14 @@ namespace PelteMex.WinControls
 					BuildEditors();
 				return;
 			}
-			if ((changeFlags & PropertyEditorChangeFlag.Invalidate) != 0 && (changeFlags & PropertyEditorChangeFlag.RefreshNotNeeded) == 0)
+			// The changed editor is shown what the objects now hold (a text editor checks that
+			// against what was typed); with Invalidate the other editors are too.
+			if ((changeFlags & PropertyEditorChangeFlag.RefreshNotNeeded) == 0)
 			{
+				bool all = (changeFlags & PropertyEditorChangeFlag.Invalidate) != 0;
 				foreach (PropPaneItem item in _items)
 				{
-					if (item == changed || item.Editor == null)
+					if (item.Editor == null || (item != changed && !all))
 						continue;
 					item.Properties.RefreshValue();
 					item.Editor.RefreshValue(item.Properties);

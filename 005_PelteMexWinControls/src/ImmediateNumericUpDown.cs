@@ -10,20 +10,26 @@ namespace PelteMex.WinControls
 	/// </summary>
 	public class ImmediateNumericUpDown : NumericUpDown
 	{
+		private bool _inSetValue;
+
 		protected override void OnTextBoxTextChanged(object source, EventArgs e)
 		{
 			base.OnTextBoxTextChanged(source, e);
 
 			decimal value;
-			if (!UserEdit || !decimal.TryParse(Text, NumberStyles.Number, CultureInfo.CurrentCulture, out value)
+			if (_inSetValue || !decimal.TryParse(Text, NumberStyles.Number, CultureInfo.CurrentCulture, out value)
 				|| value < Minimum || value > Maximum)
 				return;
 
 			// Value is only set here, never read: reading it mid-edit would parse the text itself.
-			// Setting a new Value rewrites the text, which would move the caret to the start.
+			// Setting a new Value rewrites the text, which would move the caret to the start. Text
+			// the control writes itself parses to the Value it holds, and setting that changes
+			// nothing.
 			TextBox edit = source as TextBox;
 			int caret = (edit != null) ? edit.SelectionStart : 0;
+			_inSetValue = true;
 			Value = value;
+			_inSetValue = false;
 			if (edit != null)
 				edit.SelectionStart = Math.Min(caret, edit.TextLength);
 		}

@@ -11,14 +11,10 @@ namespace PelteMex.Atlas
     using ColorPalette = PelteMex.Core.ColorPalette;
     using PackResource = DataManager.PackResource;
     using WinControl = PelteMex.WinControls.WinControl;
-    using StylableControl = PelteMex.WinControls.StylableControl;
-    using WinControlStyle = PelteMex.WinControls.WinControlStyle;
     using DvListView = PelteMex.WinControls.DvListView;
-    using DvListViewStyle = PelteMex.WinControls.DvListViewStyle;
     using DvListViewItem = PelteMex.WinControls.DvListViewItem;
     using IControlHost = PelteMex.WinControls.IControlHost;
     using ControlHost = PelteMex.WinControls.ControlHost;
-    using ExtendedControlStyleFlags = PelteMex.WinControls.ExtendedControlStyleFlags;
     using ListViewSubItem = PelteMex.WinControls.DvListViewItem.ListViewSubItem;
     using DvImageList = PelteMex.WinControls.DvImageList;
     using Common = PelteMex.Core.Common;
