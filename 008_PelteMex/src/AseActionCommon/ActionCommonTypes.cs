@@ -125,7 +125,19 @@ namespace PelteMex.AseActionCommon
 		/// <summary>
 		/// The action returns nothing and can only stand as a statement.
 		/// </summary>
-		NonConditional	= 512
+		NonConditional	= 512,
+		/// <summary>
+		/// Usable in a script: as a statement or as a value (the editors list only these).
+		/// </summary>
+		Support		= LH | RH,
+		/// <summary>
+		/// Gives a value; the name the expression editor asks by.
+		/// </summary>
+		CF_HasReturnValue	= Conditional,
+		/// <summary>
+		/// A macro call that may give a value, as the script editor inserts one.
+		/// </summary>
+		Returns		= Macro | Conditional
 	}
 
 	public enum ActionNumberSliderType

@@ -30,7 +30,7 @@ namespace PelteMex.AseAtom
             {
                 // Functions returning void are offered as plain actions; any other return type
                 // makes them usable as conditions.
-                ActionFlags flags = ActionFlags.LH | (info.ReturnParam.Type == typeof(void) ? ActionFlags.NonConditional : ActionFlags.Conditional);
+                ActionFlags flags = ActionFlags.Function | ActionFlags.LH | (info.ReturnParam.Type == typeof(void) ? ActionFlags.NonConditional : ActionFlags.Conditional | ActionFlags.RH);
                 if (info.Tag != null)
                 {
                     // A non-null Tag is assumed to be an ActionFlags value; any other type throws

@@ -16,6 +16,7 @@ using PelteMex.Interfaces;
 using PelteMex.LWData;
 using PelteMex.Themes;
 using PelteMex.WinControls;
+using CodeChunk = PelteMex.AseCodeGenerator.CodeChunk;
 
 namespace PelteMex.AseAtom {
 	/// <summary>

@@ -68,7 +68,7 @@ namespace PelteMex.AseAtom {
 			int labelFontSize = LWDataManager.Settings.GetInteger("LabelFontSize", 12);
 			return new TextFormatting(
 				new FontDescr("Arial", labelFontSize, FontStyle.Regular),
-				Color.Black, Color.Transparent);
+				System.Drawing.Color.Black, System.Drawing.Color.Transparent);
 		} // end DefaultTextFormat()
 
 		// Returns a new instance of this ref, only if you pass it an atom of the correct type.

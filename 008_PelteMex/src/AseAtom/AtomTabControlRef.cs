@@ -27,7 +27,7 @@ namespace PelteMex.AseAtom {
         }
         #endregion
         #region aseatom object interface
-        public static AtomTabControlRef CreateFromAtom(Atom atom) {
+        public static AtomTabControlRef CreateFromAtom(Atom.Atom atom) {
             var tabCtrl = atom as TabControl;
             if (tabCtrl == null) return null;
             return new AtomTabControlRef(tabCtrl);
@@ -117,10 +117,10 @@ namespace PelteMex.AseAtom {
             AseRectangle rect
         ) {
             // The new control starts with one tab so it is never empty when first shown.
-            var tabCtrl = new TabControl(context.MainWindow, rect);
+            var tabCtrl = new TabControl(context.MainWindow, (System.Drawing.Rectangle)rect);
             tabCtrl.Name = name;
             // add a tab and set the label to something more useful
-            var newTab = tabCtrl.TabPageCollection.Add("New Tab");
+            tabCtrl.TabPageCollection.Add("New Tab");
             // Added to the current page before returning the wrapper.
             AddAtomToCurrentPage(context, tabCtrl);
             return new AtomTabControlRef(tabCtrl);

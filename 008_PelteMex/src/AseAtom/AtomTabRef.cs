@@ -26,7 +26,7 @@ namespace PelteMex.AseAtom {
         }
         #endregion
         #region aseatom object interface
-        public static AtomTabRef CreateFromAtom(Atom atom) {
+        public static AtomTabRef CreateFromAtom(Atom.Atom atom) {
             var tab = atom as Tab;
             if (tab == null) return null;
             return new AtomTabRef(tab);

@@ -31,7 +31,7 @@ namespace PelteMex.AseAtom {
         }
         #endregion
         #region aseatom object interface
-        public static AtomVideoRef CreateFromAtom(Atom atom) {
+        public static AtomVideoRef CreateFromAtom(Atom.Atom atom) {
             var vid = atom as Video;
             if (vid == null) return null;
             return new AtomVideoRef(vid);

@@ -28,7 +28,7 @@ namespace PelteMex.AseAtom {
         /// <summary>
         /// Returns null for any atom that is not a SearchBox.
         /// </summary>
-        public static AtomVocabularyListRef CreateFromAtom(Atom atom) {
+        public static AtomVocabularyListRef CreateFromAtom(Atom.Atom atom) {
             var vlBox = atom as SearchBox;
             if (vlBox == null) return null;
             return new AtomVocabularyListRef(vlBox);

@@ -42,5 +42,7 @@ namespace PelteMex.Atom
         /// Uses bit 25; 32-bit int leaves bits 26 to 30 free before the sign bit.
         /// </summary>
         Localize        = 1 << 25,  // Project language localized
+		User			= 1 << 26,	// an event a script raises by its name; Normal is the same
+		Normal			= User,
 	}
 }

@@ -46,8 +46,9 @@ namespace PelteMex.Interfaces
 		SenseToken = 0x6000,
 		ProjectTemplate = 1 << 15,
 		/// <summary>
-		/// Bit 16 has no member in this enum.
+		/// The script actions the action manager lists.
 		/// </summary>
+		ActionItems = 1 << 16,
 		Gadget = 1 << 17,
         /// <summary>
         /// 0xFFFFFF sets bits 0 to 23, which covers every member up to Gadget (bit 17).

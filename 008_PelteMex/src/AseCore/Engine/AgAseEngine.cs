@@ -35,7 +35,14 @@ namespace PelteMex.AseCore.Engine
 		/// <summary>
 		/// The event joins the queue of the events raised with it and runs after them.
 		/// </summary>
-		None = 4
+		None = 4,
+		/// <summary>
+		/// The names the script editor offers: others wait (Exclusive), others go on (Concurrent),
+		/// others stop (Interrupt).
+		/// </summary>
+		SuspendAll = Exclusive,
+		LeaveAsIs = Concurrent,
+		InterruptAll = Interrupt
 	}
 
 	/// <summary>
