@@ -23,6 +23,10 @@ namespace PelteMex.AseCodeGenerator
 
         public Rectangle BoundingBox { get { return _boundingBox; } }
         public bool AppendSpace { get { return _appendSpace; } }
+        /// <summary>
+        /// Which edit popup the code window shows for the chunk; 0, the plain one, for all.
+        /// </summary>
+        public int Choice { get; set; }
 
 		public CodeChunk()
 		{
