@@ -122,7 +122,7 @@ namespace PelteMex.AseCore.Compiler
 				_pos++;
 				return new AstComment(token.Text, AstFlag.NewLine);
 			}
-			if (token.Type == AseTokenType.Word && Next.Type != AseTokenType.LeftParen)
+			if (token.Type == AseTokenType.Word)
 			{
 				switch (token.Text.ToUpperInvariant())
 				{
