@@ -34,6 +34,8 @@ namespace SpeechLib
 		private readonly object _lock = new object();
 		private readonly Queue<Utterance> _queue = new Queue<Utterance>();
 		private readonly Queue<Action> _events = new Queue<Action>();
+		private readonly object _deliverLock = new object();
+		private int _undelivered;
 		private readonly SynchronizationContext _context;
 		private readonly Thread _owner;
 		private readonly Stopwatch _clock = new Stopwatch();
@@ -146,7 +148,7 @@ namespace SpeechLib
 					DeliverEvents();
 				lock (_lock)
 				{
-					if (!_speaking && _queue.Count == 0 && _events.Count == 0)
+					if (!_speaking && _queue.Count == 0 && _undelivered == 0)
 						return true;
 					int left = msTimeout == Timeout.Infinite ? 10 : (int)Math.Min(10, msTimeout - waited.ElapsedMilliseconds);
 					if (left <= 0)
@@ -283,25 +285,54 @@ namespace SpeechLib
 				return;
 			}
 			lock (_lock)
+			{
 				_events.Enqueue(raise);
+				_undelivered++;
+			}
 			_context.Post(delegate { DeliverEvents(); }, null);
 		}
 
+		/// <summary>
+		/// Raises the queued events in order; one thread at a time does so.
+		/// </summary>
 		private void DeliverEvents()
 		{
-			while (true)
+			while (Monitor.TryEnter(_deliverLock))
 			{
-				Action raise;
+				try
+				{
+					while (true)
+					{
+						Action raise;
+						lock (_lock)
+						{
+							if (_events.Count == 0)
+								break;
+							raise = _events.Dequeue();
+						}
+						try
+						{
+							raise();
+						}
+						finally
+						{
+							lock (_lock)
+							{
+								_undelivered--;
+								Monitor.PulseAll(_lock);
+							}
+						}
+					}
+				}
+				finally
+				{
+					Monitor.Exit(_deliverLock);
+				}
 				lock (_lock)
 				{
 					if (_events.Count == 0)
-					{
-						Monitor.PulseAll(_lock);
 						return;
-					}
-					raise = _events.Dequeue();
 				}
-				raise();
 			}
 		}
 
@@ -314,8 +345,9 @@ namespace SpeechLib
 			Stopwatch waited = Stopwatch.StartNew();
 			lock (_lock)
 			{
-				while (_events.Count > 0 && waited.ElapsedMilliseconds < 2000)
+				while (_undelivered > 0 && waited.ElapsedMilliseconds < 2000)
 					Monitor.Wait(_lock, 10);
+				_undelivered -= _events.Count;
 				_events.Clear();
 			}
 		}
