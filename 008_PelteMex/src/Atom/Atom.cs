@@ -18,14 +18,11 @@ using System.Xml.XPath;
 
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
-using PelteMex.AseCoreExtended.Controls;
-using PelteMex.AseCoreExtended.Designer;
 using PelteMex.Core;
-using PelteMex.Globalization;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 using PelteMex.Native;
-using PelteMex.ProjectSys;
+using ProjectSys;
 using PelteMex.Themes;
 using PelteMex.WinControls;
 
@@ -144,7 +141,7 @@ namespace PelteMex.Atom
 
         protected void NotifyScanChange()
         {
-            if (HasCapability(Capability.Selectable, true) && Mode == ApplicationMode.Run)
+            if (HasCapability(Capability.Selectable, true) && Mode == ApplicationMode.Use)
                 _mainWindow.SetChildRectChanged();
         }
 
@@ -1707,7 +1704,7 @@ namespace PelteMex.Atom
             if (!Visible)
             {
                 if (IsEmbedded ||
-                    Mode == ApplicationMode.Run ||
+                    Mode == ApplicationMode.Use ||
                     _mainWindow.InSystemDialog() ||
                     (Mode == ApplicationMode.Design && !HasCapability(Capability.Editable)) ||
                     (Mode == ApplicationMode.Modify && !HasCapability(Capability.Modifiable)) ||

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PelteMex.LWData;
 using PelteMex.AppManager;
-using PelteMex.CoreUtilities;
 using PelteMex.Native;
 
 namespace PelteMex.Atom
@@ -362,7 +361,7 @@ namespace PelteMex.Atom
 
 			if (target != null &&
 				(_modelFlags & ScreenModelFlags.DragSource) != 0 &&
-				target.DragType != DragType.None)
+				target.DragType != MovableObjectType.None)
 				_modelDragAtom = target;
 			else
 				_modelDragAtom = null;

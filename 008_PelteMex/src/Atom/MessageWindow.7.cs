@@ -9,11 +9,7 @@ namespace PelteMex.Atom
 	using System.Drawing.Drawing2D;
 	using System.Windows.Forms;
 	using PelteMex.Core;
-	using PelteMex.Schemas;
-	using PelteMex.Table;
 	using PelteMex.Native;
-	using PelteMex.TextEntry;
-	using PelteMex.Focus;
 	using Microsoft.Win32;
     using PelteMex.LWData;
     using PelteMex.Interfaces;
@@ -111,7 +107,7 @@ namespace PelteMex.Atom
         public virtual bool GetsOrSetsState()
         {
             // Save/restore only in Compose when not saving in play mode
-            return EditMode == MessageWindowEditMode.Compose && !_saveInPlayMode;
+            return EditMode == MessageWindowEditMode.PlayMode && !_saveInPlayMode;
         }
         
         /// <summary>
@@ -760,7 +756,7 @@ namespace PelteMex.Atom
         /// </summary>
         protected override void PostCheckChanged()
         {
-            if (Question != null && (CheckboxType == CheckboxType.Radio || Checked))
+            if (Question != null && (CheckboxType == CheckboxType.RadioButton || Checked))
             {
                 Question.SelectedAnswer = this;
                 Question.HandleEvent(ScriptEventType.Selected);

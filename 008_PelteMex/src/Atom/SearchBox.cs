@@ -5,12 +5,9 @@ using System.Xml;
 using System.Windows.Forms;
 
 using PelteMex.Core;
-using PelteMex.Event;
 using PelteMex.Interfaces;
-using PelteMex.Utilities;
 using PelteMex.WinControls;
 using PelteMex.LWData;
-using PelteMex.AccessMethods;
 
 
 using TextConverter=PelteMex.Core.TextConverter;
@@ -344,7 +341,7 @@ namespace PelteMex.Atom
 		{
 			// Going from Design to Normal searches again so that setting changes made in Design
 			// show at once.
-			if (oldMode == ApplicationMode.Design && newMode == ApplicationMode.Normal)
+			if (oldMode == ApplicationMode.Design && newMode == ApplicationMode.Use)
 			{
 				DoSearch();
 			}

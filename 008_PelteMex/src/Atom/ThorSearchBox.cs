@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using PelteMex.Core;
 using PelteMex.Themes;
 using PelteMex.LWData;
-using PelteMex.Runtime;
 
 namespace PelteMex.Atom
 {
@@ -598,7 +597,7 @@ namespace PelteMex.Atom
                     InsertAtPos(_tmplBtns[1], pos, null);
                 }
             }
-            else if (Mode == ApplicationMode.Runtime)
+            else if (Mode == ApplicationMode.Use)
             {
                 // The return value is ignored.
                 ExecuteSearchQuery();
