@@ -8,6 +8,7 @@ namespace PelteMex.Tests.Licensing
 	/// <summary>
 	/// Answers the modal dialogs that the code under test opens on this thread: each new window is
 	/// noted by its class name and handed to the action given for that class, or else closed.
+	/// Windows of other threads (tests running beside these) are left alone.
 	/// </summary>
 	internal sealed class DialogDriver : IDisposable
 	{
@@ -23,9 +24,18 @@ namespace PelteMex.Tests.Licensing
 			_handled = new HashSet<Form>(Application.OpenForms.Cast<Form>());
 			_timer.Tick += (s, e) =>
 			{
-				foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+				Form[] open;
+				try
 				{
-					if (!form.Visible || !_handled.Add(form))
+					open = Application.OpenForms.Cast<Form>().ToArray();
+				}
+				catch (InvalidOperationException)
+				{
+					return; // another thread opened or closed a window meanwhile: look again next tick
+				}
+				foreach (Form form in open)
+				{
+					if (!form.Visible || form.InvokeRequired || !_handled.Add(form))
 						continue;
 					string name = form.GetType().Name;
 					Seen.Add(name);
