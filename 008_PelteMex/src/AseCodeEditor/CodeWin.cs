@@ -2201,10 +2201,10 @@ namespace PelteMex.AseCodeEditor {
      astVar.ExplicitScope = (AstVariableScope)varCode.NodeSubType;
     }
    }
-   // The new node is inserted before the old one and the old one is then removed, so the new node
+   // The new node is inserted after the old one and the old one is then removed, so the new node
    // takes the old node's position among its siblings.
-   node.Parent.Children.Insert(node, curParam.Node);
-   node.Parent.Children.Remove(curParam.Node);
+   curParam.Node.Parent.Children.Insert(node, curParam.Node);
+   curParam.Node.Parent.Children.Remove(curParam.Node);
    CodeParamChunk newChunk = _codeGen.CreateCodeParamChunk(node, curParam.Param, curParam.AppendSpace);
    if(newChunk != null) {
     curParam.Parent.Children.Insert(newChunk, curParam);
