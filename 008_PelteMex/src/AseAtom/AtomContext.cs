@@ -237,9 +237,10 @@ namespace PelteMex.AseAtom
         {
             if (srcType == typeof(string))
             {
-                // For "this", a string names a size/position target; otherwise it names a screen
+                // For "this", a string names a size/position target (or any script value the
+                // colour and font actions work on); otherwise it names a screen
                 // object. Both resolve by name through GetScreenObject.
-                if (((srcIsThis && (destType == typeof(AseSizePosType) || destType.IsSubclassOf(typeof(AseSizePosType)))) ||
+                if (((srcIsThis && (destType == typeof(AseType) || destType == typeof(AseSizePosType) || destType.IsSubclassOf(typeof(AseSizePosType)))) ||
                     (!srcIsThis && (destType == typeof(AtomRef) || destType.IsSubclassOf(typeof(AtomRef))))))
                     return true;
             }
@@ -251,7 +252,7 @@ namespace PelteMex.AseAtom
         {
             if (srcType == typeof(string))
             {
-                if (((srcIsThis && (destType == typeof(AseSizePosType) || destType.IsSubclassOf(typeof(AseSizePosType)))) ||
+                if (((srcIsThis && (destType == typeof(AseType) || destType == typeof(AseSizePosType) || destType.IsSubclassOf(typeof(AseSizePosType)))) ||
                     (!srcIsThis && (destType == typeof(AtomRef) || destType.IsSubclassOf(typeof(AtomRef))))))
                     return AtomRef.GetScreenObject(this, (string)srcObj);
             }

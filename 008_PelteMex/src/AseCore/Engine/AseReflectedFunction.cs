@@ -94,12 +94,32 @@ namespace PelteMex.AseCore.Engine
 				if (_isVarArg && p == _params.Length - 1)
 					type = type.GetElementType();
 				object arg = args[i];
+				bool isThis = _implicitThis && i == 0;
 				if (arg != null && type.IsInstanceOfType(arg))
 					score++;
-				else if (!context.CanConvertType(arg, arg == null ? null : arg.GetType(), _implicitThis && i == 0, type))
+				else if (!context.CanConvertType(arg, arg == null ? null : arg.GetType(), isThis, type))
+					return -1;
+				else if (isThis && !IsThisOfType(context, arg, type))
 					return -1;
 			}
 			return score;
+		}
+
+		/// <summary>
+		/// Whether the object an action is called on (as named by the script) is of the kind the
+		/// action is for: a name can only be told apart by what it names.
+		/// </summary>
+		private static bool IsThisOfType(AseContext context, object arg, Type type)
+		{
+			try
+			{
+				object converted = context.ConvertType(arg, arg == null ? null : arg.GetType(), true, type);
+				return converted == null || type.IsInstanceOfType(converted);
+			}
+			catch (AseScriptException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>
