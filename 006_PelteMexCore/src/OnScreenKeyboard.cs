@@ -31,7 +31,7 @@ namespace PelteMex.Core
         {
             string sysDir;
             string oskInSys32;
-            sysDir = Environment.GetEnvironmentVariable("WINDIR");
+            sysDir = Environment.GetEnvironmentVariable("WINDIR") ?? string.Empty;	// unset off Windows, where there is no osk.exe
             oskInSys32 =null;
             if (oskInSys32 == null)
             {

@@ -105,7 +105,16 @@ namespace PelteMex.Core
 			string pipeName = MakePipeName();
 			// Message mode lets ReadMessage detect each message boundary; one instance allows a
 			// single client at a time.
-			_serverPipe = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+			try
+			{
+				_serverPipe = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+			}
+			catch (PlatformNotSupportedException)
+			{
+				// Mono has no message-mode pipes (nor named mutexes shared between processes), so
+				// no later copy can reach this one there; the program runs without listening.
+				return;
+			}
 			_serverPipe.BeginWaitForConnection(ConnectionWaitCallback, null);
 		}
 

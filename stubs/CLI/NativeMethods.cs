@@ -43,8 +43,10 @@ namespace CLI
         {
             lock (_players)
             {
+                // A player already deleted, which a late end-of-media callback may still reach,
+                // answers as a closed one.
                 Player player;
-                return _players.TryGetValue(p->Id, out player) ? player : null;
+                return _players.TryGetValue(p->Id, out player) ? player : new Player { State = PlayerState.Closed };
             }
         }
 

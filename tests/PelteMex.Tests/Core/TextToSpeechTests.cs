@@ -6,6 +6,8 @@ using Xunit;
 
 namespace PelteMex.Tests.Core
 {
+	// The speech engine is one for the whole program, so its tests take turns.
+	[Collection("Speech")]
 	public class TextToSpeechTests
 	{
 		static TextToSpeech EnglishVoice()

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading;
+using PelteMex.Core;
+using Xunit;
+
+namespace PelteMex.Tests.Core
+{
+	public class HelperTests
+	{
+		[Fact]
+		public void UnitsConvertThroughPixelsAndSurviveText()
+		{
+			Unit inch = new Unit(1, UnitType.Inches);
+			Assert.Equal(2.54, inch.To(UnitType.Centimeters).Value, 3);
+			Assert.Equal(96.0, (double)(inch + new Unit(0, UnitType.Millimeters)), 6);
+
+			Unit back = TextConverter.Unit(TextConverter.ToString(new Unit(25.4, UnitType.Millimeters)));
+			Assert.Equal(UnitType.Millimeters, back.UnitType);
+			Assert.Equal(1.0, back.To(UnitType.Inches).Value, 3);
+			Assert.Null(TextConverter.Unit("2;3;4"));
+		}
+
+		[Fact]
+		public void APageSizeIsFoundInEitherOrientation()
+		{
+			bool flipped;
+			PageSize a4 = PageSize.FindDefault(794, 1123, out flipped);
+			Assert.StartsWith("A4", a4.Name);
+			Assert.True(flipped);
+			Assert.Null(PageSize.FindDefault(17, 17, out flipped));
+			Assert.Equal(a4.Name, TextConverter.PageSize(TextConverter.ToString(a4)).Name);
+		}
+
+		[Fact]
+		public void NamesAreCheckedByTheirKind()
+		{
+			string error;
+			Assert.True(NameValidator.NameIsValid(NameValidator.Type.FuncOrVar, "score_2"));
+			Assert.False(NameValidator.NameIsValid(NameValidator.Type.Object, "   "));
+			Assert.False(NameValidator.NameIsValid(NameValidator.Type.Object, "", "apple", out error));
+			Assert.Equal("An apple name cannot be blank.", error);
+		}
+
+		[Fact]
+		public void ColoursRoundTripThroughHueSaturationLightness()
+		{
+			Color orange = Color.FromArgb(200, 255, 128, 0);
+			ColorHSL hsl = new ColorHSL(orange);
+			Assert.Equal(30f, hsl.H, 0);
+			Assert.Equal(orange.ToArgb(), hsl.ToColor().ToArgb());
+		}
+
+		class Slider : IAnimatable
+		{
+			public Point AnimatableValue { get; set; }
+			public Point AnimatableMinValue { get { return new Point(0, 0); } }
+			public Point AnimatableMaxValue { get { return new Point(100, 100); } }
+			public AnimResult? Result;
+			public ManualResetEvent Done = new ManualResetEvent(false);
+			public void AnimatableDone(AnimResult result, object tag) { Result = result; Done.Set(); }
+		}
+
+		[Fact]
+		public void AnAnimationMovesTheValueToItsGoalWithinItsExtent()
+		{
+			SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+			Slider slider = new Slider();
+			using (Dragimator animator = new Dragimator(slider))
+			{
+				Assert.True(animator.AnimateTo(new Point(80, 150), 0.2f, AnimFlag.Normal));
+				Assert.True(slider.Done.WaitOne(3000));
+			}
+			Assert.Equal(AnimResult.Done, slider.Result);
+			Assert.Equal(new Point(80, 100), slider.AnimatableValue);
+		}
+
+		class Count : Task
+		{
+			public static int Runs;
+			public override void DoTask() { Interlocked.Increment(ref Runs); }
+		}
+
+		[Fact]
+		public void AWorkerRunsItsTasksOffTheCallingThread()
+		{
+			ThreadedTaskWorker worker = new ThreadedTaskWorker(new List<Task> { new Count(), new Count() }, ThreadPriority.Normal, 0);
+			worker.Start();
+			for (int i = 0; i < 300 && !worker.Finished; i++)
+				Thread.Sleep(10);
+			Assert.True(worker.Finished);
+			Assert.Equal(2, Count.Runs);
+		}
+	}
+}
