@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using PelteMex.Core;
+using PelteMex.WinControls;
 using Xunit;
 
 namespace PelteMex.Tests.Core
@@ -73,6 +74,19 @@ namespace PelteMex.Tests.Core
 			}
 			Assert.Equal(AnimResult.Done, slider.Result);
 			Assert.Equal(new Point(80, 100), slider.AnimatableValue);
+		}
+
+		[Fact]
+		public void ACursorIsMadeFromAnImage()
+		{
+			using (Bitmap arrow = new Bitmap(16, 16))
+			using (CustomCursor cursor = new CustomCursor())
+			{
+				arrow.SetPixel(3, 5, Color.Black);
+				cursor.Create(arrow, 3, 5);
+				Assert.NotSame(System.Windows.Forms.Cursors.Default, cursor.Cursor);
+				Assert.Equal(new Size(16, 16), cursor.Cursor.Size);
+			}
 		}
 
 		class Count : Task
