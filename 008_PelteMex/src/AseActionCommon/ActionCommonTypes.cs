@@ -143,7 +143,11 @@ namespace PelteMex.AseActionCommon
 	public enum ActionNumberSliderType
 	{
 		None	= 0,
-		Pause	= 1
+		/// <summary>
+		/// A pause: the slider counts milliseconds, the parameter seconds; Seconds is the same.
+		/// </summary>
+		Pause	= 1,
+		Seconds	= Pause
 	}
 
 	public enum ActionParamType
@@ -181,7 +185,25 @@ namespace PelteMex.AseActionCommon
 		/// <summary>
 		/// A parameter declared without an ActionParam attribute.
 		/// </summary>
-		Object			= 30
+		Object			= 30,
+		/// <summary>
+		/// The names the designer's code window host asks by.
+		/// </summary>
+		LongText		= PlainText,
+		Boolean			= Bool,
+		Page2			= Popup,
+		MorphVariant	= Morph,
+		StringPicker	= Slot,
+		NumberSlider	= NumSlider,
+		RichTextParser	= RichText,
+		Audio			= AudioFile,
+		Image			= ImageFile,
+		ExecutableFile	= ExeFilePicker,
+		Video			= VideoFile,
+		InputFile		= FilePicker,
+		DataFile		= TextFile,
+		OutputFile		= FileSaver,
+		Atom			= ScreenObject
 	}
 
 	/// <summary>

@@ -15,7 +15,12 @@ namespace PelteMex.AseCodeEditor
 		/// <summary>
 		/// Pending means the edit has not finished yet.
 		/// </summary>
-		Pending		= 6
+		Pending		= 6,
+		/// <summary>
+		/// Done is an OK that needs no further step; None a cancel.
+		/// </summary>
+		Done		= OK,
+		None		= Cancel
 	}
 
 	public interface ICodeWinHost : PelteMex.WinControls.IControlHost

@@ -64,7 +64,9 @@ namespace PelteMex.AseCore.Ast
 		Rectangle	= 13,
 		DateTime	= 14,
 		DropList	= 15,
-		XmlNode		= 16
+		XmlNode		= 16,
+		LIST		= List,
+		TABLE		= Table
 	}
 
 	public enum AseVarConstraintType
