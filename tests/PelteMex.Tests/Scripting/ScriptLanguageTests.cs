@@ -32,7 +32,7 @@ namespace PelteMex.Tests.Scripting
 		[Fact]
 		public void LoopWhileStepAndNegativeStep()
 		{
-			Assert.Equal("10,7,4,1,", _engine.Run("s = \"\"\r\nLOOP i FROM 10 TO 0 STEP -3\r\ns = s + ToText(i) + \",\"\r\nEND\r\nRETURN s"));
+			Assert.Equal("10,7,4,1,", _engine.Run("s = \"\"\r\nLOOP i FROM 10 TO 0 STEP -3\r\ns = s + ToString(i) + \",\"\r\nEND\r\nRETURN s"));
 			Assert.Equal(16.0, _engine.Run("n = 1\r\nLOOP WHILE n < 10\r\nn = n * 2\r\nEND\r\nRETURN n"));
 			Assert.Equal(0.0, _engine.Run("n = 0\r\nLOOP i FROM 1 TO 0\r\nn = n + 1\r\nEND\r\nRETURN n"));
 		}

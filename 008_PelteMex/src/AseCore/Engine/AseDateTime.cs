@@ -38,6 +38,15 @@ namespace PelteMex.AseCore.Engine
 		}
 
 		/// <summary>
+		/// Seconds since the computer started, for timing.
+		/// </summary>
+		[ActionAttr(null, "SystemTic_DescriptionKey")]
+		public static double SystemTic()
+		{
+			return (Environment.TickCount & int.MaxValue) / 1000.0;
+		}
+
+		/// <summary>
 		/// The date as text in a .NET date format ("dd/MM/yyyy", "dddd", "t", ...).
 		/// </summary>
 		[ActionAttr(null, "FormatDateTime_DescriptionKey")]

@@ -12,15 +12,15 @@ namespace PelteMex.AseCore.Engine
 	[ActionAttr(null, null, null, ActionCategory.String)]
 	public static class AseStringActions
 	{
-		[ActionAttr(null, "Length_DescriptionKey")]
-		public static double Length([ActionParam("Length_text_desc")] string text) { return (text ?? "").Length; }
+		[ActionAttr(null, "StringLength_DescriptionKey")]
+		public static double StringLength([ActionParam("StringLength_text_desc")] string text) { return (text ?? "").Length; }
 
 		/// <summary>
 		/// Up to length characters from position start (from 1); outside the text gives less or
 		/// nothing.
 		/// </summary>
-		[ActionAttr(null, "SubString_DescriptionKey")]
-		public static string SubString([ActionParam("SubString_text_desc")] string text, [ActionParam("SubString_start_desc")] double start, [ActionParam("SubString_length_desc")] double length)
+		[ActionAttr(null, "Mid_DescriptionKey")]
+		public static string Mid([ActionParam("Mid_text_desc")] string text, [ActionParam("Mid_start_desc")] double start, [ActionParam("Mid_length_desc")] double length)
 		{
 			text = text ?? "";
 			int from = Math.Max(0, (int)start - 1);
@@ -60,17 +60,16 @@ namespace PelteMex.AseCore.Engine
 		/// <summary>
 		/// A value as text: numbers without trailing zeros.
 		/// </summary>
-		[ActionAttr(null, "ToText_DescriptionKey")]
-		public static string ToText([ActionParam("ToText_value_desc")] object value) { return AstOperator.ToText(value); }
+		[ActionAttr(null, "ToString_DescriptionKey")]
+		public static string ToString([ActionParam("ToString_value_desc")] object value) { return AstOperator.ToText(value); }
 
 		/// <summary>
-		/// Text as a number; null when it is not one.
+		/// A value as a number; 0 when it is not one.
 		/// </summary>
 		[ActionAttr(null, "ToNumber_DescriptionKey")]
-		public static object ToNumber([ActionParam("ToNumber_text_desc")] object value)
+		public static double ToNumber([ActionParam("ToNumber_value_desc")] object value)
 		{
-			double? number = AstOperator.ToNumber(value);
-			return number.HasValue ? (object)number.Value : null;
+			return AstOperator.ToNumber(value) ?? 0;
 		}
 	}
 }
