@@ -27,7 +27,8 @@ namespace PelteMex.AppManager
 		Done		= 1,
 		Cancel		= 2,
 		NewOp		= 3,
-		DoneEdit	= 4
+		DoneEdit	= 4,
+		NoResult	= 5
 	}
 
 	public enum OpCancelReason
@@ -38,7 +39,8 @@ namespace PelteMex.AppManager
 		NewOpSpawned		= 3,
 		PageChanged			= 4,
 		ModeChanged			= 5,
-		ObjectInvalid		= 6
+		ObjectInvalid		= 6,
+		Done				= 7
 	}
 
 	public enum NotificationType

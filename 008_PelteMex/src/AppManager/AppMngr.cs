@@ -768,10 +768,10 @@ namespace PelteMex.AppManager
                 bool found = false;
                 foreach (AseActionGroup group in kv.Value)
                 {
-                    List<AseAction> clist = group.OverLoads;
+                    List<AseActions.AseAction> clist = group.OverLoads;
                     if (clist != null)
                     {
-                        foreach (AseAction action in clist)
+                        foreach (AseActions.AseAction action in clist)
                         {
                             if ((action.Flags & AseActionCommon.ActionFlags.RH) != 0)
                             {
@@ -803,10 +803,10 @@ namespace PelteMex.AppManager
             {
                 foreach (AseActionGroup group in actionGroups)
                 {
-                    List<AseAction> clist = group.OverLoads;
+                    List<AseActions.AseAction> clist = group.OverLoads;
                     if (clist != null)
                     {
-                        foreach (AseAction action in clist)
+                        foreach (AseActions.AseAction action in clist)
                         {
                             if ((action.Flags & AseActionCommon.ActionFlags.RH) != 0)
                             {

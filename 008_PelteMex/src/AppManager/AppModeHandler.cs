@@ -1,9 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
-using PelteMex.Common;
 using PelteMex.Atom;
 using PelteMex.WinControls;
-using PelteMex.UngroupedResources;
 namespace PelteMex.AppManager
 {
 	public class AppModeHandler : InputHandler

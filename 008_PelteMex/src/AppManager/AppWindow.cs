@@ -6,11 +6,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using Microsoft.Win32;
-using PelteMex.Common;
 using PelteMex.Core;
 using PelteMex.Atom;
 using PelteMex.Interfaces;
-using PelteMex.UngroupedResources;
 namespace PelteMex.AppManager
 {
 	public class AppWindow : MainWndHost

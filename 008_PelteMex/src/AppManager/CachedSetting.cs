@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PelteMex.Core;
-using PelteMex.Logging;
 
 namespace PelteMex.AppManager
 {

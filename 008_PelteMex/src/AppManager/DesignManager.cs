@@ -216,7 +216,7 @@ namespace PelteMex.AppManager
 			_toolGroupList = new List<DesignToolGroup>();
 			_clipboardList = new List<ClipboardItem>();
 
-			for (int i = 0; i < (int)DesignToolType.Count; i++)
+			for (int i = 0; i < (int)DesignToolType.MAX_DESIGN_TOOL; i++)
 			{
 				_toolList.Add(new DesignTool());
 				_toolList[i].Type = (DesignToolType)i;
@@ -567,7 +567,7 @@ namespace PelteMex.AppManager
 			DesignToolType index = (DesignToolType)Enum.Parse(typeof(DesignToolType), children.Current.GetAttribute(keyValue, string.Empty));
 			// Guards the _toolList index below; the list holds exactly one entry per
 			// DesignToolType from 0 up to, but not including, Count.
-			if (index < DesignToolType.First || index >= DesignToolType.Count)
+			if (index < DesignToolType.Selector || index >= DesignToolType.MAX_DESIGN_TOOL)
 			{
 				return;
 			}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using PelteMex.Diagnostics;
 using PelteMex.Atom;
 
 namespace PelteMex.AppManager

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using PelteMex.Atom;
-using PelteMex.Diagnostics;
 
 namespace PelteMex.AppManager
 {

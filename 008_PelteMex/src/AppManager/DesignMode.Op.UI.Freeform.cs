@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using PelteMex.Atom;
-using PelteMex.Controls;
 
 namespace PelteMex.AppManager
 {

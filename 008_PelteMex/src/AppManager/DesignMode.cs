@@ -173,9 +173,9 @@ namespace PelteMex.AppManager
 
             // Continuous changes such as dragging a value overwrite the current undo frame instead
             // of pushing one per step.
-            if (undoType == PropertyUndoType.Continuous)
+            if (undoType == PropertyUndoType.Incremental)
                 UpdateUndoPoint();
-            else if (undoType == PropertyUndoType.Act)
+            else if (undoType == PropertyUndoType.Normal)
                 SetUndoPoint("Property Change", null);
         }
 
@@ -615,7 +615,7 @@ namespace PelteMex.AppManager
                 || (atom is MessageWindow)
                 || ((atom is Button)
                    && atom.GetType() == typeof(FreeformButton)
-                   || (atom.GetType() == typeof(Button) && ((Button)atom).ButtonType == ButtonType.NavButton)
+                   || (atom.GetType() == typeof(Button) && ((Button)atom).ButtonType == ButtonType.Standard)
                    || (atom.GetType() == typeof(Button) && ((Button)atom).ButtonType == ButtonType.Symbolate));
         }
 

@@ -4,12 +4,7 @@ using System.Security.Permissions;
 using System.Diagnostics;
 
 using PelteMex.Atom;
-using PelteMex.Utility;
-using PelteMex.Common;
 #if !DESIGN && !ATLAS2005
-using PelteMex.Speech;
-using PelteMex.IO;
-using PelteMex.Event;
 #endif
 
 namespace PelteMex.AppManager

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using PelteMex.Atom;
-using PelteMex.Fonts;
-using PelteMex.Common;
 
 namespace PelteMex.AppManager
 {

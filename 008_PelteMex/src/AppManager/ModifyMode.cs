@@ -196,7 +196,7 @@ namespace PelteMex.AppManager
 					if (page != null)
 						page.HandleEvent(
 							ScriptEventType.PageOpen, 
-							new EventObjectSetting(EventObjectType.ThisObject, page)
+							new EventObjectSetting[] { new EventObjectSetting(EventObjectType.ThisObject, page) }
 						);							
 				}
 				

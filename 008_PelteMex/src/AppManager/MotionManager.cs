@@ -4,7 +4,6 @@ using System.Security.Permissions;
 
 using PelteMex.Atom;
 #if !DESIGN
-using PelteMex.Common;
 #endif
 
 namespace PelteMex.AppManager

@@ -264,7 +264,7 @@ namespace PelteMex.AppManager
 			// about the Z-Index.
 			// Need to clear the placeholder first so that we don't have extra items
 			// in the atom container that get considered when computing layout.
-			if (_curParent == _origParent && _modeHandler.ModeType != ModeHandlerType.DesignMode && !_curParent.IsAutoArrange()) {
+			if (_curParent == _origParent && _modeHandler.ModeType != ApplicationMode.Design && !_curParent.IsAutoArrange()) {
 				// Z is restored to the original before Clear runs; the placeholder has to be gone
 				// before layout is recomputed on insert.
 				insertPos.Z = _origPos.Z;
@@ -304,8 +304,8 @@ namespace PelteMex.AppManager
 			Button newParentButton = _curParent as Button;
 			// Symbols dropped on Single or Group buttons need a placement choice; None cancels.
 			// Any other result skips the insert but still finishes the move.
-			if (_mode != ApplicationMode.Select && newParentButton != null && newAtom.GetType() == typeof(SmartSym)) {
-				if (newParentButton.ButtonType == ButtonType.Single || newParentButton.ButtonType == ButtonType.Group) {
+			if (_mode != ApplicationMode.Use && newParentButton != null && newAtom.GetType() == typeof(SmartSym)) {
+				if (newParentButton.ButtonType == ButtonType.Standard || newParentButton.ButtonType == ButtonType.Group) {
 					ButtonSymbolPlacementOp buttonPlacementOp = new ButtonSymbolPlacementOp(newParentButton, (SmartSym)newAtom, _origParent);
 					ButtonPlacementOpResult dialogResult = buttonPlacementOp.ExecuteOp();
 					if (dialogResult == ButtonPlacementOpResult.Replace) {
@@ -314,7 +314,7 @@ namespace PelteMex.AppManager
 							return false;
 						}
 					}
-					else if (dialogResult == ButtonPlacementOpResult.None) {
+					else if (dialogResult == ButtonPlacementOpResult.Canceled) {
 						CancelMove(isCopy);
 						return false;
 					}
@@ -414,7 +414,7 @@ namespace PelteMex.AppManager
 				return null;
 			}
 			// Only design mode filters hit targets by the ParentIsEligible capability.
-			return UiOp.HitTestForParent(parent, point, _mode == ApplicationMode.Design ? Capability.ParentIsEligible : 0, dragAtom, eligibleParent);
+			return UiOp.HitTestForParent(parent, point, _mode == ApplicationMode.Design ? Capability.AcceptChildren : 0, dragAtom, eligibleParent);
 		}
 
 		private bool DoSuspendLayout(AtomOpen parent)

@@ -5,9 +5,6 @@ using System.Linq;
 namespace PelteMex.AppManager
 {
 
-	public delegate void NotificationAddedEventHanadler(NotificationItem item, int totalCount, int unviewed);
-	public delegate void NotificationRemovedEventHanadler(NotificationItem item, int totalCount, int unviewed);
-	public delegate void NotificationViewedEventHanadler(NotificationItem item, int totalCount, int unviewed);
 
 
 	public class NotificationQueue

@@ -1,10 +1,5 @@
 using System.Windows.Forms;
 using PelteMex.Atom;
-using PelteMex.Atom.Local;
-using PelteMex.Control;
-using PelteMex.Control.Interface;
-using PelteMex.Control.Local;
-using PelteMex.Settings;
 
 namespace PelteMex.AppManager
 {

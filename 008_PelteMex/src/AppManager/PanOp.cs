@@ -1,7 +1,6 @@
 using PelteMex.Atom;
 using System.Windows.Forms;
 using System.Drawing;
-using PelteMex.Asst;
 using PelteMex.WinControls;
 
 namespace PelteMex.AppManager

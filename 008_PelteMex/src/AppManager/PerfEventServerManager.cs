@@ -40,7 +40,7 @@ namespace PelteMex.AppManager
                 _deviceType = ConfigurationManager.AppSettings["EvneliaOnline_DeviceType"];
                 try
                 {
-                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new EvneliaMasterSrv.EvneliaMasterSrv())
+                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv())
                     {
                         AtlasCore.EvneliaMasterSrv.LoginResponse _loginResponse = _service.InstitutionMemberLogin(_username, _password, _institutionId, _deviceType, string.Empty);
                         _loginSessionId = _loginResponse.SessionID;
@@ -59,7 +59,7 @@ namespace PelteMex.AppManager
             {
                 try
                 {
-                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new EvneliaMasterSrv.EvneliaMasterSrv())
+                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv())
                     {
                         // The returned stat id ties later time updates and performance events to
                         // this activity.
@@ -77,7 +77,7 @@ namespace PelteMex.AppManager
             {
                 try
                 {
-                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new EvneliaMasterSrv.EvneliaMasterSrv())
+                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv())
                     {
                         _service.CheckIn(_loginSessionId);
                         // Activity time is updated only after StartActivityUsageTracking has
@@ -97,7 +97,7 @@ namespace PelteMex.AppManager
             {
                 try
                 {
-                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new EvneliaMasterSrv.EvneliaMasterSrv())
+                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv())
                     {
                         _service.LogOut(_loginSessionId);
                         // Cleared only after LogOut succeeds; if it throws, the session stays
@@ -116,7 +116,7 @@ namespace PelteMex.AppManager
             {
                 try
                 {
-                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new EvneliaMasterSrv.EvneliaMasterSrv())
+                    using (AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv _service = new AtlasCore.EvneliaMasterSrv.EvneliaMasterSrv())
                     {
                         AtlasCore.EvneliaMasterSrv.ProcessEvneliaPerformanceEventsResponse _processResponse = _service.ProcessPerformanceEvents(_loginSessionId, _fileId, _fileSetId, _institutionMemberPerformanceStatId, eventXml, _studentId);
                         // Service-reported errors are shown to the user; transport failures are

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ProjectSys;
 using PelteMex.Atom;
 using PelteMex.Core;
-using PelteMex.DesignAtoms;
 
 namespace PelteMex.AppManager
 {

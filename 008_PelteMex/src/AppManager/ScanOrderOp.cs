@@ -6,10 +6,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using PelteMex.Atom;
-using PelteMex.Common;
 using PelteMex.AppManager;
-using PelteMex.Persistence;
-using MenuItem = PelteMex.Atom.MenuItem;
 
 
 namespace PelteMex.AppManager

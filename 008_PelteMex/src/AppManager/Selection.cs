@@ -4,7 +4,6 @@ using System.Drawing;
 
 using PelteMex.Atom;
 #if !DESIGN
-using PelteMex.Common;
 #endif
 
 namespace PelteMex.AppManager
@@ -15,6 +14,12 @@ namespace PelteMex.AppManager
 	public partial class DesignSelection : SelectionFrame
 	{
 		protected Atom.Atom _atom;
+
+		public DesignSelection(Style style, Atom.Atom atom)
+			: base(style, atom == null ? default(Rectangle) : atom.ScreenRect, atom != null && atom.HasCapability(Capability.TopLevel))
+		{
+			_atom = atom;
+		}
 
 		public Atom.Atom Atom
 		{

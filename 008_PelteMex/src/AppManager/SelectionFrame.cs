@@ -10,7 +10,6 @@ using PelteMex.Atom;
 using PelteMex.Themes;
 
 #if !DESIGN
-using PelteMex.Common;
 #endif
 
 namespace PelteMex.AppManager

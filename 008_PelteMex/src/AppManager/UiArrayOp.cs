@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using PelteMex.Atom;
-using PelteMex.Common.Client.Application;
 using Atom = PelteMex.Atom.Atom;
 
 namespace PelteMex.AppManager
@@ -851,7 +850,7 @@ public class UiAtomPlacementOp : UiOp
             // ButtonSymbolPlacementOp. That op decides whether to replace, add to, or cancel.
             if (parentButton != null && targetAtom.GetType() == typeof(PelteMex.Atom.SmartSym))
     		{
-                if (parentButton.ButtonType == ButtonType.Speech || parentButton.ButtonType == ButtonType.Group)
+                if (parentButton.ButtonType == ButtonType.Standard || parentButton.ButtonType == ButtonType.Group)
                 {
                     PelteMex.AtlasCore.AppManager.Ops.ButtonSymbolPlacementOp buttonSymbolOp = new PelteMex.AtlasCore.AppManager.Ops.ButtonSymbolPlacementOp(parentButton, (PelteMex.Atom.SmartSym)targetAtom, null);
                     PelteMex.AtlasCore.AppManager.Ops.ButtonPlacementOpResult   buttonSymbolResult = buttonSymbolOp.ExecuteOp();
@@ -875,7 +874,7 @@ public class UiAtomPlacementOp : UiOp
                         }
                     }
                     // Cancel this atom
-                    else if (buttonSymbolResult == PelteMex.AtlasCore.AppManager.Ops.ButtonPlacementOpResult.Cancel)
+                    else if (buttonSymbolResult == PelteMex.AtlasCore.AppManager.Ops.ButtonPlacementOpResult.Canceled)
                     {
                         // Get rid of the original
                         if (targetAtom.Parent != null)

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using PelteMex.Atom;
 using PelteMex.WinControls;
-using PelteMex.Common;
 
 namespace PelteMex.AppManager
 {
@@ -85,7 +84,7 @@ namespace PelteMex.AppManager
             bool horizontal = false;
 
             // Any type other than the four Horz types spaces vertically.
-            if(type == SpacingType.HorzMakeSame || type == SpacingType.HorzInc || type == SpacingType.HorzDec || type == SpacingType.HorzRemove)
+            if(type == SpacingType.HorzSame || type == SpacingType.HorzInc || type == SpacingType.HorzDec || type == SpacingType.HorzRemove)
             {
                 horizontal = true;
             }
@@ -140,7 +139,7 @@ namespace PelteMex.AppManager
 
                 if(curItems.Count >= 3)
                 {
-                    if(type == SpacingType.HorzMakeSame)
+                    if(type == SpacingType.HorzSame)
                     {
                         SpacingMakeSame(bin, curItems, horizontal);
                     }

@@ -4,9 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using PelteMex.Atom;
-using PelteMex.Control;
-using PelteMex.Control.Local;
-using PelteMex.Settings;
 
 namespace PelteMex.AppManager
 {

@@ -90,7 +90,7 @@ namespace PelteMex.AppManager
             if(_lockCursor == null)
             {
                 _lockCursor = new CustomCursor();
-                _lockCursor.Create(Resources.cursor_lock, 2, 2);
+                _lockCursor.Create(PelteMex.AtlasCore.AppManager.Resources.cursor_lock, 2, 2);
             }
             return _lockCursor.Cursor;
         }
@@ -100,7 +100,7 @@ namespace PelteMex.AppManager
             if(_dynamicSelCursor == null)
             {
                 _dynamicSelCursor = new CustomCursor();
-                _dynamicSelCursor.Create(Resources.cursor_dynamic_selector, 12, 8);
+                _dynamicSelCursor.Create(PelteMex.AtlasCore.AppManager.Resources.cursor_dynamic_selector, 12, 8);
             }
             return _dynamicSelCursor.Cursor;
         }
@@ -684,7 +684,7 @@ namespace PelteMex.AppManager
         {
             // The hover frame shows resize handles only in dynamic mode, and only for sizable
             // atoms that are not locked.
-            SelectionFrame.Style style = (_dynamic && atom.HasCapability(Capability.Sizable) && !atom.Locked) ? SelectionFrame.Style.Resize : SelectionFrame.Style.Ghost;
+            SelectionFrame.Style style = (_dynamic && atom.HasCapability(Capability.Sizable) && !atom.Locked) ? SelectionFrame.Style.GhostResize : SelectionFrame.Style.Ghost;
             _hoverFrame.Set(style, atom, (_curAtom.HasCapability(Capability.TopLevel)) ? true : false);
             // The hover frame becomes the current frame, so SetCursor hit-tests its handles.
             _curSelFrame = _hoverFrame;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using PelteMex.DesignAtoms;
 
 namespace PelteMex.AppManager
 {

@@ -1,10 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 using PelteMex.Atom;
-using PelteMex.DesignAtoms;
 using ProjectSys;
 using PelteMex.Core;
-using PelteMex.Runtime;
 using PelteMex.WinControls;
 using PelteMex.AtlasCore.AppManager;
 

@@ -122,7 +122,9 @@ namespace PelteMex.Atom
         ZoomOut,
         Run,
         Preview,
-        ProjectSetup
+        ProjectSetup,
+        Help,
+        End
     }
 
     public enum ResizeMode

@@ -191,7 +191,7 @@ namespace ProjectSys {
             if (reader.ReadByte() > _versionNoEvents) {
                 // The XML is read straight from the base stream, so it must be the last thing in
                 // the record; WriteData keeps the same order.
-                LoadXml(reader.BaseStream, Load);
+                MpsRecord.LoadXml(reader.BaseStream, Load);
             }
             return true;
         }
@@ -206,7 +206,7 @@ namespace ProjectSys {
             writer.Write(_currentVersion);
 
             // Save the events into the project.
-            return SaveXml(writer.BaseStream, Save);
+            return MpsRecord.SaveXml(writer.BaseStream, Save);
         }
 //=============================================================================================
         protected bool Load(XPathNavigator node) {

@@ -1,6 +1,5 @@
 using PelteMex.AseCore.Ast;
 using PelteMex.AseCore.Engine;
-using PelteMex.AtlasCore.AppManager.DataStore;
 using PelteMex.Core;
 using PelteMex.AseCore.Base;
 using PelteMex.AtlasCore.EvneliaMasterSrv;
@@ -18,11 +17,6 @@ namespace PelteMex.AtlasCore.AppManager
 		LCLID,
 		ContentSetOnly
 	}
-
-	/// <summary>
-	/// Returns false if the asset could not be fetched; bytes and extension are outputs.
-	/// </summary>
-	internal delegate bool GetAssetBytes(AseContext context, LCL_AssetType assetType, int assetId, out byte[] bytes, out string fileExtension);
 
 	public enum LCL_AssetType
 	{

@@ -155,7 +155,7 @@ namespace PelteMex.AtlasCore.AppManager
 
             try
             {
-                bool readOK = mpsMgr.Open(filename, FileAccess.ReadWrite, forEditing: true);
+                bool readOK = mpsMgr.Open(filename, FileAccess.ReadWrite, true);
                 if (!readOK)
                 {
                     string msg = string.Format("Could not open .bpf file at path: {0}", filename);
@@ -273,7 +273,7 @@ namespace PelteMex.AtlasCore.AppManager
 
             try
             {
-                bool readOK = mpsMgr.Open(filename, FileAccess.ReadWrite, forEditing: true);
+                bool readOK = mpsMgr.Open(filename, FileAccess.ReadWrite, true);
                 if (!readOK)
                 {
                     string msg = string.Format("Could not open .bpf file at path: {0}", filename);

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using PelteMex.Atom;
 using PelteMex.AseAction;
 using PelteMex.AppManager;
-using PelteMex.Source;
 
 namespace PelteMex.AtlasCore.AppManager.Ops
 {

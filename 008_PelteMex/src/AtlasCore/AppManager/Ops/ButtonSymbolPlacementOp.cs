@@ -3,13 +3,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using PelteMex.Atom;
 using PelteMex.Core;
-using PelteMex.Ops;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
-using PelteMex.ProjectSys;
-using PelteMex.Plugins.Interfaces;
 using PelteMex.WinControls;
 using PelteMex.LWData;
+using ProjectSys;
 
 namespace PelteMex.AtlasCore.AppManager.Ops
 {
@@ -82,7 +80,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
                         int y = 0, x = 0;
                         int width = ParentButton.ClientRect.Width - 2 * (int)ParentButton.BorderWidth;
                         int height = ParentButton.ClientRect.Height;
-                        if (ParentButton.SymbolLayout == SmartSymLayout.BottomCenter || ParentButton.SymbolLayout == SmartSymLayout.Standard)
+                        if (ParentButton.SymbolLayout == SmartSymLayout.BottomCenter || ParentButton.SymbolLayout == SmartSymLayout.TopCenter)
                         {
                             // With BottomCenter, y is the client height minus twice the point size
                             // and the border. For example, height 120, 12 pt and border 2 give y =
@@ -133,7 +131,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
                         int y = 0, x = 0;
                         int width = ParentButton.ClientRect.Width - 2 * (int)ParentButton.BorderWidth;
                         int height = ParentButton.ClientRect.Height;
-                        if (ParentButton.SymbolLayout == SmartSymLayout.BottomCenter || ParentButton.SymbolLayout == SmartSymLayout.Standard)
+                        if (ParentButton.SymbolLayout == SmartSymLayout.BottomCenter || ParentButton.SymbolLayout == SmartSymLayout.TopCenter)
                         {
                             y = ParentButton.SymbolLayout == SmartSymLayout.BottomCenter ? (int)(ParentButton.ClientRect.Height - f.PtSize * 2 - (int)ParentButton.BorderWidth) : 0;
                         }
@@ -264,8 +262,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
                     if (imageKey.StartsWith("SYM:"))
                         imageKey = imageKey.Replace("SYM:", "");
 
-                    systemImageKey = mediaCache.CreateLinkedImage(symbolRef.GetLibraryBitmap(symbolRef.GetNativeWidth(
-                        SymbolReference.SymbolLock.NoLock), symbolRef.GetNativeHeight(SymbolReference.SymbolLock.NoLock)), imageKey);
+                    systemImageKey = mediaCache.CreateLinkedImage(symbolRef.GetLibraryBitmap(symbolRef.NativeWidth, symbolRef.NativeHeight), imageKey);
 
 
                     // When the cache returns no key, the caller keeps the original reference
@@ -284,7 +281,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
         {
             Form form = new Form();
             System.Windows.Forms.Label label = new System.Windows.Forms.Label();
-            TextBox textBox = new TextBox();
+            System.Windows.Forms.TextBox textBox = new System.Windows.Forms.TextBox();
             System.Windows.Forms.Button buttonOk = new System.Windows.Forms.Button();
             System.Windows.Forms.Button buttonAddTo = new System.Windows.Forms.Button();
             System.Windows.Forms.Button buttonCancel = new System.Windows.Forms.Button();
