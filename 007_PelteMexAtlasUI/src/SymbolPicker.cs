@@ -7,7 +7,6 @@ using PelteMex.Interfaces;
 using PelteMex.Atom;
 using PelteMex.Common;
 using PelteMex.WinControls;
-using PelteMex.WinControls.Common;
 
 using ProjectSys;
 

@@ -7,7 +7,6 @@ using PelteMex.Interfaces;
 using PelteMex.Core;
 using ProjectSys;
 using PelteMex.LWData;
-using PelteMex.WinControls.NetTCP;
 
 // UI prompt for things that are specific to OS/device but not atom/app related
 
