@@ -60,8 +60,6 @@ namespace PelteMex.WinControls
 
 		#region Properties
 
-		public DvToolbarType Type { get { return _type; } }
-
 		/// <summary>
 		/// Filled behind the items; Color.Transparent leaves the background to the host.
 		/// </summary>
@@ -88,8 +86,6 @@ namespace PelteMex.WinControls
 		public int MinDragSize { get; set; }
 
 		public DvToolbarItem this[int index] { get { return _mainGroup[index]; } }
-
-		public int Count { get { return _mainGroup.Count; } }
 
 		#endregion
 

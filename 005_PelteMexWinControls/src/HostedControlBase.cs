@@ -14,8 +14,6 @@ namespace PelteMex.WinControls
 		protected Rectangle _boundingBox;
 		protected int _ofsX;
 		protected int _ofsY;
-		protected bool _enabled = true;
-		protected bool _focused;
 
 		protected HostedControlBase(IControlHost controlHost)
 		{
@@ -56,12 +54,10 @@ namespace PelteMex.WinControls
 
 		public virtual void OnEnabled(bool enabled)
 		{
-			_enabled = enabled;
 		}
 
 		public virtual bool OnFocus(bool bFocus)
 		{
-			_focused = bFocus;
 			return true;
 		}
 

@@ -11,6 +11,5 @@ namespace PelteMex.Core
 
 		public T Next { get { return _next; } }
 		public T Prev { get { return _prev; } }
-		public LinkList<T> List { get { return _list; } }
 	}
 }
