@@ -54,14 +54,14 @@ namespace PelteMex.WinControls
 			: base(ctlHost)
 		{
 			_type = type;
-			BackColor = SystemColors.Control;
+			BackColor = Color.Transparent;
 			_mainGroup = CreateMainGroup(this);
 		}
 
 		#region Properties
 
 		/// <summary>
-		/// Filled behind the items; Color.Transparent leaves the background to the host.
+		/// Filled behind the items; Color.Transparent, the default, shows the host's background.
 		/// </summary>
 		public Color BackColor { get; set; }
 
@@ -167,7 +167,7 @@ namespace PelteMex.WinControls
 			Graphics gBuffer = _doubleBuffer.BeginPaint(g);
 			if (gBuffer == null)
 				return;
-			gBuffer.Clear(BackColor == Color.Transparent ? SystemColors.Control : BackColor);
+			gBuffer.Clear(BackColor == Color.Transparent ? _controlHost.WinControl.BackColor : BackColor);
 			Draw(gBuffer, new Rectangle(Point.Empty, _boundingBox.Size));
 			_doubleBuffer.EndPaint(g, _boundingBox.X + _ofsX, _boundingBox.Y + _ofsY);
 		}
