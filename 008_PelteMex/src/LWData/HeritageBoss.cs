@@ -62,7 +62,7 @@ namespace PelteMex.LWData
         #region Private Methods - Meanings/Definitions
 
         /// <summary>
-        /// Any is replaced by the source from settings. The lookup key is trimmed and lower-cased,
+        /// Default is replaced by the source from settings. The lookup key is trimmed and lower-cased,
         /// so case only matters later, when comparing headwords.
         /// </summary>
         HeritageLemmaCluster GetLemmaCluster(string word, HeritageSourceEnum heritageSource, HeritagePOSEnum pos)
