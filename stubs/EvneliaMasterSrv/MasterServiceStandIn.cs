@@ -33,6 +33,9 @@ namespace PelteMex.Stubs
 		private readonly Dictionary<string, int> _checkIns = new Dictionary<string, int>();
 		private long _nextId = 1;
 
+		/// <summary>The performance events sent outside a started activity.</summary>
+		public readonly List<string> SessionEvents = new List<string>();
+
 		/// <summary>Enrols a member who may log in; gives the member's id.</summary>
 		public long AddMember(string username, string password, long institutionId)
 		{
@@ -51,9 +54,9 @@ namespace PelteMex.Stubs
 			lock (_lock) { int n; return _checkIns.TryGetValue(sessionId ?? "", out n) ? n : 0; }
 		}
 
-		public Activity GetActivity(long statId)
+		public Activity[] Activities
 		{
-			lock (_lock) { Activity a; return _activities.TryGetValue(statId, out a) ? a : null; }
+			get { lock (_lock) return new List<Activity>(_activities.Values).ToArray(); }
 		}
 
 		protected override void Answer(HttpListenerRequest request, HttpListenerResponse response)
@@ -115,13 +118,14 @@ namespace PelteMex.Stubs
 						Reply(response, op, "");
 						return;
 					case "ProcessPerformanceEvents":
-						Activity activity;
-						if (!inSession || !_activities.TryGetValue(num("sessionDetailId"), out activity))
+						// Events sent outside a started activity (id 0) are kept under the session alone.
+						Activity activity = null;
+						if (!inSession || num("sessionDetailId") != 0 && !_activities.TryGetValue(num("sessionDetailId"), out activity))
 						{
 							Reply(response, op, "<ErrorDetails><ErrorCode>1</ErrorCode><ErrorDescription>No such session or activity.</ErrorDescription></ErrorDetails>");
 							return;
 						}
-						activity.Events.Add(arg("events"));
+						(activity != null ? activity.Events : SessionEvents).Add(arg("events"));
 						Reply(response, op, "<ErrorDetails><ErrorCode>0</ErrorCode><ErrorDescription /></ErrorDetails>");
 						return;
 					default:
