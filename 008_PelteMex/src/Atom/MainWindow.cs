@@ -15,7 +15,6 @@ using DataManager;
 using ProjectSys;
 using PelteMex.Themes;
 
-using Params = DataManager.DataProperty.Parameters;
 
 namespace PelteMex.Atom
 {

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
 using AseContext = PelteMex.AseCore.Engine.AseContext;
-using AseThread = PelteMex.AseCore.Engine.AseThread;
 using System.Security;
 using System.Security.AccessControl;
 using System.Security.Principal;
