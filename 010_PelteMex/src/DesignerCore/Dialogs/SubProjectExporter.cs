@@ -103,7 +103,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			if (String.IsNullOrEmpty(Path.GetDirectoryName(path)))
 			{
 				// A bare file name with no folder is placed in the current Projects folder.
-				path = Path.Combine(_atlas.AppStrings[AppString.Path_CurrentProjects], path);
+				path = Path.Combine(_atlas.AppStrings[(int)AppString.UserProjectsDir], path);
 			}
 
 			// Make sure the file doesn't exist.  If it does, ask the user what to do.
