@@ -56,7 +56,13 @@ namespace ProjectSys
             DataFolder root = (_manager != null) ? _manager.RootFolder : null;
             if (root == null)
                 return null;
-            SortedDataFolder media = root.GetRecord(MediaFolderName) as SortedDataFolder;
+            // Found by its kind as well as its name, as the root project may have the same name.
+            SortedDataFolder media = null;
+            foreach (DataFolder folder in root.FolderCollection)
+            {
+                if (folder.GetType() == typeof(SortedDataFolder) && folder.Name == MediaFolderName)
+                    media = (SortedDataFolder)folder;
+            }
             if (media == null && create)
             {
                 media = new SortedDataFolder(MediaFolderName);
