@@ -16,9 +16,9 @@ namespace ProjectSys
     /// A project as it runs: the scripts running for it (it is their context list), the
     /// variables and macros a script sees from where it runs (its page, then each folder above
     /// it, then the engine), the page history, and the ways scripts name pages, activities and
-    /// variables by path.
+    /// variables by path. It is the shared variable store of the scripts it runs.
     /// </summary>
-    public class MpsContext : AseContextList, IAseVariableStore
+    public class MpsContext : AseContextList, IAseVariableStore, IAseMacroStore
     {
         /// <summary>A page the history went through.</summary>
         public class PageStackItem : HistoryStackItem
@@ -34,15 +34,12 @@ namespace ProjectSys
         /// <summary>The script context of one event or expression, seeing the variables and macros of its folder.</summary>
         public class MpsExecContext : AtomContext
         {
-            private readonly ScopeStore _store;
-
             public MpsExecContext(MpsContext owner, MpsFolder scope)
                 : base(owner._engine, owner._evaluator, owner.MainWindow)
             {
                 Owner = owner;
                 Scope = scope;
-                _store = new ScopeStore(owner, scope);
-                SharedVariableStore = _store;
+                SharedVariableStore = owner;
             }
 
             protected MpsExecContext(MpsExecContext other)
@@ -50,8 +47,7 @@ namespace ProjectSys
             {
                 Owner = other.Owner;
                 Scope = other.Scope;
-                _store = other._store;
-                SharedVariableStore = _store;
+                SharedVariableStore = other.Owner;
             }
 
             public MpsContext Owner { get; private set; }
@@ -60,7 +56,7 @@ namespace ProjectSys
             internal void UseMacros()
             {
                 if (Engine != null)
-                    Engine.MacroStore = _store;
+                    Engine.MacroStore = Owner;
             }
 
             protected override AseUpdateResult DoUpdate()
@@ -83,7 +79,7 @@ namespace ProjectSys
         }
 
         /// <summary>The variables and macros seen from a folder: its own, then each folder's above, then the engine's.</summary>
-        internal class ScopeStore : IAseVariableStore, IAseMacroStore
+        private class ScopeStore : IAseVariableStore, IAseMacroStore
         {
             private readonly MpsContext _owner;
             private readonly MpsFolder _scope;
@@ -203,6 +199,16 @@ namespace ProjectSys
             get { return (MpsFolder)CurrentPageRecord ?? RootProject; }
         }
 
+        /// <summary>Where the script running now stands, else the current page.</summary>
+        private MpsFolder ActiveScope
+        {
+            get
+            {
+                MpsExecContext running = CurExecContext as MpsExecContext;
+                return (running != null && running.Scope != null) ? running.Scope : CurrentScope;
+            }
+        }
+
         /// <summary>The page of the object an event comes from, else the current page.</summary>
         private MpsFolder ScopeOf(EventObjectSetting[] settings)
         {
@@ -267,9 +273,7 @@ namespace ProjectSys
         {
             if (where == null)
                 return null;
-            MpsDebuggerContext context = new MpsDebuggerContext(where);
-            context.UseMacros();
-            return context.Evaluate(this, Compile(expression));
+            return Run(new MpsDebuggerContext(where), Compile(expression), null);
         }
 
         private AstNode Compile(string script)
@@ -283,9 +287,25 @@ namespace ProjectSys
         {
             if (node == null)
                 return null;
-            MpsExecContext context = new MpsExecContext(this, scope);
-            context.UseMacros();
-            return context.Evaluate(this, node, settings);
+            return Run(new MpsExecContext(this, scope), node, settings);
+        }
+
+        /// <summary>Runs node in context at once, with context as the one running, and gives its value.</summary>
+        private object Run(MpsExecContext context, AstNode node, EventObjectSetting[] settings)
+        {
+            AseContext prev = CurExecContext;
+            CurExecContext = context;
+            try
+            {
+                context.UseMacros();
+                // The debugger's context shares the objects of the one it stands in for, so it
+                // leaves them as they are.
+                return (context is MpsDebuggerContext) ? context.Evaluate(this, node) : context.Evaluate(this, node, settings);
+            }
+            finally
+            {
+                CurExecContext = prev;
+            }
         }
 
         /// <summary>Stops every running script but keep.</summary>
@@ -307,17 +327,22 @@ namespace ProjectSys
 
         public AseVarRef GetVariable(string varName)
         {
-            return new ScopeStore(this, CurrentScope).GetVariable(varName);
+            return new ScopeStore(this, ActiveScope).GetVariable(varName);
         }
 
         public IAseVariableStore SetVariable(string varName, AseVariable var)
         {
-            return new ScopeStore(this, CurrentScope).SetVariable(varName, var);
+            return new ScopeStore(this, ActiveScope).SetVariable(varName, var);
         }
 
         public IEnumerable<AseVarRef> GetVariablesEnumerator()
         {
-            return new ScopeStore(this, CurrentScope).GetVariablesEnumerator();
+            return new ScopeStore(this, ActiveScope).GetVariablesEnumerator();
+        }
+
+        public bool GetMacro(string name, out AstNode execNode, out AseParamInfo[] paramArray)
+        {
+            return new ScopeStore(this, ActiveScope).GetMacro(name, out execNode, out paramArray);
         }
 
         /// <summary>Splits "..\Activity\score" into the folder it names and the variable name.</summary>
