@@ -12,6 +12,8 @@ namespace PelteMex.WinControls
 
         public Color Color { get; set; }
 
+        private bool _inPaint;
+
         public ColorTrackBar()
             : base()
         {
@@ -20,6 +22,11 @@ namespace PelteMex.WinControls
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
+            // Where the runtime draws the track bar itself and still calls OnPaint (Mono), the
+            // Refresh below comes back here; that inner paint leaves the track as drawn.
+            if (_inPaint)
+                return;
+            _inPaint = true;
             // UserPaint is turned off so Refresh lets the native control draw the track and thumb
             // first; the circle is then painted over it, and the style is restored at the end.
             SetStyle(ControlStyles.UserPaint, false);
@@ -53,6 +60,7 @@ namespace PelteMex.WinControls
             e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
 
             SetStyle(ControlStyles.UserPaint, true);
+            _inPaint = false;
         }
     }
 }

@@ -28,6 +28,7 @@ namespace PelteMex.Tests.WinControls
 			using (ColorPicker picker = new ColorPicker { Color = Color.FromArgb(128, 10, 20, 30) })
 			{
 				picker.Show();
+				Application.DoEvents();   // paints it: its colour sliders draw over the track bar
 				Child<ComboBox>(picker, "_colorsCombo").SelectedItem = "Blue";
 				Assert.Equal(Color.FromArgb(255, 0, 0, 255), Color.FromArgb(picker.Color.ToArgb()));
 
