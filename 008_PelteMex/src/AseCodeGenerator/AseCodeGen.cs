@@ -356,8 +356,8 @@ namespace PelteMex.AseCodeGenerator
             else if (node.Type == AstType.Assignment)
             {
                 AstAssignment assignment = node as AstAssignment;
-                // Only variable targets with Default or Local scope are written; any other target
-                // or scope writes nothing for the whole assignment.
+                // Only variable targets are written, with the keyword of their scope; any other
+                // target writes nothing for the whole assignment.
                 if (assignment.TargetNode != null)
                 {
                     AstVariable variable = assignment.TargetNode as AstVariable;
@@ -368,6 +368,8 @@ namespace PelteMex.AseCodeGenerator
                         else
                             if (variable.ExplicitScope == AstVariableScope.Local)
                                 _localCode.GenCode(this, node);
+                            else if (variable.ExplicitScope == AstVariableScope.Global)
+                                _globalCode.GenCode(this, node);
                     }
                 }
             }
@@ -1068,8 +1070,8 @@ namespace PelteMex.AseCodeGenerator
 
         #region GlobalCode
         /// <summary>
-        /// No field for this item is created in the AseCodeGen constructor and assignments with
-        /// other scopes reach no handler.
+        /// GLOBAL variable = value: the variable goes to the shared variables even when a local of
+        /// that name exists.
         /// </summary>
         public class GlobalCode : AssignmentCode
         {
@@ -1185,6 +1187,7 @@ namespace PelteMex.AseCodeGenerator
             _codeItems.Add(_optionCode = new OptionCode());
             _codeItems.Add(_varCode = new VarCode());
             _codeItems.Add(_localCode = new LocalCode());
+            _codeItems.Add(_globalCode = new GlobalCode());
             _codeItems.Add(_commentCode = new CommentCode());
         }
         #endregion

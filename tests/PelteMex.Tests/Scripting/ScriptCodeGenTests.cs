@@ -21,7 +21,8 @@ namespace PelteMex.Tests.Scripting
 			"END\r\n" +
 			"LOOP i FROM 1 TO 3 STEP 2\r\n" +
 			"    BREAK\r\n" +
-			"END\r\n";
+			"END\r\n" +
+			"GLOBAL g = 1\r\n";
 
 		[Fact]
 		public void RendersAScriptBackToTheSameTextAndLines()
@@ -29,8 +30,8 @@ namespace PelteMex.Tests.Scripting
 			AseEvaluator evaluator = new AseEvaluator { SingleLineMode = true };
 			AseCodeGen codeGen = new AseCodeGen(new TestEngine().FunctionTable);
 			var lines = codeGen.GenCodeLines(evaluator.EvaluateScript(Script));
-			Assert.Equal(14, lines.Count);
-			Assert.Equal(new[] { 0, 0, 1, 0, 1, 2, 3, 2, 3, 1, 0, 0, 1, 0 }, lines.ConvertAll(l => l.IndentCount).ToArray());
+			Assert.Equal(15, lines.Count);
+			Assert.Equal(new[] { 0, 0, 1, 0, 1, 2, 3, 2, 3, 1, 0, 0, 1, 0, 0 }, lines.ConvertAll(l => l.IndentCount).ToArray());
 			Assert.Equal(Script.Replace("\r\n", System.Environment.NewLine), codeGen.GenCodeText(lines));
 		}
 
