@@ -44,7 +44,7 @@ namespace PelteMex.AtlasTheme
 			{
 				switch(part)
 				{
-					case Part.BackgroundPart:
+					case Part.Background:
 						return new AtlasBackgroundPart(this);
 					default:
 						// Only the background part exists in this subclass; other parts are null.
@@ -56,7 +56,7 @@ namespace PelteMex.AtlasTheme
 			{
 				// The background always draws as Normal whatever the control state, so it stays
 				// transparent.
-				Parts[(int)Part.BackgroundPart].Draw(dc, rect, props, ControlState.Normal);
+				Parts[(int)Part.Background].Draw(dc, rect, props, ControlState.Normal);
 			}
 
 			private class AtlasBackgroundPart : ThemePart

@@ -121,24 +121,24 @@ namespace PelteMex.AtlasTheme
 			CurStyleSet = 0;
 
 			// Here is the window class
-			_classArray[(int)ClassType.WINDOW] = new AtlasWindowClass(this);
+			_classArray[(int)Class.Window] = new AtlasWindowClass(this);
 
 			// Here are the button classes
-			_classArray[(int)ClassType.BUTTON] = new AtlasButtonClass(this);
+			_classArray[(int)Class.Button] = new AtlasButtonClass(this);
 
-			_classArray[(int)ClassType.EDIT] = new AtlasEditClass(this);
+			_classArray[(int)Class.Edit] = new AtlasEditClass(this);
 
-			_classArray[(int)ClassType.GROUPBOX] = new AtlasGroupboxClass(this);		
+			_classArray[(int)Class.Groupbox] = new AtlasGroupboxClass(this);		
 
-			_classArray[(int)ClassType.LINE] = new AtlasLineClass(this);		// The Line Class
+			_classArray[(int)Class.Line] = new AtlasLineClass(this);		// The Line Class
 
-			_classArray[(int)ClassType.TABCONTROL] = new AtlasTabControlClass(this);
+			_classArray[(int)Class.TabControl] = new AtlasTabControlClass(this);
 
-			_classArray[(int)ClassType.STATECONTROL] = new AtlasStateControlClass(this);	// checkbox
+			_classArray[(int)Class.StateControl] = new AtlasStateControlClass(this);	// checkbox
 
-			_classArray[(int)ClassType.COMBOBOX] = new AtlasComboBoxClass(this);
+			_classArray[(int)Class.ComboBox] = new AtlasComboBoxClass(this);
 
-			_classArray[(int)ClassType.SCROLLBAR] = new AtlasScrollBarClass(this);		// The ScrollBarClass
+			_classArray[(int)Class.ScrollBar] = new AtlasScrollBarClass(this);		// The ScrollBarClass
 		}
 
 		

@@ -3,7 +3,6 @@ using System.Drawing;
 
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.UI;
 
 namespace PelteMex.AtlasTheme
 {

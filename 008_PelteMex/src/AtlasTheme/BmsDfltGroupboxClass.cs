@@ -10,7 +10,7 @@ namespace PelteMex.AtlasTheme
     public class BmsDfltGroupboxClass : ThemeGroupboxClass
     {
         public BmsDfltGroupboxClass(Theme theme)
-            : base(theme)
+            : base(theme, null)
         {
             AddSubClass(new DfltGroupbox(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
             AddSubClass(new HiddenGroupbox(this, new ThemeSubClassId(ThemeSubClassGroup.System, 1, 0)));
@@ -99,7 +99,7 @@ namespace PelteMex.AtlasTheme
             {
                 switch (rectType)
                 {
-                    case ThemeRect.Body:
+                    case ThemeRect.Client:
                         // figure out an inset that is based on group title height 
                         // so it is proportional
                         int titleHeight = _titleProp.GetFontSize(props) * _margin / 2;

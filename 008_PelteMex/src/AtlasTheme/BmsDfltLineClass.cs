@@ -7,7 +7,7 @@ namespace PelteMex.AtlasTheme
     public class BmsDfltLineClass : ThemeLineClass
     {
         public BmsDfltLineClass(Theme theme)
-            : base(theme)
+            : base(theme, null)
         {
 
             AddSubClass(new DfltLine(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));

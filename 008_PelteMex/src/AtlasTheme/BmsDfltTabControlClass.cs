@@ -10,7 +10,7 @@ namespace PelteMex.AtlasTheme
     public class BmsDfltTabControlClass : ThemeTabControlClass
     {
         public BmsDfltTabControlClass(Theme theme)
-            : base(theme)
+            : base(theme, null)
         {
             AddSubClass(new DfltTabControl(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
         }
@@ -63,7 +63,7 @@ namespace PelteMex.AtlasTheme
             {
                 switch (rectType)
                 {
-                    case ThemeRect.Body:
+                    case ThemeRect.Client:
                         // The radius of the corners
                         int radius = ((BmsDfltTheme)_theme).TabRadius;
                         // The width of the border

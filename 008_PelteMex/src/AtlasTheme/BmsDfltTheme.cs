@@ -1,9 +1,7 @@
 using System;
 using System.Drawing;
 using PelteMex.Themes;
-using PelteMex.Xml;
 using System.Drawing.Imaging;
-using PelteMex.Support;
 
 namespace PelteMex.AtlasTheme
 {

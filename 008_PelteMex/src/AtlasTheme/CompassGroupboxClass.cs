@@ -23,7 +23,7 @@ namespace PelteMex.AtlasTheme
         /// </summary>
         /// <param name="theme"></param>
         public CompassGroupboxClass(Theme theme)
-            : base(theme)
+            : base(theme, null)
         {
             // Both subclasses sit in the System group and differ only in the second id number (0
             // and 1), so each pair of numbers must stay unique within this class.

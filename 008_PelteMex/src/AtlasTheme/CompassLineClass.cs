@@ -11,7 +11,7 @@ namespace PelteMex.AtlasTheme
     public class CompassLineClass : ThemeLineClass
     {
         public CompassLineClass(Theme theme)
-            : base(theme)
+            : base(theme, null)
         {
             // The subclass id follows the same System group numbering as the other theme classes.
             AddSubClass(new DfltLine(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));

@@ -81,7 +81,7 @@ namespace PelteMex.AtlasTheme
 
 			public override Rectangle GetRect( ThemeRect rectType, Rectangle rect, ThemeProp props )
 			{
-                if (rectType == ThemeRect.ControlBounds)
+                if (rectType == ThemeRect.Client)
 				{
                     int tabRadius = ((CompassTheme)_theme).TabRadius;
 					int borderWidthInRects = (int) ((CompassTheme) _theme).TabProps.BorderWidth;
@@ -199,7 +199,7 @@ namespace PelteMex.AtlasTheme
 		private class DfltTabControl : BaseTabControl
 		{
             public DfltTabControl(ThemeClass themeClass, ThemeSubClassId id)
-                : base(themeClass, id, "Default Tab Control", themeClass.Theme.Colors[(int)ThemeColorId.ControlMain].Color)
+                : base(themeClass, id, "Default Tab Control", themeClass.Theme.Colors[(int)AtlasThemeColor.Background2].Color)
 			{
 			}
 		}
@@ -210,7 +210,7 @@ namespace PelteMex.AtlasTheme
         private class PageBgTabControl : BaseTabControl
         {
             public PageBgTabControl(ThemeClass themeClass, ThemeSubClassId id)
-                : base(themeClass, id, "Page Background Tab Control", themeClass.Theme.Colors[(int)ThemeColorId.PageBackground].Color)
+                : base(themeClass, id, "Page Background Tab Control", themeClass.Theme.Colors[(int)AtlasThemeColor.Background1].Color)
             {
             }
         }

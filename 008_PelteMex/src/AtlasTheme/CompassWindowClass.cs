@@ -2,7 +2,6 @@ using System.Drawing;
 
 using PelteMex.Core;
 using PelteMex.Themes;
-using PelteMex.UI;
 
 namespace PelteMex.AtlasTheme
 {
@@ -13,7 +12,7 @@ namespace PelteMex.AtlasTheme
 		/// Subclass ids 0, 1 and 2 in the System group are tied to these three window styles and
 		/// must stay unique within this class.
 		/// </summary>
-		public CompassWindowClass(Theme theme):base(theme)
+		public CompassWindowClass(Theme theme): base(theme, null)
 		{
 			AddSubClass(new DfltWindow(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
     		AddSubClass(new HeaderWindow1(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 1)));

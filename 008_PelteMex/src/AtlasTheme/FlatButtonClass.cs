@@ -11,7 +11,7 @@ namespace PelteMex.AtlasTheme
 	/// </summary>
 	public class FlatButtonClass : ThemeButtonClass
 	{
-		public FlatButtonClass(Theme theme) : base(theme)
+		public FlatButtonClass(Theme theme) : base(theme, null)
 		{
             // Marks this class as taking part in style sets.
             _supportsStyleSet = true;

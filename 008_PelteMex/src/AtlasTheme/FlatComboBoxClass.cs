@@ -8,7 +8,7 @@ namespace PelteMex.AtlasTheme
 	/// </summary>
 	public class FlatComboBoxClass : ThemeComboBoxClass
 	{
-		public FlatComboBoxClass(Theme theme) : base(theme)
+		public FlatComboBoxClass(Theme theme) : base(theme, null)
 		{
 			AddSubClass(new DfltComboBox(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
 		}

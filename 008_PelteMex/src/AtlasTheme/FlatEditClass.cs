@@ -10,7 +10,7 @@ namespace PelteMex.AtlasTheme
 	/// </summary>
 	public class FlatEditClass : ThemeEditClass
 	{
-		public FlatEditClass(Theme theme) : base(theme)
+		public FlatEditClass(Theme theme) : base(theme, null)
 		{
 			AddSubClass(new DfltEdit(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
 		}

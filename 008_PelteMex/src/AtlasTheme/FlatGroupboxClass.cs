@@ -93,7 +93,7 @@ namespace PelteMex.AtlasTheme
 
 			public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 			{
-				if (rectType == ThemeRect.Body)
+				if (rectType == ThemeRect.Client)
 				{
 					int titleHeight = _titleProp.GetFontSize(props) * _margin / 2;
 					int borderWidth = _titleProp.GetBorderWidth(props);

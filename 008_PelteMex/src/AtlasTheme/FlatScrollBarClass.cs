@@ -8,7 +8,7 @@ namespace PelteMex.AtlasTheme
 	/// </summary>
 	public class FlatScrollBarClass : ThemeScrollBarClass
 	{
-		public FlatScrollBarClass(Theme theme) : base(theme)
+		public FlatScrollBarClass(Theme theme) : base(theme, null)
 		{
 			AddSubClass(new DfltScrollBar(this, new ThemeSubClassId(ThemeSubClassGroup.System, 0, 0)));
 		}

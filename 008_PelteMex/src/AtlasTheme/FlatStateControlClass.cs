@@ -12,7 +12,7 @@ namespace PelteMex.AtlasTheme
 	/// </summary>
 	public class FlatStateControlClass : ThemeStateControlClass
 	{
-		public FlatStateControlClass( Theme theme ) : base( theme )
+		public FlatStateControlClass( Theme theme ) : base(theme, null)
 		{
             _supportsStyleSet = true;
 			AddSubClass( new DfltStateControl( this, new ThemeSubClassId( ThemeSubClassGroup.System, 0, 0 ) ) );

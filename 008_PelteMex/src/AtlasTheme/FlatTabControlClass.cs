@@ -79,7 +79,7 @@ namespace PelteMex.AtlasTheme
 
 			public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 			{
-				if (rectType == ThemeRect.Body)
+				if (rectType == ThemeRect.Client)
 				{
 					int borderRadius = ((FlatTheme)_theme).TabRadius;
 					int borderWidth = (int)((FlatTheme)_theme).TabProps.BorderWidth;

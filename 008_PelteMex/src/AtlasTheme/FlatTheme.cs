@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using PelteMex.Themes;
-using PelteMex.ObjectModel;
-using PelteMex.Commands;
 using PelteMex.LWData;
 
 namespace PelteMex.AtlasTheme

@@ -13,7 +13,7 @@ namespace PelteMex.AtlasTheme
     /// </summary>
     public class FlatWindowClass : ThemeWindowClass
     {
-        public FlatWindowClass(Theme theme) : base(theme)
+        public FlatWindowClass(Theme theme) : base(theme, null)
         {
             // All three register in the System group with the last id field 0, 1 and 2, so each id
             // must stay distinct within this class.
@@ -62,7 +62,7 @@ namespace PelteMex.AtlasTheme
             {                
                 // Previews always use the Normal state, so the state passed in never changes the
                 // preview.
-                _parts[(int)ThemedWindow.Part.Background].Draw(dc, rect, ControlState.Normal);
+                _parts[(int)ThemedWindow.Part.Frame].Draw(dc, rect, ControlState.Normal);
             }
         }
 
@@ -101,7 +101,7 @@ namespace PelteMex.AtlasTheme
 
             public override void DrawPreview(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state)
             {
-                _parts[(int)ThemedWindow.Part.Background].Draw(dc, rect, ControlState.Normal);
+                _parts[(int)ThemedWindow.Part.Frame].Draw(dc, rect, ControlState.Normal);
             }
         }
 
@@ -175,7 +175,7 @@ namespace PelteMex.AtlasTheme
 
             public override void DrawPreview(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state)
             {
-                _parts[(int)ThemedWindow.Part.Background].Draw(dc, rect, ControlState.Normal);
+                _parts[(int)ThemedWindow.Part.Frame].Draw(dc, rect, ControlState.Normal);
             }
         }
 

@@ -211,7 +211,7 @@ namespace PelteMex.AtlasTheme
 			/// </summary>
 			public override Rectangle GetRect( ThemeRect rectType, Rectangle rect, ThemeProp props )
 			{
-				if ( rectType == ThemeRect.Rect )
+				if ( rectType == ThemeRect.Client )
 				{
 					SystemPagesThemeHelper.AdjustForBottomShadow( ref rect );
 					return base.GetRect( rectType, rect, props );

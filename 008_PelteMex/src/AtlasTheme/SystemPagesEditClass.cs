@@ -46,7 +46,7 @@ namespace PelteMex.AtlasTheme
 			/// </summary>
 			public override Rectangle GetRect( ThemeRect rectType, Rectangle rect, ThemeProp props )
 			{
-				if ( rectType == ThemeRect.Rect )
+				if ( rectType == ThemeRect.Client )
 				{
 					SystemPagesThemeHelper.AdjustForInnerShadow( ref rect );
 					return base.GetRect( rectType, rect, props );

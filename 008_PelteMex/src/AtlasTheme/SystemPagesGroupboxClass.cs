@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using PelteMex.Themes;
-using PelteMex.Conduit;
 using PelteMex.Core;
 
 namespace PelteMex.AtlasTheme
@@ -122,7 +121,7 @@ namespace PelteMex.AtlasTheme
 			{
 				switch( rectType )
 				{
-					case ThemeRect.ClientArea:
+					case ThemeRect.Client:
 					{
 						// The shadow margin is removed first so the inset below is measured from
 						// the visible box.

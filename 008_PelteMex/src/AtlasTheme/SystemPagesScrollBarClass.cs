@@ -64,12 +64,9 @@ namespace PelteMex.AtlasTheme
 			{
 				switch (part)
 				{
-					// Tick parts get the same part classes as the track and thumb.
 					case Part.TrackBarTrack:
-					case Part.TrackBarTickTopLeft:
 						return new BaseTrackBarTrackPart(this);
 					case Part.TrackBarThumb:
-					case Part.TrackBarTickBottomRight:
 						return new BaseTrackBarThumbPart(this);
 					default:
 						return base.CreatePart(part);
@@ -191,7 +188,7 @@ namespace PelteMex.AtlasTheme
 
 			protected override ThemePart CreatePart(ThemedScrollBar.Part part)
 			{
-				if (part == Part.TrackBarThumb || part == Part.TrackBarTickBottomRight)
+				if (part == Part.TrackBarThumb)
 				{
 					ThemePart themePart = new MyTrackBarThumbPart(this);
 					return themePart;
@@ -278,13 +275,11 @@ namespace PelteMex.AtlasTheme
 				switch (part)
 				{
 					case Part.TrackBarTrack:
-					case Part.TrackBarTickTopLeft:
 						{
 							ThemePart themePart = new MyTrackBarTrackPart(this);
 							return themePart;
 						}
 					case Part.TrackBarThumb:
-					case Part.TrackBarTickBottomRight:
 						{
 							ThemePart themePart = new MyTrackBarThumbPart(this);
 							return themePart;

@@ -300,8 +300,7 @@ namespace PelteMex.AtlasTheme
 			}
 
 			/// <summary>
-			/// The edge background parts are replaced by a part that draws nothing, so only the
-			/// Background part paints a segment.
+			/// The Background part is replaced; the other parts come from the base.
 			/// </summary>
 			protected override ThemePart CreatePart(ThemeStateControlClass.Part part)
 			{
@@ -309,11 +308,6 @@ namespace PelteMex.AtlasTheme
 				{
 					case ThemeStateControlClass.Part.Background:
 						return new BaseBackgroundPart(this);
-                    case ThemeStateControlClass.Part.BackgroundLeft:
-                    case ThemeStateControlClass.Part.BackgroundRight:
-                    case ThemeStateControlClass.Part.BackgroundTop:
-                    case ThemeStateControlClass.Part.BackgroundBottom:
-                        return new EmptyPart(this);
 				}
 				return base.CreatePart(part);
 			}
@@ -330,7 +324,7 @@ namespace PelteMex.AtlasTheme
             /// </summary>
             public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
             {
-                if (rectType == ThemeRect.Text)
+                if (rectType == ThemeRect.Client)
                 {
                     SystemPagesThemeHelper.AdjustForInnerShadow(ref rect);
                     return base.GetRect(rectType, rect, props);

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using PelteMex.Themes;
-using PelteMex.Conduit;
 using PelteMex.Core;
 
 namespace PelteMex.AtlasTheme
@@ -114,7 +113,7 @@ namespace PelteMex.AtlasTheme
 			{
 				switch( rectType )
 				{
-					case ThemeRect.ClientArea:
+					case ThemeRect.Client:
 					{
 						// Margin is the larger of half the corner radius and the tab border width,
 						// with a fixed 3 on the third side. Example: TabRadius 5 and border 0 give

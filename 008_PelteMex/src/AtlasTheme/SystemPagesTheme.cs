@@ -62,16 +62,16 @@ namespace PelteMex.AtlasTheme
             ToggleSetOffProps = new ThemeProp(this, null);
             SetToggleSetProps();
             
-            // Each control kind, indexed by ControlID, gets its system pages class.
-            _classArray[(int)ControlID.Window] = new SystemPagesWindowClass(this);
-            _classArray[(int)ControlID.Button] = new SystemPagesButtonClass(this);
-            _classArray[(int)ControlID.Edit] = new SystemPagesEditClass(this);
-            _classArray[(int)ControlID.Groupbox] = new SystemPagesGroupboxClass(this);
-            _classArray[(int)ControlID.Line] = new SystemPagesLineClass(this);
-            _classArray[(int)ControlID.TabControl] = new SystemPagesTabControlClass(this);
-            _classArray[(int)ControlID.StateControl] = new SystemPagesStateControlClass(this);
-            _classArray[(int)ControlID.ComboBox] = new SystemPagesComboBoxClass(this);
-            _classArray[(int)ControlID.ScrollBar] = new SystemPagesScrollBarClass(this);
+            // Each control kind, indexed by Class, gets its system pages class.
+            _classArray[(int)Class.Window] = new SystemPagesWindowClass(this);
+            _classArray[(int)Class.Button] = new SystemPagesButtonClass(this);
+            _classArray[(int)Class.Edit] = new SystemPagesEditClass(this);
+            _classArray[(int)Class.Groupbox] = new SystemPagesGroupboxClass(this);
+            _classArray[(int)Class.Line] = new SystemPagesLineClass(this);
+            _classArray[(int)Class.TabControl] = new SystemPagesTabControlClass(this);
+            _classArray[(int)Class.StateControl] = new SystemPagesStateControlClass(this);
+            _classArray[(int)Class.ComboBox] = new SystemPagesComboBoxClass(this);
+            _classArray[(int)Class.ScrollBar] = new SystemPagesScrollBarClass(this);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace PelteMex.AtlasTheme
             /// </summary>
             public override void DrawPreview(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state)
             {
-                _parts[(int)Part.Bg].Draw(dc, rect, ControlState.Normal);
+                _parts[(int)Part.Frame].Draw(dc, rect, ControlState.Normal);
             }
 
             /// <summary>

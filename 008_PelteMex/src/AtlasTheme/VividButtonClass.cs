@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using PelteMex.Core;
 using PelteMex.Themes;
 using PelteMex.LWData;
-using PelteMex.ConfigDatabase;
 using PelteMex;
 
 namespace PelteMex.AtlasTheme

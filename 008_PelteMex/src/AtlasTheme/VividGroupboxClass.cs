@@ -50,13 +50,13 @@ namespace PelteMex.AtlasTheme
                 GroupboxProps.BorderWidth = 0;
                 GroupboxProps.Shape = ShapeType.Rectangle;
                 GroupboxProps.FontSize = 18;
-                GroupboxProps.FontColor = new ThemeColorRef(null, (int)Theme.ColorID.groupboxprimarytext, 0);
+                GroupboxProps.FontColor = new ThemeColorRef(null, (int)AtlasThemeColor.Text2, 0);
                 GroupboxProps.FontBgColor = Color.Transparent;
                 GroupboxProps.FontStyle = new ThemeEnumRef<FontStyle>(null, FontStyle.Bold);
 
-                GroupboxBodyProps.BgColor = new ThemeColorRef(null, (int)Theme.ColorID.background, 0);
+                GroupboxBodyProps.BgColor = new ThemeColorRef(null, (int)AtlasThemeColor.Background1, 0);
                 GroupboxBodyProps.BgGradient = ThemeGradient.None;
-                GroupboxBodyProps.BorderColor = new ThemeColorRef(null, (int)Theme.ColorID.groupboxsecondary, 0);
+                GroupboxBodyProps.BorderColor = new ThemeColorRef(null, (int)AtlasThemeColor.Accent2, 0);
                 GroupboxBodyProps.BorderWidth = 3;
                 GroupboxBodyProps.Shape = ShapeType.RoundedRect1;
                 GroupboxRadius = 6;    // Must be no bigger than 50% the height of a button
@@ -102,7 +102,7 @@ namespace PelteMex.AtlasTheme
                 ((DoubleBuffer)dc).Graphics.DrawLine(ThemeHelper.CreatePen(Color.Black, 1, ThemeLineStyle.Solid), titleRect.Left, y, titleRect.Width, y);
 
                 // A clone is changed so the caller's props keep their background colour.
-                ThemeProp bgProp = props == null ? _prop.Clone() : (ThemeProp)props.Clone();
+                ThemeProp bgProp = (ThemeProp)(props == null ? _prop : props).Clone();
                 bgProp.BgColor = Color.Empty;
                 // The body is drawn again with no background so its border is stroked over the
                 // title band and the separator lines.
@@ -149,7 +149,7 @@ namespace PelteMex.AtlasTheme
 
             public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
             {
-                if (rectType != ThemeRect.Content)
+                if (rectType != ThemeRect.Client)
                     return rect;
 
                 // In the VC++ Atlas theme, the calculations in this function are all wrong.  Account
@@ -181,7 +181,7 @@ namespace PelteMex.AtlasTheme
             public VividGroupbox2(ThemeClass themeClass, ThemeSubClassId id)
                 : base(themeClass, "Group Box 2", id)
             {
-                GroupboxBodyProps.BgColor = new ThemeColorRef(null, (int)Theme.ColorID.secondaryBackground, 0);
+                GroupboxBodyProps.BgColor = new ThemeColorRef(null, (int)AtlasThemeColor.Background2, 0);
             }
         }
 
@@ -242,7 +242,7 @@ namespace PelteMex.AtlasTheme
 
             public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
             {
-                if (rectType != ThemeRect.Content)
+                if (rectType != ThemeRect.Client)
                     return rect;
 
                 // In the VC++ Atlas theme, the calculations in this function are all wrong.  Account

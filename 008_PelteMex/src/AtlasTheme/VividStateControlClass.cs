@@ -1,10 +1,8 @@
 using System.Drawing;
 using System.Windows.Forms;
 using PelteMex.Themes;
-using PelteMex.Development;
 using PelteMex.Core;
 using System.Drawing.Drawing2D;
-using PelteMex.ConfigurationServices;
 
 namespace PelteMex.AtlasTheme
 {
@@ -18,7 +16,7 @@ namespace PelteMex.AtlasTheme
 			: base(theme, null)
 		{
 			_supportsStyleSet = true;
-			AddSubClass(new DfltStateControl(this, new ThemeSubClassId(ThemeSubClassGroup.System, (int)ThemeAppearance.Normal, 0)));
+			AddSubClass(new DfltStateControl(this, new ThemeSubClassId(ThemeSubClassGroup.System, (int)ControlState.Normal, 0)));
 		}
 
 		protected override ThemePart CreatePart(ThemeStateControlClass.Part part)

@@ -19,12 +19,12 @@ namespace PelteMex.AtlasTheme
 		/// Construct a class that contains a single tab control that draws a
 		/// fancy shaped active tab.
 		/// </summary>
-		public VividTabControlClass(Theme theme) : base(theme)
+		public VividTabControlClass(Theme theme) : base(theme, null)
 		{
 			// Sub-classes 0 and 1 are the same fancy style in two colour sets; sub-class 2 is the
-			// plain style. The ids are the group System indices 0, 1 and 2.
+			// plain style. Their ids are sub-classes 0, 1 and 2 of the System group's sub-group 0.
 			FancyTabControl af = new FancyTabControl(this, new
-				ThemeSubClassId(ThemeSubClassGroup.System, 0));
+				ThemeSubClassId(ThemeSubClassGroup.System, 0, 0));
 			af.OuterBorderColor = Color.FromArgb(148, Color.Black);
 			af.InnerBorderColor = Color.White;
 			af.ActiveTabColor = Color.FromArgb(255, 255, 255, 20);
@@ -34,7 +34,7 @@ namespace PelteMex.AtlasTheme
 			this.AddSubClass(af);
 
 			af = new FancyTabControl(this, new ThemeSubClassId(
-				ThemeSubClassGroup.System, 1));
+				ThemeSubClassGroup.System, 0, 1));
 			af.OuterBorderColor = Color.FromArgb(148, Color.Black);
 			af.InnerBorderColor = Color.White;
 			af.ActiveTabColor = Color.FromArgb(255, 90, 205, 255);
@@ -44,7 +44,7 @@ namespace PelteMex.AtlasTheme
 			this.AddSubClass(af);
 
 			PlainTabControl pf = new PlainTabControl(this, new
-				ThemeSubClassId(ThemeSubClassGroup.System, 2));
+				ThemeSubClassId(ThemeSubClassGroup.System, 0, 2));
 			this.AddSubClass(pf);
 		}
 
@@ -233,7 +233,7 @@ namespace PelteMex.AtlasTheme
 			/// <returns>The real rect including borders.</returns>
 			public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 			{
-				if (rectType == ThemeRect.Content)
+				if (rectType == ThemeRect.Client)
 				{
 					int borderRadius = (OverrideBorderRadius >= 0) ? OverrideBorderRadius :
 						((VividTheme)_theme).TabRadius;
@@ -785,7 +785,7 @@ namespace PelteMex.AtlasTheme
 			/// <returns>The real rect including borders.</returns>
 			public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 			{
-				if (rectType == ThemeRect.Content)
+				if (rectType == ThemeRect.Client)
 				{
 					int borderRadius = (OverrideBorderRadius >= 0) ? OverrideBorderRadius :
 						((VividTheme)_theme).TabRadius;

@@ -383,7 +383,7 @@ namespace PelteMex.Themes
         {
             // The content area is inset by the border plus the bevel. For example, a 200×100 rect
             // with border 2 is inset by 2+20 = 22 horizontally and 2+10 = 12 vertically.
-            if (rectType == ThemeRect.Content)
+            if (rectType == ThemeRect.Client)
                 return ThemeHelper.InsetRect(rect, new Size(borderWidth + (int)((float)rect.Width * _min), borderWidth + (int)((float)rect.Height * _min)));
             return base.GetRect(rectType, rect, borderWidth);
         }
@@ -479,7 +479,7 @@ namespace PelteMex.Themes
         public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, int borderWidth)
         {
             // override issue layout area to be the title bar area
-            if (rectType == ThemeRect.Content)
+            if (rectType == ThemeRect.Client)
                 return ThemeHelper.InsetRect(new Rectangle(rect.X, rect.Bottom - TITLE_SIZE - borderWidth, rect.Width, TITLE_SIZE), new Size(borderWidth, borderWidth));
 
             return base.GetRect(rectType, rect, borderWidth);
@@ -540,7 +540,7 @@ namespace PelteMex.Themes
         public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, int borderWidth)
         {
             // override issue layout area to be the title bar area
-            if (rectType == ThemeRect.Content)
+            if (rectType == ThemeRect.Client)
                 return ThemeHelper.InsetRect(new Rectangle(rect.X, rect.Y, rect.Width, TITLE_SIZE), new Size(borderWidth, borderWidth));
 
             return base.GetRect(rectType, rect, borderWidth);
@@ -597,7 +597,7 @@ namespace PelteMex.Themes
         public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, int borderWidth)
         {
             // This frame offers no content area, so callers get an empty rectangle for labels.
-            if (rectType == ThemeRect.Content)
+            if (rectType == ThemeRect.Client)
                 return Rectangle.Empty;
 
             return base.GetRect(rectType, rect, borderWidth);

@@ -436,6 +436,13 @@ namespace PelteMex.Themes
 		}
 
 		/// <summary>
+		/// Sub-group ids of the group box and line styles in the System group.
+		/// </summary>
+		public enum GroupboxTypes { vividgroup1, vividgroup2, vividgroup3, vividgroup4, vividgroup5, vividgroup6 }
+
+		public enum LineTypes { dfltline }
+
+		/// <summary>
 		/// Theme-wide generic class. Because it supports style sets, its Generic group resolves to
 		/// the theme's shared SubClassGroup.
 		/// </summary>

@@ -10,5 +10,10 @@ namespace PelteMex.Themes
 		protected ThemeButtonClass(Theme theme, Type objectType) : base(theme, objectType, "Button")
 		{
 		}
+
+		/// <summary>
+		/// Ids of the default button and the user button styles in the User group.
+		/// </summary>
+		public enum SpecialSubClass { Default, User1, User2, User3, User4, User5 }
 	}
 }

@@ -21,7 +21,7 @@ namespace PelteMex.Themes {
 		/// <returns></returns>
 		public static Pen CreatePen(Color color, int width, ThemeLineStyle style) {
 			Pen pen = new Pen(color, width);
-			if (style == ThemeLineStyle.None) {
+			if (style == ThemeLineStyle.Solid) {
 				pen.DashStyle = DashStyle.Solid;
 			}
 			else if (style == ThemeLineStyle.Round) {

@@ -202,7 +202,7 @@ namespace PelteMex.Themes
 		/// The theme must be non-null, because the font defaults are read from it here. Shape,
 		/// colour and border defaults are fixed values instead.
 		/// </summary>
-		public ThemeProp(Theme theme, ThemeProp parent)
+		public ThemeProp(Theme theme, ThemeProp parent = null)
     {
 			_theme = theme;
       _parent = parent;

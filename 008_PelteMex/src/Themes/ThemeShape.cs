@@ -167,7 +167,7 @@ namespace PelteMex.Themes
 			// it to the real position.
 			Rectangle rect = new Rectangle(0, 0, clipSize.Width, clipSize.Height);
 
-			if (clipContent == ThemeClipContent.Outline)
+			if (clipContent == ThemeClipContent.Fit)
 				rect = GetRect(ThemeRect.Client, rect, props.GetBorderWidth(overrideProps));
 				
 			// The margin shrinks all four sides, so a 100x40 area with margin 4 becomes 92x32 at

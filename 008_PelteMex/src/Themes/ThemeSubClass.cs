@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Windows.Forms;
-using PelteMex.Resources;
 using PelteMex.Atom;
 using PelteMex.Core;
-using PelteMex.Tools;
 
 namespace PelteMex.Themes
 {

@@ -162,7 +162,7 @@ namespace PelteMex.Themes
 		/// <summary>
 		/// With no explicit colour, the default, which Reset returns to, is Transparent.
 		/// </summary>
-		public ThemeColorRef(System.Drawing.Color? color, int? colorIdx, int colorSubIdx)
+		public ThemeColorRef(System.Drawing.Color? color, int? colorIdx = null, int colorSubIdx = 0)
 			:this(color, colorIdx, colorSubIdx, (color.HasValue ? color.Value : System.Drawing.Color.Transparent))
 		{}
 

@@ -55,12 +55,12 @@ namespace PelteMex.Themes
 		}
 
 		/// <summary>
-		/// Content shrinks the rect by the 3D border size and Window grows it by the same amount;
+		/// Client shrinks the rect by the 3D border size and Window grows it by the same amount;
 		/// other types return it unchanged.
 		/// </summary>
 		public Rectangle GetDefaultRect(ThemeRect rectType, Rectangle rect)
 		{
-			if (rectType == ThemeRect.Content)
+			if (rectType == ThemeRect.Client)
 			{
 				return ThemeHelper.InsetRect(rect, SystemInformation.Border3DSize);
 			}

@@ -46,7 +46,7 @@ namespace PelteMex.Themes
 
 		public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 		{
-			if (rectType == ThemeRect.Content)
+			if (rectType == ThemeRect.Client)
 			{
 				// Content sits 1 pixel in from every edge, leaving room for the one-pixel border.
 				int i = 1;

@@ -77,7 +77,7 @@ namespace PelteMex.Themes
 		/// <param name="props">The properties that describe the editbox.</param>
 		public override Rectangle GetRect(ThemeRect rectType, Rectangle rect, ThemeProp props)
 		{
-			if (rectType == ThemeRect.Edit)
+			if (rectType == ThemeRect.Client)
 			{
 				// Same two-pixel inset as the fallback border, so the text area sits inside the
 				// frame in both drawing paths.

@@ -6,7 +6,6 @@ using PelteMex.ThemeEditors;
 using PelteMex.Themes;
 using PelteMex.DesignerCore.ThemeEditors;
 using PelteMex.Core;
-using PelteMex.WinControls.Winforms;
 
 namespace PelteMex.ThemesEditors
 {

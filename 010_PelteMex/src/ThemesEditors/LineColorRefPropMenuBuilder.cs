@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using PelteMex.ThemeEditors;
 using PelteMex.Themes;
 using PelteMex.DesignerCore.ThemeEditors;
-using PelteMex.WinControls.Winforms;
 
 namespace PelteMex.ThemesEditors
 {
