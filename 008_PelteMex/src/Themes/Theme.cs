@@ -432,7 +432,9 @@ namespace PelteMex.Themes
 			ComboBox,
 			Label,
 
-			MAX_THEME_CLASS
+			MAX_THEME_CLASS,
+			// No one class: the objects edited together are of several classes.
+			All
 		}
 
 		/// <summary>

@@ -446,17 +446,17 @@ namespace PelteMex.ThemeEditors
         {
             switch (layout)
             {
-                case Atom.SmartSymLayout.Top:
+                case Atom.SmartSymLayout.TopCenter:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_top_center;
-                case Atom.SmartSymLayout.Bottom:
+                case Atom.SmartSymLayout.BottomCenter:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_bottom_center;
-                case Atom.SmartSymLayout.TextOnly:
+                case Atom.SmartSymLayout.LabelOnlyCenter:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_text_only;
                 case Atom.SmartSymLayout.LabelLeftSymbolRight:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_label_left_symbol_right;
                 case Atom.SmartSymLayout.LabelRightSymbolLeft:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_label_right_symbol_left;
-                case Atom.SmartSymLayout.CallOutline:
+                case Atom.SmartSymLayout.SymbolOnly:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_pic_only;
                 default:
                     return PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_freeform;

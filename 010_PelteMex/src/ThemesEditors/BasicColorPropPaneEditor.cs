@@ -23,7 +23,7 @@ namespace PelteMex.ThemesEditors
 
         public BasicColorPropPaneEditor()
         {
-            DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.DropDown;
+            DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.Button;
             // Content area is 16x16. The colour band drawn by PaintValue takes the bottom 4 pixels
             // of it.
             SizeForContent(16, 16);

@@ -22,9 +22,9 @@ namespace PelteMex.ThemesEditors
             }
             else
             {
-                // ImageAbove is both the starting value when none is given and the value "Use
+                // TopCenter is both the starting value when none is given and the value "Use
                 // Default Layout" sends.
-                _newVal = SmartSymLayout.ImageAbove;
+                _newVal = SmartSymLayout.TopCenter;
             }
         }
 
@@ -46,8 +46,8 @@ namespace PelteMex.ThemesEditors
 
         private void OnDefault(object sender, EventArgs e)
         {
-            // There is no inherited state here. The default is reported as ImageAbove itself.
-            _newVal = SmartSymLayout.ImageAbove;
+            // There is no inherited state here. The default is reported as TopCenter itself.
+            _newVal = SmartSymLayout.TopCenter;
             OnItemSelected(_newVal);
             CloseMenu();
         }

@@ -29,7 +29,7 @@ namespace PelteMex.ThemesEditors
             {
                 // A null value becomes a reference with a white fallback, so Reset and CurVal have
                 // something to work with.
-                _color = new ThemeColorRef(null, null, Master.Default, Color.White);
+                _color = new ThemeColorRef(null, null, 0, Color.White);
             }
         }
 

@@ -23,7 +23,7 @@ namespace PelteMex.ThemesEditors
 
         public LineColorRefPropPaneEditor()
         {
-            DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.DropDown;
+            DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.Button;
             SizeForContent(16, 16);
         }
 

@@ -177,7 +177,7 @@ namespace PelteMex.ThemesEditors
 		private SubClassIdPropMenuBuilder _menu;
 		public SubClassIdPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(40, 40);
 		}
 
@@ -213,8 +213,8 @@ namespace PelteMex.ThemesEditors
 			}
 			else
 			{
-				groups = new ThemeSubClassGroup[] {ThemeSubClassGroup.Background};
-				subGroups = new ThemeSubClassGroup[] {ThemeSubClassGroup.Normal};
+				groups = new ThemeSubClassGroup[] {ThemeSubClassGroup.Generic};
+				subGroups = new ThemeSubClassGroup[] {ThemeSubClassGroup.System};
 			}
 
 			_menu = new SubClassIdPropMenuBuilder(0, value, theme, classType, groups, subGroups);
@@ -228,7 +228,7 @@ namespace PelteMex.ThemesEditors
 ColorRefPropMenuBuilder _menu;
 		public ColorRefPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(16, 16);
 		}
 
@@ -255,7 +255,7 @@ ShapePropMenuBuilder _menu;
 
 		public ShapePropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(16, 16);
 		}
 
@@ -280,7 +280,7 @@ ShapePropMenuBuilder _menu;
 
 		public GradientPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(16, 16);
 		}
 
@@ -307,7 +307,7 @@ ShapePropMenuBuilder _menu;
 LineStylePropMenuBuilder _menu;
 		public LineStylePropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(16, 16);
 		}
 
@@ -336,7 +336,7 @@ LineStylePropMenuBuilder _menu;
 LineWidthPropMenuBuilder _menu;
 		public LineWidthPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(16, 16);
 		}
 
@@ -366,7 +366,7 @@ LineWidthPropMenuBuilder _menu;
 ButtonLayoutPropMenuBuilder _menu;
 		public ButtonLayoutPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SizeForContent(30, 30);
 		}
 
@@ -405,7 +405,7 @@ FillColorRefPropMenuBuilder _menu;
 
 		public FillColorRefPropPaneEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.DropDown;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			SupportIncrementalUpdate = true;
 			SizeForContent(16, 16);
 		}
