@@ -432,8 +432,17 @@ namespace PelteMex.Themes
 			ComboBox,
 			Label,
 
-			MAX_THEME_CLASS
+			MAX_THEME_CLASS,
+			// No one class: the objects edited together are of several classes.
+			All
 		}
+
+		/// <summary>
+		/// Sub-group ids of the group box and line styles in the System group.
+		/// </summary>
+		public enum GroupboxTypes { vividgroup1, vividgroup2, vividgroup3, vividgroup4, vividgroup5, vividgroup6 }
+
+		public enum LineTypes { dfltline }
 
 		/// <summary>
 		/// Theme-wide generic class. Because it supports style sets, its Generic group resolves to
