@@ -185,6 +185,19 @@ namespace PelteMex.Services
             }
         }
 
+        /// <summary>
+        /// Asks the service for the activity's download. It is ready once the service reports its
+        /// conversion Completed, with the SAS URL to fetch it from; a Failed conversion comes back
+        /// as Error.
+        /// </summary>
+        public async Task<ActivityDownloadResponse> RequestActivityDownload(CancellationToken cancellationToken)
+        {
+            ActivityDownloadResponse response = await new RequestActivityDownload(_appMngr).RequestActivity(ActivityID, cancellationToken);
+            response.ReadyForDownload = response.Status == ServiceSettings.ActivityDownloadResponseCompletedStatus;
+            response.Error = response.Status == ServiceSettings.ActivityDownloadResponseFailedStatus;
+            return response;
+        }
+
         public async Task DownloadActivity(string sasUrl)
         {
             InProcess = true;

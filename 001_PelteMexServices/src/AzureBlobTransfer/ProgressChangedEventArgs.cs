@@ -1,9 +1,5 @@
-using Atlas.Core.BMO.Common;
-using Domain=Atlas.Core.BMO;
-
 namespace PelteMex.Services.AzureBlobTransfer
 {
-    using bmoCommon = Atlas.Core.BMO.Common;
     using System;
 
     internal class ProgressChangedEventArgs : EventArgs

@@ -75,7 +75,7 @@ namespace IdentityModel.OidcClient.WebView.WinForms
         /// </summary>
         /// <param name="options">The options.</param>
         /// <returns></returns>
-        public async Task<BrowserResult> InvokeAsync(BrowserOptions options)
+        public async Task<BrowserResult> InvokeAsync(BrowserOptions options, System.Threading.CancellationToken cancellationToken = default)
         {
             // Supress Cookie persist.
             WinInetHelper.SupressCookiePersist();
