@@ -13,11 +13,21 @@ namespace PelteMex.Core
 	public enum AnimFlag
 	{
 		Normal		= 0,
+		None		= Normal,
 		Spring		= 0x01,
 		Loop		= 0x02,
 		Bounce		= 0x04,
 		EaseIn		= 0x08,
-		EaseOut		= 0x10
+		EaseOut		= 0x10,
+		Discrete	= 0x20,
+		Absolute	= 0x40,
+
+		// other names the callers use
+		Linear		= Normal,
+		Ease		= EaseIn | EaseOut,
+		InEnter		= EaseIn,
+		InLeave		= EaseOut,
+		Recurring	= Loop
 	};
 
 	/// <summary>
@@ -27,16 +37,27 @@ namespace PelteMex.Core
 	{
 		None			= 0,
 		Running			= 0x01,
+		Started			= Running,
 		VectorChanged	= 0x02,
 		DragStarted		= 0x04,
-		DragMoved		= 0x08
+		DragMoved		= 0x08,
+
+		// other names the callers use: a drag is under way, or has moved; the value has changed
+		Animating		= DragStarted,
+		Pressure		= DragMoved,
+		Position		= VectorChanged,
+		Size			= VectorChanged
 	};
 
 	public enum AnimResult
 	{
 		Cancelled,
 		Done,
-		HitExtent
+		HitExtent,
+
+		// other names the callers use
+		Completed	= Done,
+		Reject		= HitExtent
 	}
 
 	/// <summary>

@@ -105,7 +105,16 @@ namespace PelteMex.Core
 			string pipeName = MakePipeName();
 			// Message mode lets ReadMessage detect each message boundary; one instance allows a
 			// single client at a time.
-			_serverPipe = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+			try
+			{
+				_serverPipe = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+			}
+			catch (PlatformNotSupportedException)
+			{
+				// Mono has no message-mode pipes (nor named mutexes shared between processes), so
+				// no later copy can reach this one there; the program runs without listening.
+				return;
+			}
 			_serverPipe.BeginWaitForConnection(ConnectionWaitCallback, null);
 		}
 
@@ -194,12 +203,12 @@ namespace PelteMex.Core
 			{
 				uint cb = 0;
 				NativeMethods.GetTokenInformation(token, NativeMethods.TOKEN_INFORMATION_CLASS.TokenUser,
-												  IntPtr.Zero, 0, out cb);
+												  IntPtr.Zero, 0, ref cb);
 				if (cb == 0)
 					return false;
 				tu = Marshal.AllocHGlobal(Convert.ToInt32(cb));
 				bool ok = NativeMethods.GetTokenInformation(token, NativeMethods.TOKEN_INFORMATION_CLASS.TokenUser,
-															tu, cb, out cb);
+															tu, cb, ref cb);
 				if (ok)
 				{
 					tokUser =
@@ -232,7 +241,7 @@ namespace PelteMex.Core
 			SID = IntPtr.Zero;
 			try
 			{
-				if (NativeMethods.OpenProcessToken(pToken, dwAccess, out hToken))
+				if (NativeMethods.OpenProcessToken(pToken, dwAccess, ref hToken))
 				{
 					ok = ProcessTokenToSid(hToken, out SID);
 					NativeMethods.CloseHandle(hToken);

@@ -117,13 +117,37 @@ namespace PelteMex.AseActionCommon
 		/// <summary>
 		/// Used with the isPowerUser argument of EnumActions to filter what is listed.
 		/// </summary>
-		PowerUser	= 128
+		PowerUser	= 128,
+		/// <summary>
+		/// The action returns a value, so it can stand in an expression or a condition.
+		/// </summary>
+		Conditional	= 256,
+		/// <summary>
+		/// The action returns nothing and can only stand as a statement.
+		/// </summary>
+		NonConditional	= 512,
+		/// <summary>
+		/// Usable in a script: as a statement or as a value (the editors list only these).
+		/// </summary>
+		Support		= LH | RH,
+		/// <summary>
+		/// Gives a value; the name the expression editor asks by.
+		/// </summary>
+		CF_HasReturnValue	= Conditional,
+		/// <summary>
+		/// A macro call that may give a value, as the script editor inserts one.
+		/// </summary>
+		Returns		= Macro | Conditional
 	}
 
 	public enum ActionNumberSliderType
 	{
 		None	= 0,
-		Pause	= 1
+		/// <summary>
+		/// A pause: the slider counts milliseconds, the parameter seconds; Seconds is the same.
+		/// </summary>
+		Pause	= 1,
+		Seconds	= Pause
 	}
 
 	public enum ActionParamType
@@ -157,7 +181,29 @@ namespace PelteMex.AseActionCommon
 		FilePicker		= 26,
 		ExeFilePicker	= 27,
 		FileSaver		= 28,
-		Recording		= 29
+		Recording		= 29,
+		/// <summary>
+		/// A parameter declared without an ActionParam attribute.
+		/// </summary>
+		Object			= 30,
+		/// <summary>
+		/// The names the designer's code window host asks by.
+		/// </summary>
+		LongText		= PlainText,
+		Boolean			= Bool,
+		Page2			= Popup,
+		MorphVariant	= Morph,
+		StringPicker	= Slot,
+		NumberSlider	= NumSlider,
+		RichTextParser	= RichText,
+		Audio			= AudioFile,
+		Image			= ImageFile,
+		ExecutableFile	= ExeFilePicker,
+		Video			= VideoFile,
+		InputFile		= FilePicker,
+		DataFile		= TextFile,
+		OutputFile		= FileSaver,
+		Atom			= ScreenObject
 	}
 
 	/// <summary>

@@ -14,7 +14,6 @@ using PelteMex.LWData;
 using ProjectSys;
 
 using IExportDiscovery = PelteMex.Interfaces.IExportDiscovery;
-using IExportSource = PelteMex.Interfaces.IExportSource;
 using IAtomSymbolatable = PelteMex.Interfaces.IAtomSymbolatable;
 using SymbolateProperties = PelteMex.Interfaces.SymbolateProperties;
 using SymbolateLocation = PelteMex.Interfaces.SymbolateLocation;
@@ -1069,7 +1068,7 @@ namespace PelteMex.Atom
 				return false;
 			}
 
-			if (Mode != AtomMode.Runtime)
+			if (Mode != ApplicationMode.Use)
 			{
 				return true;
 			}
@@ -1223,7 +1222,7 @@ namespace PelteMex.Atom
 			// still reads the content's justification.
 			if (_textContent == null || IsBlank())
 			{
-				if (Mode != AtomMode.Runtime)
+				if (Mode != ApplicationMode.Use)
 				{
 					System.Drawing.Font font = SystemFontManager.GetFont(Font.Name, Font.Size);
 
@@ -1264,7 +1263,7 @@ namespace PelteMex.Atom
 				_textContent.Draw(dc, rect.X, rect.Y, _startLine, _endLine, _highlights);
 			}
 
-			if (!Visible && Mode != AtomMode.Runtime)
+			if (!Visible && Mode != ApplicationMode.Use)
 			{
 				ThemeHelper.DrawHiddenRect(dc.Graphics, LocalRect);
 			}
@@ -1773,7 +1772,7 @@ namespace PelteMex.Atom
 			_textContent.Clear();
 
 			SymbolReference symRef;
-			if (Mode == AtomMode.Runtime)
+			if (Mode == ApplicationMode.Use)
 			{
 				// At runtime symbols are looked up through the media manager; in design mode none
 				// is passed.
@@ -1804,7 +1803,7 @@ namespace PelteMex.Atom
 						}
 						else
 						{
-							if (Mode == AtomMode.Runtime)
+							if (Mode == ApplicationMode.Use)
 							{
 								symRef = LWDataManager.GetBestSymbolRef(chunk, SymbolateWhat, SymbolateWords, this.MainWindow.MediaManager);
 							}
@@ -2223,7 +2222,7 @@ namespace PelteMex.Atom
 
 				if (_currentWordPos != null)
 				{
-					if (info.Type == TTSHighlightType.HighlightWord)
+					if (info.Type == TTSHighlightType.Word)
 					{
 						_currentWordEnd = _textContent.FindWordEnd(_currentWordPos, true);
 						if (_currentWordEnd == null)
@@ -2234,7 +2233,7 @@ namespace PelteMex.Atom
 						// The end moves one step past the word so the next search starts after it.
 						_currentWordEnd = _textContent.NextPosition(_currentWordEnd);
 					}
-					else if (info.Type == TTSHighlightType.HighlightSentence)
+					else if (info.Type == TTSHighlightType.Sentence)
 					{
 						TextPosition senStart, senEnd;
 						_textContent.SentenceBoundaryFromPosition(_currentWordPos, out senStart, out senEnd);
@@ -2243,7 +2242,7 @@ namespace PelteMex.Atom
 						// Don't care about this end marker, we just need to find where this word begins in the new sentence
 						_currentWordEnd = _textContent.FindWordEnd(_currentWordPos, true);
 					}
-					else if (info.Type == TTSHighlightType.HighlightSentenceAndWord)
+					else if (info.Type == TTSHighlightType.TwoLevelWord)
 					{
 						TextPosition senStart, senEnd;
 						_textContent.SentenceBoundaryFromPosition(_currentWordPos, out senStart, out senEnd);
@@ -2257,7 +2256,7 @@ namespace PelteMex.Atom
 							AddToHighlights(_currentWordPos, _currentWordEnd, info.Style1, info.Color1);
 						}
 					}
-					else if (info.Type == TTSHighlightType.HighlightSymbol)
+					else if (info.Type == TTSHighlightType.SymbolateButton)
 					{
 						SymButtonChunk tmp = _textContent.ChunkFromPosition(_currentWordPos) as SymButtonChunk;
 						// Only one symbol is highlighted at a time; the previous one is turned off

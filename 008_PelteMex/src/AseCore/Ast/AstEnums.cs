@@ -43,6 +43,11 @@ namespace PelteMex.AseCore.Ast
 
 	public enum AseValueType
 	{
+		/// <summary>
+		/// No type chosen yet (a new list or table column); Unknown is the same value.
+		/// </summary>
+		None		= -1,
+		Unknown		= None,
 		Object		= 0,
 		Text		= 1,
 		Number		= 2,
@@ -59,7 +64,9 @@ namespace PelteMex.AseCore.Ast
 		Rectangle	= 13,
 		DateTime	= 14,
 		DropList	= 15,
-		XmlNode		= 16
+		XmlNode		= 16,
+		LIST		= List,
+		TABLE		= Table
 	}
 
 	public enum AseVarConstraintType
