@@ -146,15 +146,21 @@ namespace PelteMex.Stubs.BmoOnline
                 return;
             }
 
-            Json(context, new Dictionary<string, object>
+            // A refresh answers with new access and refresh tokens only; the identity token comes
+            // with the sign-in.
+            var tokens = new Dictionary<string, object>
             {
-                { "id_token", IdentityToken(clientId, nonce) },
                 { "access_token", Store.IssueToken(false, TimeSpan.FromHours(1)) },
                 { "refresh_token", Store.IssueToken(true, TimeSpan.FromDays(30)) },
                 { "token_type", "Bearer" },
                 { "expires_in", 3600 },
                 { "scope", "openid profile offline_access" }
-            });
+            };
+            if (form["grant_type"] == "authorization_code")
+            {
+                tokens["id_token"] = IdentityToken(clientId, nonce);
+            }
+            Json(context, tokens);
         }
 
         private void TokenError(HttpListenerContext context)

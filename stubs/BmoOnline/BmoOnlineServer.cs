@@ -56,7 +56,7 @@ namespace PelteMex.Stubs.BmoOnline
                 HttpListenerContext context;
                 try
                 {
-                    context = await listener.GetContextAsync();
+                    context = await listener.GetContextAsync().ConfigureAwait(false);
                 }
                 catch (Exception)
                 {

@@ -12,12 +12,20 @@ namespace PelteMex.Tests.Services
 	/// </summary>
 	public sealed class OnlineServicesFixture : IDisposable
 	{
-		public BmoOnlineServer Server { get; }
+		private readonly string dataDirectory = Path.Combine(Path.GetTempPath(), "bmo-online-" + Guid.NewGuid().ToString("N"));
+
+		public BmoOnlineServer Server { get; private set; }
 
 		public OnlineServicesFixture()
 		{
+			Start();
+		}
+
+		/// <summary>Starts the services again, on the files they kept, after Server.Stop.</summary>
+		public void Start()
+		{
 			var master = new Uri(ConfigurationManager.AppSettings["BmoMasterServiceHealthUrl"]);
-			Server = new BmoOnlineServer(master.GetLeftPart(UriPartial.Authority), Path.Combine(Path.GetTempPath(), "bmo-online-" + Guid.NewGuid().ToString("N")));
+			Server = new BmoOnlineServer(master.GetLeftPart(UriPartial.Authority), dataDirectory);
 			Server.Start();
 		}
 
