@@ -17,10 +17,13 @@ namespace PelteMex.AseCodeEditor
 		/// </summary>
 		Pending		= 6,
 		/// <summary>
-		/// Done is an OK that needs no further step; None a cancel.
+		/// The names the designer's host gives: Done is an OK that needs no further step, None a
+		/// cancel, GoToNext and GoToPrev an OK moving on to the next or previous parameter.
 		/// </summary>
 		Done		= OK,
-		None		= Cancel
+		None		= Cancel,
+		GoToNext	= OkNext,
+		GoToPrev	= OkPrev
 	}
 
 	public interface ICodeWinHost : PelteMex.WinControls.IControlHost
