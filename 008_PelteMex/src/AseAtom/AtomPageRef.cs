@@ -145,6 +145,16 @@ namespace PelteMex.AseAtom
 
 		// ------------------------------------------
 
+		/// <summary>
+		/// Saves the changes made on the current page, as a page does when it closes.
+		/// </summary>
+		[ActionAttr(null, "SaveChanges_DescriptionKey")]
+		public static bool SaveChanges(AtomContext context)
+		{
+			Page page = context.MainWindow.CurrentPage;
+			return page != null && page.Save();
+		}
+
 		[ActionAttr(ActionFlags.Default, "OpenPage_DescriptionKey")]
 		public static void OpenPage(AtomContext context,
 			[ActionParam(ActionParamType.Page, "OpenPage_pageName_desc")] String pageName)

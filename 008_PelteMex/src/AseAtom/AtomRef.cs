@@ -119,6 +119,20 @@ namespace PelteMex.AseAtom
 			set { _atom.SetText(value ?? "", true, SymbolateType.Default); }
 		}
 
+		/// <summary>
+		/// Reads the object's text aloud, highlighting each word (and its symbol) as it is spoken;
+		/// with wait the script goes on when the reading ends.
+		/// </summary>
+		[ActionAttr(null, "ReadAndHighlight_DescriptionKey", ActionCategory.Speech)]
+		public void ReadAndHighlight(AtomContext context, [ActionParam(ActionParamType.Enum, "ReadAndHighlight_mode_desc")] ReadHighlightMode mode,
+			[ActionParam(ActionParamType.Bool, "ReadAndHighlight_wait_desc")] bool wait)
+		{
+			if (wait)
+				context.StartWait();
+			_atom.ReadAndHighlightYourText(mode == ReadHighlightMode.HighlightWord ? PelteMex.Core.TTSHighlightType.Word : PelteMex.Core.TTSHighlightType.SymbolateButton,
+				wait ? new PelteMex.Core.SoundFinishedCallback(context.EndWait) : null);
+		}
+
 		#endregion
 
 		#region Name, visibility, selection

@@ -44,6 +44,27 @@ namespace PelteMex.AseAtom
 			context.MainWindow.KeyboardManager.ToggleModifier(key);
 		}
 
+		/// <summary>
+		/// Types the key a keyboard button stands for: keys is a list of mappings
+		/// ("None:a|Shift:A"), and the one whose modifiers are exactly those held goes into the
+		/// message window; the one-key modifiers are then released.
+		/// </summary>
+		[ActionAttr(null, "InsertKey_DescriptionKey")]
+		public static void InsertKey(AtomContext context, [ActionParam(ActionParamType.Key, "InsertKey_keys_desc")] string keys)
+		{
+			SystemKeyboardManager keyboard = context.MainWindow.KeyboardManager;
+			ModifierKeys held = keyboard.ModifierKeyState();
+			foreach (KeyModifierMapping mapping in SystemKeyboardManager.ParseModifierKeys(keys))
+			{
+				if (mapping.ModKeys == held)
+				{
+					AtomMessageWindowRef.InsertText(context, mapping.Keys);
+					break;
+				}
+			}
+			keyboard.AfterKeyInsert();
+		}
+
 		private static Atom.Atom CallerAtom(AtomContext context)
 		{
 			return context.ThisObject == null ? null : context.ThisObject._atom;

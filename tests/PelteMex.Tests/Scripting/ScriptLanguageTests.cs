@@ -83,6 +83,7 @@ namespace PelteMex.Tests.Scripting
 			_engine.Macros["Double"] = "x\nRETURN x * 2";
 			_engine.Macros["Deep"] = "\nRETURN Depth()";
 			Assert.Equal(42.0, _engine.Run("RETURN Double(Double(10.5))"));
+			Assert.Equal(8.0, _engine.Run("name = \"dou\" + \"ble\"\r\nRETURN CallMacro(name, 4)"));
 			// A macro runs one level below the script that calls it.
 			Assert.Equal(1.0, new AseContext(_engine).Evaluate(null, _engine.Evaluator.EvaluateScript("x = Deep()\r\nRETURN x")));
 		}

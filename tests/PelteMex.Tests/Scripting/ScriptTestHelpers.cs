@@ -14,7 +14,7 @@ namespace PelteMex.Tests.Scripting
 	internal class TestEngine : AseEngine, IAseDebugger, IAseMacroStore
 	{
 		public readonly List<string> Printed = new List<string>();
-		public readonly Dictionary<string, string> Macros = new Dictionary<string, string>();
+		public readonly Dictionary<string, string> Macros = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
 		public readonly AseEvaluator Evaluator = new AseEvaluator();
 
 		public TestEngine()

@@ -243,6 +243,18 @@ namespace PelteMex.AseCore.Engine
 		}
 
 		/// <summary>
+		/// Runs the macro of that name taking that many values, to its end, and gives its value.
+		/// </summary>
+		public object CallMacro(string name, object[] args)
+		{
+			AstNode macroNode;
+			AseParamInfo[] macroParams;
+			if (!FindMacro(name, args.Length, out macroNode, out macroParams))
+				throw new AseScriptException(string.Format("There is no macro {0} that takes {1} values", name, args.Length), CurrentNode);
+			return RunSync(macroNode, BindParams(macroParams, args));
+		}
+
+		/// <summary>
 		/// The script waits until as many EndWait calls have come: the script is left alone until
 		/// then.
 		/// </summary>

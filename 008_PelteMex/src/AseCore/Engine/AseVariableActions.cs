@@ -89,6 +89,16 @@ namespace PelteMex.AseCore.Engine
 			table.AddRow(null, values);
 		}
 
+		/// <summary>
+		/// Runs a macro named by a value, handing it the values that follow.
+		/// </summary>
+		[ActionAttr(null, "CallMacro_DescriptionKey", ActionCategory.Programming)]
+		public static object CallMacro(AseContext context, [ActionParam(ActionParamType.MacroName, "CallMacro_name_desc")] string name,
+			[ActionParam("CallMacro_values_desc")] params object[] values)
+		{
+			return context.CallMacro(name, values);
+		}
+
 		[ActionAttr(null, "IsNull_DescriptionKey")]
 		public static bool IsNull([ActionParam("IsNull_value_desc")] object value) { return value == null; }
 	}
