@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using PelteMex.AtlasTheme;
 using PelteMex.Core;
@@ -190,6 +191,37 @@ namespace PelteMex.Tests.Themes
 
 			theme.CurStyleSet = 5;
 			Assert.Equal(0, theme.CurStyleSet);
+		}
+
+		/// <summary>The style picker of the theme editors, clicked as a user would.</summary>
+		private class Picker : PelteMex.ThemeEditors.ThemeSubClassPicker
+		{
+			public Picker(Graphics g, Theme theme, ThemeClass themeClass, ThemeSubClassGroup[] groups) : base(g, theme, themeClass, groups) { }
+
+			public void ClickAt(int x, int y)
+			{
+				OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0));
+				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+			}
+		}
+
+		[Fact]
+		public void TheStylePickerShowsAClassesStylesAndHandsBackTheOneClicked()
+		{
+			Theme theme = new BmsDfltTheme(null);
+			Themed button = new Themed(theme, RectangleButton);
+			using (Form form = new Form())
+			using (Graphics g = form.CreateGraphics())
+			{
+				Picker picker = new Picker(g, theme, theme.Classes[Theme.Class.Button], new[] { ThemeSubClassGroup.User });
+				form.Controls.Add(picker);
+				picker.ItemSelected += id => button.SubClassId = id;
+				// Six previews of 40 pixels, 4 apart, as many to a row as fit in 200 pixels.
+				Assert.Equal(new Size(200, 88), picker.Size);
+				picker.ClickAt(60, 20);
+			}
+			Assert.Equal("Rounded Button 1", button.SubClassId.SubClass.Name);
+			Assert.Equal(ShapeType.RoundedRect1, button.Props.GetShape(null));
 		}
 	}
 }
