@@ -223,5 +223,35 @@ namespace PelteMex.Tests.Themes
 			Assert.Equal("Rounded Button 1", button.SubClassId.SubClass.Name);
 			Assert.Equal(ShapeType.RoundedRect1, button.Props.GetShape(null));
 		}
+
+		[Fact]
+		public void EveryShapeFillsWithinItsRectAndKeepsItsContentInside()
+		{
+			Theme theme = new BmsDfltTheme(null);
+			Rectangle rect = new Rectangle(10, 10, 80, 40);
+			foreach (ShapeType shape in Enum.GetValues(typeof(ShapeType)))
+			{
+				ThemeProp props = new ThemeProp(theme);
+				props.Shape = shape;
+				props.BgColor = Color.Red;
+				props.BorderColor = Color.Blue;
+				props.BorderWidth = 2;
+				Bitmap drawn = Draw((dc, r) => ThemeHelper.DrawThemeShape(dc, rect, props, null, ControlState.Normal));
+
+				int red = 0;
+				for (int x = 0; x < drawn.Width; x++)
+					for (int y = 0; y < drawn.Height; y++)
+					{
+						if (drawn.GetPixel(x, y).ToArgb() != Color.Red.ToArgb())
+							continue;
+						red++;
+						Assert.True(Rectangle.Inflate(rect, 1, 1).Contains(x, y), shape + " fills outside its rect at " + x + "," + y);
+					}
+				Assert.True(red > 0, shape + " fills nothing");
+				// A frame may offer no content at all.
+				Rectangle client = ThemeHelper.GetRect(ThemeRect.Client, rect, props, null);
+				Assert.True(client.IsEmpty || rect.Contains(client), shape + " content rect");
+			}
+		}
 	}
 }
