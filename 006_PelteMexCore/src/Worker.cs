@@ -35,10 +35,8 @@ namespace PelteMex.Core
 
         public void Start()
         {
-            _workerThread.Start();
-            // This is set after Start, so a very short DoWork can mark the worker finished and
-            // then have the flag cleared here.
             _finsished = false;
+            _workerThread.Start();
         }
 
         public void Abort()
