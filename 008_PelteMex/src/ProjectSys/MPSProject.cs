@@ -12,7 +12,6 @@ using PelteMex.CoreDialogs;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.AseCore.Engine;
-using PelteMex.Content;
 
 namespace ProjectSys {
     /// <summary>
@@ -30,6 +29,8 @@ namespace ProjectSys {
 
 
         private ScriptEvents _events;
+
+        public const int TREE_ID = (int)MpsObjectType.Project;
 
         public override int ObjectTypeID { get { return (int)MpsObjectType.Project; } }
 //=============================================================================================
@@ -190,7 +191,7 @@ namespace ProjectSys {
             if (reader.ReadByte() > _versionNoEvents) {
                 // The XML is read straight from the base stream, so it must be the last thing in
                 // the record; WriteData keeps the same order.
-                LoadXml(reader.BaseStream, Load);
+                MpsRecord.LoadXml(reader.BaseStream, Load);
             }
             return true;
         }
@@ -205,7 +206,7 @@ namespace ProjectSys {
             writer.Write(_currentVersion);
 
             // Save the events into the project.
-            return SaveXml(writer.BaseStream, Save);
+            return MpsRecord.SaveXml(writer.BaseStream, Save);
         }
 //=============================================================================================
         protected bool Load(XPathNavigator node) {
@@ -290,7 +291,7 @@ namespace ProjectSys {
                     }
                 }
                 else {
-                    MpsRecord subRecord = prj.GetRecord(s);
+                    DataRecord subRecord = prj.GetRecord(s);
                     // Make sure we found the project.  Don't create it if we didn't (orphan page).
                     if (subRecord is MpsProject) {
                         prj = (MpsProject)subRecord;
