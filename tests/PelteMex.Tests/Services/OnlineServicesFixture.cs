@@ -32,6 +32,7 @@ namespace PelteMex.Tests.Services
 		public void Dispose()
 		{
 			Server.Stop();
+			Directory.Delete(dataDirectory, true);
 		}
 	}
 
