@@ -110,7 +110,7 @@ namespace SymbolEditor {
 
       // The array is indexed by ToolType, so every value below NumTypes needs an entry here, or
       // selecting it leaves _curTool null.
-      _tools = new Tool[(int)ToolType.NumTypes];
+      _tools = new Tool[(int)ToolType.MAX_TOOL_TYPE];
       _tools[(int)ToolType.Draw] = new PaintTool(this);
       _tools[(int)ToolType.Erase] = new EraseTool(this);
       _tools[(int)ToolType.Fill] = new FillTool(this, _floodFill);
@@ -201,7 +201,7 @@ namespace SymbolEditor {
 
     public Tool GetTool(ToolType type) {
       // An out-of-range type returns null instead of throwing, so callers must check.
-      if(type < 0 || type >= ToolType.NumTypes)
+      if(type < 0 || type >= ToolType.MAX_TOOL_TYPE)
         return null;
       return _tools[(int)type];
     }

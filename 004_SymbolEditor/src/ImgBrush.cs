@@ -24,13 +24,13 @@ namespace SymbolEditor
 
         public Point Offset { get { return new Point(m_size.Width / 2, m_size.Height / 2); } }
 
-        public ImgBrush(string name, Shape shape, int width, int height, int falloff)
+        public ImgBrush(string name, Shape shape, int width, int height, float falloff)
         {
             m_name = name;
             m_shape = shape;
             m_size = new Size(width, height);
 
-            m_falloff = falloff;
+            m_falloff = (int)falloff;
             // Caps the soft edge so a solid core always remains; e.g. a 10x6 brush gives max 6/2-1
             // = 2. A brush of 2 pixels or less on its short side gets a negative cap, which the
             // round brush treats as a hard edge.

@@ -197,9 +197,9 @@ namespace SymbolEditor
 
         public void Flip(FlipType type)
         {
-            // A vertical flip maps to FlipX and any other type to FlipY, so the enum names read
-            // against the GDI+ axes.
-            m_image.RotateFlip(type == FlipType.Vertical ? RotateFlipType.RotateNoneFlipX : RotateFlipType.RotateNoneFlipY);
+            // Left/right mirrors across the vertical axis (GDI+ FlipX); up/down across the
+            // horizontal one (FlipY).
+            m_image.RotateFlip(type == FlipType.LeftRight ? RotateFlipType.RotateNoneFlipX : RotateFlipType.RotateNoneFlipY);
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace SymbolEditor
 		}
 		public override NeedsWorkLayer NeedsWorkLayer
 		{
-			get { return SymbolEditor.NeedsWorkLayer.Yes; }
+			get { return NeedsWorkLayer.Yes; }
 		}
 		public override Color WorkLayerColor
 		{

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using PelteMex;
 using PelteMex.WinControls;
-using Util;
+using static SymbolEditor.Util;
 using PelteMex.Core;
 
 namespace SymbolEditor

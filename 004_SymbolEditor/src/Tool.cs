@@ -429,8 +429,8 @@ namespace SymbolEditor
 		public override IEnumerator GetPropertyEnumerator ()
 		{
 			yield return new PropertyPaneProperty("BrushType",
-			                                         PelteMex.Resources.Type.Brush);
-			yield return new PropertyPaneProperty("Color", PelteMex.Resources.Type.Color);
+			                                         (int)ToolPropertyType.Brush);
+			yield return new PropertyPaneProperty("Color", (int)ToolPropertyType.Color);
 		}
 	}
 
@@ -500,7 +500,7 @@ namespace SymbolEditor
 		public override IEnumerator GetPropertyEnumerator ()
 		{
 			yield return new PropertyPaneProperty("BrushType",
-			                                         PelteMex.Resources.Type.Brush);
+			                                         (int)ToolPropertyType.Brush);
 		}
 	}
 
@@ -578,8 +578,8 @@ namespace SymbolEditor
 
 		public override IEnumerator GetPropertyEnumerator ()
 		{
-			yield return new PropertyPaneProperty("Color", PelteMex.Resources.Type.Color);
-			yield return new PropertyPaneProperty("Continuous", PelteMex.Resources.Type.Bool);
+			yield return new PropertyPaneProperty("Color", (int)ToolPropertyType.Color);
+			yield return new PropertyPaneProperty("Continuous", (int)ToolPropertyType.Continuous);
 		}
 	}
 
@@ -654,7 +654,7 @@ namespace SymbolEditor
 
 		public override IEnumerator GetPropertyEnumerator ()
 		{
-			yield return new PropertyPaneProperty("Continuous", PelteMex.Resources.Type.Bool);
+			yield return new PropertyPaneProperty("Continuous", (int)ToolPropertyType.Continuous);
 		}
 	}
 
@@ -1157,7 +1157,7 @@ namespace SymbolEditor
 
 		protected void PaintShape (Layer layer, Rectangle drawRect, Color color)
 		{
-			if (Shape == ShapeType.Rect)
+			if (Shape == ShapeType.Rectangle)
 			{
 				layer.PaintRect(drawRect.X, drawRect.Y, drawRect.Width, drawRect.Height,
 				                color);
@@ -1212,7 +1212,7 @@ namespace SymbolEditor
 
 		protected void EraseShape (Layer layer, Rectangle drawRect, byte strength)
 		{
-			if (Shape == ShapeType.Rect)
+			if (Shape == ShapeType.Rectangle)
 			{
 				layer.EraseRect(drawRect.X, drawRect.Y, drawRect.Width, drawRect.Height,
 				                _strength);
@@ -1244,7 +1244,7 @@ namespace SymbolEditor
 			// Shapes two pixels wide or high, or smaller, are not drawn at all.
 			if (drawRect.Width > 2 && drawRect.Height > 2)
 			{
-				if (Shape == ShapeType.Rect ||
+				if (Shape == ShapeType.Rectangle ||
 					 drawRect.Width <= 2 || drawRect.Height <= 2)
 				{
 					g.DrawRectangle(pen, drawRect.X, drawRect.Y, drawRect.Width - 1,
@@ -1315,7 +1315,7 @@ namespace SymbolEditor
 		{
 			if (drawRect.Width > 2 && drawRect.Height > 2)
 			{
-				if (Shape == ShapeType.Rect)
+				if (Shape == ShapeType.Rectangle)
 				{
 					layer.DrawRect(drawRect.X, drawRect.Y, drawRect.Width, drawRect.Height,
 					               pen);
@@ -1408,7 +1408,7 @@ namespace SymbolEditor
 				return false;
 			}
 
-			if (Shape == ShapeType.Rect)
+			if (Shape == ShapeType.Rectangle)
 			{
 				return true;
 			}

@@ -41,6 +41,7 @@ namespace PelteMex.WinControls
 			switch (_type)
 			{
 				case DvMenuItemType.RoundedWithImage:
+				case DvMenuItemType.BUTTON:
 					_margin = 3;
 					_imageSize = 24;
 					_lineHeight = 30;
@@ -93,6 +94,7 @@ namespace PelteMex.WinControls
 					WinControl.DrawText(g, Text, rect, SystemFonts.MenuFont, SystemColors.MenuText, TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter);
 					break;
 				case DvMenuItemType.RoundedWithImage:
+				case DvMenuItemType.BUTTON:
 					if (curItem)
 					{
 						GraphicsPath path = WinControl.RoundRect(rect, 4, 1);

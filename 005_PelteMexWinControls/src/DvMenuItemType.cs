@@ -11,6 +11,7 @@ namespace PelteMex.WinControls
         Normal,
         RoundedWithImage,
         FlatWithImage,
+        BUTTON,
     }
 
     #endregion
