@@ -67,11 +67,13 @@ namespace PelteMex.WinControls
 		}
 
 		/// <summary>
-		/// Writes the bitmap as a .cur file: one 32-bit image with its alpha, and the hot spot.
+		/// Writes the bitmap as a .cur file: one 32-bit image with its alpha, and the hot spot. The
+		/// width is padded with clear pixels to a whole number of bytes of mask, as Mono's X11
+		/// driver reads the mask in whole bytes (a 9 pixel wide cursor overran it).
 		/// </summary>
 		private static void WriteCursorFile(Stream stream, Bitmap bmp, int hotSpotX, int hotSpotY)
 		{
-			int width = Math.Min(bmp.Width, 256);
+			int width = Math.Min((bmp.Width + 7) / 8 * 8, 256);
 			int height = Math.Min(bmp.Height, 256);
 			int maskStride = ((width + 31) / 32) * 4;
 			int imageSize = 40 + width * height * 4 + maskStride * height;
@@ -105,13 +107,13 @@ namespace PelteMex.WinControls
 			// colour rows, bottom up
 			for (int y = height - 1; y >= 0; y--)
 				for (int x = 0; x < width; x++)
-					w.Write(bmp.GetPixel(x, y).ToArgb());
+					w.Write(x < bmp.Width ? bmp.GetPixel(x, y).ToArgb() : 0);
 			// mask rows, bottom up: a set bit is a transparent pixel
 			for (int y = height - 1; y >= 0; y--)
 			{
 				byte[] row = new byte[maskStride];
 				for (int x = 0; x < width; x++)
-					if (bmp.GetPixel(x, y).A == 0)
+					if (x >= bmp.Width || bmp.GetPixel(x, y).A == 0)
 						row[x / 8] |= (byte)(0x80 >> (x % 8));
 				w.Write(row);
 			}
