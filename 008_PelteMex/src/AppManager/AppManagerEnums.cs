@@ -48,7 +48,9 @@ namespace PelteMex.AppManager
 		Error			= 1,
 		Information		= 2,
 		SoftwareUpdate	= 3,
-		SymbolUpdate	= 4
+		SymbolUpdate	= 4,
+		Info			= Information,
+		Critical		= Error
 	}
 
 	/// <summary>
