@@ -197,9 +197,22 @@ namespace SymbolEditor
 
         public void Flip(FlipType type)
         {
-            // Left/right mirrors across the vertical axis (GDI+ FlipX); up/down across the
-            // horizontal one (FlipY).
-            m_image.RotateFlip(type == FlipType.LeftRight ? RotateFlipType.RotateNoneFlipX : RotateFlipType.RotateNoneFlipY);
+            // Left/right mirrors across the vertical axis (FlipX); up/down across the horizontal
+            // one (FlipY). Each is a quarter turn back and a quarter turn with the flip, as
+            // libgdiplus leaves a bitmap unchanged on a plain RotateNoneFlipX or RotateNoneFlipY.
+            m_image.RotateFlip(RotateFlipType.Rotate270FlipNone);
+            m_image.RotateFlip(type == FlipType.LeftRight ? RotateFlipType.Rotate90FlipX : RotateFlipType.Rotate90FlipY);
+            NewGraphics();
+        }
+
+        /// <summary>
+        /// RotateFlip gives the bitmap new pixels under libgdiplus, so the old surface would paint
+        /// where nothing is shown any more.
+        /// </summary>
+        void NewGraphics()
+        {
+            m_graphics.Dispose();
+            m_graphics = Graphics.FromImage(m_image);
         }
 
         /// <summary>
@@ -213,6 +226,7 @@ namespace SymbolEditor
             if (w == h)
             {
                 m_image.RotateFlip(type == RotateType.CW ? RotateFlipType.Rotate90FlipNone : RotateFlipType.Rotate270FlipNone);
+                NewGraphics();
             }
             else Rotate((float)(type == RotateType.CW ? 90 : -90));
         }

@@ -366,6 +366,7 @@ namespace SymbolEditor
             _saveToolStripMenuItem.Click += _saveBtn_Click;
             _saveAsNewToolStripMenuItem.Click += _saveAsNewBtn_Click;
             _cancelToolStripMenuItem.Click += _cancelBtn_Click;
+            _fileToolStripMenuItem.DropDownItems.Insert(0, new ToolStripMenuItem("&Load Image...", global::SymbolEditor.Properties.Resources.openHS, _loadBtn_Click));
 
             // The paint group is added first so it sits on the left. UpdateMainToolbarSplit then
             // sizes the gap before the file group.

@@ -59,7 +59,7 @@ namespace PelteMex.WinControls
 
         // Names the editors use for the flags above.
         None                = Normal,
-        Refresh             = Invalidate,
+        Refresh             = InvalidateEditors,
         Transient           = Incremental
     }
 
