@@ -23,7 +23,7 @@ namespace PelteMex.Dialogs
 		{
 			_changeFlags |= PropertyEditorChangeFlag.Instance;
 
-            DropDownStyle = PropertyDropDown.Style.Simple;
+            DropDownStyle = PropertyDropDown.Style.Button;
 
             SizeForContent(64, 48);
 		}
