@@ -45,7 +45,6 @@ namespace PelteMex.LWData
                             {
                                 // Creating an event source needs rights to change the registry, so
                                 // a process without them lands in the SecurityException handler.
-                                // Only that exception is caught here.
                                 if ( !EventLog.SourceExists( SOURCE ) )
                                     EventLog.CreateEventSource( SOURCE, LOGNAME );
 
@@ -59,6 +58,12 @@ namespace PelteMex.LWData
                             }
                             catch ( SecurityException e )
                             {
+                                Console.WriteLine( e.Message );
+                            }
+                            catch ( NotSupportedException e )
+                            {
+                                // Mono's event log cannot cap its size or set the overflow
+                                // policy; entries are still written to it.
                                 Console.WriteLine( e.Message );
                             }
                         }

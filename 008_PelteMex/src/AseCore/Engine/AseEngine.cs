@@ -43,6 +43,7 @@ namespace PelteMex.AseCore.Engine
 			_functionTable.Add(typeof(AseRectangle), true, new AseTypeInfo("Rectangle"));
 			_functionTable.Add(typeof(AseColor), true, new AseTypeInfo("Color"));
 			_functionTable.Add(typeof(AseDateTime), true, new AseTypeInfo("DateTime"));
+			_functionTable.Add(typeof(AseXmlNode), true, new AseTypeInfo("XmlNode"));
 			_functionTable.Add(typeof(AseMathActions), true, null);
 			_functionTable.Add(typeof(AseStringActions), true, null);
 			_functionTable.Add(typeof(AseVariableActions), true, null);
