@@ -137,7 +137,7 @@ namespace PelteMex.Atom
             this._labels[0].BoundingBox = this.ClientRect;
         }
 
-        protected SmartSym(MainWindow mainWindow) : base(mainWindow)
+        public SmartSym(MainWindow mainWindow) : base(mainWindow)
         {
             // Selectable is left out on purpose; it is added or removed only through
             // SelectionType.

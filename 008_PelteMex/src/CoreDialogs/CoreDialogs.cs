@@ -5,13 +5,10 @@ using System.IO;
 using System.Windows.Forms;
 
 using PelteMex.AseCore.Ast;
-using PelteMex.Capture.Interop;
 using PelteMex.Core;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 using PelteMex.Native;
-using PelteMex.UI;
-using PelteMex.Utilities;
 using ProjectSys;
 
 ////////////////////////////////////////////////////////////////////////////

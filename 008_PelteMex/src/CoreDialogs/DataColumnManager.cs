@@ -6,13 +6,10 @@ using Microsoft.Win32;
 
 using PelteMex.AppManager;
 using PelteMex.AseCore.Ast;
-using PelteMex.Companion.Apps;
 using PelteMex.Core;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
-using PelteMex.Utilities;
 using PelteMex.WinControls;
-using CompanionData.Script;
 using ProjectSys;
 
 namespace PelteMex.CoreDialogs

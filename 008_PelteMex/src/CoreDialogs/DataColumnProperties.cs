@@ -5,13 +5,10 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using PelteMex.AppManager;
-using PelteMex.AppManager.WinApp;
 using PelteMex.AseCore.Ast;
-using PelteMex.Companion.Apps;
 using PelteMex.Core;
 using PelteMex.Interfaces;
 using PelteMex.WinControls;
-using CompanionData.Script;
 using ProjectSys;
 
 namespace PelteMex.CoreDialogs

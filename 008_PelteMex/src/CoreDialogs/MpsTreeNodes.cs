@@ -7,13 +7,10 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using PelteMex.Core;
 using PelteMex.WinControls;
-using PelteMex.Scanning;
 using PelteMex.Atom;
 using PelteMex.Themes;
 using ProjectSys;
 using DataManager;
-using PelteMex.Boards;
-using PelteMex.PageEdit;
 
 namespace PelteMex.CoreDialogs 
 {

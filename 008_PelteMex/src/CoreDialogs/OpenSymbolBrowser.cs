@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 using PelteMex.Atom;
 using Charity;
 using PelteMex.LWData;

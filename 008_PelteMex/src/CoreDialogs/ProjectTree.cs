@@ -12,9 +12,6 @@ namespace PelteMex.CoreDialogs
 {
 	#region Topic Tab Control
 
-	public enum ProjectTask { None, Launch, OpenPage, EditPage, NewBlankPage, NewPageFromTemplate, Print, PrintAll, BrowseFile, Configure,
-		BackupLogFiles, AddMacro, EditMacros, EditVariables, NewBlankProject, NewProjectFromTemplate, NewWorkspace, NewBlankWorkspace, EditProjectRef, EditProject, EditWorkspace, EditProjectInLibrary, Delete, DeleteConfigItem, Copy, PasteCopy, Paste, Update}
-
 	public class ProjectTree : ControlHost
 	{
 		#region ProjectTreeView

@@ -7,14 +7,9 @@ using System.Collections.Generic;
 
 using PelteMex.Core;
 using PelteMex.AseCore.Ast;
-using PelteMex.AseCore.Interpreter;
-using PelteMex.Config;
 using PelteMex.LWData;
 using PelteMex.WinControls;
 using PelteMex.AppManager;
-using PelteMex.CoreApp;
-using PelteMex.ConfigurationPage;
-using PelteMex.ProjConfigSys;
 using DataManager;
 using ProjectSys;
 

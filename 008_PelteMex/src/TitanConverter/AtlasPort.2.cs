@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using PelteMex;
 using PelteMex.Themes;
 using PelteMex.Atom;
-using PelteMex.IO;
 using PelteMex.LWData;
 using ProjectSys;
 
@@ -323,7 +322,7 @@ namespace PelteMex.TitanConverter
         public TitanBlockEnum PopBlock()
         {
             TitanBlockEnum tbe = this.BlockTail;
-            if (TitanBlockEnum.None != tbe)
+            if (TitanBlockEnum.Null != tbe)
             {
                 this.TitanBlockList.RemoveAt(this.TitanBlockList.Count - 1);
             }
@@ -410,11 +409,11 @@ namespace PelteMex.TitanConverter
             {
                 return;
             }
-            TitanBlockEnum currentBlockType = TitanBlockEnum.None;
+            TitanBlockEnum currentBlockType = TitanBlockEnum.Null;
             do
             {
                 currentBlockType = this.PopBlock();
-                if (TitanBlockEnum.None == currentBlockType)
+                if (TitanBlockEnum.Null == currentBlockType)
                 {
                     break;
                 }
@@ -835,7 +834,7 @@ namespace PelteMex.TitanConverter
             {
                 this.CurrentAtlasButton.ClipContent = ThemeClipContent.Fill;
             }
-            if (this.CurrentAtlasButton.ButtonType == ButtonType.Normal)
+            if (this.CurrentAtlasButton.ButtonType == ButtonType.Standard)
             {
                 this.ExportNormalButton(titanButton, titanBoard);
             }
@@ -1091,7 +1090,7 @@ namespace PelteMex.TitanConverter
             symInfo.height = this.ConvertDimension(titanInfo.GraphicHeight);
 
             // text location
-            symInfo.location = titanInfo.TextOnBottom ? PelteMex.Interfaces.SymbolateLocation.Label : PelteMex.Interfaces.SymbolateLocation.LabelAbove;
+            symInfo.location = titanInfo.TextOnBottom ? PelteMex.Interfaces.SymbolateLocation.OnTop : PelteMex.Interfaces.SymbolateLocation.OnBottom;
 
             // words to symbolate
             symInfo.symbolateWhat = SymbolateWordType.All;

@@ -8,16 +8,10 @@ using System.Windows;
 using System.Windows.Forms;
 
 using AseCore = PelteMex.AseCore;
-using PelteMex.AbsolutePlatform;
-using PelteMex.AseCore.Package.Scripting.Execution;
 using PelteMex.AseCore.Ast;
-using PelteMex.AseCore.CodeGen;
-using PelteMex.AseCore.Package.Scripting;
-using PelteMex.AseCore.Scripting;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.LWData;
-using PelteMex.TitanConverter.Reporting;
 using ProjectSys;
 
 namespace PelteMex.TitanConverter

@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using ProjectSys;
 using PelteMex.Atom;
-using PelteMex.Atom.Action;
-using PelteMex.Atom.Target;
-using PelteMex.Atom.Trigger;
-using PelteMex.Atom.Condition;
 using ICSharpCode.SharpZipLib.Zip;
 
 
@@ -339,13 +335,13 @@ namespace PelteMex.TitanConverter
 
             switch (titanAction.ActionType)
             {
-                case TitanActionEnum.AvoxC1:
-                case TitanActionEnum.AvoxLD1000:
-                case TitanActionEnum.AvoxPD2000:
-                case TitanActionEnum.AvoxPD3000:
-                case TitanActionEnum.Genie:
-                case TitanActionEnum.Synapse:
-                case TitanActionEnum.Capture:
+                case TitanActionEnum.SendInfrared:
+                case TitanActionEnum.SendX10:
+                case TitanActionEnum.SendTash:
+                case TitanActionEnum.SendGewa:
+                case TitanActionEnum.EnqueueInfrared:
+                case TitanActionEnum.FlushInfraredQueue:
+                case TitanActionEnum.ClearInfraredQueue:
                 {
                     AddWarning(WarningTypeEnum.Infrared, titanBoard);
                     break;

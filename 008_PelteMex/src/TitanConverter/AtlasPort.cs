@@ -7,18 +7,12 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using ProjectSys;
-using Ini;
-using PelteMex.ProjectSys;
 using PelteMex.Atom;
-using PelteMex.AttribEd;
 using PelteMex.AppManager;
 using PelteMex.LWData;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using PelteMex.DynaSys;
-using PelteMex.Common;
 using PelteMex.AseCore.Engine;
-using PelteMex.Common.StringUtils;
 
 namespace PelteMex.TitanConverter
 {

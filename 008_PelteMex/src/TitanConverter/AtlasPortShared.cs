@@ -14,6 +14,9 @@ using PelteMex.TitanConverter;
 
 namespace PelteMex.TitanConverter
 {
+  using Atom = PelteMex.Atom.Atom;
+  using Button = PelteMex.Atom.Button;
+
   ///////////////////////////////////////////////////////////////////////////
   // item conversion
 
@@ -840,7 +843,7 @@ namespace PelteMex.TitanConverter
       foreach (TitanAction action in actionList)
       {
         // A single QuickPicture without flag 1 makes the whole board count as not saving.
-        if (!action.HasFlag((uint)1))
+        if (!action.HasFlag(1))
           return false;
       }
       return true;
