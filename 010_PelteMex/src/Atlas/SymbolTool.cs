@@ -435,7 +435,7 @@ namespace PelteMex.Atlas
                             if ((button.ButtonType == ButtonType.Blank) || (button.ButtonType == ButtonType.SymbolButton))
                             {
                                 ButtonPlacementOpResult opResult = new ButtonSymbolPlacementOp(button, (SmartSym)buttonChildren[0], null).ExecuteOp();
-                                if ((opResult == ButtonPlacementOpResult.Replace) || (opResult == ButtonPlacementOpResult.Convert))
+                                if ((opResult == ButtonPlacementOpResult.Replace) || (opResult == ButtonPlacementOpResult.AddTo))
                                 {
                                     // The placement op has already converted or replaced the
                                     // button's contents, so the symbol is added here and the
@@ -446,7 +446,7 @@ namespace PelteMex.Atlas
                                     lastAtom = atomOpen;
                                     continue;
                                 }
-                                else if (opResult == ButtonPlacementOpResult.Cancel)
+                                else if (opResult == ButtonPlacementOpResult.Canceled)
                                 {
                                     // A cancelled placement stops the whole loop, so no later
                                     // selected button gets the symbol either, and only buttons
