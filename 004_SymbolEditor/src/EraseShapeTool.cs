@@ -54,6 +54,9 @@ namespace SymbolEditor
 			// Screen and layer coordinates differ when zoomed, so the rectangle is mapped before
 			// erasing.
 			Rectangle rect = _owner.ScreenToLayer(_drawRect);
+			// A click with no drag leaves no shape to erase (nor to make a mask of).
+			if (rect.Width <= 0 || rect.Height <= 0)
+				return;
 			EraseShape(layer, rect, _strength);
 			// The undo point is set after the erase so that it captures the erased state.
 			_owner.SetUndoPoint("Erase Shape");

@@ -70,8 +70,10 @@ namespace SymbolEditor
 				if (_bitmap != null)
 				{
 					// A floating selection is stamped into the layer before the tool lets go, so
-					// the moved pixels are kept.
-					Paste(layer);
+					// the moved pixels are kept. A change of shape finalizes with no layer, and
+					// then lets go of them.
+					if (layer != null)
+						Paste(layer);
 					_bitmap.Dispose();
 					_bitmap = null;
 				}

@@ -127,6 +127,11 @@ namespace PelteMex.Tests.SymbolEditor
 				d.Drag(new Point(50, 30), new Point(70, 50));
 				Assert.Equal(0, d.Pixel(60, 40).A);
 				Assert.Equal(Color.Green.ToArgb(), d.Pixel(60, 25).ToArgb());
+
+				// A click with no drag erases nothing.
+				((EraseShapeTool)d.Win.GetTool(ToolType.ShapeErase)).Shape = ShapeType.Ellipse;
+				d.Click(new Point(60, 25));
+				Assert.Equal(Color.Green.ToArgb(), d.Pixel(60, 25).ToArgb());
 			}
 		}
 

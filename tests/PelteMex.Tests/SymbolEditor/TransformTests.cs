@@ -81,6 +81,24 @@ namespace PelteMex.Tests.SymbolEditor
 		}
 
 		[Fact]
+		public void ChangingTheSelectionShapeLetsGoOfACopy()
+		{
+			using (EditorDriver d = new EditorDriver(new Editor(Picture(120, 80, new Rectangle(10, 10, 20, 20)), 120, 80)))
+			{
+				d.Type('m');
+				d.Drag(new Point(5, 5), new Point(35, 35));
+				d.PickFromDropDown("Cut", "Copy");
+				MarqueeTool marquee = (MarqueeTool)d.Win.GetTool(ToolType.Marquee);
+				Assert.True(marquee.CanPaste());
+
+				d.PickInPane<InvalidatingFreeformShapePropertyEditor>(new Point(65, 10));
+				Assert.Equal(ShapeType.Ellipse, marquee.Shape);
+				Assert.False(marquee.CanPaste());
+				Assert.Equal(Red, d.Pixel(20, 20).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void ZoomFollowsTheStatusBarButtonsWithinItsLimits()
 		{
 			using (EditorDriver d = EditorDriver.OnWhite(100, 100))
