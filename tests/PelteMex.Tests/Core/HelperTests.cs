@@ -89,6 +89,24 @@ namespace PelteMex.Tests.Core
 			}
 		}
 
+		[Fact]
+		public void MetafilesAreToldApartByTheirHeaders()
+		{
+			byte[] classic = new byte[18];
+			classic[0] = 1;
+			classic[2] = 9;
+			classic[5] = 3;
+			Assert.True(MetafileHelper.IsClassicMetafile(classic));
+			Assert.Equal(0x300, MetafileHelper.GetClassicMetafileHeader(classic).mtVersion);
+			Assert.False(MetafileHelper.IsEnhancedMetafile(classic));
+
+			byte[] enhanced = new byte[88];
+			enhanced[0] = 1;
+			System.Text.Encoding.ASCII.GetBytes(" EMF").CopyTo(enhanced, 40);
+			Assert.True(MetafileHelper.IsEnhancedMetafile(enhanced));
+			Assert.False(MetafileHelper.IsClassicMetafile(enhanced));
+		}
+
 		class Count : Task
 		{
 			public static int Runs;
