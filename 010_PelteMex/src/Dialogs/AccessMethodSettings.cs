@@ -130,11 +130,11 @@ namespace PelteMex.Dialogs
 		/// </summary>
 		DvComboBoxItem[] _inputOptions = new DvComboBoxItem[]
 		{
-			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.Mouse),InputMethodType.Mouse),
-			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.HoldNoRelease),InputMethodType.HoldNoRelease),
-			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.HoldAndRelease),InputMethodType.HoldAndRelease),
+			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.Null),InputMethodType.Null),
+			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.TouchEnter),InputMethodType.TouchEnter),
+			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.TouchExit),InputMethodType.TouchExit),
 			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.Scanning),InputMethodType.Scanning),
-			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.Stabilize),InputMethodType.Stabilize),
+			new DvComboBoxItem(InputMethod.InputMethodName(InputMethodType.MousePause),InputMethodType.MousePause),
 		};
 
 		/// <summary>
@@ -359,7 +359,7 @@ namespace PelteMex.Dialogs
 			// Outside build mode, or with no current window, the saved values are only applied the
 			// next time the input method loads.
 			AppManager.BasicMainWndHost basicWndHost = (AppManager.BasicMainWndHost)Owner.AppManager.AppUI.CurrentWindow;
-			if (basicWndHost == null || basicWndHost.Mode != ApplicationMode.Build)//not in build mode
+			if (basicWndHost == null || basicWndHost.Mode != ApplicationMode.Design)//not in build mode
 			{
 				return;
 			}
@@ -429,7 +429,7 @@ namespace PelteMex.Dialogs
 		private void UpdateSelMethodText(InputMethodType type)
 		{
 			// If a type is not handled here, the previous help text stays.
-			if (type == InputMethodType.Mouse)
+			if (type == InputMethodType.Null)
 			{
 				_accessMethodHelpText.Text = "Normal mouse-style selection";
 			}
@@ -437,15 +437,15 @@ namespace PelteMex.Dialogs
 			{
 				_accessMethodHelpText.Text = "Objects are highlighted in a specific pattern, and then selected with a switch";
 			}
-			else if(type == InputMethodType.Stabilize)
+			else if(type == InputMethodType.MousePause)
 			{
 				_accessMethodHelpText.Text = "Objects are selected by pausing the mouse over them for a minimum time";
 			}
-			else if (type == InputMethodType.HoldNoRelease)
+			else if (type == InputMethodType.TouchEnter)
 			{
 				_accessMethodHelpText.Text = "Objects are selected by pressing for a minimum time";
 			}
-			else if (type == InputMethodType.HoldAndRelease)
+			else if (type == InputMethodType.TouchExit)
 			{
 				_accessMethodHelpText.Text = "Objects must be pressed for a minimum time, and are then selected on release";
 			}

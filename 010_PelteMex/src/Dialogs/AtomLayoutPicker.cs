@@ -52,7 +52,7 @@ namespace PelteMex.Dialogs
 
 			for (int i=0; i < layouts.Length; i++)
 			{
-				if (layouts[i] == DA.AtomLayoutType.FILL)
+				if (layouts[i] == DA.AtomLayoutType.Fill)
 					continue;		//"FILL" is not offered as a choice
 
 				// Wrapping is checked before adding. With width 120, cells at x = 4, 44 and 84 end
@@ -79,12 +79,12 @@ namespace PelteMex.Dialogs
 		{
 			switch(layout)
 			{
-				case DA.AtomLayoutType.FILL:				return DC.Properties.Resources.layout_fill;
+				case DA.AtomLayoutType.Fill:				return DC.Properties.Resources.layout_fill;
 				case DA.AtomLayoutType.FreeForm:			return DC.Properties.Resources.layout_freeform;
-				case DA.AtomLayoutType.GRID:				return DC.Properties.Resources.layout_grid;
-				case DA.AtomLayoutType.AutoCenteredForm:	return DC.Properties.Resources.layout_auto_center;
+				case DA.AtomLayoutType.Grid:				return DC.Properties.Resources.layout_grid;
+				case DA.AtomLayoutType.AutoCenter:	return DC.Properties.Resources.layout_auto_center;
 				case DA.AtomLayoutType.AutoGrid:			return DC.Properties.Resources.layout_auto_grid;
-				case DA.AtomLayoutType.AutoCircle:			return DC.Properties.Resources.layout_auto_circle;
+				case DA.AtomLayoutType.AutoCircular:			return DC.Properties.Resources.layout_auto_circle;
 				// Layout values not listed fall back to the freeform image.
 				default:									return DC.Properties.Resources.layout_freeform;
 			}

@@ -14,7 +14,7 @@ namespace PelteMex.Dialogs
 		{
 			// Adds Instance to the flags set by the base editor rather than replacing them.
 			_changeFlags |= PelteMex.WinControls.PropertyEditorChangeFlag.Instance;
-			DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.DropDownList;
+			DropDownStyle = PelteMex.WinControls.PropertyDropDown.Style.ComboBox;
 			SizeForContent(30, 30);
 		}
 

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.Atom;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
 using PelteMex.LWData;
 
 namespace PelteMex.Dialogs

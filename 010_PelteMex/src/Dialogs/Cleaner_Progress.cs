@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using System.IO;
-using AtlasCore;
 using PelteMex.Core;
 using PelteMex.AppManager;
 

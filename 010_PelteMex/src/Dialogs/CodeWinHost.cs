@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 
-using PelteMex.Framework;
-using PelteMex.Framework.Base;
 using PelteMex.WinControls;
 using PelteMex.Core;
 using PelteMex.CoreDialogs;
@@ -19,10 +17,8 @@ using PelteMex.AseCore.Compiler;
 using PelteMex.AseCore.Ast;
 using PelteMex.AseCore.Base;
 using PelteMex.Atom;
-using PelteMex.AseCore.Runtime;
 
 using PelteMex.LWData;
-using PelteMex.Graphics;
 
 using DataManager;
 using ProjectSys;

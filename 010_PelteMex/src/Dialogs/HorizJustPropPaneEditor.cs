@@ -18,7 +18,7 @@ namespace PelteMex.Dialogs
 
         public HorizJustPropPaneEditor()
         {
-            this.DropDownStyle = PropertyDropDown.Style.DropDownList;
+            this.DropDownStyle = PropertyDropDown.Style.ComboBox;
             // Sized for a 16 by 16 value image.
             this.SizeForContent(16, 16);
         }

@@ -72,7 +72,7 @@ namespace PelteMex.Dialogs
 		{
 			string ErrorMessage = null;
 			//NameValidator used to make sure that the macro name is valid
-			if (!PelteMex.Core.NameValidator.NameIsValid(PelteMex.Core.NameValidator.Type.Generic, _name.Text, "Macro Parameter", out ErrorMessage))
+			if (!PelteMex.Core.NameValidator.NameIsValid(PelteMex.Core.NameValidator.Type.FuncOrVar, _name.Text, "Macro Parameter", out ErrorMessage))
 			{
 				MessageBox.Show(ErrorMessage, "Error");
 				// The OK button carries DialogResult.OK, which would close the form. Resetting it
@@ -125,7 +125,7 @@ namespace PelteMex.Dialogs
 		{
 			// Handled = true discards the character. Pasted text does not raise KeyPress, so the
 			// name is validated again on OK.
-			if (!PelteMex.Core.NameValidator.KeyPressValid(PelteMex.Core.NameValidator.Type.Generic, e.KeyChar))
+			if (!PelteMex.Core.NameValidator.KeyPressValid(PelteMex.Core.NameValidator.Type.FuncOrVar, e.KeyChar))
 				e.Handled = true;
 		}
 

@@ -6,14 +6,10 @@ namespace PelteMex.Dialogs {
 	using ProjectSys;
 	using PelteMex.CoreDialogs;
 	using PelteMex.WinControls;
-	using PelteMex.GAP;
 	using PelteMex.Atlas;
 	using PelteMex.AseCore.Compiler;
-	using base_lib;
 	using DataManager;
-	using AtlasProxy;
 	using PelteMex.AppManager;
-	using PelteMex.AseCore.Syntax;
 	using PelteMex.AseCore.Engine;
 
 	/// <summary>

@@ -8,9 +8,7 @@ namespace PelteMex.Dialogs {
 	using PelteMex.Atlas;
 	using PelteMex.Dialogs;
 	using PelteMex.WinControls;
-	using PelteMex.GAP;
 	using DataManager;
-	using AtlasProxy;
 	using PelteMex.Themes;
 	using System.ComponentModel;
 

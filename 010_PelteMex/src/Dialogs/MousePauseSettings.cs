@@ -17,8 +17,8 @@ namespace PelteMex.Dialogs
 	{
 		private Container components;
 
-		MousePauseSelectOption[] _mousePauseSelectOptions = { new MousePauseSelectOption(MousePauseSelectType.PAUSE, "Pause"),
-															  new MousePauseSelectOption(MousePauseSelectType.SWITCH, "Switch") };
+		MousePauseSelectOption[] _mousePauseSelectOptions = { new MousePauseSelectOption(MousePauseSelectType.Pause, "Pause"),
+															  new MousePauseSelectOption(MousePauseSelectType.ExternalSwitch, "Switch") };
 		private System.Windows.Forms.Label _holdTimeLabel;
 		private System.Windows.Forms.Label _holdLabel;
 		private System.Windows.Forms.ColorDialog _colors;
@@ -60,7 +60,7 @@ namespace PelteMex.Dialogs
 		protected override void OnLoadSettings()
 		{
 			// Reads the stored selection type, defaulting to pause when nothing is saved.
-			MousePauseSelectType type = (MousePauseSelectType)LWDataManager.Settings.GetInteger( "MousePauseSelectType", (int)MousePauseSelectType.PAUSE);			            
+			MousePauseSelectType type = (MousePauseSelectType)LWDataManager.Settings.GetInteger( "MousePauseSelectType", (int)MousePauseSelectType.Pause);			            
 
             int selIndex = 0;
 
@@ -101,7 +101,7 @@ namespace PelteMex.Dialogs
 			LWDataManager.Settings.SetInteger("MousePauseSelectType", (int)type );
 			// The hold time is written only for pause selection; in switch mode the stored time is
 			// left unchanged.
-			if( type == MousePauseSelectType.PAUSE )
+			if( type == MousePauseSelectType.Pause )
 				LWDataManager.Settings.SetInteger("MousePauseHoldTime", _holdSlider.Value );
 		}
 
@@ -125,7 +125,7 @@ namespace PelteMex.Dialogs
             // Switch selection does not use a rest time, so the hold controls are disabled rather
             // than hidden.
             bool visControlSettings = true;
-            if (type == MousePauseSelectType.SWITCH)
+            if (type == MousePauseSelectType.ExternalSwitch)
             {
                 visControlSettings = false;
             }

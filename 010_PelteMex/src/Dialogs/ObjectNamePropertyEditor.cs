@@ -63,7 +63,7 @@ namespace PelteMex.Dialogs
 		#region Construction
 		public ObjectNamePropertyDropdownEditor()
 		{
-			DropDownStyle = PropertyDropDown.Style.Auto;
+			DropDownStyle = PropertyDropDown.Style.Button;
 			// A virtual call in the base constructor, so a derived DropdownWidth (90 here) already
 			// applies.
 			SizeForContent( DropdownWidth, 15 );
@@ -103,7 +103,7 @@ namespace PelteMex.Dialogs
 			while(nameRequest.GetText( "Object Name", "New name:", retVal, out retVal ))
 			{
 				// Validate the name
-				if(!NameValidator.NameIsValid(NameValidator.Type.ScreenObject, retVal, "Screen Object", out errMsg))
+				if(!NameValidator.NameIsValid(NameValidator.Type.Object, retVal, "Screen Object", out errMsg))
 					MessageBox.Show(errMsg + "  Please enter another name.", "Invalid Object Name");
 				else
 				{

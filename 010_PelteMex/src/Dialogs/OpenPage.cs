@@ -4,11 +4,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using DataManager;
 using PelteMex.AppManager;
-using PelteMex.ArtLibrary;
 using PelteMex.LWData;
 using PelteMex.WinControls;
 using ProjectSys;
-using PelteMex.DesignerRes;
 
 namespace PelteMex.Dialogs
 {

@@ -5,7 +5,6 @@ using PelteMex.LWData;
 using PelteMex.WinControls;
 using ProjectSys;
 using Symbol = Charity.Symbol;
-using Res = PelteMex.Dialogs.Properties.Resources;
 
 namespace PelteMex.Dialogs
 {

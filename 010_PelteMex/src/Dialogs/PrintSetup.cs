@@ -10,6 +10,10 @@ using PelteMex.AppManager;
 using IPrintItem = PelteMex.AppManager.PrintManager.IPrintItem;
 using PelteMex.WinControls;
 using PelteMex.Atom;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
+using GroupBox = System.Windows.Forms.GroupBox;
+using ComboBox = System.Windows.Forms.ComboBox;
 using PelteMex.DesignerCore.Dialogs.AtlasSettings;
 
 namespace PelteMex.Dialogs

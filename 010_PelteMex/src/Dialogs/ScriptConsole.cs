@@ -7,13 +7,11 @@ using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AseAtom;
 using PelteMex.AseCore.Base;
-using PelteMex.AseCore.Debug;
 using PelteMex.AseCore.Ast;
 using PelteMex.AseCore.Engine;
 using PelteMex.DesignerCore.Properties;
 using PelteMex.WinControls;
 using ProjectSys;
-using AtomCodeGen;
 using System.ComponentModel.Design.Serialization;
 
 namespace PelteMex.Dialogs

@@ -12,7 +12,6 @@ using DataManager;
 using PelteMex.Core;
 using PelteMex.ActionMenu;
 using PelteMex.AppManager;
-using PelteMex.AseActionCode;
 using PelteMex.AseActionCommon;
 using PelteMex.AseActions;
 using PelteMex.AseCodeEditor;
@@ -20,6 +19,8 @@ using PelteMex.AseCodeGenerator;
 using PelteMex.AseCore.Engine;
 using PelteMex.Atlas;
 using PelteMex.Atom;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
 using PelteMex.CoreDialogs;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
@@ -28,6 +29,7 @@ using ProjectSys;
 
 namespace PelteMex.Dialogs
 {
+	using AseAction = PelteMex.AseActions.AseAction;
 	public partial class ScriptEditor : Form
     {
         private const int _mincharsToSearch = 2;

@@ -54,7 +54,7 @@ namespace PelteMex.Dialogs
 			string name = _name.Text.Trim();
 			
 			string msg;
-			if (!NameValidator.NameIsValid(NameValidator.Type.Variable, _name.Text, "Event", out msg))
+			if (!NameValidator.NameIsValid(NameValidator.Type.FuncOrVar, _name.Text, "Event", out msg))
 			{
 				MessageBox.Show(msg, "Error");
 				// None keeps the dialog open. Otherwise the OK button's DialogResult would close
@@ -78,7 +78,7 @@ namespace PelteMex.Dialogs
 
 		private void _name_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (!NameValidator.KeyPressValid(NameValidator.Type.Variable, e.KeyChar))
+			if (!NameValidator.KeyPressValid(NameValidator.Type.FuncOrVar, e.KeyChar))
 			{
 				e.Handled = true;
 			}

@@ -4,17 +4,13 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
-using ATDLib;
 using PelteMex.AseActionCommon;
 using PelteMex.AseActions;
-using PelteMex.AseCore.Actions;
-using PelteMex.AseCore.Atoms.Actions;
 using PelteMex.AseCore.Base;
-using PelteMex.AseCore.Data;
-using PelteMex.Evnelia;
 using PelteMex.CoreDialogs;
 
 namespace PelteMex.Dialogs {
+	using AseAction = PelteMex.AseActions.AseAction;
 	// =================================================================================
 	public partial class ScriptExpressionEditor : UserControl {
 		// =================================================================================

@@ -11,11 +11,6 @@ using PelteMex.Atom;
 namespace PelteMex.Dialogs
 {
 	/// <summary>
-	/// Turns a raw slider position into the text shown under the slider.
-	/// </summary>
-	public delegate string NumberSliderValueFn( int valueToDisplay );
-
-	/// <summary>
 	/// Dialog for picking a number with a slider.
 	/// </summary>
 	public class NumberSlider : PelteMex.CoreDialogs.WindowsDialogFormWrapper, PelteMex.Atom.ISliderNumberPicker

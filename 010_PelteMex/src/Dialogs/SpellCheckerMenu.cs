@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ProjectSys;
 using PelteMex.Atom;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
 using PelteMex.CoreDialogs;
 using PelteMex.Interfaces;
 using PelteMex.LWData;

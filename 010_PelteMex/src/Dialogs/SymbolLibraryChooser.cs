@@ -56,7 +56,7 @@ namespace PelteMex.Dialogs
 		private void okButton_Click(object sender, EventArgs e)
 		{
             // The dialog stays open on an invalid name; only a valid name sets OK and closes it.
-            if (!NameValidator.NameIsValid(NameValidator.Type.LibraryName, LibraryName))
+            if (!NameValidator.NameIsValid(NameValidator.Type.File, LibraryName))
             {
                 // make sure name has valid characters
                 MessageBox.Show("A library name cannot contain any of the following characters: \\ / : * ? \" < > |.  Please correct the library name and try again.", "Invalid Library Name", MessageBoxButtons.OK, MessageBoxIcon.Error);

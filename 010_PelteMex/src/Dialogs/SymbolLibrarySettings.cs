@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using PelteMex.Charity;
+using Charity;
 using PelteMex.LWData;
 
 namespace PelteMex.Dialogs

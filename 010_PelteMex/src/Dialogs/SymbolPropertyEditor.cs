@@ -19,7 +19,7 @@ namespace PelteMex.Dialogs
         public SymbolPropertyEditor()
         {
             AllowResize = false;
-            DropDownStyle = PropertyDropDown.Style.Simple;
+            DropDownStyle = PropertyDropDown.Style.Button;
 
             SizeForContent(30, 30);
         }

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using PelteMex.LWData;
-using PelteMex.MediaCore;
 using PelteMex.AppManager;
-using PelteMex.VocaCore.Actions;
 
 namespace PelteMex.Dialogs
 {

@@ -14,7 +14,7 @@ namespace PelteMex.Dialogs
 	{
 		public TagListPropertyEditor()
 		{
-            DropDownStyle = PropertyDropDown.Style.DropDown;
+            DropDownStyle = PropertyDropDown.Style.Button;
 
             SizeForContent(150, 15);
 		}

@@ -21,7 +21,7 @@ namespace PelteMex.Dialogs
         /// </summary>
         public VertJustPropPaneEditor()
         {
-            this.DropDownStyle = PropertyDropDown.Style.DropDownList;
+            this.DropDownStyle = PropertyDropDown.Style.ComboBox;
             this.SizeForContent(16, 16);
         }
 

@@ -15,7 +15,7 @@ public class VideoFramePropertyEditor : PropertyPaneDropdownEditor
 {
 	public VideoFramePropertyEditor()
 	{
-		this.DropDownStyle = PropertyDropDown.Style.DropdownButton;
+		this.DropDownStyle = PropertyDropDown.Style.Button;
 		this.SizeForContent(150, 15);
 	}
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Common;
 using PelteMex.Core;
 using PelteMex.WinControls;
 
@@ -16,7 +15,7 @@ namespace PelteMex.Dialogs
 	{
 		public VideoPropertyEditor()
 		{
-			this.DropDownStyle = PropertyDropDown.Style.DropdownButton;
+			this.DropDownStyle = PropertyDropDown.Style.Button;
 			this.SizeForContent(150, 15);
 		}
 

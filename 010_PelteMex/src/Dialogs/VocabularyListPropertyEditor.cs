@@ -11,7 +11,7 @@ namespace PelteMex.Dialogs
   {
     public VocabularyListPropertyEditor()
     {
-      DropDownStyle = PropertyDropDown.Style.ListBox;
+      DropDownStyle = PropertyDropDown.Style.ComboBox;
       // 15 is the size of the typical horizontal grid line
       SizeForContent(150, 15);
     }
