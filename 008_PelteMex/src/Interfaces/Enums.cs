@@ -69,6 +69,10 @@ namespace PelteMex.Interfaces
         Series6 = 4,
 		Atlas = 8,
 		AtlasPlayer = 16,
+		AtlasUI = 32,
+		BMS = 64,
+		ESA = 128,
+		Designer = 256,
     };
 
     /// <summary>
