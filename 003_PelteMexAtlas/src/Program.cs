@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Forms;
-using PelteMex.DesignerCore.Presentation;
 using PelteMex.DesignerCore;
-using PelteMex.DesignerCore.PelteMexTalkingOverlay;
-using PelteMex.Atlas.Events;
-using PelteMex.CommonControls;
 using PelteMex.Core;
 using PelteMex.Interfaces;
+using Peltemex.Evnelia.Licensing.ClassLibrary.Common;
 
 namespace PelteMex.Atlas
 {
@@ -34,18 +31,14 @@ namespace PelteMex.Atlas
 				AppDomain.CurrentDomain.UnhandledException +=new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
-				Atlas theForm = new Atlas();
 
-				// The handler is set before init so requests passed on from a second copy reach
-				// this window.
-				singleton.AppVerbHandler = theForm.OnIncomingAppVerb;
-				ISplashScreen splash = new Splash(null, null, PelteMex.DesignerCore.Properties.Resources.splash);
+				// The licence check: the program runs only where it lets it.
+				ProductRegistration.RunRegistrationLoop(Application.ProductVersion, EvneliaStudioProductId, "Evnelia Studio");
+				if (!ProductRegistration.AllowedToRun)
+					return;
 
-				theForm.init(ProductType.BMS, splash);
-
-				theForm.initComplete(splash);
-
-				Application.Run(theForm);
+				Application.Run(OpenMainWindow(singleton));
+				ProductRegistration.EndSession();
 			}
 			finally
 			{
@@ -53,6 +46,27 @@ namespace PelteMex.Atlas
 				// is released.
 				singleton.Dispose();
 			}
+		}
+
+		/// <summary>The licensing product id of this program.</summary>
+		private const long EvneliaStudioProductId = 9;
+
+		/// <summary>
+		/// What the start does behind the licence check: creates the main window and sets it going.
+		/// </summary>
+		internal static Atlas OpenMainWindow(SingletonAppHelper singleton)
+		{
+			Atlas theForm = new Atlas();
+
+			// The handler is set before init so requests passed on from a second copy reach
+			// this window.
+			singleton.AppVerbHandler = theForm.OnIncomingAppVerb;
+			ISplashScreen splash = new Splash(null, null, PelteMex.DesignerCore.Properties.Resources.splash);
+
+			theForm.init(ProductType.BMS, splash);
+
+			theForm.initComplete(splash);
+			return theForm;
 		}
 
 		static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
