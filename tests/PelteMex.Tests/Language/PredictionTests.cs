@@ -4,6 +4,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Language
 {
+	[Collection("Language")]
 	public class PredictionTests
 	{
 		// A word data file made by the program's own writer from a corpus of one token a line.

@@ -1,0 +1,93 @@
+using System.Drawing;
+using System.IO;
+using DataManager;
+using PelteMex.LWData;
+using Xunit;
+
+namespace PelteMex.Tests.Language
+{
+	[Collection("Language")]
+	public class DataStoreTests
+	{
+		static string NewFile(string name)
+		{
+			return Path.Combine(Directory.CreateDirectory(Path.Combine(LanguageData.Folder, Path.GetRandomFileName())).FullName, name);
+		}
+
+		[Fact]
+		public void UserSettingsAreCreatedSavedAndReadBack()
+		{
+			string path = NewFile("Settings.Data");
+			var settings = new UserSettings();
+			Assert.True(settings.Open(path));
+			Assert.True(File.Exists(path));
+			Assert.Equal("English", settings.GetString("Line1Language", "English"));
+
+			settings.SetString("Line1Language", "Spanish");
+			settings.SetInteger("ScanRate", 1500);
+			settings.SetBoolean("Prediction", false);
+			settings.SetRectangle("Window", new Rectangle(1, 2, 300, 400));
+			settings.Close();
+
+			var reopened = new UserSettings();
+			Assert.True(reopened.Open(path));
+			Assert.Equal("Spanish", reopened.GetString("line1language"));
+			Assert.Equal(1500, reopened.GetInteger("ScanRate", 0));
+			Assert.False(reopened.GetBoolean("Prediction", true));
+			Assert.Equal(new Rectangle(1, 2, 300, 400), reopened.GetRectangle("Window", Rectangle.Empty));
+			Assert.Equal(7, reopened.GetInteger("Missing", 7));
+		}
+
+		[Fact]
+		public void UsageCountsAreKeptPerPageAndObject()
+		{
+			string path = NewFile("Usage.Counts");
+			var usage = new UsageCounts();
+			usage.Open(path);
+			usage.Increment(3, "Button1");
+			usage.Increment(3, "Button1");
+			usage.Increment(4, "Button1");
+			usage.Close();
+
+			var reopened = new UsageCounts();
+			reopened.Open(path);
+			Assert.Equal(2, reopened.GetCount(3, "Button1"));
+			Assert.Equal(1, reopened.GetCount(4, "Button1"));
+			Assert.Equal(0, reopened.GetCount(3, "Button2"));
+		}
+
+		[Fact]
+		public void DefinitionsComeFromTheSourceTheSettingsName()
+		{
+			string path = NewFile("Definitions.Data");
+			var writer = new DefinitionManager();
+			Assert.True(writer.Open(path));
+			foreach (string source in new[] { "Child", "Student" })
+			{
+				var folder = new SortedDataFolder(source);
+				writer.RootFolder.Add(folder);
+				var record = new LemmaClusterDataRecord("dog");
+				folder.Add(record);
+				var cluster = new HeritageLemmaCluster();
+				var lemma = new HeritageLemma("dog");
+				var parteme = new HeritageParteme { CompositePOS = "Noun" };
+				parteme.AddMeaning(new HeritageMeaning { Text = source + " meaning of dog" });
+				lemma.AddParteme(parteme);
+				cluster.AddLemma(lemma);
+				Assert.True(record.SaveLemmaCluster(cluster));
+			}
+			writer.Close();
+
+			LWDataManager.Settings = new UserSettings();
+			LWDataManager.Settings.Open(NewFile("Settings.Data"));
+			var dictionary = new HeritageBoss();
+			dictionary.Initialize(path, NewFile("Recordings.Data"));
+
+			Assert.Contains("Child meaning of dog", dictionary.GetBestDefinition("dog", HeritageSourceEnum.Default, HeritagePOSEnum.Any));
+			dictionary.UpdateDefaultHeritageSource(HeritageSourceEnum.Student);
+			Assert.Contains("Student meaning of dog", dictionary.GetBestDefinition(" dog ", HeritageSourceEnum.Default, HeritagePOSEnum.Any));
+			Assert.True(dictionary.HasDefinition("dog", HeritageSourceEnum.Child, HeritagePOSEnum.Any));
+			dictionary.Close();
+		}
+	}
+}

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.IO;
+using Charity;
+using PelteMex.LWData;
+using Xunit;
+
+namespace PelteMex.Tests.Language
+{
+	[Collection("Language")]
+	public class LexiconTests
+	{
+		static LemmaBoss MakeLemmas()
+		{
+			string folder = LanguageData.Folder;
+			var lemmas = new LemmaBoss("en-US");
+			lemmas.AddLexeme("cat", PartOfSpeech.Noun);
+			lemmas.AddLexeme("baby", PartOfSpeech.Noun);
+			lemmas.AddLexeme("box", PartOfSpeech.Noun);
+			lemmas.AddLexeme("walk", PartOfSpeech.Verb);
+			lemmas.AddLexeme("happy", PartOfSpeech.Adjective);
+			lemmas.AddLexeme("Paris", PartOfSpeech.ProperNoun);
+			return lemmas;
+		}
+
+		[Fact]
+		public void InflectsRootsByTheLanguageRules()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			Assert.Equal("cats", lemmas.InflectRoot("cat", "NN", "NNS"));
+			Assert.Equal("babies", lemmas.InflectRoot("baby", "NN", "NNS"));
+			Assert.Equal("boxes", lemmas.InflectRoot("box", "NN", "NNS"));
+			Assert.Equal("walked", lemmas.InflectRoot("walk", "VB", "VBD"));
+			Assert.Equal("happiest", lemmas.InflectRoot("happy", "JJ", "JJS"));
+			Assert.Null(lemmas.InflectRoot("dog", "NN", "NNS"));
+		}
+
+		[Fact]
+		public void KnowsRootsAndTheirInflectedForms()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			Assert.True(lemmas.IsKnownWord("cat"));
+			Assert.True(lemmas.IsKnownWord("babies"));
+			Assert.True(lemmas.IsKnownWord("walked"));
+			Assert.False(lemmas.IsKnownWord("walked", PartOfSpeech.Noun));
+			Assert.False(lemmas.IsKnownWord("cta"));
+		}
+
+		[Fact]
+		public void SpellCheckerAcceptsKnownWordsAndSuggestsNearOnes()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			var checker = new SpellChecker();
+			List<string> suggestions;
+
+			Assert.True(checker.CheckWordAndSuggest(lemmas, "Cats", out suggestions));
+			Assert.True(checker.CheckWordAndSuggest(lemmas, "3rd", out suggestions));
+			Assert.False(checker.CheckWord(lemmas, "cat-dgo"));
+
+			Assert.False(checker.CheckWordAndSuggest(lemmas, "cta", out suggestions));
+			Assert.Contains("cat", suggestions);
+			Assert.False(checker.CheckWordAndSuggest(lemmas, "babys", out suggestions));
+			Assert.Contains("babies", suggestions);
+			Assert.False(checker.CheckWordAndSuggest(lemmas, "xqzzv", out suggestions));
+			Assert.Null(suggestions);
+		}
+
+		[Fact]
+		public void LemmasSurviveSavingToXmlAndBinary()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			string folder = LanguageData.Folder;
+			string xml = Path.Combine(folder, "lemmas.xml");
+			string binary = Path.Combine(folder, "lemmas.bin");
+			lemmas.SaveLemmasToXML(xml, 1);
+			lemmas.SaveLemmasToBinary(binary, 1);
+
+			foreach (string path in new[] { xml, binary })
+			{
+				var loaded = new LemmaBoss("en-US");
+				Token.LocalLemmaBoss = loaded;
+				loaded.LoadLemmas(path);
+				Assert.Equal(6, loaded.GetPartemeList().Count);
+				Assert.NotNull(loaded.GetExactParteme("Paris", PartOfSpeech.ProperNoun));
+				Assert.Null(loaded.GetExactParteme("paris", PartOfSpeech.ProperNoun));
+				Assert.Equal("babies", loaded.InflectRoot("baby", "NN", "NNS"));
+			}
+		}
+	}
+}
