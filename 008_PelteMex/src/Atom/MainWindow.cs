@@ -2550,6 +2550,13 @@ namespace PelteMex.Atom
 
 		protected override void Dispose(bool disposing)
 		{
+			// The timers, pages and drawing surface are other objects: a finalizer must not touch
+			// them, as they may be finalized already.
+			if (!disposing)
+			{
+				base.Dispose(disposing);
+				return;
+			}
 			if (null != _caretTimer)
 			{
 				_caretTimer.Dispose();
