@@ -83,6 +83,7 @@ namespace PelteMex.Tests.Scripting
 			_engine.Macros["Double"] = "x\nRETURN x * 2";
 			_engine.Macros["Deep"] = "\nRETURN Depth()";
 			Assert.Equal(42.0, _engine.Run("RETURN Double(Double(10.5))"));
+			Assert.Equal(8.0, _engine.Run("name = \"dou\" + \"ble\"\r\nRETURN CallMacro(name, 4)"));
 			// A macro runs one level below the script that calls it.
 			Assert.Equal(1.0, new AseContext(_engine).Evaluate(null, _engine.Evaluator.EvaluateScript("x = Deep()\r\nRETURN x")));
 		}
@@ -121,6 +122,26 @@ namespace PelteMex.Tests.Scripting
 			Assert.NotNull(block);
 			Assert.Equal(AstType.If, block.Children.First.Type);
 			Assert.Equal("x = (1 +", ((AstComment)block.Children.Last).Comment);
+		}
+
+		[Fact]
+		public void ScriptsBuildQueryChangeAndSortXml()
+		{
+			object result = _engine.Run(
+				"doc = XmlNodeFromString(\"<words><w n='2'>dog</w><w n='1'>cat</w><w>bird</w></words>\")\r\n" +
+				"XmlSetValue(XmlGetNode(doc, \"w[@n=$var1]\", 2), \"wolf\")\r\n" +
+				"XmlAddChild(doc, \"w\")\r\n" +
+				"list = XmlGetNodes(doc, \"w\")\r\n" +
+				"XmlSortNodeList(list, \"PlaceAtEnd\", \"@n\")\r\n" +
+				"RETURN XmlGetValue(list[1]) + \",\" + XmlGetValue(list[2]) + \",\" + ToString(Count(list))");
+			Assert.Equal("cat,wolf,4", result);
+		}
+
+		[Fact]
+		public void ABadXPathIsPrintedAndGivesNothing()
+		{
+			Assert.Null(_engine.Run("doc = XmlNodeFromString(\"<a/>\")\r\nRETURN XmlGetNode(doc, \"[[\")"));
+			Assert.Contains(_engine.Printed, p => p.StartsWith("XPath([[) Error"));
 		}
 	}
 }
