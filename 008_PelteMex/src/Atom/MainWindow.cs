@@ -1658,9 +1658,19 @@ namespace PelteMex.Atom
 			PostMsgWndInsert(mw, false, true);
 		}
 
+		/// <summary>
+		/// The keyboard page takes text input inside a system dialog, or anywhere when asked to;
+		/// not while a keyboard is already open, which the user is told of when promptIfOpen.
+		/// </summary>
 		public bool UseKeyboardPageForInput(bool evenIfNoSystemDialog, bool promptIfOpen)
 		{
-			return false;
+			if (KeyboardManager.IsSystemKeyboardOpen())
+			{
+				if (promptIfOpen)
+					ShowMessage("The keyboard is already open.", "OK");
+				return false;
+			}
+			return evenIfNoSystemDialog || InSystemDialog();
 		}
 		public bool DoSymbolButtonTextInsertion(bool checkPreference, string text)
 		{

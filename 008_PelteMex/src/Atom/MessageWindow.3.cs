@@ -1088,8 +1088,10 @@ namespace PelteMex.Atom
             ReplaceStem(predString, false);
         }
 
+        // A predicted phrase takes the place of the stem just as a predicted word does
         public void InsertPhrasePrediction(string phrase)
         {
+            ReplaceStem(phrase, false);
         }
 
         // sets the message window cursor to the beginning of the selection

@@ -32,6 +32,9 @@ namespace PelteMex.Atom
 		// output variable used in case system keyboard is an Atom popup.
 		private string _kbOutput;
 
+		// whether the open keyboard hands back the text with its formatting
+		private bool _includeFormatting;
+
 		/// <summary>
 		/// Set by OKAndCloseSystemKeyboard and handed back through GetAtomHostFormOutput.
 		/// </summary>
@@ -134,11 +137,29 @@ namespace PelteMex.Atom
 			return OpenSystemKeyboard(pageID, prompt, "", false, true, out value);
 		}
 
+		/// <summary>
+		/// Shows the keyboard page as a modal popup with the prompt and the seed text, all of it
+		/// selected, until a script on the page calls OKAndCloseSystemKeyboard (which hands the
+		/// typed text back) or CancelAndCloseSystemKeyboard.
+		/// </summary>
 		public bool OpenSystemKeyboard(int pageID, string prompt, string seed, bool includeFormatting, bool useAsPassword, out string value)
 		{
 			value = null;
-
-			return false;
+			Page kbPop = Page.OpenPage(_mainWindow, pageID);
+			if (kbPop == null)
+				return false;
+			MessageWindow mw = kbPop.FindMessageWindow();
+			if (mw != null)
+				mw.IsPassword = useAsPassword;
+			_includeFormatting = includeFormatting;
+			_kbOutput = null;
+			_currentSysKeyboard = kbPop;
+			SetPromptAndSeed(kbPop, prompt, seed, true);
+			EstablishPreferences();
+			kbPop.ShowDialog();
+			RestorePreferences();
+			value = _kbOutput;
+			return value != null;
 		}
 
 		// turn off autocap and autospace
@@ -165,7 +186,7 @@ namespace PelteMex.Atom
 			if (mw == null)
 				return "";
 
-			string value = "";
+			string value = mw.GetText(GetTextType.TextMarkup, includeFormatting, false, false);
 
 			if (!includeMarkup && !includeFormatting)
 				value = Regex.Replace(value, "{:p.*}", "\n");
@@ -222,6 +243,7 @@ namespace PelteMex.Atom
 			}
 			
 			MessageWindow mw = _currentSysKeyboard.FindMessageWindow();
+			_kbOutput = GetKeyboardValue(_currentSysKeyboard, _includeFormatting, false);
 
 			if (_currentSysKeyboard != null)
 			{
