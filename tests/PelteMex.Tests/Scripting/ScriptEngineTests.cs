@@ -121,6 +121,35 @@ namespace PelteMex.Tests.Scripting
 			Assert.Equal(true, listBack.GetElement(4));
 		}
 
+		[Fact]
+		public void TheActionManagerGroupsActionsAndKeepsFavouritesAndSnippets()
+		{
+			string file = PelteMex.AseActions.AseActionManager.ActionsFilePath;
+			File.Delete(file);
+			try
+			{
+				PelteMex.AseActions.AseActionManager manager = new PelteMex.AseActions.AseActionManager(new AseActionStore(_engine.FunctionTable), false);
+				Assert.Contains("System", manager.CategoryGroups["Programming"]);
+				var describe = manager.CategoryLists["System"].Single(g => g.Action.Name == "Describe");
+				Assert.Equal(2, describe.OverLoads.Count);
+				Assert.Same(describe, describe.OverLoads[1].Group);
+				Assert.DoesNotContain(manager.ActionList, a => a.Name == "Bump");
+
+				manager.ActionList.First(a => a.Name == "Say").IsFavorite = true;
+				manager.Snippets.Add(new PelteMex.AseActions.AseSnippet("greet", "says hi", "Say(\"hi\")"));
+				manager.SaveActions();
+
+				PelteMex.AseActions.AseActionManager again = new PelteMex.AseActions.AseActionManager(new AseActionStore(_engine.FunctionTable), true);
+				Assert.Equal(new[] { "Say" }, again.ActionList.Where(a => a.IsFavorite).Select(a => a.Name).ToArray());
+				Assert.Equal("Say(\"hi\")", again.Snippets.Single().Script);
+				Assert.Contains(again.ActionList, a => a.Name == "Bump");
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
 		private static AseVariable SaveAndLoad(AseVariable var)
 		{
 			StringBuilder sb = new StringBuilder();
