@@ -187,6 +187,10 @@ namespace PelteMex.AseActionCommon
 		/// </summary>
 		Object			= 30,
 		/// <summary>
+		/// A parameter the engine fills from its heap; the expression editor does not list it.
+		/// </summary>
+		AP_HEAP			= 31,
+		/// <summary>
 		/// The names the designer's code window host asks by.
 		/// </summary>
 		LongText		= PlainText,

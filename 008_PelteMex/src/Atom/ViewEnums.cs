@@ -49,6 +49,7 @@ namespace PelteMex.Atom
         SystemButton = 1 << 11, // object has unconfigurable background and borders, treated like a button
         Dynamic = 1 << 12, // object can adapt to changes in parents or final rendering environment
         Sizable = 1 << 13, // object may resized
+        Interaction = 1 << 14, // object may be picked as a target of scripted interaction
 
         HitTestIgnoreSelf = 1 << 25, // ignore self object in a hit test
         HitTestClientRect = 1 << 26, // hit test the client rect instead of the bounding rect

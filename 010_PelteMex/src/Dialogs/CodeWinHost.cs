@@ -300,7 +300,7 @@ namespace PelteMex.Dialogs
 
             // A constant string shows its raw string without surrounding quotes, while any other
             // node is shown as generated script text.
-            if (param != null && param.Node != null && param.Node.Type == AstType.Expr_ConstantString)
+            if (param != null && param.Node != null && param.Node is AstLiteral && ((AstLiteral)param.Node).LiteralType == AstLiteralType.String)
             {
                 _editPopup.Text = param.Node.NodeString;
             }
@@ -403,7 +403,7 @@ namespace PelteMex.Dialogs
 
                                 // Inside a macro, the path is made relative to the macro's parent
                                 // folder rather than to the macro itself.
-                                if (_context.ObjectTypeID == (int)MpsTab.ID.Macro)
+                                if (_context.ObjectTypeID == (int)MpsObjectType.Macro)
                                 {
                                     folder = _context.FirstParent;
                                 }
@@ -920,7 +920,7 @@ namespace PelteMex.Dialogs
         private void _editPopup_ButtonClicked(ScriptExpressionEditor.Button button)
         {
             CodeWinHostResult res = CodeWinHostResult.None;
-            if (button == ScriptExpressionEditor.Button.Done)
+            if (button == ScriptExpressionEditor.Button.Ok)
             {
                 res = CodeWinHostResult.Done;
             }

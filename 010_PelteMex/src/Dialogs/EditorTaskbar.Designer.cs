@@ -366,7 +366,7 @@ namespace PelteMex.Dialogs
       _messageWindow.PositionToXY(_messageWindow.CurrentPosition, out x, out y);
       loc.X = x;
       loc.Y = y;
-      Atom.Atom.MapPoint(_messageWindow, false, null, false, out loc);
+      Atom.Atom.MapPoint(_messageWindow, false, null, false, ref loc);
       _location.X = loc.X;
       _location.Y = loc.Y;
       _location = _messageWindow.MainWindowHost.PointToScreen(_location);
@@ -922,7 +922,7 @@ namespace PelteMex.Dialogs
 
     public Interfaces.DialogReturn ShowDlg()
     {
-      return Interfaces.DialogReturn.AnyKey;
+      return Interfaces.DialogReturn.None;
     }
 
     #endregion

@@ -58,7 +58,7 @@ namespace PelteMex.Dialogs
         private void _fileTB_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Swallow keystrokes that NameValidator rejects for a full path.
-            if (!NameValidator.KeyPressValid(NameValidator.Type.FullPath, e.KeyChar))
+            if (!NameValidator.KeyPressValid(NameValidator.Type.Path, e.KeyChar))
                 e.Handled = true;
         }
     }

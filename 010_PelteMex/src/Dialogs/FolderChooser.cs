@@ -52,7 +52,7 @@ namespace PelteMex.Dialogs
             _folderTreeView.ImageList.ColorDepth = ColorDepth.Depth32Bit;
             _folderTreeView.ImageList.ImageSize = new Size(20, 20);
             _searchType = searchType;
-            if (_searchType == SearchType.AssignedTags)
+            if (_searchType == SearchType.Page)
             {
                 this.Text = "Choose Folders";
                 // This is the only image, at index 0, which every node uses.

@@ -111,7 +111,7 @@ namespace PelteMex.Dialogs
 			if (alt) mk |= PelteMex.Atom.ModifierKeys.Alt;
 			if (altGr) mk |= PelteMex.Atom.ModifierKeys.AltGr;
 			if (capsLock) mk |= PelteMex.Atom.ModifierKeys.CapsLock;
-			if (ctrl) mk |= PelteMex.Atom.ModifierKeys.Ctrl;
+			if (ctrl) mk |= PelteMex.Atom.ModifierKeys.Control;
 			if (shift) mk |= PelteMex.Atom.ModifierKeys.Shift;
 
 			return mk;

@@ -23,7 +23,7 @@ namespace PelteMex.Dialogs
         public MultipleChoiceAnswersPropEditor()
             : base()
         {
-            DropDownStyle = Style.Dropdown;
+            DropDownStyle = Style.Button;
             SizeForContent(150, 15);
         }
 

@@ -300,7 +300,7 @@ namespace PelteMex.Dialogs
                 return;
 
             string reason; 
-            if(!NameValidator.NameIsValid(NameValidator.Type.NameOnly, _pageName.Text, "Page", out reason))
+            if(!NameValidator.NameIsValid(NameValidator.Type.Object, _pageName.Text, "Page", out reason))
             {
                 MessageBox.Show(reason, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

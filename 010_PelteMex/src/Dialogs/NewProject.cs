@@ -276,7 +276,7 @@ namespace PelteMex.Dialogs
 				if (string.IsNullOrEmpty(Path.GetDirectoryName(filename)))
 					filename = Path.Combine(DefaultPath(), filename);
 
-				if (!NameValidator.NameIsValid(NameValidator.Type.FullPath, filename, "Location", out errorMsg))
+				if (!NameValidator.NameIsValid(NameValidator.Type.Path, filename, "Location", out errorMsg))
 				{
 					MessageBox.Show(errorMsg, "Error");
 					DialogResult = DialogResult.None;
@@ -309,7 +309,7 @@ namespace PelteMex.Dialogs
 			string srcFilename = useSample ? GetSampleFileName(_curContent.Filename) : _curContent.Filename;
 			if (!string.IsNullOrEmpty(srcFilename))
 			{
-				if (!NameValidator.NameIsValid(NameValidator.Type.FullPath, srcFilename, "Template", out errorMsg))
+				if (!NameValidator.NameIsValid(NameValidator.Type.Path, srcFilename, "Template", out errorMsg))
 				{
 					MessageBox.Show(errorMsg, "Error");
 					DialogResult = DialogResult.None;
@@ -484,13 +484,13 @@ namespace PelteMex.Dialogs
 
 		private void _fileNameTB_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (!NameValidator.KeyPressValid(NameValidator.Type.FileName, e.KeyChar))
+			if (!NameValidator.KeyPressValid(NameValidator.Type.File, e.KeyChar))
 				e.Handled = true;
 		}
 
 		private void _locationTB_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (!NameValidator.KeyPressValid(NameValidator.Type.FullPath, e.KeyChar))
+			if (!NameValidator.KeyPressValid(NameValidator.Type.Path, e.KeyChar))
 				e.Handled = true;
 			// Enter creates directly and is swallowed, so it does not reach the form or insert a
 			// character.

@@ -274,13 +274,13 @@ namespace PelteMex.Dialogs
 			}
 
 			PrintType	type;
-			type = PrintType.Normal;
+			type = PrintType.Actual;
 			if (_normalRadio.Checked)
-				type = PrintType.Normal;
+				type = PrintType.Actual;
 			else if (_scaleRadio.Checked)
-				type = PrintType.ScaleToFit;
+				type = PrintType.Scale;
 			else if (_centerRadio.Checked)
-				type = PrintType.ScalePrintClip;
+				type = PrintType.Center;
 
 			// A page list prints through the list overload; otherwise the single atom prints with
 			// partial pages on and per-page orientation off.
@@ -700,9 +700,9 @@ namespace PelteMex.Dialogs
 				bool			anyScaled = false;
 				foreach (PrinterResolution pr in resolutions)
 				{
-					// First pass: if the printer reports any Standard (numeric dpi) resolution,
+					// First pass: if the printer reports any Custom (numeric dpi) resolution,
 					// the second pass lists only those and leaves out kinds such as Draft or High.
-					if (pr.Kind == PrinterResolutionKind.Standard)
+					if (pr.Kind == PrinterResolutionKind.Custom)
 					{
 						anyScaled = true;
 						break;
@@ -710,7 +710,7 @@ namespace PelteMex.Dialogs
 				}
 				foreach (PrinterResolution pr in resolutions)
 				{
-					if (pr.Kind == PrinterResolutionKind.Standard)
+					if (pr.Kind == PrinterResolutionKind.Custom)
 					{
 						string		point = "";
 						// X dpi maps to a label: below 300 is Low, 300 to 599 is Normal, 600 and

@@ -188,7 +188,7 @@ namespace PelteMex.Dialogs
             string errMsg = null;
 
             if (    !string.IsNullOrEmpty( _tagsTB.Text ) &&
-                    !NameValidator.NameIsValid( NameValidator.Type.TagName, _tagsTB.Text, "Tags", out errMsg ) )
+                    !NameValidator.NameIsValid( NameValidator.Type.TagList, _tagsTB.Text, "Tags", out errMsg ) )
             {
                 MessageBox.Show( errMsg, "Error" );
                 DialogResult = DialogResult.None;
@@ -408,7 +408,7 @@ namespace PelteMex.Dialogs
 
         private void _tagsTB_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if ( !NameValidator.KeyPressValid( NameValidator.Type.TagName, e.KeyChar ) )
+            if ( !NameValidator.KeyPressValid( NameValidator.Type.TagList, e.KeyChar ) )
             {
                 e.Handled = true;
             }

@@ -290,15 +290,15 @@ namespace PelteMex.Dialogs
 					new PelteMex.WinControls.DvComboBoxItem("Three", 3),
 					new PelteMex.WinControls.DvComboBoxItem("Four", 4) };
 		private PelteMex.WinControls.DvComboBoxItem[] _postPassOptions = new PelteMex.WinControls.DvComboBoxItem[] {
-			new PelteMex.WinControls.DvComboBoxItem("Back One Level", PelteMex.Atom.InputMethodScanning.ScanAction.BackOneLevel),
+			new PelteMex.WinControls.DvComboBoxItem("Back One Level", PelteMex.Atom.InputMethodScanning.ScanAction.Up),
 			new PelteMex.WinControls.DvComboBoxItem("Reset", PelteMex.Atom.InputMethodScanning.ScanAction.Reset)};
 		private PelteMex.WinControls.DvComboBoxItem[] _scanTypeOptions = new PelteMex.WinControls.DvComboBoxItem[] {
-			new PelteMex.WinControls.DvComboBoxItem("Autoscan", PelteMex.Atom.InputMethodScanning.ScanType.Auto),
+			new PelteMex.WinControls.DvComboBoxItem("Autoscan", PelteMex.Atom.InputMethodScanning.ScanType.Autoscan),
 			new PelteMex.WinControls.DvComboBoxItem("2 Switch", PelteMex.Atom.InputMethodScanning.ScanType.TwoSwitch)};
 		private PelteMex.WinControls.DvComboBoxItem[] _scanMenuLayoutOptions = new PelteMex.WinControls.DvComboBoxItem[] {
 			new PelteMex.WinControls.DvComboBoxItem("None", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.None),
-			new PelteMex.WinControls.DvComboBoxItem("Back Button", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.BackButton),
-			new PelteMex.WinControls.DvComboBoxItem("Reset Button", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.Top),
+			new PelteMex.WinControls.DvComboBoxItem("Back Button", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.Up),
+			new PelteMex.WinControls.DvComboBoxItem("Reset Button", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.Reset),
 			new PelteMex.WinControls.DvComboBoxItem("Both", PelteMex.Atom.InputMethodScanning.ScanMenuLayout.Both)};
 
 		public ScanningSettings()
@@ -349,7 +349,7 @@ namespace PelteMex.Dialogs
 			}
 			_numPassesCombo.SelectedIndex = i;
 
-			PelteMex.Atom.InputMethodScanning.ScanMenuLayout layout = (PelteMex.Atom.InputMethodScanning.ScanMenuLayout)LWDataManager.Settings.GetInteger("ScanningMenuLayout", (int)PelteMex.Atom.InputMethodScanning.ScanMenuLayout.BackButton);
+			PelteMex.Atom.InputMethodScanning.ScanMenuLayout layout = (PelteMex.Atom.InputMethodScanning.ScanMenuLayout)LWDataManager.Settings.GetInteger("ScanningMenuLayout", (int)PelteMex.Atom.InputMethodScanning.ScanMenuLayout.Up);
 			i = 0;
 			foreach (PelteMex.WinControls.DvComboBoxItem item in _scanMenuLayoutOptions)
 			{
@@ -361,7 +361,7 @@ namespace PelteMex.Dialogs
 			_scanMenuLayoutCombo.SelectedIndex = i;
 
 			PelteMex.Atom.InputMethodScanning.ScanAction passAction =
-				(PelteMex.Atom.InputMethodScanning.ScanAction) LWDataManager.Settings.GetInteger("ScanningPostPassAction", (int) PelteMex.Atom.InputMethodScanning.ScanAction.BackOneLevel);
+				(PelteMex.Atom.InputMethodScanning.ScanAction) LWDataManager.Settings.GetInteger("ScanningPostPassAction", (int) PelteMex.Atom.InputMethodScanning.ScanAction.Up);
 			i = 0;
 			foreach ( PelteMex.WinControls.DvComboBoxItem item in _postPassOptions )
 			{
@@ -414,7 +414,7 @@ namespace PelteMex.Dialogs
 			bool check = true;
 			switch( newScanType )
 			{
-				case PelteMex.Atom.InputMethodScanning.ScanType.Auto:
+				case PelteMex.Atom.InputMethodScanning.ScanType.Autoscan:
 					check = true;
 					break;
 				default:

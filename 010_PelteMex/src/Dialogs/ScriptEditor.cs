@@ -382,19 +382,19 @@ namespace PelteMex.Dialogs
         }
 
         /// <summary>
-        /// Values starts expanded and Actions, Properties and page or folder groups start
-        /// collapsed; any other group starts expanded.
+        /// Screen objects start expanded and appearance, programming and audio, video and speech
+        /// start collapsed; any other group starts expanded.
         /// </summary>
         private bool DefaultDropStateForGroup(CategoryGroup dropGroup)
         {
             switch (dropGroup)
             {
-                case CategoryGroup.Values:
+                case CategoryGroup.ScreenObject:
                     return true;
 
-                case CategoryGroup.Actions:
-                case CategoryGroup.Properties:
-                case CategoryGroup.PageOrFolderSpecific:
+                case CategoryGroup.Appearance:
+                case CategoryGroup.Programming:
+                case CategoryGroup.AudioVideoSpeech:
                     return false;
             }
             return true;
@@ -1248,7 +1248,7 @@ namespace PelteMex.Dialogs
             {
                 return;
             }
-            if (type == ActionMenu.ActionMenu.IconType.Favorite)
+            if (type == ActionMenu.ActionMenu.IconType.Selection)
             {
                 if (item.IsSelected)
                 {
@@ -1259,7 +1259,7 @@ namespace PelteMex.Dialogs
                     action.IsFavorite = false;
                 }
             }
-            else if (type == ActionMenu.ActionMenu.IconType.Submenu)
+            else if (type == ActionMenu.ActionMenu.IconType.More)
             {
                 if(group!=null)
                 {
@@ -1543,7 +1543,7 @@ namespace PelteMex.Dialogs
             {
                 switch (result.ResultType)
                 {
-                    case SearchResultType.AseAction:
+                    case SearchResultType.Action:
                         {
                             AseAction action = result.ResultObject as AseAction;
                             if (action != null)

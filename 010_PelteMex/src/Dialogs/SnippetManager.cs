@@ -76,7 +76,7 @@ public class SnippetManager : System.Windows.Forms.Form
 
   void _addButton_Click(object sender, System.EventArgs e)
   {
-    AseSnippet snippet = new AseSnippet();
+    AseSnippet snippet = new AseSnippet(null, null, "");
     SnippetProperties propsDlg = new SnippetProperties(snippet);
     if (propsDlg.ShowDialog() == DialogResult.OK)
     {

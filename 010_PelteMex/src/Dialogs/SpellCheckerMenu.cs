@@ -227,7 +227,7 @@ namespace PelteMex.Dialogs
 					}
 					else
 					{
-						_msgWnd.DoInsertText(replacement);
+						_msgWnd.DoInsertText(replacement, true);
 					}
 					// Runs after both the symbol-button and the plain-text insertion.
 					_msgWnd.SmartAddSpace();
@@ -240,7 +240,7 @@ namespace PelteMex.Dialogs
 				// The sentence is deleted before the edited text is inserted, so the old and new
 				// text never both remain.
 				_msgWnd.DeleteSentence();
-				string s = ((PelteMex.Atom.Atom)_msgWndControl.MessageWindow).GetText(GetTextType.MaxSym, true, true, true);
+				string s = ((PelteMex.Atom.Atom)_msgWndControl.MessageWindow).GetText(GetTextType.DocumentMarkup, true, true, true);
 				_msgWnd.InsertText(s);
 				_msgWnd.SmartAddSpace();
 
@@ -265,12 +265,12 @@ namespace PelteMex.Dialogs
 		{
 			SymbolReference symRef;
 			// With no selection, a null suggestion is passed on to be spoken.
-			_mainWindow.AppMngr.ProcessAndSpeakText(null, CurrentSuggestion(out symRef), false);
+			_mainWindow.AppMngr.ProcessAndSpeakText(null, CurrentSuggestion(out symRef), true, false);
 		}
 
 		private void _speakSentenceBtn_Click(object sender, EventArgs e)
 		{
-			_msgWndControl.MessageWindow.SpeakAll();
+			_msgWndControl.MessageWindow.SpeakAll(null);
 		}
 
 		private void _cancelBtn_Click(object sender, EventArgs e)

@@ -307,7 +307,7 @@ namespace PelteMex.Dialogs
         {
             _symbolRef = null;
             _liveImage = null;
-            DropDownStyle = Style.Custom;
+            DropDownStyle = Style.Button;
         }
 
         protected override void OnPaint(PaintEventArgs e)

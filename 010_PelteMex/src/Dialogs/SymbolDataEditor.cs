@@ -134,11 +134,11 @@ namespace PelteMex.Dialogs
 
             foreach (PartOfSpeech pos in (PartOfSpeech[])Enum.GetValues(typeof(PartOfSpeech)))
             {
-                if (pos != PartOfSpeech.INVALID && (PartOfSpeech)pos != PartOfSpeech.UNCHANGED)
+                if (pos != PartOfSpeech.Multiple && (PartOfSpeech)pos != PartOfSpeech.ActualWord)
                 {
-                    // ALL is offered only in read-only mode; INVALID and UNCHANGED are never
+                    // All is offered only in read-only mode; the Multiple and ActualWord masks are never
                     // offered.
-                    if (pos != PartOfSpeech.ALL || readOnly)
+                    if (pos != PartOfSpeech.All || readOnly)
                     {
                         ControlItem posItem = new ControlItem(CultureBoss.GetReadablePartOfSpeech(pos), pos);
                         _posComboBox.Items.Add(posItem);
@@ -195,7 +195,7 @@ namespace PelteMex.Dialogs
 
             // _posComboBox is Sorted, so item positions don't follow enum order; the entry is
             // found by its readable text instead.
-            int iPartOfSpeech = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.COMMON_NOUN));
+            int iPartOfSpeech = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.Noun));
 
             if (iPartOfSpeech >= 0)
             {
@@ -392,7 +392,7 @@ namespace PelteMex.Dialogs
                     }
                     else
                     {
-                        Sense substitutionSense = _sense.GetLinkedToken(TagRelationEnum.SubstitutableForTag) as Sense;
+                        Sense substitutionSense = _sense.GetLinkedToken(TagRelationEnum.SymbolOf) as Sense;
 
                         if (substitutionSense != null && substitutionSense.LexemeCount > 0)
                         {
@@ -413,7 +413,7 @@ namespace PelteMex.Dialogs
                             }
                             else
                             {
-                                Sense substitutionSense = symbolSense.GetLinkedToken(TagRelationEnum.SubstitutableForTag) as Sense;
+                                Sense substitutionSense = symbolSense.GetLinkedToken(TagRelationEnum.SymbolOf) as Sense;
 
                                 if (substitutionSense != null && substitutionSense.LexemeCount > 0)
                                 {
@@ -512,7 +512,7 @@ namespace PelteMex.Dialogs
                 }
             }
 
-            PartOfSpeech pos = PartOfSpeech.UNKNOWN;
+            PartOfSpeech pos = PartOfSpeech.Unknown;
 
             if (_sense != null)
             {
@@ -550,7 +550,7 @@ namespace PelteMex.Dialogs
 
                     if (defaultLexeme != null)
                     {
-                        if(pos == PartOfSpeech.UNKNOWN)
+                        if(pos == PartOfSpeech.Unknown)
                         {
                             pos = defaultLexeme.ParentParteme.POS;
                         }
@@ -575,9 +575,9 @@ namespace PelteMex.Dialogs
             }
             else
             {
-                // ALL is in the combo only when readOnly was true; otherwise nothing is selected
+                // All is in the combo only when readOnly was true; otherwise nothing is selected
                 // when this lookup fails.
-                pos = PartOfSpeech.ALL;
+                pos = PartOfSpeech.All;
 
                 iPartOfSpeech = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(pos));
 
@@ -797,7 +797,7 @@ namespace PelteMex.Dialogs
 
         private void _addCategoryButton_Click(object sender, EventArgs e)
         {
-            FolderChooser chooser = new FolderChooser(SearchType.Categories);
+            FolderChooser chooser = new FolderChooser(SearchType.Symbol);
 
             if (chooser.ShowDialog() == DialogResult.OK)
             {

@@ -111,7 +111,7 @@ namespace PelteMex.Dialogs {
 		private void ResetWordListButton() {
 			// The word list only has meaning when words are chosen by a custom list or excluded,
 			// so the button is disabled for every other mode.
-			_wordListButton.Enabled = (_what == SymbolateWordType.Custom || _what == SymbolateWordType.Exclude);
+			_wordListButton.Enabled = (_what == SymbolateWordType.WordsOnList || _what == SymbolateWordType.WordsNotOnList);
 		}
 
 		/// <summary>

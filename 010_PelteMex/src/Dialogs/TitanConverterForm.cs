@@ -207,12 +207,12 @@ namespace PelteMex.Dialogs
 			if (project == null)
 			{
 				// new project
-				rawActivityName = NameValidator.FixupName(NameValidator.Type.FullFileName, rawActivityName);
+				rawActivityName = NameValidator.FixupName(NameValidator.Type.File, rawActivityName);
 				return rawActivityName;
 			}
 		
 			// new activity
-			string validatedActivityName = NameValidator.FixupName(NameValidator.Type.Activity, rawActivityName);
+			string validatedActivityName = NameValidator.FixupName(NameValidator.Type.Object, rawActivityName);
 			if (!project.Contains(validatedActivityName))
 			{
 				return validatedActivityName;
@@ -260,7 +260,7 @@ namespace PelteMex.Dialogs
 					activityName = Path.GetFileName(activityName);
 				}
 				
-				if (!NameValidator.NameIsValid(NameValidator.Type.FullFileName, activityName))
+				if (!NameValidator.NameIsValid(NameValidator.Type.File, activityName))
 				{
 					MessageBox.Show("A project name cannot contain any of the following characters: \\ / : * ? \" < > |.  Please correct the project name and try importing again.",
 					                "Invalid Project Name", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -317,7 +317,7 @@ namespace PelteMex.Dialogs
 					return false;
 				}
 				
-				if (!NameValidator.NameIsValid(NameValidator.Type.Activity, activityName))
+				if (!NameValidator.NameIsValid(NameValidator.Type.Object, activityName))
 				{
 					MessageBox.Show("An activity name cannot contain any of the following characters: \\ * \" ~.  Please correct the activity name and try importing again.",
 					                "Invalid Activity Name", MessageBoxButtons.OK, MessageBoxIcon.Error);

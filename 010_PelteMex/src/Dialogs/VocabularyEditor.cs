@@ -69,7 +69,7 @@ namespace PelteMex.Dialogs
         PartOfSpeech pos = (PartOfSpeech)number;
         // These values are not offered as choices, so a parteme with one of them falls back to
         // index 0 when the dialog opens.
-        if (pos == PartOfSpeech.Undefined || pos == PartOfSpeech.Exclude || pos == PartOfSpeech.Ignore)
+        if (pos == PartOfSpeech.Multiple || pos == PartOfSpeech.ActualWord || pos == PartOfSpeech.All)
           continue; 
 
         ControlItem ci = new ControlItem(CultureBoss.GetReadablePartOfSpeech(pos), pos);
@@ -103,7 +103,7 @@ namespace PelteMex.Dialogs
         _wordTextBox.Text = "";
         _tagListView.Items.Clear();
 
-        int index = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.Universal));
+        int index = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.Unknown));
         // The combo box is sorted, so index 0 is the first name alphabetically rather than a fixed
         // part of speech.
         _posComboBox.SelectedIndex = index < 0 ? 0 : index;
@@ -372,7 +372,7 @@ namespace PelteMex.Dialogs
 
     void _addCategoryButton_Click(object sender, EventArgs e)
     {
-      FolderChooser form = new FolderChooser(SearchType.CategoryTag);
+      FolderChooser form = new FolderChooser(SearchType.Vocabulary);
       if (form.ShowDialog() == DialogResult.OK)
       {
         foreach (TagCore tagCore in form.GetCheckedTagCoreList())
