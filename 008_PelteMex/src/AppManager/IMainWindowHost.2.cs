@@ -15,7 +15,8 @@ namespace PelteMex.AppManager
 	{
 		Defer			= 0,
 		Windows			= 1,
-		System			= 2
+		System			= 2,
+		Modeless		= 3
 	}
 
 	/// <summary>

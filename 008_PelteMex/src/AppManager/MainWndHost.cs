@@ -36,6 +36,8 @@ namespace PelteMex.AppManager
 
         public MainWindow MainWindow { get { return _mainWindow; } }
 
+        public Atom.Atom Atom { get { return _atom; } }
+
         // default constructor should not be used
         private MainWndHost()
         {

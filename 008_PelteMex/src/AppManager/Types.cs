@@ -48,6 +48,8 @@ namespace PelteMex.AppManager
 		MultipleChoiceQuestion,
 		SymbolTool,
 		Gadget,
+		AddButton = SymbolTool,
+		GadgetTool = Gadget,
 		/// <summary>
 		/// Count of tools, usable to size per-tool arrays; it must stay last.
 		/// </summary>

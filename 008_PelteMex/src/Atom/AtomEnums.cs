@@ -287,7 +287,10 @@ namespace PelteMex.Atom
         SymbolOnly,			// Covers entire button area
         LabelRightSymbolLeft,	// Symbol on left, Text on right
         LabelLeftSymbolRight, // Symbol on right, Text on left
-        LabelOnlyCenter		// Text only, no symbol
+        LabelOnlyCenter,		// Text only, no symbol
+        ImageOnly = SymbolOnly,
+        Full = BottomCenter,
+        LabelBelow = BottomCenter
     };
 
 	public enum ButtonType

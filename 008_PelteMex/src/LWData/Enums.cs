@@ -69,7 +69,9 @@ namespace PelteMex.LWData
         Macro = 16,
         Browser = 17,
         Remote = 18,
-        Project = 19
+        Project = 19,
+        Category = 20,
+        SubCategory = 21
     }
 
     /// <summary>

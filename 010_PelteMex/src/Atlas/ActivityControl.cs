@@ -14,8 +14,6 @@ using System.Diagnostics;
 
 namespace PelteMex.Atlas
 {
-    public delegate void EditClickEvent(Activity activity);
-
     /// <summary>
     /// Dashboard tile for one activity. Its child controls are built lazily by InitControls and
     /// rebuilt in place by AddControls(true) whenever a sync callback changes the activity's state.

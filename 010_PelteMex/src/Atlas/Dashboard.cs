@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Task = System.Threading.Tasks.Task;
 
 using PelteMex.AppManager;
 using PelteMex.Core;
@@ -16,10 +17,6 @@ using PelteMex.Services;
 
 namespace PelteMex.Atlas
 {
-  public delegate void EditProjectEvent(string projectPath, string projectName);
-  public delegate void PlayProjectEvent(string projectPath, string projectName);
-  public delegate void OpenProjectEvent();
-  public delegate void NewProjectEvent();
   public partial class Dashboard : BaseForm
   {
     public const string studioGreenColor = "#00AF66";
@@ -484,6 +481,11 @@ namespace PelteMex.Atlas
       onlineActivitiesButton.Image = imgListBmo.Images[0];
       onlineActivitiesButton.ImageAlign = ContentAlignment.TopCenter;
       onlineActivitiesButton.TextAlign = ContentAlignment.BottomCenter;
+    }
+
+    private void SetSearchEnabled(bool enabled)
+    {
+      search.Enabled = enabled;
     }
 
     private void ClearSearch()//search textbox 

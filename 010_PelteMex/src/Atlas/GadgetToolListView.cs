@@ -8,8 +8,6 @@ namespace PelteMex.Atlas
 {
     using Core = PelteMex.Core;
     using LWData = PelteMex.LWData;
-    using ColorPalette = PelteMex.Core.ColorPalette;
-    using PackResource = DataManager.PackResource;
     using WinControl = PelteMex.WinControls.WinControl;
     using DvListView = PelteMex.WinControls.DvListView;
     using DvListViewItem = PelteMex.WinControls.DvListViewItem;

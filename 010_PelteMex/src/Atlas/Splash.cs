@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PelteMex.Interfaces;
 using System.Drawing.Drawing2D;
-using PelteMex.ClientCore.DownloadUpdate;
-using PelteMex.ClientCore.Utilities;
-using PelteMex.DataLink;
 
 namespace PelteMex.Atlas
 {

@@ -6,11 +6,7 @@ using PelteMex.WinControls;
 using PelteMex.AppManager;
 using PelteMex.Core;
 using PelteMex.LWData;
-using PelteMex.Email;
-using PelteMex.Dialogs.Trainers;
 using PelteMex.Dialogs;
-using PelteMex.ClientCore.Utilities;
-using ProjFile = PelteMex.ClientCore.Utilities.ProjectFileNames;
 using PelteMex.Atom;
 using PelteMex.CoreDialogs;
 using ProjectSys;
@@ -84,7 +80,7 @@ namespace PelteMex.Atlas
 			Visible = true;
             // Starts image-only with an empty rectangle and no symbol, until SetCurrentSymbol
             // supplies one.
-            SmartSym symAtom = new SmartSym(MainWindow, new Rectangle(), null, null, SmartSymLayout.ImageOnly);
+            SmartSym symAtom = new SmartSym(MainWindow, new Rectangle(), (SymbolReference)null, null, SmartSymLayout.ImageOnly);
 
 			_smartSym = symAtom;
 			SetHostedAtom(symAtom);

@@ -9,8 +9,6 @@ using System.ComponentModel;
 
 using Charity;
 using PelteMex.Core;
-using PelteMex.Core.Cultures;
-using PelteMex.Core.Dialog;
 using PelteMex.Interfaces;
 using PelteMex.LWData;
 using SearchEntry = PelteMex.LWData.SearchEntry;
@@ -20,7 +18,6 @@ using PelteMex.Atom;
 using PelteMex.AppManager;
 using PelteMex.AtlasCore.AppManager.Ops;
 using PelteMex.Dialogs;
-using PelteMex.Dialogs.MessageBox;
 using PelteMex.WinControls;
 
 namespace PelteMex.Atlas

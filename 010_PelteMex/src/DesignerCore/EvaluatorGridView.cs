@@ -57,7 +57,7 @@ namespace PelteMex.DesignerCore
 
         private void InitColumns()
         {
-            this.BeginInit();
+            ((ISupportInitialize)this).BeginInit();
 
             DataGridViewTextBoxColumn column;
 
@@ -79,7 +79,7 @@ namespace PelteMex.DesignerCore
             column.ReadOnly = true;
             this.Columns.Add(column);
 
-            this.EndInit();
+            ((ISupportInitialize)this).EndInit();
         }
 
         public ProjectSys.MpsContext ProjectContext

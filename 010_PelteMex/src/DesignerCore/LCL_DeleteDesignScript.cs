@@ -11,9 +11,8 @@ using PelteMex.DesignerCore.LCL;
 using PelteMex.Interfaces;
 
 using PelteMex.AtlasCore;
-using PelteMex.Atom.Actions;
 using PelteMex.Atom;
-using KeyValueRecords;
+using TextWriterTraceListener = System.Diagnostics.TextWriterTraceListener;
 
 namespace PelteMex.DesignerCore
 {

@@ -17,8 +17,8 @@ namespace PelteMex.DesignerCore.Dashboard
         /// Loaded once, when the class is first used. Only the first family of each collection is
         /// used.
         /// </summary>
-        private static PrivateFontCollection gilroyFont_Normal = SystemFontManager.LoadFontIntoCollection(Resources.Radomir_Tinkov_Gilroy_Regular);
-        private static PrivateFontCollection gilroyFont_Bold = SystemFontManager.LoadFontIntoCollection(Resources.Radomir_Tinkov_Gilroy_Bold);
+        private static PrivateFontCollection gilroyFont_Normal = SystemFontManager.LoadFontIntoCollection(Resources.Font_Gilroy_Regular);
+        private static PrivateFontCollection gilroyFont_Bold = SystemFontManager.LoadFontIntoCollection(Resources.Font_Gilroy_Bold);
 
         #endregion Private Members
 

@@ -1,4 +1,3 @@
-using PelteMex.DesignerCore.Util;
 using PelteMex.Services;
 using System;
 using System.Collections.Generic;

@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO;
-using Peltemex.MetaTables;
 using PelteMex.Core;
 using PelteMex.WinControls;
-using PelteMex.SymbolControl.Local;
 using ProjectSys;
 using DataManager;
 using PelteMex.Atlas;
@@ -19,7 +17,7 @@ namespace PelteMex.DesignerCore.Dialogs
 {
 	public class SubProjectExporter : Form
 	{
-		private Atlas _atlas;
+		private Atlas.Atlas _atlas;
 		private PelteMex.AppManager.AppMngr _appMngr;
 		private ProjectSys.MpsManager _projectMngr;
 		private PelteMex.WinControls.DvTreeView _tree;
@@ -37,7 +35,7 @@ namespace PelteMex.DesignerCore.Dialogs
 		private LinkLabel _uncheckAllLink;
 		private WinDvTreeView _treeView;
 
-		public SubProjectExporter(Atlas atlas, AppMngr appMngr, MpsManager projectMngr)
+		public SubProjectExporter(Atlas.Atlas atlas, AppMngr appMngr, MpsManager projectMngr)
 		{
 			InitializeComponent();
 

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 using ProjectSys;
 using PelteMex.Core;
-using PelteMex.Core.EditControls;
-using ErrorReport;
 
 namespace PelteMex.DesignerCore.Dialogs
 {
