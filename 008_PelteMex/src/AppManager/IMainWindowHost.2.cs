@@ -16,7 +16,8 @@ namespace PelteMex.AppManager
 		Defer			= 0,
 		Windows			= 1,
 		System			= 2,
-		Modeless		= 3
+		Modeless		= 3,
+		Child			= 4
 	}
 
 	/// <summary>

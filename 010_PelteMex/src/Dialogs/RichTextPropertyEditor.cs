@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using PelteMex.AppManager;
 using PelteMex.DesignerCore.Properties;
+using Resources = PelteMex.DesignerCore.Properties.Resources;
 using PelteMex.WinControls;
 using PelteMex.LWData;
 

@@ -10,6 +10,7 @@ using PelteMex.AseCore.Base;
 using PelteMex.AseCore.Ast;
 using PelteMex.AseCore.Engine;
 using PelteMex.DesignerCore.Properties;
+using Resources = PelteMex.DesignerCore.Properties.Resources;
 using PelteMex.WinControls;
 using ProjectSys;
 using System.ComponentModel.Design.Serialization;

@@ -6,6 +6,7 @@ using PelteMex.WinControls;
 using PelteMex.LWData;
 using PelteMex.AppManager;
 using PelteMex.DesignerCore.Properties;
+using Resources = PelteMex.DesignerCore.Properties.Resources;
 
 namespace PelteMex.Dialogs
 {

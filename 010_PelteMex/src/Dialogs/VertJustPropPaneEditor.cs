@@ -5,6 +5,7 @@ using PelteMex.ThemesEditors;
 using PelteMex.Themes;
 using PelteMex.Core;
 using PelteMex.DesignerCore.Properties;
+using Resources = PelteMex.DesignerCore.Properties.Resources;
 
 namespace PelteMex.Dialogs
 {

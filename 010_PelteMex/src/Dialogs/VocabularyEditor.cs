@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Charity;
 using PelteMex.CoreDialogs;
 using PelteMex.DesignerCore.Properties;
+using Resources = PelteMex.DesignerCore.Properties.Resources;
 using PelteMex.LWData;
 using PelteMex.Interfaces;
 using Atom = PelteMex.AtlasCore.Atom;
@@ -267,7 +268,7 @@ namespace PelteMex.Dialogs
     // also the _variantList for all variants and irregulars liste on the parteme.
     void UpdateVariantInfo(Parteme parteme)
     {
-      System.Resources.ResourceManager resManager = Atom.Res.ResourceManager;
+      System.Resources.ResourceManager resManager = PelteMex.AtlasCore.Atom.Res.ResourceManager;
       PartOfSpeech pos = (PartOfSpeech)((ControlItem)_posComboBox.SelectedItem).Tag;
 
       _variantComboBox.BeginUpdate();

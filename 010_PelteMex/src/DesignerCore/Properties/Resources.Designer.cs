@@ -274,5 +274,37 @@ namespace PelteMex.DesignerCore.Properties {
         internal static System.Drawing.Bitmap Underline {
             get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Underline", resourceCulture))); }
         }
+        
+        internal static System.Drawing.Bitmap EditInformationHS {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("EditInformationHS", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap SaveFormDesignHS {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("SaveFormDesignHS", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_auto_center {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_auto_center", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_auto_circle {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_auto_circle", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_auto_grid {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_auto_grid", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_fill {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_fill", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_freeform {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_freeform", resourceCulture))); }
+        }
+        
+        internal static System.Drawing.Bitmap layout_grid {
+            get { return ((System.Drawing.Bitmap)(ResourceManager.GetObject("layout_grid", resourceCulture))); }
+        }
     }
 }
