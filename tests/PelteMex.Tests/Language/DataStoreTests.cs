@@ -15,6 +15,22 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
+		public void OpeningMakesTheFirstUserFromTheDefaultUserAndLoadsTheSharedData()
+		{
+			string folder = LanguageData.Folder;
+			Assert.Null(LanguageData.RecoveryMessage);
+			Assert.Equal("First.User", LWDataManager.CurrentUser);
+			Assert.Equal(Path.Combine(Path.Combine(Path.Combine(folder, "CyviDex"), "Evnelia Studio"), "First.User"), LWDataManager.UserPath);
+			foreach (string name in new[] { "MeMeMe.Me", "Settings.Data" })
+				Assert.True(File.Exists(Path.Combine(LWDataManager.UserPath, name)), name);
+			Assert.True(File.Exists(Path.Combine(LWDataManager.DesignUserPath, "DesignSettings.Data")));
+
+			Assert.IsType<DummyDictionary>(LWDataManager.DictionaryManager);
+			Assert.Contains("eat", LWDataManager.Predictor.GetPredictionList("I want to "));
+			Assert.True(LWDataManager.LanguageManager.GlobalSymbolBoss.SymbolCount > 0);
+		}
+
+		[Fact]
 		public void UserSettingsAreCreatedSavedAndReadBack()
 		{
 			string path = NewFile("Settings.Data");
@@ -78,8 +94,6 @@ namespace PelteMex.Tests.Language
 			}
 			writer.Close();
 
-			LWDataManager.Settings = new UserSettings();
-			LWDataManager.Settings.Open(NewFile("Settings.Data"));
 			var dictionary = new HeritageBoss();
 			dictionary.Initialize(path, NewFile("Recordings.Data"));
 

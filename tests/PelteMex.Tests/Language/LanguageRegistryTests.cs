@@ -19,8 +19,8 @@ namespace PelteMex.Tests.Language
 			Assert.Equal("en-US", CultureBoss.CurrentLanguage.ISOName);
 			Assert.True(CultureBoss.CurrentLanguage.HasInflector);
 			Assert.False(spanish.HasInflector);
-			Assert.Equal(Path.Combine(Path.Combine(folder, "Shared"), "English"), CultureBoss.GetLanguagePath(null));
-			Assert.Null(CultureBoss.GetPredictionPath(null));
+			Assert.Equal(Path.Combine(LWDataManager.ApplicationPath, "English"), CultureBoss.GetLanguagePath(null));
+			Assert.Null(CultureBoss.GetSpellingPath(null));
 		}
 
 		[Fact]
