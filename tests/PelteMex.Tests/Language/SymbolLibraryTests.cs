@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Charity;
 using PelteMex.LWData;
+using SearchEntry = PelteMex.LWData.SearchEntry;
+using SearchResult = PelteMex.LWData.SearchResult;
 using Xunit;
 
 namespace PelteMex.Tests.Language
@@ -9,18 +12,25 @@ namespace PelteMex.Tests.Language
 	[Collection("Language")]
 	public class SymbolLibraryTests
 	{
+		// A symbol added to a new user library of the opened data store, as the symbol browser adds one.
+		static Symbol AddSymbol(string libraryName, Image image, params string[] labels)
+		{
+			LanguageBoss language = LWDataManager.LanguageManager;
+			SymbolDataManager library = language.AddUserLibrary(libraryName + ".library", libraryName, "Custom", "test");
+			Assert.Same(library, language.GetSymbolManager(libraryName));
+			return language.AddSymbol(library, image, labels.ToList(),
+				new List<TagCore> { TagBoss.Instance.GetTagCore("Generic:Custom") }, PartOfSpeech.Noun);
+		}
+
 		[Fact]
 		public void SymbolsAddedToAUserLibraryKeepTheirImageAndLabels()
 		{
 			string folder = LanguageData.Folder;
 			LanguageBoss language = LWDataManager.LanguageManager;
-			SymbolDataManager library = language.AddUserLibrary("Animals.library", "Animals", "Custom", "test");
-			Assert.Same(library, language.GetSymbolManager("Animals"));
-
 			var image = new Bitmap(8, 6);
 			image.SetPixel(2, 3, Color.Red);
-			Symbol symbol = language.AddSymbol(library, image, new List<string> { "dog", "puppy" },
-				new List<TagCore> { TagBoss.Instance.GetTagCore("Generic:Custom") }, PartOfSpeech.Noun);
+			Symbol symbol = AddSymbol("Animals", image, "dog", "puppy");
+			SymbolDataManager library = language.GetSymbolManager("Animals");
 
 			Assert.Equal("dog", symbol.GetBestLabel("en-US"));
 			Assert.Same(library, language.GetSymbolManagerFromSymbol(symbol));
@@ -29,6 +39,37 @@ namespace PelteMex.Tests.Language
 			Assert.Equal(Color.Red.ToArgb(), stored.GetPixel(2, 3).ToArgb());
 			Assert.Null(language.GetImage(symbol.ID.ToString(), 5));
 			Assert.Null(language.GetImage("999999"));
+		}
+	
+		[Fact]
+		public void SymbolSearchFindsLabelsAnywhereAndVocabularySearchFindsWords()
+		{
+			string folder = LanguageData.Folder;
+			Symbol symbol = AddSymbol("Vehicles", new Bitmap(4, 4), "fire engine", "truck");
+			var search = new SearchHelper(PelteMex.Interfaces.SearchType.Symbol);
+			List<SearchResult> found = search.DoSearch(new SearchEntry("engine"), SearchHelper.CheckMatch, SearchHelper.ScoreText, SearchHelper.CompareResults);
+			Assert.Contains(found, r => r.ID == symbol.ID.ToString());
+			Assert.Empty(search.DoSearch(new SearchEntry("zzyzx"), SearchHelper.CheckMatch, SearchHelper.ScoreText, SearchHelper.CompareResults));
+
+			var words = new SearchHelper(PelteMex.Interfaces.SearchType.Vocabulary);
+			found = words.DoSearch(new SearchEntry("truc"), SearchHelper.CheckMatch, SearchHelper.ScoreText, SearchHelper.CompareResults);
+			Assert.Contains(found, r => r.BestString == "truck");
+		}
+
+		[Fact]
+		public void TextIsSymbolatedWithTheSymbolOfTheWordOrItsRoot()
+		{
+			string folder = LanguageData.Folder;
+			Symbol symbol = AddSymbol("Birds", new Bitmap(5, 7), "parrot");
+			string id = "SYM:" + symbol.ID;
+			SymbolReference best = LWDataManager.GetBestSymbolRef("parrot", null);
+			Assert.Equal(id, best.Identifier);
+			Assert.Equal(new Size(5, 7), best.NativeImage.Size);
+			Assert.Equal(id, LWDataManager.GetBestSymbolRef("Parrots.", SymbolateWordType.All, null, null).Identifier);
+			List<SymbolReference> choices = LWDataManager.GetSymbolRefListForSymbolate("parrot", null, null);
+			Assert.Equal(id, choices[0].Identifier);
+			Assert.True(choices.Last().HasBlankSymbol);
+			Assert.Null(LWDataManager.GetBestSymbolRef("zzyzx", null));
 		}
 	}
 }
