@@ -62,6 +62,9 @@ namespace PelteMex.Atlas
 		public RecentFileList RecentProjects { get { return _recentProjects; } }
 		public PageDesignCtrl PageDesigner { get { return _pageDesignCtrl; } }
 
+		/// <summary>The program's command line, its own file first, as the start hands it on.</summary>
+		public string[] CommandLine { get; set; }
+
 		/// <summary>The file of the open project, null when none is open.</summary>
 		public string CurrentProject
 		{
@@ -116,8 +119,6 @@ namespace PelteMex.Atlas
 			splash.UpdateStatus("Initializing Projects");
 			_templateCache = new TemplateCache(new string[] {
 				_appStrings[(int)AppString.UserTemplatesDir], _appStrings[(int)AppString.SharedTemplatesDir] }, true, true);
-			_gadgetCache = new ProjectCache(ProjectFileType.Gadget, new string[] {
-				_appStrings[(int)AppString.UserGadgetsDir], _appStrings[(int)AppString.SharedGadgetsDir] }, true, true);
 			_recentProjects = new AtlasRecentFileList(MaxRecentProjects, _appStrings[(int)Strings.RecentProjectsRegValue], _appMngr);
 			_recentProjects.Load();
 
@@ -143,10 +144,9 @@ namespace PelteMex.Atlas
 			splash.Close();
 			splash.Dispose();
 
-			string[] args = Environment.GetCommandLineArgs();
-			if (args.Length > 1)
+			if (CommandLine != null && CommandLine.Length > 1)
 			{
-				SingletonAppHelper.HandleCommandLine(args, OnIncomingAppVerb, true);
+				SingletonAppHelper.HandleCommandLine(CommandLine, OnIncomingAppVerb, true);
 				return;
 			}
 
@@ -155,6 +155,8 @@ namespace PelteMex.Atlas
 				OpenProject(_recentProjects[0]);
 			else if (action == AppStartupAction.OpenConnect)
 				ShowDashboard(true);
+			else
+				_pageDesignCtrl.Show();
 		}
 
 		/// <summary>
@@ -283,6 +285,7 @@ namespace PelteMex.Atlas
 			return path;
 		}
 
+		// The parts in the other Atlas.*.cs files, each of which comes in with the classes it opens.
 		partial void InitDashboard();
 		partial void ShowDashboard(bool show);
 		partial void OnOnlineRequest(string url);
@@ -290,6 +293,9 @@ namespace PelteMex.Atlas
 		partial void InitScripting();
 		partial void BuildProjectMenus();
 		partial void ShowProjectSetup(bool running);
+		partial void ProjectOpened(AppWindow appWin);
+		partial void ShowNewProject();
+		partial void ProjectClosed();
 
 		#endregion
 
@@ -340,6 +346,8 @@ namespace PelteMex.Atlas
 				appWin.MainWindow.PageOpen(first.RecordID);
 
 			_recentProjects.Add(appWin.ProjectManager.FileName, true);
+			ProjectOpened(appWin);
+			_pageDesignCtrl.Show();
 			ShowDashboard(false);
 			OnOpenProject(appWin.ProjectManager.RootProject.Name);
 			return true;
@@ -359,6 +367,7 @@ namespace PelteMex.Atlas
 			appWin.MainWindow.PostPageChanged -= MainWindow_PostPageChanged;
 			_pageDesignCtrl.PageTabCtrl.TabPages.RemoveAll();
 			_pageDesignCtrl.SetAppWindow(null, false);
+			ProjectClosed();
 			appWin.Shutdown();
 			appWin.ProjectManager.Close();
 			Text = _appStrings[(int)AppString.FullAppTitle];
@@ -402,6 +411,7 @@ namespace PelteMex.Atlas
 
 		private void BuildMenus()
 		{
+			_fileMenu.DropDownItems.Add("&New Project...", null, delegate { ShowNewProject(); });
 			_fileMenu.DropDownItems.Add("&Open Project...", null, delegate { string f; if (OpenProjectDlg(out f)) OpenProject(f); });
 			_fileMenu.DropDownItems.Add("&Save Page", null, delegate { if (CurrentWindow != null) CurrentWindow.MainWindow.PageSave(); });
 			_fileMenu.DropDownItems.Add("Save Project &As...", null, delegate { SaveProjectAs(true, null); });
@@ -814,18 +824,18 @@ namespace PelteMex.Atlas
 			return false;
 		}
 
+		/// <summary>Shows who is signed in to the online services.</summary>
 		public void ToggleLoginText()
 		{
-			DashboardLoginText();
+			SetStatusText(_appMngr.IsUserLoggedInToSSO() ? "Signed in as " + _appMngr.GetFirstName() : "Not signed in", StatusTextType.StatusHelp);
 		}
 
 		public void ToggleLoginSpinner(bool bShow)
 		{
-			DashboardLoginSpinner(bShow);
+			UseWaitCursor = bShow;
+			if (bShow)
+				SetStatusText("Signing in...", StatusTextType.StatusHelp);
 		}
-
-		partial void DashboardLoginText();
-		partial void DashboardLoginSpinner(bool show);
 
 		#endregion
 	}

@@ -37,7 +37,7 @@ namespace PelteMex.Atlas
 				if (!ProductRegistration.AllowedToRun)
 					return;
 
-				Application.Run(OpenMainWindow(singleton));
+				Application.Run(OpenMainWindow(singleton, Environment.GetCommandLineArgs()));
 				ProductRegistration.EndSession();
 			}
 			finally
@@ -54,9 +54,10 @@ namespace PelteMex.Atlas
 		/// <summary>
 		/// What the start does behind the licence check: creates the main window and sets it going.
 		/// </summary>
-		internal static Atlas OpenMainWindow(SingletonAppHelper singleton)
+		internal static Atlas OpenMainWindow(SingletonAppHelper singleton, string[] commandLine)
 		{
 			Atlas theForm = new Atlas();
+			theForm.CommandLine = commandLine;
 
 			// The handler is set before init so requests passed on from a second copy reach
 			// this window.

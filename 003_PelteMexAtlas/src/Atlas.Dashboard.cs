@@ -1,0 +1,43 @@
+using System.Windows.Forms;
+using PelteMex.AppManager;
+using PelteMex.Services.Extensions;
+
+namespace PelteMex.Atlas
+{
+	/// <summary>
+	/// The Dashboard: the home screen of local, online and recent activities. It fills the window in
+	/// place of the page designer and hands the projects it opens to the designer.
+	/// </summary>
+	public partial class Atlas
+	{
+		private Dashboard _dashboard;
+
+		public Dashboard Dashboard { get { return _dashboard; } }
+
+		partial void InitDashboard()
+		{
+			_dashboard = new Dashboard(_appMngr, _recentProjects) { TopLevel = false, FormBorderStyle = FormBorderStyle.None, Dock = DockStyle.Fill };
+			_dashboard.OnProjectEdit += delegate(string path, string name) { OpenProject(path); };
+			_dashboard.OnProjectPlay += delegate(string path, string name) { if (OpenProject(path)) SetMode(ApplicationMode.Use); };
+			_dashboard.OnOpenProject += delegate { string file; if (OpenProjectDlg(out file)) OpenProject(file); };
+			_dashboard.OnNewProject += delegate { ShowNewProject(); };
+			Controls.Add(_dashboard);
+		}
+
+		partial void ShowDashboard(bool show)
+		{
+			_pageDesignCtrl.Visible = !show;
+			_toolPanel.Visible = !show && CurrentWindow != null && CurrentWindow.Mode == ApplicationMode.Design && _toolPanel.Controls.Count > 0;
+			_dashboard.Visible = show;
+			if (show)
+				_dashboard.BringToFront();
+		}
+
+		/// <summary>An online activity asked for from the command line: the Dashboard takes it on its online tab.</summary>
+		partial void OnOnlineRequest(string url)
+		{
+			ShowDashboard(true);
+			_dashboard.ExternalHandleInitialOnlineActivity(false).DoNotWait();
+		}
+	}
+}
