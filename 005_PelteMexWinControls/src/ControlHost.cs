@@ -40,6 +40,34 @@ namespace PelteMex.WinControls
 			Controls.Add(_scrollV);
 		}
 
+		private BorderStyle _borderStyle = BorderStyle.None;
+
+		/// <summary>
+		/// The frame around the host, drawn by the window itself as a UserControl's is.
+		/// </summary>
+		public BorderStyle BorderStyle
+		{
+			get { return _borderStyle; }
+			set
+			{
+				_borderStyle = value;
+				UpdateStyles();
+			}
+		}
+
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				CreateParams cp = base.CreateParams;
+				if (_borderStyle == BorderStyle.Fixed3D)
+					cp.ExStyle |= 0x200;		// WS_EX_CLIENTEDGE
+				else if (_borderStyle == BorderStyle.FixedSingle)
+					cp.Style |= 0x800000;		// WS_BORDER
+				return cp;
+			}
+		}
+
 		protected void SetHostedControl(IHostedControl control)
 		{
 			_control = control;

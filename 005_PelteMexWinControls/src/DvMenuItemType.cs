@@ -12,6 +12,9 @@ namespace PelteMex.WinControls
         RoundedWithImage,
         FlatWithImage,
         BUTTON,
+        Toggle,
+        Toolbar,
+        DropDown,
     }
 
     #endregion

@@ -500,9 +500,15 @@ namespace PelteMex.WinControls
         #endregion
 
         #region HostedControlBase Virtual Tree Methods
+        /// <summary>
+        /// Whether the host last gave this tree the focus; selections are drawn highlighted then.
+        /// </summary>
+        public bool HasFocus { get; private set; }
+
         public override bool OnFocus(bool bFocus)
         {
             base.OnFocus(bFocus);
+            HasFocus = bFocus;
             Invalidate();
             return true;
         }

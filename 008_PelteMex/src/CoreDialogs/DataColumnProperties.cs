@@ -59,7 +59,7 @@ namespace PelteMex.CoreDialogs
 			
 			string name = _name.Text.Trim();
 			string msg = "";
-			if (!NameValidator.NameIsValid(NameValidator.Type.Normal, _name.Text, "Column", out msg))
+			if (!NameValidator.NameIsValid(NameValidator.Type.Object, _name.Text, "Column", out msg))
 			{
 				MessageBox.Show(msg, "Error");
 				// None keeps the form open despite the OK button's own DialogResult.
@@ -101,7 +101,7 @@ namespace PelteMex.CoreDialogs
 		{
 			// Any key counts as an edit, even one rejected below.
 			_didEdit = true;
-			if (!NameValidator.KeyPressValid(NameValidator.Type.Normal, e.KeyChar))
+			if (!NameValidator.KeyPressValid(NameValidator.Type.Object, e.KeyChar))
 			{
 				e.Handled = true;
 			}

@@ -203,7 +203,7 @@ namespace PelteMex.CoreDialogs
 				// Leaves slot at the last page child, so a new non-system node goes just after the
 				// pages. If there are no page children, slot stays null and the insert uses the
 				// null anchor.
-				foreach(MpsRecordTreeNode n in this)
+				foreach(MpsRecordTreeNode n in Children)
 					if(n.Record.ObjectTypeID == (int)MpsObjectType.Page) slot = n;
 				Children.Insert(node, slot);
 			}

@@ -44,7 +44,7 @@ namespace PelteMex.CoreDialogs
 		{
 			_project = project;
 			_lineHeight = 38;
-			_expandedIcon = _contractedIcon = Properties.Resources.TreeFolder24;
+			_expandedIcon = _contractedIcon = Resources.TreeFolder24;
 			_btnState = State.Normal;
 			_btnSize = new Size(16, 16);
 		}
@@ -713,7 +713,7 @@ namespace PelteMex.CoreDialogs
 
 			Font = new Font(SystemFonts.DialogFont.Name, SystemFonts.DialogFont.SizeInPoints + 2);
 			_lineHeight = 44;
-			_expandedIcon = _contractedIcon = Properties.Resources.project24;
+			_expandedIcon = _contractedIcon = Resources.project24;
 		}
 
 		public override void UpdateName()

@@ -289,7 +289,7 @@ namespace PelteMex.CoreDialogs
             // Only Symbol and None results enable OK. A None result has no Symbol as its
             // ResultObject, so CurrentSymbol becomes null and CurrentSymbolRef returns null.
             if (result == null ||
-                (result.ResultType != SearchResultType.Symbol && result.ResultType != SearchResultType.None)) 
+                (result.ResultType != SearchResultType.Symbol && result.ResultType != SearchResultType.NoneItem)) 
             {
                 _openBtn.Enabled = false;
                 CurrentSymbol = null;

@@ -118,7 +118,7 @@ namespace PelteMex.CoreDialogs
 			_projTree.DisableDoubleClick = true;
 			_projTree.ShowToolbar = false;
 			_projTree.HoldSelection = true;
-			_projTree.IconMask = _setupOnly ? ProjectTree.ItemIcons.Project : ProjectTree.ItemIcons.Folder;
+			_projTree.IconMask = _setupOnly ? ProjectTree.ItemIcons.SetupVariable : ProjectTree.ItemIcons.AnyVariable;
             _projTree.SetupOnly = _setupOnly;
 			_projTree.AlwaysShowSelection = true;
 			_projTree.BorderStyle = BorderStyle.Fixed3D;
@@ -389,7 +389,7 @@ namespace PelteMex.CoreDialogs
                 BeginInvoke((MethodInvoker) delegate 
                 {
                     DataGridViewComboBoxCell enumCell = row.Cells[_typeColumn.Index] as DataGridViewComboBoxCell;
-                    List<AseEnum> enumList = _rootProject.GetEnums(true, true, true);
+                    List<AseEnum> enumList = new List<AseEnum>(_rootProject.GetEnums(true, true, true));
                     EnumListMenu(enumCell, enumList);
                 });
             }
@@ -471,7 +471,7 @@ namespace PelteMex.CoreDialogs
 				if (string.IsNullOrEmpty(name))
 					return;
 				string errorMessage;
-				if (!NameValidator.NameIsValid(NameValidator.Type.Variable, name, "Variable", out errorMessage))
+				if (!NameValidator.NameIsValid(NameValidator.Type.FuncOrVar, name, "Variable", out errorMessage))
 				{
 					MessageBox.Show(this, errorMessage, "Error");
 					e.Cancel = true;

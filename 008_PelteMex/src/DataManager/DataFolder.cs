@@ -78,6 +78,11 @@ namespace DataManager
 			return null;
 		}
 
+		public bool Contains(string name)
+		{
+			return GetRecord(name) != null;
+		}
+
 		/// <summary>The record with this UID at any depth below this folder.</summary>
 		public DataRecord GetRecord(int recordID)
 		{

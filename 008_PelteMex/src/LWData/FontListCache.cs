@@ -19,8 +19,8 @@ namespace PelteMex.LWData
 		}
 
 
-		public System.Collections.IEnumerable FontNames { get { return _fontNames; } }
-		public System.Collections.IEnumerable FontSizes { get { return _fontSizes; } }
+		public System.Collections.Generic.List<string> FontNames { get { return _fontNames; } }
+		public System.Collections.Generic.List<float> FontSizes { get { return new System.Collections.Generic.List<float>(_fontSizes); } }
 
 
 		private void LoadFonts()

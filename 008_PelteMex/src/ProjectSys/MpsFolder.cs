@@ -132,11 +132,6 @@ namespace ProjectSys
 
         #endregion
 
-        public bool Contains(string name)
-        {
-            return GetRecord(name) != null;
-        }
-
         #region Macros
 
         /// <summary>The Macros system folder, made when first asked for.</summary>

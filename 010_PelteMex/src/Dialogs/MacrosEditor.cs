@@ -77,7 +77,7 @@ namespace PelteMex.Dialogs {
 			_projTree.ShowToolbar     = false;
             _projTree.HoldSelection   = true;
             _projTree.AlwaysShowSelection = true;
-            _projTree.IconMask        = ProjectTree.ItemIcons.Macros;
+            _projTree.IconMask        = ProjectTree.ItemIcons.Macro;
 			_projTree.ProjectDisplayName = _appMngr.ProjectDisplayName;
 			_projTree.UpdateProjectNode();
 
