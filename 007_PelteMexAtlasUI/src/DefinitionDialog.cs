@@ -1,9 +1,7 @@
 using PelteMex.Interfaces;
 using PelteMex.Core;
-using PelteMex.Help;
 using PelteMex.Atom;
 using PelteMex.LWData;
-using PelteMex.RegionalSupport;
 
 namespace PelteMex.AtlasUI
 {

@@ -5,7 +5,6 @@ using PelteMex.LWData;
 using SearchResult = PelteMex.LWData.SearchResult;
 using PelteMex.Interfaces;
 using PelteMex.Atom;
-using PelteMex.Common;
 using PelteMex.WinControls;
 
 using ProjectSys;
@@ -36,7 +35,7 @@ namespace PelteMex.AtlasUI {
         {
             // The cacheMngr parameter is never passed on or stored; only the remaining settings
             // reach the base, with the search type always fixed to SymbolSearch.
-            base.InitializeDialog(title, initialSearch, SearchType.SymbolSearch, touchToOpen, multiSelect, showNoneItem);
+            base.InitializeDialog(title, initialSearch, SearchType.Symbol, touchToOpen, multiSelect, showNoneItem);
         }
 
         /// <summary>

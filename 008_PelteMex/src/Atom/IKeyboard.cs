@@ -32,7 +32,8 @@ namespace PelteMex.Atom
         SelectionStart,
         SelectionEnd,
         PageUp,
-        PageDown
+        PageDown,
+        First = DocumentBegin
     };
 
     /// <summary>

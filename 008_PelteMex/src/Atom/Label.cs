@@ -597,6 +597,11 @@ namespace PelteMex.Atom
 		#endregion
 
 		#region Public Text API
+		public void SetText(string text)
+		{
+			SetText(text, true, SymbolateType.Default);
+		}
+
 		public override string GetText(GetTextType type, bool includeFormatting, bool includeCode, bool includeSpeech)
 		{
 			if (_textContent == null)

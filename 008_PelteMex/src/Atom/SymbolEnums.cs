@@ -11,7 +11,11 @@ namespace PelteMex.Atom
     {
         Default,
         Always,
-        Never
+        Never,
+        /// <summary>
+        /// As Default: the atom's own settings decide, and its symbolate location places the symbols.
+        /// </summary>
+        OnTop = Default
     }
 
 }

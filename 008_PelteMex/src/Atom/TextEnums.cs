@@ -5,6 +5,7 @@ namespace PelteMex.Atom
 	public enum GetTextType
 	{
 		Plain,
+		PlainText = Plain,
 		TextMarkup,
 		Speaking,
 		DocumentMarkup

@@ -49,6 +49,11 @@ namespace PelteMex.Atom
         SystemButton = 1 << 11, // object has unconfigurable background and borders, treated like a button
         Dynamic = 1 << 12, // object can adapt to changes in parents or final rendering environment
         Sizable = 1 << 13, // object may resized
+        // Flags that the system pickers set or clear; no atom reads them yet.
+        AutoSelect = 1 << 14, // button scan setting
+        HasVertScroll = 1 << 15,
+        HasHorzScroll = 1 << 16,
+        HasSelectedFeedback = 1 << 17,
 
         HitTestIgnoreSelf = 1 << 25, // ignore self object in a hit test
         HitTestClientRect = 1 << 26, // hit test the client rect instead of the bounding rect

@@ -69,6 +69,7 @@ namespace PelteMex.Interfaces
         Series6 = 4,
 		Atlas = 8,
 		AtlasPlayer = 16,
+		AtlasUI = 32,
     };
 
     /// <summary>
@@ -90,7 +91,8 @@ namespace PelteMex.Interfaces
         Button3,
         SystemClose,
         YesToAll,
-        NoToAll
+        NoToAll,
+        OK = Ok
     }
 
     /// <summary>
