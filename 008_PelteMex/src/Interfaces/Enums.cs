@@ -70,6 +70,9 @@ namespace PelteMex.Interfaces
 		Atlas = 8,
 		AtlasPlayer = 16,
 		AtlasUI = 32,
+		BMS = 64,
+		ESA = 128,
+		Designer = 256,
     };
 
     /// <summary>
