@@ -94,7 +94,8 @@ namespace PelteMex.Interfaces
         Button3,
         SystemClose,
         YesToAll,
-        NoToAll
+        NoToAll,
+        OK = Ok
     }
 
     /// <summary>
