@@ -34,6 +34,7 @@ namespace PelteMex.AseAtom
             FunctionTable.Add(typeof(AtomPerfEvent), true, null);
             FunctionTable.Add(typeof(AtomSearchBoxRef), true, new AseTypeInfo("SearchBox"));
             FunctionTable.Add(typeof(AtomGroupBoxRef), true, new AseTypeInfo("GroupBox"));
+            FunctionTable.Add(typeof(DictionaryActions), true, null);
             // Database access is registered only for power users, and only as the engine is built;
             // a later change of the flag does not affect an existing engine.
             if (LWData.LWDataManager.IsPowerUser)
