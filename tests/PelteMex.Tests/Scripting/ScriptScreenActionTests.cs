@@ -1,0 +1,99 @@
+using PelteMex.AseCore.Engine;
+using Xunit;
+
+namespace PelteMex.Tests.Scripting
+{
+	/// <summary>
+	/// Scripts that act on the pages and objects of a running project.
+	/// </summary>
+	public class ScriptScreenActionTests
+	{
+		[Fact]
+		public void ScriptsMoveThroughThePagesAndTheirHistory()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				Assert.Equal(@"\C TRUE FALSE", project.Run(
+					"OpenPage(\"A\")\r\nNextPage()\r\nNextPage()\r\n" +
+					"RETURN GetCurrentPagePath() + \" \" + ToString(HasPreviousPage()) + \" \" + ToString(HasNextPage())"));
+				Assert.Equal(@"\B \A TRUE", project.Run(
+					"BackPage()\r\nback = GetBackPages()\r\n" +
+					"RETURN GetCurrentPagePath() + \" \" + back[1] + \" \" + ToString(HasForwardPage())"));
+				Assert.Equal(@"\C", project.Run("ForwardPage()\r\nFirstPage()\r\nLastPage()\r\nRETURN GetCurrentPagePath()"));
+			}
+		}
+
+		[Fact]
+		public void AnUnknownPageOrAPathAsANewNameChangesNothing()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				Assert.Equal(@"\A", project.Run("OpenPage(\"A\")\r\nOpenPage(\"Nowhere\")\r\nRETURN GetCurrentPagePath()"));
+				project.Run("RenamePageOrFolder(\"B\", \"x\\\\y\")\r\nRenamePageOrFolder(\"B\", \"..\")\r\nRenamePageOrFolder(\"C\", \"Sea\")");
+				Assert.NotNull(project.Manager.RootProject.GetPage("B"));
+				Assert.NotNull(project.Manager.RootProject.GetPage("Sea"));
+				Assert.Null(project.Manager.RootProject.GetPage("C"));
+			}
+		}
+
+		[Fact]
+		public void TheMessageWindowOfTheOpenPageTakesTextAndSelections()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				// A message window a script puts on the page is saved with it, and has the focus
+				// when the page opens again.
+				project.Run("OpenPage(\"A\")\r\nNewMessageWindow(\"msg\", NewRectangle(0, 0, 300, 100))\r\nSaveChanges()\r\nOpenPage(\"B\")\r\nOpenPage(\"A\")");
+				Assert.Equal("Hello big world", project.Run("InsertText(\"hello big world\")\r\nRETURN GetMessageWindowText()"));
+				Assert.Equal("worl", project.Run("Backspace()\r\nSelectWord()\r\nRETURN GetSelectedText()"));
+				Assert.Equal("", project.Run("ClearMessagewindow(GetScreenObject(\"msg\"))\r\nRETURN GetMessageWindowText()"));
+			}
+		}
+
+		[Fact]
+		public void WithoutAMessageWindowItsActionsDoNothing()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				Assert.Equal("", project.Run("OpenPage(\"B\")\r\nInsertText(\"lost\")\r\nBackspace()\r\nRETURN GetMessageWindowText() + GetSelectedText()"));
+				Assert.Empty(project.Debugger.Printed);
+			}
+		}
+
+		[Fact]
+		public void ObjectsAScriptMakesKeepTheirTextPlaceAndStateOnThePage()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				project.Run(
+					"OpenPage(\"A\")\r\nl = NewLabel(\"title\", \"Hi\", NewRectangle(10, 10, 100, 25))\r\n" +
+					"SetText(l, \"Hello\")\r\nMovePosition(l, 5, 2)\r\nHide(l)\r\nSaveChanges()\r\nOpenPage(\"B\")\r\nOpenPage(\"A\")");
+				Assert.Equal("Hello TRUE", project.Run("o = GetScreenObject(\"title\")\r\nRETURN GetText(o) + \" \" + ToString(GetHidden(o))"));
+				AseRectangle rect = (AseRectangle)project.Run("RETURN GetScreenRectangle(GetScreenObject(\"title\"))");
+				Assert.Equal(new System.Drawing.Rectangle(15, 12, 100, 25), (System.Drawing.Rectangle)rect);
+			}
+		}
+
+		[Fact]
+		public void AnObjectNeedsAPageToGoOn()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				Assert.Null(project.Run("RETURN NewLabel(\"title\", \"Hi\")"));
+				Assert.Contains(project.Debugger.Printed, p => p.Contains("There is no page to add the object to"));
+			}
+		}
+
+		[Fact]
+		public void VocabularyActionsAnswerFromTheDictionaries()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				// No definitions file is installed: the program's empty dictionary answers.
+				Assert.Equal("FALSE 0", project.Run("RETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(Count(GetDefinitions(\"cat\")))"));
+				Assert.Equal(" FALSE", project.Run("RETURN TransformWord(\"\", \"Verb.PastTense\") + \" \" + ToString(IsWordInDictionary(\"\"))"));
+				Assert.Empty(project.Debugger.Printed);
+			}
+		}
+	}
+}
