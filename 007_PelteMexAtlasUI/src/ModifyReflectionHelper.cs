@@ -20,7 +20,7 @@ namespace PelteMex.AtlasUI
 		public ModifyReflectionHelper()
 		{
 			string thisAssembly = Assembly.GetExecutingAssembly().CodeBase;
-			Uri urlAssemblyDirectory = new Uri(Path.GetDirectoryName(thisAssembly));
+			Uri urlAssemblyDirectory = new Uri(new Uri(thisAssembly), ".");
 
 			List<String> files = new List<string>();
 			// The list holds only this assembly, so discovery is limited to types defined here.

@@ -146,8 +146,7 @@ namespace PelteMex.AtlasUI
 				ConstructorInfo constructor = null;
 				Type userType = null;
 
-				// The last (IMainWindow, bool) constructor wins; if none matches, a null
-				// constructor is stored.
+				// The last (IMainWindow, bool) constructor wins.
 				for (int idx = 0; idx < constructors.Length; idx++)
 				{
 					ParameterInfo[] parameters = constructors[idx].GetParameters();
@@ -158,6 +157,11 @@ namespace PelteMex.AtlasUI
 						constructor = constructors[idx];
 					}
 				}
+
+				// All parts build into one assembly, so the Windows-form dialogs that their callers
+				// make with other constructors are found too; they are not made here.
+				if (constructor == null)
+					continue;
 
 				// Must rely on this AtomWindowUser being the correct type
 				// Interfaces are implemented by (currently) system dialogs only

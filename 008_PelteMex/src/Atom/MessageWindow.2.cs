@@ -139,7 +139,7 @@ namespace PelteMex.Atom
 							}
 						}
 					}
-					else if (string.Equals(nodes.Current.Name, XmlNode_ObjectProp, StringComparison.OrdinalIgnoreCase))
+					else if (string.Equals(nodes.Current.Name, base.XmlNode_ObjectProp, StringComparison.OrdinalIgnoreCase))
 					{
 						base.Load(nodes.Current, bDisplay);
 					}

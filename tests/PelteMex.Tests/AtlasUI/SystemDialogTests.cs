@@ -1,0 +1,105 @@
+using System;
+using System.Windows.Forms;
+using PelteMex.AppManager;
+using PelteMex.AseCore.Engine;
+using PelteMex.AtlasCore.AppManager;
+using PelteMex.Atom;
+using PelteMex.Interfaces;
+using PelteMex.Tests.Language;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.AtlasUI
+{
+	/// <summary>
+	/// The main window started as Program.Main starts it, on a data store in a temporary folder.
+	/// </summary>
+	public class StartedAtlas
+	{
+		public readonly PelteMex.Atlas.Atlas Atlas;
+
+		public StartedAtlas()
+		{
+			Assert.NotNull(LanguageData.Folder);
+			Atlas = new PelteMex.Atlas.Atlas();
+			Atlas.init(ProductType.BMS, new FakeSplashScreen());
+		}
+
+		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
+
+		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
+		public MainWindow NewMainWindow(ApplicationMode mode)
+		{
+			return new MainWindow(AppMngr, new MpsContext(null, (AseEngine)AppMngr.ScriptEngine, null), new BasicMainWndHost(mode));
+		}
+
+		/// <summary>Shows the dialog modally and, once it is up, does what a user would.</summary>
+		public static DialogReturn Show(IAtomSystemDialog dialog, Action whileShown)
+		{
+			Timer timer = new Timer() { Interval = 50 };
+			timer.Tick += (sender, e) => { timer.Stop(); whileShown(); };
+			timer.Start();
+			return dialog.ShowDlg();
+		}
+
+		/// <summary>Presses and releases the named child of a dialog page.</summary>
+		public static void Press(IAtomSystemDialog dialog, string name)
+		{
+			PelteMex.Atom.Button button = (PelteMex.Atom.Button)Child(dialog, name);
+			MouseEventArgs at = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+			button.OnMouseDown(at);
+			button.OnMouseUp(at);
+		}
+
+		public static PelteMex.Atom.Atom Child(IAtomSystemDialog dialog, string name)
+		{
+			foreach (PelteMex.Atom.Atom child in ((AtomOpen)dialog).Children)
+				if (child.Name == name)
+					return child;
+			throw new ArgumentException(name);
+		}
+	}
+
+	public class SystemDialogTests : IClassFixture<StartedAtlas>
+	{
+		private readonly StartedAtlas _atlas;
+
+		public SystemDialogTests(StartedAtlas atlas)
+		{
+			_atlas = atlas;
+		}
+
+		[Fact]
+		public void ThePickersAreHandedOutByTheirInterfaceForTheAskingWindow()
+		{
+			MainWindow window = _atlas.NewMainWindow(ApplicationMode.Use);
+			IAtomSystemDialog[] dialogs =
+			{
+				_atlas.AppMngr.GetSystemDialog<IStringPicker>(window),
+				_atlas.AppMngr.GetSystemDialog<IStringListPickerDialog>(window),
+				_atlas.AppMngr.GetSystemDialog<ISymbolPickerDialog>(window),
+				_atlas.AppMngr.GetSystemDialog<IDefinitionDialog>(window),
+			};
+			string[] made = { "StringPicker", "StringListPicker", "SymbolPicker", "DefinitionDialog" };
+			for (int i = 0; i < dialogs.Length; i++)
+			{
+				Assert.Equal("PelteMex.AtlasUI." + made[i], dialogs[i].GetType().FullName);
+				Assert.Same(window, ((PelteMex.Atom.Atom)dialogs[i]).MainWindow);
+				Assert.Equal(ProductType.AtlasUI, dialogs[i].AppliesToProductType);
+				dialogs[i].Dispose();
+			}
+		}
+
+		[Fact]
+		public void DialogsTheFactoryCannotMakeComeBackEmpty()
+		{
+			MainWindow window = _atlas.NewMainWindow(ApplicationMode.Use);
+			// A Windows-form dialog made by its callers with other constructors, and an interface
+			// that no class implements.
+			Assert.Null(_atlas.AppMngr.GetSystemDialog<ISpeechStyleEditor>(window));
+			Assert.Null(_atlas.AppMngr.GetSystemDialog<INumberPicker>(window));
+			// No modify menu is built for any atom.
+			Assert.Null(new PelteMex.AtlasUI.SystemDialogFactory().GetEditor(window, window));
+		}
+	}
+}
