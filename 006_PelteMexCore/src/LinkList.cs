@@ -19,6 +19,7 @@ namespace PelteMex.Core
 		public T First { get { return _first; } }
 		public T Last { get { return _last; } }
 		public int Count { get { return _count; } }
+		public T this[int index] { get { return this.ElementAt(index); } }
 
 		public T Add(T node)
 		{

@@ -287,10 +287,7 @@ namespace PelteMex.Atom
         SymbolOnly,			// Covers entire button area
         LabelRightSymbolLeft,	// Symbol on left, Text on right
         LabelLeftSymbolRight, // Symbol on right, Text on left
-        LabelOnlyCenter,		// Text only, no symbol
-        ImageOnly = SymbolOnly,
-        Full = BottomCenter,
-        LabelBelow = BottomCenter
+        LabelOnlyCenter		// Text only, no symbol
     };
 
 	public enum ButtonType

@@ -50,6 +50,8 @@ namespace PelteMex.Interfaces
 		/// </summary>
 		ActionItems = 1 << 16,
 		Gadget = 1 << 17,
+		Gadgets = Gadget,
+		SymbolsOnly = Symbol,
         /// <summary>
         /// 0xFFFFFF sets bits 0 to 23, which covers every member up to Gadget (bit 17).
         /// </summary>

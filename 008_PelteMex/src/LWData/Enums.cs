@@ -37,7 +37,9 @@ namespace PelteMex.LWData
         Tag,
         Search,
         Browser,
-        Custom
+        Custom,
+        Top = TopLevel,
+        String = Search
     }
 
     /// <summary>
@@ -71,7 +73,8 @@ namespace PelteMex.LWData
         Remote = 18,
         Project = 19,
         Category = 20,
-        SubCategory = 21
+        SubCategory = 21,
+        Gadget = Project
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ namespace PelteMex.Atlas
 		{
 			get
 			{
-				if (((SmartSym)Atom).SymbolLayout != SmartSymLayout.ImageOnly)
+				if (((SmartSym)Atom).SymbolLayout != SmartSymLayout.SymbolOnly)
 				{
 					return true;
 				}
@@ -58,11 +58,11 @@ namespace PelteMex.Atlas
 			{
 				if (value)
 				{
-					((SmartSym)Atom).SymbolLayout = SmartSymLayout.Full;
+					((SmartSym)Atom).SymbolLayout = SmartSymLayout.BottomCenter;
 				}
 				else
 				{
-					((SmartSym)Atom).SymbolLayout = SmartSymLayout.ImageOnly;
+					((SmartSym)Atom).SymbolLayout = SmartSymLayout.SymbolOnly;
 				}
 			}
 		}
@@ -80,7 +80,7 @@ namespace PelteMex.Atlas
 			Visible = true;
             // Starts image-only with an empty rectangle and no symbol, until SetCurrentSymbol
             // supplies one.
-            SmartSym symAtom = new SmartSym(MainWindow, new Rectangle(), (SymbolReference)null, null, SmartSymLayout.ImageOnly);
+            SmartSym symAtom = new SmartSym(MainWindow, new Rectangle(), (SymbolReference)null, null, SmartSymLayout.SymbolOnly);
 
 			_smartSym = symAtom;
 			SetHostedAtom(symAtom);

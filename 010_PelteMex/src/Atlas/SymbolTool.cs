@@ -429,7 +429,7 @@ namespace PelteMex.Atlas
                         // button. Every other case falls through to a plain add of the children.
                         if ((button != null) && (buttonChildren.Length == 1) && (buttonChildren[0].GetType() == typeof(SmartSym)))
                         {
-                            if ((button.ButtonType == ButtonType.Blank) || (button.ButtonType == ButtonType.SymbolButton))
+                            if (button.IsBlankButton() || (button.ButtonType == ButtonType.Standard))
                             {
                                 ButtonPlacementOpResult opResult = new ButtonSymbolPlacementOp(button, (SmartSym)buttonChildren[0], null).ExecuteOp();
                                 if ((opResult == ButtonPlacementOpResult.Replace) || (opResult == ButtonPlacementOpResult.AddTo))
@@ -437,7 +437,7 @@ namespace PelteMex.Atlas
                                     // The placement op has already converted or replaced the
                                     // button's contents, so the symbol is added here and the
                                     // generic add below is skipped by the continue.
-                                    atomOpen.AddAndPlaceChildren(buttonChildren, areredundant, ref _suppressToolChange);
+                                    atomOpen.AddAndPlaceChildren(buttonChildren, areredundant, out _suppressToolChange);
 
                                     atomOpen.Invalidate();
                                     lastAtom = atomOpen;
@@ -453,7 +453,7 @@ namespace PelteMex.Atlas
                             }
                         }
 
-                        atomOpen.AddAndPlaceChildren(buttonChildren, areredundant, ref _suppressToolChange);
+                        atomOpen.AddAndPlaceChildren(buttonChildren, areredundant, out _suppressToolChange);
 
                         atomOpen.Invalidate();
                         lastAtom = atomOpen;
@@ -525,7 +525,7 @@ namespace PelteMex.Atlas
 
 		private void _symbolSettings_Click( object sender, EventArgs e )
 		{
-			AtlasSettings settings = new AtlasSettings( _atlas.AppMngr, BasicAtlasSettings.AtlasSettingsControlType.DataManagement );
+			BasicAtlasSettings settings = new BasicAtlasSettings( _atlas.AppMngr, BasicAtlasSettings.AtlasSettingsControlType.DataManagement );
             if (settings.ShowDialog() == DialogResult.OK)
             {
                 this.Refresh();
@@ -1033,7 +1033,7 @@ namespace PelteMex.Atlas
 			// The symbol starts at 100x100. The label is used only when Include Label is checked,
 			// and otherwise it is left empty.
 			toolAtoms[0].TargetAtom = new SmartSym(_atlas.CurrentWindow.MainWindow, new Rectangle(0, 0, 100, 100),
-				_curSymbolRef.Clone(), _includeLblCheck.Checked ? _labelCombo.Text : "", SmartSymLayout.LabelBelow,
+				_curSymbolRef.Clone(), _includeLblCheck.Checked ? _labelCombo.Text : "", SmartSymLayout.BottomCenter,
 				_atlas.AppMngr.DefaultTheme.DefaultTextFormatting);
 
             if (center)

@@ -12,6 +12,7 @@ using PelteMex.Atlas;
 using PelteMex.AppManager;
 using PelteMex.DesignerCore;
 using PelteMex.CoreDialogs;
+using Resources = PelteMex.CoreDialogs.Resources;
 
 namespace PelteMex.DesignerCore.Dialogs
 {
@@ -206,16 +207,16 @@ namespace PelteMex.DesignerCore.Dialogs
 				return;
 			}
 
-			if (record.ObjectTypeID == CoreObjectType.Page)
+			if (record.ObjectTypeID == (int)MpsObjectType.Page)
 			{
 				// A page's reference path is taken through its MpsFolder view.
 				mngr.RemoveReferenceBranch(((MpsFolder)(MpsPage)record).GetRefPath());
 			}
-			else if (record.ObjectTypeID == CoreObjectType.Macro)
+			else if (record.ObjectTypeID == (int)MpsObjectType.Macro)
 			{
 				mngr.RemoveReferenceBranch(((MpsMacro)record).GetRefPath());
 			}
-			else if (record.ObjectTypeID == CoreObjectType.VariableStore)
+			else if (record.ObjectTypeID == (int)MpsObjectType.VariableStore)
 			{
 				mngr.RemoveReferenceBranch(((MpsVariableStore)record).GetRefPath());
 			}
@@ -248,7 +249,7 @@ namespace PelteMex.DesignerCore.Dialogs
 				bool expandNode = false;
 
 				// Select the icon
-				if (record.ObjectTypeID == CoreObjectType.Page)
+				if (record.ObjectTypeID == (int)MpsObjectType.Page)
 				{
 					// Use the page thumbnail if there is one
 					MpsPage p = record as MpsPage;
@@ -272,7 +273,7 @@ namespace PelteMex.DesignerCore.Dialogs
 						}
 					}
 				}
-				else if (record.ObjectTypeID == CoreObjectType.Macro)
+				else if (record.ObjectTypeID == (int)MpsObjectType.Macro)
 				{
 					newNode.ContractedIcon = Resources.Macro16;
 				}
