@@ -61,6 +61,10 @@ namespace PelteMex.CoreDialogs
 		/// </summary>
 		protected List<SearchResult> _copyList;
 		protected bool _copy;
+		/// <summary>
+		/// The folder or tag that Cut or Copy took the results from.
+		/// </summary>
+		protected TagCore _copyTagCore;
 
 		private SearchEntry _searchEntry;
 		private HistoryStack _searchStack;
@@ -72,6 +76,7 @@ namespace PelteMex.CoreDialogs
 		private SplitContainer _splitter;
 		private Control _taskPanel;
 		private bool _hideTaskPanel;
+		private bool _showTaskButton = true;
 		/// <summary>
 		/// The task menu being built, which AddFoldersToMenu and AddTagsToMenu add to.
 		/// </summary>
@@ -98,7 +103,7 @@ namespace PelteMex.CoreDialogs
 			UpdateTaskPanel();
 			UpdateNavButtons();
 
-			_searchResultList.ListView.ItemSelectionChanged += ListView_ItemSelectionChanged;
+			_searchResultList.ListView.ItemSelectionChanged += _searchResultList_ItemSelectionChanged;
 			_searchResultList.ListView.MouseDoubleClick += ListView_MouseDoubleClick;
 			_searchResultList.ListView.MouseUp += ListView_MouseUp;
 			_searchResultList.ListView.KeyDown += ListView_KeyDown;
@@ -145,6 +150,19 @@ namespace PelteMex.CoreDialogs
 			set
 			{
 				_hideTaskPanel = value;
+				UpdateTaskPanel();
+			}
+		}
+
+		/// <summary>
+		/// Whether the tool bar offers the button that shows and hides the task panel.
+		/// </summary>
+		public bool ShowTaskButton
+		{
+			get { return _showTaskButton; }
+			set
+			{
+				_showTaskButton = value;
 				UpdateTaskPanel();
 			}
 		}
@@ -250,6 +268,14 @@ namespace PelteMex.CoreDialogs
 			SetSearch(new SearchEntry(SearchEntryType.TopLevel), true);
 		}
 
+		/// <summary>
+		/// Forgets the places visited, so Back cannot leave the place shown next.
+		/// </summary>
+		public void ClearHistory()
+		{
+			_searchStack.Clear();
+		}
+
 		public void OpenSearch(string searchTerm)
 		{
 			_searchBox.Text = searchTerm;
@@ -289,6 +315,26 @@ namespace PelteMex.CoreDialogs
 		/// <summary>
 		/// Selects the item of that object when the list holds it.
 		/// </summary>
+		/// <summary>
+		/// Selects the object's row as TrySelectItem(object) does, then moves the focus into the
+		/// list when asked.
+		/// </summary>
+		public bool TrySelectItem(object resultObject, bool focusList)
+		{
+			bool found = TrySelectItem(resultObject);
+			if (found && focusList)
+				_searchResultList.Focus();
+			return found;
+		}
+
+		/// <summary>
+		/// Adds one result to the list shown, as the list's own AddItem does.
+		/// </summary>
+		protected DvListViewItem AddItem(SearchResult result, bool select, bool ensureVisible)
+		{
+			return _searchResultList.ListView.AddItem(result, select, ensureVisible);
+		}
+
 		public bool TrySelectItem(object resultObject)
 		{
 			DvListView list = _searchResultList.ListView;
@@ -547,12 +593,56 @@ namespace PelteMex.CoreDialogs
 			TakeSelection(true);
 		}
 
+		/// <summary>
+		/// The Paste task: a browser that takes what Cut or Copy took puts it at its current place.
+		/// </summary>
+		protected virtual void Paste(object sender, EventArgs e) { }
+
+		/// <summary>
+		/// Deletes one selected object (the Delete key), in a browser that can.
+		/// </summary>
+		protected virtual void DeleteItem(object obj) { }
+
+		/// <summary>
+		/// The Delete task: each selected object is deleted, then the list is shown again.
+		/// </summary>
+		protected void Delete(object sender, EventArgs e)
+		{
+			SearchResult[] items = CurrentItems;
+			if (items == null)
+				return;
+			foreach (SearchResult item in items)
+				DeleteItem(item.ResultObject);
+			Refresh();
+		}
+
+		/// <summary>
+		/// The New Category task: a category tag with the name the user gives.
+		/// </summary>
+		protected void NewCategory(object sender, EventArgs e)
+		{
+			string name, error;
+			using (StringRequest request = new StringRequest())
+			{
+				if (!request.GetText("New Category", "Category name:", "New Category", out name))
+					return;
+			}
+			if (!NameValidator.NameIsValid(NameValidator.Type.TagCore, name, "Category", out error))
+			{
+				MessageBox.Show(error, "New Category");
+				return;
+			}
+			TagBoss.Instance.CreateTagCore(name, TagTypeEnum.Category).IsEditable = true;
+			Refresh();
+		}
+
 		private void TakeSelection(bool copy)
 		{
 			SearchResult[] items = CurrentItems;
 			if (items == null)
 				return;
 			_copyList = new List<SearchResult>(items);
+			_copyTagCore = GetCurrentTagCore();
 			_copy = copy;
 			UpdateTasks();
 		}
@@ -597,7 +687,7 @@ namespace PelteMex.CoreDialogs
 
 		#region List events
 
-		private void ListView_ItemSelectionChanged(object sender, DvListViewItemSelectionChangedEventArgs e)
+		protected void _searchResultList_ItemSelectionChanged(object sender, DvListViewItemSelectionChangedEventArgs e)
 		{
 			UpdateTasks();
 			if (ItemSelectionChanged != null)
@@ -630,6 +720,14 @@ namespace PelteMex.CoreDialogs
 				ChooseCurrentItem();
 			else if (e.KeyCode == Keys.Back)
 				_searchStack.Back();
+			else if (e.KeyCode == Keys.Delete)
+				Delete(this, EventArgs.Empty);
+			else if (e.Control && e.KeyCode == Keys.X)
+				Cut(this, EventArgs.Empty);
+			else if (e.Control && e.KeyCode == Keys.C)
+				Copy(this, EventArgs.Empty);
+			else if (e.Control && e.KeyCode == Keys.V)
+				Paste(this, EventArgs.Empty);
 		}
 
 		private void ListView_MouseUp(object sender, MouseEventArgs e)
@@ -649,7 +747,7 @@ namespace PelteMex.CoreDialogs
 		{
 			bool hide = _hideTaskPanel || _taskPanel == null;
 			_splitter.Panel1Collapsed = hide;
-			_taskPanelBtn.Visible = _taskPanel != null;
+			_taskPanelBtn.Visible = _showTaskButton && _taskPanel != null;
 			_taskPanelBtn.Image = hide ? Resources.Tool_panel_open : Resources.Tool_panel_close;
 			if (!hide)
 				UpdateTasks();

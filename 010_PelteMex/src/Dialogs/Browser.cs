@@ -34,19 +34,19 @@ namespace PelteMex.Dialogs
                     _browser = new SymbolBrowser(appMngr);
 					break;
 
-                case SearchType.Dictionary:
+                case SearchType.Vocabulary:
                     strTitle = "Dictionary Manager";
 					_browser = new DictionaryBrowser();
                     view = View.Details;
                 	break;
 
-				case SearchType.ShowAll:
-					_browser = new BrowserCtrl(SearchType.ShowAll);
+				case SearchType.All:
+					_browser = new BrowserCtrl(SearchType.All);
 					strTitle = "Browser";
 					break;
 
                 default:
-                    _browser = new BrowserCtrl(SearchType.ShowAll);
+                    _browser = new BrowserCtrl(SearchType.All);
                     strTitle = "Browser";
                 	break;
 			}

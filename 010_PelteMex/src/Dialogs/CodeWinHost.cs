@@ -422,7 +422,7 @@ namespace PelteMex.Dialogs
             }
             else if (paramType == ActionParamType.Symbol)
             {
-                OpenSymbol openSymbolDlg = new OpenSymbol(_mediaManager, null);
+                OpenSymbol openSymbolDlg = new OpenSymbol(_mediaManager, (SymbolReference)null);
 
                 if (openSymbolDlg.ShowDialog() == DialogResult.OK)
                 {

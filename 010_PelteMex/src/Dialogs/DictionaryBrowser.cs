@@ -28,7 +28,7 @@ namespace PelteMex.Dialogs
         }
         public DictionaryBrowser()
         {
-            SetSearchType(SearchType.Dictionary);
+            SetSearchType(SearchType.Vocabulary);
         }
 
         protected override string ObjectName()

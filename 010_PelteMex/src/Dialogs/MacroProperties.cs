@@ -133,6 +133,14 @@ namespace PelteMex.Dialogs
 			_okButton = new Button();
 			_cancelButton = new Button();
 			SuspendLayout();
+			_name.Name = "_name";
+			_description.Name = "_description";
+			_paramList.Name = "_paramList";
+			_addParamButton.Name = "_addParamButton";
+			_editParamButton.Name = "_editParamButton";
+			_removeParamButton.Name = "_removeParamButton";
+			_okButton.Name = "_okButton";
+			_cancelButton.Name = "_cancelButton";
 
 			_nameLabel.Text = "Name:";
 			_nameLabel.Location = new Point(12, 15);

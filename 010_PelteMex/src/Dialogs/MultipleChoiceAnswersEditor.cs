@@ -144,6 +144,14 @@ namespace PelteMex.Dialogs
 			_okButton = new Button();
 			_cancelButton = new Button();
 			SuspendLayout();
+			_answerList.Name = "_answerList";
+			_answerText.Name = "_answerText";
+			_addButton.Name = "_addButton";
+			_removeButton.Name = "_removeButton";
+			_upButton.Name = "_upButton";
+			_downButton.Name = "_downButton";
+			_okButton.Name = "_okButton";
+			_cancelButton.Name = "_cancelButton";
 
 			_answerList.Location = new Point(12, 12);
 			_answerList.Size = new Size(260, 154);

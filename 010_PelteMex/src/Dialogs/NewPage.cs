@@ -13,6 +13,7 @@ using PelteMex.Atlas;
 using PelteMex.CoreDialogs;
 using PelteMex.LWData;
 using PelteMex.WinControls;
+using Resources = PelteMex.CoreDialogs.Resources;
 
 namespace PelteMex.Dialogs
 {

@@ -4,6 +4,7 @@ using PelteMex.Core;
 using PelteMex.CoreDialogs;
 using PelteMex.LWData;
 using PelteMex.WinControls;
+using Resources = PelteMex.CoreDialogs.Resources;
 using ProjectSys;
 using System;
 using System.Drawing;

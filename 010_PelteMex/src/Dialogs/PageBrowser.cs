@@ -41,7 +41,7 @@ namespace PelteMex.Dialogs
 
 		public PageBrowser()
 		{
-			SetSearchType(SearchType.LWData_LocationResults);
+			SetSearchType(SearchType.Page);
 		}
 
 		/// <summary>
@@ -50,7 +50,7 @@ namespace PelteMex.Dialogs
 		/// </summary>
 		protected bool InFolder()
 		{
-			return (GetCurrentLocation(SearchEntryType.LWData_Activity) == null) && (GetCurrentLocation(SearchEntryType.LWData_Tag) == null);
+			return !(GetCurrentLocation(SearchEntryType.Folder) is MpsProject) && (GetCurrentLocation(SearchEntryType.Tag) == null);
 		}
 
 		protected override string ObjectName()
@@ -140,7 +140,7 @@ namespace PelteMex.Dialogs
 		private void NewFolder(object sender, EventArgs e)
 		{
 			object folderObject = null;
-			GetCurrentLocation(SearchEntryType.LWData_LocationResults, ref folderObject);
+			GetCurrentLocation(SearchEntryType.Folder, ref folderObject);
 
 			if (folderObject == null)
 				return;
@@ -175,7 +175,7 @@ namespace PelteMex.Dialogs
 			if (CurrentItems == null)
 			{
 				object folderObject = null;
-				GetCurrentLocation(SearchEntryType.LWData_LocationResults, ref folderObject);
+				GetCurrentLocation(SearchEntryType.Folder, ref folderObject);
 
                 if (folderObject == null)
                     return;
@@ -185,7 +185,7 @@ namespace PelteMex.Dialogs
 				if (folder == null)
 					return;
 			}
-            else if ((CurrentItems.Length == 1) && (CurrentItems[0].ResultType == SearchResultType.LWObject))
+            else if ((CurrentItems.Length == 1) && (CurrentItems[0].ResultType == SearchResultType.Folder))
 			{
                 folder = CurrentItems[0].ResultObject as DataFolder;
 			}
@@ -252,7 +252,7 @@ namespace PelteMex.Dialogs
 				DataRecord record = result.ResultObject as DataRecord;
 				// Activities and pages are checked for open pages first. A refused item is
 				// reported and skipped, and the remaining items are still deleted.
-				if (record.ObjectTypeID == (int) EMpsObjectType.Activity)
+				if (record.ObjectTypeID == (int) MpsObjectType.Project)
 				{
 					// Any page open in the editor anywhere under the activity blocks deleting the
 					// whole activity.
@@ -264,7 +264,7 @@ namespace PelteMex.Dialogs
 						continue;
 					}
 				}
-				else if (record.ObjectTypeID == (int) EMpsObjectType.Page)
+				else if (record.ObjectTypeID == (int) MpsObjectType.Page)
 				{
 					if (!CheckDeletingPage((MpsPage)record))
 					{
@@ -300,7 +300,7 @@ namespace PelteMex.Dialogs
 				return;
 
 			object folderObject = null;
-			GetCurrentLocation(SearchEntryType.LWData_LocationResults, ref folderObject);
+			GetCurrentLocation(SearchEntryType.Folder, ref folderObject);
 
 			if (folderObject == null)
 				return;
@@ -312,7 +312,7 @@ namespace PelteMex.Dialogs
 
             // The name is checked against the activity itself (ofChild false), so uniqueness is
             // tested in the activity's parent, not among its pages.
-            string nameString = GetNameString(folder, GetFriendlyName((int)EMpsObjectType.Page), false);
+            string nameString = GetNameString(folder, GetFriendlyName((int)MpsObjectType.Page), false);
 
 			if (string.IsNullOrEmpty(nameString))
 				return;
@@ -320,7 +320,7 @@ namespace PelteMex.Dialogs
 			NewPageData data = new NewPageData();
             // The size and template page come from the new-page dialog. Any answer other than Yes
             // abandons the page after the name was already chosen.
-            if (AppManager.AppUI.QueryNewPage(data, NewPageQueryType.HandlePageMove) != QueryResult.Yes)
+            if (AppManager.AppUI.QueryNewPage(data, NewPageQueryType.StandardPageSelect) != QueryResult.Yes)
 				return;
 
 			NewPageProps data1 = new NewPageProps(folder, nameString, data.Size);
@@ -372,23 +372,23 @@ namespace PelteMex.Dialogs
 		{
 			switch (objectTypeID)
 			{
-				case (int)EMpsObjectType.Page:
+				case (int)MpsObjectType.Page:
 					return "Page";
-				case (int)EMpsObjectType.Activity:
+				case (int)MpsObjectType.Project:
 					return "Activity";
-				case (int)EMpsObjectType.Macro:
+				case (int)MpsObjectType.Macro:
 					return "Macro";
-				case (int)EMpsObjectType.Project:
+				case (int)MpsObjectType.RootProject:
 					return "Project";
-				case (int)EMpsObjectType.Folder_Global:
+				case (int)MpsObjectType.SystemFolder:
 					//  special case folders
 					return "System Folder";
-				case (int)EMpsObjectType.Table:
+				case (int)MpsObjectType.Table:
 					return "Table";
-				case (int)EMpsObjectType.Folder:
+				case (int)MpsObjectType.Folder:
 					//  special case folders
 					return "User Folder";
-				case (int)EMpsObjectType.Variable:
+				case (int)MpsObjectType.VariableStore:
 					return "Variable";
 			}
 
@@ -435,7 +435,7 @@ namespace PelteMex.Dialogs
 				//  check for uniqueness
 				if (
 					folder.ValidateName(destString, (ofChild) ? -1 : record.RecordID,
-										friendlyName, -1, ref errString, ref errStart))
+										friendlyName, -1, out errString, out errStart))
 					break;
 
 				MessageBox.Show(errString, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -452,12 +452,12 @@ namespace PelteMex.Dialogs
 		{
 			foreach (DataRecord record in ((DataFolder)project))
 			{
-				if (record.ObjectTypeID == (int) EMpsObjectType.Page)
+				if (record.ObjectTypeID == (int) MpsObjectType.Page)
 				{
 					if (!CheckDeletingPage((MpsPage) record))
 						return false;
 				}
-				else if (record.ObjectTypeID == (int) EMpsObjectType.Activity)
+				else if (record.ObjectTypeID == (int) MpsObjectType.Project)
 				{
 					if (!CheckDeletingFolder((MpsProject)record))
 						return false;

@@ -91,6 +91,10 @@ namespace PelteMex.Dialogs
 			_okButton = new Button();
 			_cancelButton = new Button();
 			SuspendLayout();
+			_categoryCombo.Name = "_categoryCombo";
+			_subCategoryCombo.Name = "_subCategoryCombo";
+			_okButton.Name = "_okButton";
+			_cancelButton.Name = "_cancelButton";
 
 			_categoryLabel.Text = "Category:";
 			_categoryLabel.Location = new Point(12, 15);

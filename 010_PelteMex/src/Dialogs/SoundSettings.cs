@@ -149,6 +149,10 @@ namespace PelteMex.Dialogs {
 				if ( components != null ) {
 					components.Dispose();
 				}
+				if ( _recorderPlayer != null ) {
+					_recorderPlayer.Dispose();
+					_recorderPlayer = null;
+				}
 			}
 			base.Dispose( disposing );
 		}

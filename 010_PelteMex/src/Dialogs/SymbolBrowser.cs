@@ -22,7 +22,7 @@ namespace PelteMex.Dialogs
         public SymbolBrowser() : this(null) { }
         public SymbolBrowser(AppMngr appMngr) : base(appMngr)
         {
-            SetSearchType(SearchType.Local);
+            SetSearchType(SearchType.Symbol);
             // The drag handlers are attached to the inner list view and detached in Dispose.
             _searchResultList.ListView.DragEnter += OnDragEnter;
             _searchResultList.ListView.DragDrop += OnDragDrop;
@@ -135,9 +135,9 @@ namespace PelteMex.Dialogs
                 return;
             }
 
-            // Tags are edited only in local and autotag search modes. In other modes the command
+            // Tags are edited only in symbol search mode. In other modes the command
             // does nothing.
-            if (_searchResultList.ListView.SearchHelper.LocalSearchType == SearchType.Local || _searchResultList.ListView.SearchHelper.LocalSearchType == SearchType.Autotag)
+            if (_searchResultList.ListView.SearchHelper.LocalSearchType == SearchType.Symbol)
             {
                 // The dialog starts from the tags shared by every selected item. Only those tags
                 // can be removed, so tags held by just some of the items are kept.
@@ -290,7 +290,7 @@ namespace PelteMex.Dialogs
         {
             // The result is true only when neither a category location nor a generic location is
             // set.
-            if (this.GetCurrentLocation(SearchEntryType.CategoryString) == null && this.GetCurrentLocation(SearchEntryType.GenericString) == null)
+            if (this.GetCurrentLocation(SearchEntryType.Tag) == null && this.GetCurrentLocation(SearchEntryType.Search) == null)
             {
                 return true;
             }
@@ -304,7 +304,7 @@ namespace PelteMex.Dialogs
                 // A symbol result with no symbol object falls through to false.
                 if (result.ResultSymbol != null) return result.ResultSymbol.IsEditable;
             }
-            else if (result.ResultType == SearchResultType.Parteme)
+            else if (result.ResultType == SearchResultType.Vocabulary)
             {
                 if (result.ResultParteme != null) return result.ResultParteme.IsEditable;
             }
@@ -320,7 +320,7 @@ namespace PelteMex.Dialogs
                 // editable sense or a clone of one by EditSymbol.
                 return true;
             }
-            else if (result.ResultType == SearchResultType.Parteme)
+            else if (result.ResultType == SearchResultType.Vocabulary)
             {
                 if (result.ResultParteme != null) return result.ResultParteme.IsEditable;
             }
@@ -1318,7 +1318,7 @@ namespace PelteMex.Dialogs
 
             if (copyReferences)
             {
-                object[] objList = modelTagCore.GetTaggedObjectsOfType(TagReferenceType.OneToMany);
+                object[] objList = modelTagCore.GetTaggedObjectsOfType(TagReferenceType.Sense);
                 if (objList != null && objList.Length > 0)
                 {
                     // Every object tagged one-to-many is cast to Sense. Any other type would throw

@@ -50,7 +50,7 @@ namespace PelteMex.DesignerCore.Dialogs
 		protected override void _dictBrowswerBtn_Click(object sender, EventArgs e)
 		{
 			// The word list browser is given no application manager, unlike the symbol browser.
-			PelteMex.Dialogs.Browser b = new PelteMex.Dialogs.Browser(SearchType.TextList, null);
+			PelteMex.Dialogs.Browser b = new PelteMex.Dialogs.Browser(SearchType.Vocabulary, null);
 			b.ShowDialog();
 		}
 

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.Atom;
+using ComboBox = System.Windows.Forms.ComboBox;
+using PelteMex.Dialogs;
+using PelteMex.LWData;
+using PelteMex.Tests.Language;
+using Xunit;
+
+namespace PelteMex.Tests.Dialogs
+{
+	public class SmallDialogTests
+	{
+		[Fact]
+		public void LibraryChooserOffersTheLibrariesAndTheDefaultName()
+		{
+			Assert.NotNull(LanguageData.Folder);
+			using (SymbolLibraryChooser chooser = new SymbolLibraryChooser("My Symbols"))
+			{
+				ComboBox combo = SettingsTests.Child<ComboBox>(chooser, "libraryComboBox");
+				List<string> offered = combo.Items.Cast<string>().ToList();
+				foreach (SymbolDataManager library in LWDataManager.LanguageManager.GetLibraryList(false))
+					Assert.Contains(library.LibraryName, offered);
+				Assert.Single(offered, "My Symbols");
+				Assert.Equal("My Symbols", chooser.LibraryName);
+
+				combo.Text = "Animals";   // a new library is typed in
+				Assert.Equal("Animals", chooser.LibraryName);
+			}
+		}
+
+		[Fact]
+		public void StringListChooserPreselectsOnlyListedStrings()
+		{
+			using (StringListChooser chooser = new StringListChooser())
+			{
+				IStringListPickerDialog picker = chooser;
+				picker.InitializeDialog("Colours", new List<string> { "red", "green", "blue" }, new List<string> { "blue", "pink", "green" });
+				Assert.Equal("green", picker.CurrentValue);
+				Assert.Equal(new[] { "green", "blue" }, picker.AllCurrent);
+			}
+			using (StringListChooser chooser = new StringListChooser("Colours", new List<string> { "red" }, "pink", false))
+			{
+				Assert.Null(chooser.CurrentValue);
+				Assert.Empty(chooser.AllCurrent);
+			}
+		}
+	}
+}
