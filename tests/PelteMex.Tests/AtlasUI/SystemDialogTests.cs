@@ -5,6 +5,7 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.Atom;
 using PelteMex.Interfaces;
+using PelteMex.LWData;
 using PelteMex.Tests.Language;
 using ProjectSys;
 using Xunit;
@@ -27,11 +28,13 @@ namespace PelteMex.Tests.AtlasUI
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
 
-		/// <summary>Shuts the app down as the main window does on exit, so the data store is free for
-		/// the next test class that opens one.</summary>
+		/// <summary>Shuts the app down as the main window does on exit, so its logs are free for the
+		/// next test that starts one, and opens the shared data store again for the tests after.</summary>
 		public void Dispose()
 		{
 			AppMngr.Shutdown();
+			string recoveryMessage;
+			Assert.True(LWDataManager.Open(AppMngr, AppMngr.BasePath, out recoveryMessage, null));
 		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>

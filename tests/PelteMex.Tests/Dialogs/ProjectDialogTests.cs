@@ -43,5 +43,24 @@ namespace PelteMex.Tests.Dialogs
 				Assert.Equal("Apples", editor.SubCategory);
 			}
 		}
+
+		[Fact]
+		public void ProjectBrowserListsTheCategoriesOfTheCacheItSearches()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			using (ProjectCache cache = new ProjectCache(ProjectFileType.Project, new[] { dir }, true, false))
+			using (ProjectBrowser browser = new ProjectBrowser(ProjectFileType.Project))
+			{
+				// A template category, as the new project dialog opens one.
+				DataFolder food = new DataFolder("Food");
+				food.Add(new DataFolder("Fruit"));
+				food.Add(new DataFolder("Drinks"));
+				cache.RootFolder.Add(food);
+				cache.SetSearchRoot(food);
+				browser.Home();
+				Assert.Equal(2, browser.LvItems.Count);
+				Assert.Equal(new[] { "Drinks", "Fruit" }, new[] { browser.LvItems[0].Text, browser.LvItems[1].Text }.OrderBy(t => t));
+			}
+		}
 	}
 }

@@ -19,10 +19,24 @@ namespace PelteMex.Tests.Dialogs
 			return (T)parent.Controls.Find(name, true).Single();
 		}
 
+		/// <summary>
+		/// The shared data store, opened again where a test before has shut the app down.
+		/// </summary>
+		internal static void OpenData()
+		{
+			Assert.NotNull(LanguageData.Folder);
+			if (LWDataManager.Settings == null)
+			{
+				AppMngr app = new AppMngr(null, ProductType.Atlas);
+				string recoveryMessage;
+				Assert.True(LWDataManager.Open(app, app.BasePath, out recoveryMessage, null));
+			}
+		}
+
 		[Fact]
 		public void DesignerSettingsOpenAtTheAskedPanelAmongAllPanels()
 		{
-			Assert.NotNull(LanguageData.Folder);
+			OpenData();
 			using (AtlasSettings settings = new AtlasSettings(new AppMngr(null, ProductType.Atlas), BasicAtlasSettings.AtlasSettingsControlType.DataManagement))
 			{
 				DvControlTree tree = Child<DvControlTree>(settings, "_atlasSettingsTree");
@@ -38,7 +52,7 @@ namespace PelteMex.Tests.Dialogs
 		[Fact]
 		public void MousePausePanelKeepsTheHoldTimeOnlyForPauseSelection()
 		{
-			Assert.NotNull(LanguageData.Folder);
+			OpenData();
 			LWDataManager.Settings.SetInteger("MousePauseSelectType", (int)MousePauseSelectType.Pause);
 			LWDataManager.Settings.SetInteger("MousePauseHoldTime", 1500);
 

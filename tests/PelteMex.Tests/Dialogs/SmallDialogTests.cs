@@ -5,7 +5,6 @@ using PelteMex.Atom;
 using ComboBox = System.Windows.Forms.ComboBox;
 using PelteMex.Dialogs;
 using PelteMex.LWData;
-using PelteMex.Tests.Language;
 using Xunit;
 
 namespace PelteMex.Tests.Dialogs
@@ -15,7 +14,7 @@ namespace PelteMex.Tests.Dialogs
 		[Fact]
 		public void LibraryChooserOffersTheLibrariesAndTheDefaultName()
 		{
-			Assert.NotNull(LanguageData.Folder);
+			SettingsTests.OpenData();
 			using (SymbolLibraryChooser chooser = new SymbolLibraryChooser("My Symbols"))
 			{
 				ComboBox combo = SettingsTests.Child<ComboBox>(chooser, "libraryComboBox");
