@@ -16,6 +16,9 @@ namespace PelteMex.Tests.Core
 			if (SynchronizationContext.Current == null)
 				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 			TextToSpeech tts = TextToSpeech.Instance;
+			// Another test may have made the engines on a thread that has ended; made again here, as the
+			// program makes them on its one window thread.
+			tts.InitializeVoices();
 			for (int i = 0; i < tts.NumVoices(); i++)
 			{
 				string name = tts.NthVoice(i);
