@@ -5,7 +5,6 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.Atom;
 using PelteMex.Interfaces;
-using PelteMex.LWData;
 using PelteMex.Tests.Language;
 using ProjectSys;
 using Xunit;
@@ -28,13 +27,14 @@ namespace PelteMex.Tests.AtlasUI
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
 
-		/// <summary>Shuts the app down as the main window does on exit, so its logs are free for the
-		/// next test that starts one, and opens the shared data store again for the tests after.</summary>
+		/// <summary>
+		/// Lets go of the performance log, which the next app core of this process opens again; the data
+		/// store stays open for the language tests that share it.
+		/// </summary>
 		public void Dispose()
 		{
-			AppMngr.Shutdown();
-			string recoveryMessage;
-			Assert.True(LWDataManager.Open(AppMngr, AppMngr.BasePath, out recoveryMessage, null));
+			AppMngr.PerfEventMngr.Dispose();
+			Atlas.Dispose();
 		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
