@@ -19,18 +19,9 @@ namespace PelteMex.Tests.Dialogs
 			return (T)parent.Controls.Find(name, true).Single();
 		}
 
-		/// <summary>
-		/// The shared data store, opened again where a test before has shut the app down.
-		/// </summary>
 		internal static void OpenData()
 		{
 			Assert.NotNull(LanguageData.Folder);
-			if (LWDataManager.Settings == null)
-			{
-				AppMngr app = new AppMngr(null, ProductType.Atlas);
-				string recoveryMessage;
-				Assert.True(LWDataManager.Open(app, app.BasePath, out recoveryMessage, null));
-			}
 		}
 
 		[Fact]

@@ -20,9 +20,13 @@ namespace PelteMex.Tests.Language
 		{
 			get
 			{
-				if (_folder != null) return _folder;
-				_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
+				// An app core shut down by a test before closes the store; it is opened again.
+				if (_folder != null && LWDataManager.Settings != null) return _folder;
+				if (_folder == null)
+				{
+					_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+					Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
+				}
 				LWDataManager.ApplicationPathMngr = null;
 				var appManager = new AppMngr(null, ProductType.Atlas);
 				Assert.True(LWDataManager.Open(appManager, appManager.BasePath, out RecoveryMessage, null));
