@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.Core;
+using PelteMex.Tests.Licensing;
+using PelteMex.WinControls;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.Shell
+{
+	public class ExportTests : IDisposable
+	{
+		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-export-" + Guid.NewGuid().ToString("N"))).FullName;
+
+		public void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+
+		[Fact]
+		public void ExportKeepsOnlyTheTickedActivitiesOfTheOpenProject()
+		{
+			string source = Path.Combine(_dir, "Library.bpf");
+			MpsManager project = new MpsManager();
+			Assert.True(project.Open(source));
+			foreach (string part in new[] { "Animals", "Colours" })
+				project.RootProject.AddRelativeProject(part).Add(new MpsPage(part + " page"));
+			project.Close();
+
+			string exported = Path.Combine(_dir, "Animals only.bpf");
+			using (SingletonAppHelper singleton = new SingletonAppHelper("SHELL_" + Guid.NewGuid().ToString("N")))
+			using (Atlas.Atlas atlas = ShellWindow.Open(singleton))
+			{
+				Assert.True(atlas.OpenProject(source));
+				var actions = new Dictionary<string, Action<Form>>
+				{
+					["SubProjectExporter"] = form =>
+					{
+						DvTreeView tree = ShellWindow.Named<WinDvTreeView>(form, "_treeView").Tree;
+						// Everything starts ticked; the user unticks one activity and names the file.
+						Assert.Equal(CheckState.Checked, tree.Children[0].Checked);
+						tree.Children[0].Children.Single(n => n.Text == "Colours").Checked = CheckState.Unchecked;
+						DialogDriver.Type(form, "_exportFile", exported);
+						DialogDriver.Click(form, "_exportButton");
+						form.Close();
+					}
+				};
+				using (DialogDriver driver = new DialogDriver(actions))
+				{
+					ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
+					projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Export Part of Project...").PerformClick();
+					Assert.Contains("SubProjectExporter", driver.Seen);
+				}
+				atlas.Close();
+			}
+
+			project = new MpsManager();
+			Assert.True(project.Open(exported, FileAccess.Read));
+			Assert.NotNull(project.RootProject.GetProjectRelative("Animals"));
+			Assert.Null(project.RootProject.GetProjectRelative("Colours"));
+			Assert.Equal(1, project.GetTotalNumPages());
+			project.Close();
+			// The open project itself is left whole.
+			project = new MpsManager();
+			Assert.True(project.Open(source, FileAccess.Read));
+			Assert.NotNull(project.RootProject.GetProjectRelative("Colours"));
+			project.Close();
+		}
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PelteMex.Core;
+using Xunit;
+
+namespace PelteMex.Tests.Shell
+{
+	/// <summary>
+	/// The main window as the start opens it behind the licence check, and the few things the
+	/// shell tests do to its windows: wait for them, find their parts, click what has no PerformClick.
+	/// </summary>
+	internal static class ShellWindow
+	{
+		public static Atlas.Atlas Open(SingletonAppHelper singleton)
+		{
+			Atlas.Atlas atlas = Atlas.Program.OpenMainWindow(singleton, new[] { "PelteMex.exe" });
+			atlas.Show();
+			return atlas;
+		}
+
+		/// <summary>Runs the window's messages until the condition holds; fails after 30 seconds.</summary>
+		public static void WaitFor(Func<bool> condition)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out");
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		public static IEnumerable<T> All<T>(Control root) where T : Control
+		{
+			foreach (Control child in root.Controls)
+			{
+				if (child is T)
+					yield return (T)child;
+				foreach (T inner in All<T>(child))
+					yield return inner;
+			}
+		}
+
+		public static T Named<T>(Control root, string name) where T : Control
+		{
+			return (T)root.Controls.Find(name, true).Single();
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		/// <summary>What a user's click raises, also on controls that are not buttons.</summary>
+		public static void Click(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+		}
+	}
+}
