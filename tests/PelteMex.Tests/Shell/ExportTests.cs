@@ -54,7 +54,7 @@ namespace PelteMex.Tests.Shell
 					projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Export Part of Project...").PerformClick();
 					Assert.Contains("SubProjectExporter", driver.Seen);
 				}
-				atlas.Close();
+				ShellWindow.Close(atlas);
 			}
 
 			project = new MpsManager();

@@ -46,7 +46,7 @@ namespace PelteMex.Tests.Shell
 				Assert.All(rulers, r => Assert.Equal(UnitType.Centimeters, r.ScaleMode));
 				settings.UnitType = UnitType.Inches;
 				Assert.All(rulers, r => Assert.Equal(UnitType.Inches, r.ScaleMode));
-				atlas.Close();
+				ShellWindow.Close(atlas);
 			}
 		}
 	}

@@ -55,7 +55,7 @@ namespace PelteMex.Tests.Shell
 					Assert.Contains("PublishStandalone", driver.Seen);
 				}
 				Assert.True(refused);
-				atlas.Close();
+				ShellWindow.Close(atlas);
 			}
 
 			project = new MpsManager();

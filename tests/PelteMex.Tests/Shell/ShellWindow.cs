@@ -22,6 +22,20 @@ namespace PelteMex.Tests.Shell
 			return atlas;
 		}
 
+		/// <summary>
+		/// Closes the project and the main window. The main window takes the project window off its
+		/// design surface undisposed; it is let go here while the app manager still runs, since the
+		/// design mode of a window left behind answers later focus changes of the next test's windows.
+		/// </summary>
+		public static void Close(Atlas.Atlas atlas)
+		{
+			AppManager.AppWindow window = atlas.CurrentWindow;
+			Assert.True(atlas.CloseProject());
+			if (window != null)
+				window.Dispose();
+			atlas.Close();
+		}
+
 		/// <summary>Runs the window's messages until the condition holds; fails after 30 seconds.</summary>
 		public static void WaitFor(Func<bool> condition)
 		{
