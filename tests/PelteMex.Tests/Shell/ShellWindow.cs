@@ -23,15 +23,15 @@ namespace PelteMex.Tests.Shell
 		}
 
 		/// <summary>
-		/// Closes the project and the main window. The main window takes the project window off its
-		/// design surface undisposed; it is let go here while the app manager still runs, since the
-		/// design mode of a window left behind answers later focus changes of the next test's windows.
+		/// Closes the project and the main window. The main window takes a project window off its
+		/// design surface undisposed (on closing the project, and on saving it under another name);
+		/// these are let go here while the app manager still runs, since a window left behind answers
+		/// later focus changes and closings of the next test's windows.
 		/// </summary>
 		public static void Close(Atlas.Atlas atlas)
 		{
-			AppManager.AppWindow window = atlas.CurrentWindow;
 			Assert.True(atlas.CloseProject());
-			if (window != null)
+			foreach (AppManager.AppWindow window in Application.OpenForms.OfType<AppManager.AppWindow>().ToArray())
 				window.Dispose();
 			atlas.Close();
 		}
