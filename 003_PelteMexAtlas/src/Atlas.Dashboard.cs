@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using PelteMex.AppManager;
+using PelteMex.Atom;
 using PelteMex.Services.Extensions;
 
 namespace PelteMex.Atlas
