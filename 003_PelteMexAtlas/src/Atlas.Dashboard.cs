@@ -7,7 +7,8 @@ namespace PelteMex.Atlas
 {
 	/// <summary>
 	/// The Dashboard: the home screen of local, online and recent activities. It fills the window in
-	/// place of the page designer and hands the projects it opens to the designer.
+	/// place of the page designer and hands the projects it opens to the designer. It is made when
+	/// first shown: it starts the online services as it loads.
 	/// </summary>
 	public partial class Atlas
 	{
@@ -15,7 +16,7 @@ namespace PelteMex.Atlas
 
 		public Dashboard Dashboard { get { return _dashboard; } }
 
-		partial void InitDashboard()
+		private void CreateDashboard()
 		{
 			_dashboard = new Dashboard(_appMngr, _recentProjects) { TopLevel = false, FormBorderStyle = FormBorderStyle.None, Dock = DockStyle.Fill };
 			_dashboard.OnProjectEdit += delegate(string path, string name) { OpenProject(path); };
@@ -27,9 +28,12 @@ namespace PelteMex.Atlas
 
 		partial void ShowDashboard(bool show)
 		{
+			if (show && _dashboard == null)
+				CreateDashboard();
 			_pageDesignCtrl.Visible = !show;
 			_toolPanel.Visible = !show && CurrentWindow != null && CurrentWindow.Mode == ApplicationMode.Design && _toolPanel.Controls.Count > 0;
-			_dashboard.Visible = show;
+			if (_dashboard != null)
+				_dashboard.Visible = show;
 			if (show)
 				_dashboard.BringToFront();
 		}

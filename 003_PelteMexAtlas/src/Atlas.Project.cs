@@ -30,6 +30,11 @@ namespace PelteMex.Atlas
 		partial void ShowSubProjectExporter();
 		partial void ShowPublishStandalone();
 		partial void ShowOpenPage();
+		partial void ShowBrowser(string browser);
+		partial void ShowMediaViewer();
+		partial void ShowRecordViewer();
+		partial void CleanProjects();
+		partial void GeneratePages();
 
 		partial void BuildProjectMenus()
 		{
@@ -52,6 +57,14 @@ namespace PelteMex.Atlas
 			_projectMenu.DropDownItems.Add(new ToolStripSeparator());
 			_projectMenu.DropDownItems.Add("&Export Part of Project...", null, delegate { if (CurrentWindow != null) ShowSubProjectExporter(); });
 			_projectMenu.DropDownItems.Add("P&ublish Standalone...", null, delegate { if (CurrentWindow != null) ShowPublishStandalone(); });
+			_projectMenu.DropDownItems.Add("&Generate Pages...", null, delegate { if (_projectTree != null) GeneratePages(); });
+			_projectMenu.DropDownItems.Add(new ToolStripSeparator());
+			_projectMenu.DropDownItems.Add("Me&dia...", null, delegate { if (CurrentWindow != null) ShowMediaViewer(); });
+			_projectMenu.DropDownItems.Add("&Records...", null, delegate { if (CurrentWindow != null) ShowRecordViewer(); });
+			_toolsMenu.DropDownItems.Add("S&ymbol Browser...", null, delegate { ShowBrowser("Symbol"); });
+			_toolsMenu.DropDownItems.Add("D&ictionary Browser...", null, delegate { ShowBrowser("Dictionary"); });
+			_toolsMenu.DropDownItems.Add("&Page Browser...", null, delegate { ShowBrowser("Page"); });
+			_toolsMenu.DropDownItems.Add("&Clean Projects...", null, delegate { CleanProjects(); });
 			_toolsMenu.DropDownItems.Add("&Settings...", null, delegate { ProjectSetup(false); });
 		}
 

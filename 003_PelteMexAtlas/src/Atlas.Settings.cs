@@ -8,7 +8,7 @@ namespace PelteMex.Atlas
 	{
 		partial void ShowProjectSetup(bool running)
 		{
-			using (BasicAtlasSettings dlg = new BasicAtlasSettings(_appMngr, BasicAtlasSettings.AtlasSettingsControlType.All))
+			using (AtlasSettings dlg = new AtlasSettings(_appMngr, BasicAtlasSettings.AtlasSettingsControlType.All))
 				dlg.ShowDialog(this);
 		}
 	}

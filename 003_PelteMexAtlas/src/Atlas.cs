@@ -132,7 +132,6 @@ namespace PelteMex.Atlas
 			BuildMenus();
 			InitTools();
 			InitScripting();
-			InitDashboard();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 		}
 
@@ -286,7 +285,6 @@ namespace PelteMex.Atlas
 		}
 
 		// The parts in the other Atlas.*.cs files, each of which comes in with the classes it opens.
-		partial void InitDashboard();
 		partial void ShowDashboard(bool show);
 		partial void OnOnlineRequest(string url);
 		partial void InitTools();
@@ -370,6 +368,7 @@ namespace PelteMex.Atlas
 			ProjectClosed();
 			appWin.Shutdown();
 			appWin.ProjectManager.Close();
+			appWin.Dispose();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 			return true;
 		}

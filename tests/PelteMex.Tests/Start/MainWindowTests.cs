@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using PelteMex.Atom;
+using PelteMex.Core;
+using PelteMex.Tests.Licensing;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.Start
+{
+	/// <summary>
+	/// The main window as the start opens it behind the licence check (Program.OpenMainWindow),
+	/// and the jobs reached from it through its menus and the Dashboard.
+	/// </summary>
+	public class MainWindowTests
+	{
+		/// <summary>Opens the main window as the start does, with args as the command line, runs test on it and closes it.</summary>
+		private static void WithMainWindow(string[] args, Action<Atlas.Atlas> test)
+		{
+			string[] commandLine = new string[args.Length + 1];
+			commandLine[0] = "PelteMex.exe";
+			args.CopyTo(commandLine, 1);
+			Atlas.Atlas atlas;
+			using (SingletonAppHelper singleton = new SingletonAppHelper("BMS_TEST"))
+				atlas = Atlas.Program.OpenMainWindow(singleton, commandLine);
+			try
+			{
+				atlas.Show();
+				Application.DoEvents();
+				test(atlas);
+			}
+			finally
+			{
+				atlas.Close();
+				atlas.Dispose();
+			}
+		}
+
+		/// <summary>A new, empty project file.</summary>
+		private static string NewProjectFile()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "Start" + Guid.NewGuid().ToString("N") + ".bpf");
+			MpsManager mngr = new MpsManager();
+			Assert.True(mngr.Open(file));
+			mngr.Close();
+			return file;
+		}
+
+		private static void ClickMenu(Atlas.Atlas atlas, string menu, string item)
+		{
+			foreach (ToolStripMenuItem top in atlas.MainMenuStrip.Items)
+			{
+				if (top.Text.Replace("&", "") != menu)
+					continue;
+				foreach (ToolStripItem sub in top.DropDownItems)
+				{
+					if (sub.Text.Replace("&", "") == item)
+					{
+						sub.PerformClick();
+						return;
+					}
+				}
+			}
+			throw new ArgumentException(menu + " > " + item + " is not a menu item");
+		}
+
+		[Fact]
+		public void TheStartOpensTheMainWindowOnTheDashboard()
+		{
+			WithMainWindow(new string[0], atlas =>
+			{
+				Assert.True(atlas.Dashboard.Visible);
+				Assert.False(atlas.PageDesigner.Visible);
+				Assert.Null(atlas.CurrentProject);
+				Assert.Equal("Tobii Peltemex Evnelia Studio", atlas.Text);
+			});
+		}
+
+		[Fact]
+		public void AProjectOnTheCommandLineOpensInTheDesignerWithItsTree()
+		{
+			string file = NewProjectFile();
+			WithMainWindow(new[] { file }, atlas =>
+			{
+				Assert.Equal(file, atlas.CurrentProject);
+				Assert.True(atlas.PageDesigner.Visible);
+				Assert.Null(atlas.Dashboard);
+				Assert.Equal(ApplicationMode.Design, atlas.CurrentWindow.Mode);
+				Assert.NotNull(atlas.ProjectTree);
+				Assert.Equal(file, atlas.RecentProjects[0]);
+
+				atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(atlas.CurrentWindow.ProjectManager.RootProject, "Home", new Size(400, 300)), null);
+				Assert.Equal(1, atlas.PageDesigner.PageTabCtrl.TabPages.Count);
+				Assert.EndsWith(" - Home", atlas.Text);
+			});
+		}
+
+		[Fact]
+		public void TheDashboardPlaysAProjectAndTheDesignerCanShowItAgain()
+		{
+			string file = NewProjectFile();
+			WithMainWindow(new string[0], atlas =>
+			{
+				Delegate play = (Delegate)typeof(Atlas.Dashboard).GetField("OnProjectPlay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(atlas.Dashboard);
+				play.DynamicInvoke(file, "Start");
+				Assert.Equal(file, atlas.CurrentProject);
+				Assert.Equal(ApplicationMode.Use, atlas.CurrentWindow.Mode);
+
+				atlas.ToggleDashboard();
+				Assert.True(atlas.Dashboard.Visible);
+				atlas.ToggleDashboard();
+				Assert.True(atlas.PageDesigner.Visible);
+			});
+		}
+
+		[Fact]
+		public void PublishingStampsTheProjectAndGoesOnWithItAsAStoreActivity()
+		{
+			string file = NewProjectFile();
+			Guid sku = Guid.NewGuid();
+			WithMainWindow(new[] { file }, atlas =>
+			{
+				Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>>();
+				answers["PublishStandalone"] = form =>
+				{
+					DialogDriver.Type(form, "ProductId_TextBox", "42");
+					DialogDriver.Type(form, "ProductUrl_TextBox", "http://localhost/store/42");
+					DialogDriver.Type(form, "SKU_textBox", sku.ToString());
+					DialogDriver.Click(form, "_okBtn");
+				};
+				using (DialogDriver driver = new DialogDriver(answers))
+				{
+					ClickMenu(atlas, "Project", "Publish Standalone...");
+					Assert.Equal(new[] { "PublishStandalone" }, driver.Seen);
+				}
+				Assert.Equal(Path.ChangeExtension(file, ".bpm"), atlas.CurrentProject);
+				Assert.Equal(42, atlas.CurrentWindow.ProjectManager.ProductId);
+				Assert.Equal(sku.ToString(), atlas.CurrentWindow.ProjectManager.ProjectSku);
+			});
+		}
+
+		[Fact]
+		public void TheProjectRecordsOpenFromTheProjectMenu()
+		{
+			string file = NewProjectFile();
+			WithMainWindow(new[] { file }, atlas =>
+			{
+				using (DialogDriver driver = new DialogDriver())
+				{
+					ClickMenu(atlas, "Project", "Records...");
+					Assert.Equal(new[] { "DataRecordViewer" }, driver.Seen);
+				}
+			});
+		}
+	}
+}
