@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using PelteMex.AppManager;
+using PelteMex.Atom;
+using PelteMex.Core;
+using PelteMex.Themes;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.Atom
+{
+	/// <summary>
+	/// Buttons, hot spots, freeform buttons and check boxes as a user clicks them in use mode.
+	/// </summary>
+	public class ButtonTests
+	{
+		[Fact]
+		public void ClickedButtonsHotspotsAndCheckBoxesDoTheirJob()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button button = new Button(app.Main, new Rectangle(10, 10, 100, 50), (Bitmap)null, "Go", SmartSymLayout.LabelOnlyCenter, null);
+				button.Events.Add(new ScriptEvent(ScriptEventType.Selected, "said = \"go\""));
+				Hotspot spot = new Hotspot(app.Main) { BoundingBox = new Rectangle(150, 10, 50, 50) };
+				spot.Events.Add(new ScriptEvent(ScriptEventType.Selected, "spot = \"hit\""));
+				Checkbox box = new Checkbox(app.Main, new Rectangle(10, 100, 100, 40), CheckboxType.CheckBox);
+				Checkbox radioA = new Checkbox(app.Main, new Rectangle(10, 150, 100, 40), CheckboxType.RadioButton);
+				Checkbox radioB = new Checkbox(app.Main, new Rectangle(10, 200, 100, 40), CheckboxType.RadioButton);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", button, spot, box, radioA, radioB);
+				app.Main.PageCloseAll(false, false);
+
+				app.Window.Mode = ApplicationMode.Use;
+				Page page = app.Main.PageOpen("Home");
+				app.Click(page.Children[0]);
+				app.Click(page.Children[1]);
+				app.Click(page.Children[2]);
+				app.Click(page.Children[3]);
+				app.Click(page.Children[4]);
+				Assert.Equal("go", app.Var("said"));
+				Assert.Equal("hit", app.Var("spot"));
+				Assert.True(((Checkbox)page.Children[2]).Checked);
+				Assert.False(((Checkbox)page.Children[3]).Checked);
+				Assert.True(((Checkbox)page.Children[4]).Checked);
+				app.Click(page.Children[2]);
+				Assert.False(((Checkbox)page.Children[2]).Checked);
+			}
+		}
+	
+		[Fact]
+		public void AFreeformButtonAnswersOnlyInsideItsOutlineAfterReloading()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				FreeformButton corner = new FreeformButton(app.Main, Color.Blue, Color.Black, 1, new Rectangle(0, 0, 100, 100));
+				VertexArray outline = new VertexArray();
+				outline.SetArray(new List<VertexArrayItem>
+				{
+					new VertexArrayItem(0, 0, PathPointType.Start),
+					new VertexArrayItem(1, 0, PathPointType.Line),
+					new VertexArrayItem(0, 1, PathPointType.Line),
+				});
+				corner.SetVerticies(outline);
+				corner.Events.Add(new ScriptEvent(ScriptEventType.Selected, "corner = \"hit\""));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", corner);
+				app.Main.PageCloseAll(false, false);
+
+				app.Window.Mode = ApplicationMode.Use;
+				Page page = app.Main.PageOpen("Home");
+				Rectangle r = Assert.IsType<FreeformButton>(page.Children[0]).ScreenRect;
+				app.Click(new Point(r.Right - 10, r.Bottom - 10));
+				Assert.Null(app.Var("corner"));
+				app.Click(new Point(r.X + 10, r.Y + 10));
+				Assert.Equal("hit", app.Var("corner"));
+			}
+		}
+	}
+}
