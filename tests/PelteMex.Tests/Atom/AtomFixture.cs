@@ -99,6 +99,19 @@ namespace PelteMex.Tests.Atom
 	}
 
 	/// <summary>
+	/// The tests that start the application share it, and shut it down when they are done, so
+	/// that its sound thread lets the speech engine go.
+	/// </summary>
+	[CollectionDefinition("Atom app")]
+	public class AtomAppCollection : ICollectionFixture<AtomAppCollection>, IDisposable
+	{
+		public void Dispose()
+		{
+			AtomUI.Shutdown();
+		}
+	}
+
+	/// <summary>
 	/// The application's window as the app manager sees it: it answers the prompts from its
 	/// fields and records what it is told.
 	/// </summary>
@@ -124,6 +137,15 @@ namespace PelteMex.Tests.Atom
 		public static AtomUI Started
 		{
 			get { return _started ?? (_started = new AtomUI()); }
+		}
+
+		public static void Shutdown()
+		{
+			if (_started == null)
+				return;
+			_started.AppMngr.Shutdown();
+			_started.Dispose();
+			_started = null;
 		}
 
 		public string[] AppStrings { get { return _appStrings; } }

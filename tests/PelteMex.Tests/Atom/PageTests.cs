@@ -8,6 +8,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Atom
 {
+	[Collection("Atom app")]
 	public class PageTests
 	{
 		[Fact]
