@@ -1,42 +1,48 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.Atom;
-using PelteMex.Core;
 using PelteMex.Interfaces;
-using PelteMex.LWData;
 using ProjectSys;
 using Xunit;
 
 namespace PelteMex.Tests.Atom
 {
 	/// <summary>
-	/// A new project open in an AppWindow of the application, whose MainWindow shows the pages.
-	/// The application is started once, as the main window starts it (an AppMngr over an
-	/// IAppManagerUI, then InitApp), and each test opens its own project in it.
+	/// The program's main window, started once as Program starts it, with a new project of its
+	/// own for each test, made and opened through the main window.
 	/// </summary>
 	public sealed class AtomApp : IDisposable
 	{
+		private static PelteMex.Atlas.Atlas _atlas;
 		public readonly string Dir = Path.Combine(Path.GetTempPath(), "atom-" + Guid.NewGuid().ToString("N"));
 		public readonly AppWindow Window;
 
 		public AtomApp()
 		{
+			if (_atlas == null)
+			{
+				// A user folder of its own, so that no other started app holds its files; the
+				// other tests get theirs back once it has started.
+				string userFolder = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(
+					Path.Combine(Path.GetTempPath(), "atom-user-" + Guid.NewGuid().ToString("N"))).FullName);
+				PelteMex.LWData.LWDataManager.ApplicationPathMngr = null;
+				_atlas = new PelteMex.Atlas.Atlas();
+				_atlas.init(ProductType.BMS, new FakeSplashScreen());
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", userFolder);
+				PelteMex.LWData.LWDataManager.ApplicationPathMngr = null;
+			}
 			Directory.CreateDirectory(Dir);
-			MpsManager project = new MpsManager();
-			project.Open(Path.Combine(Dir, "Story.bpf"));
-			Window = AppMngr.CreateAppWindow(project);
+			Assert.True(Atlas.CreateProject(Path.Combine(Dir, "Story.bpf")));
+			Window = Atlas.CurrentWindow;
 			Window.Size = new System.Drawing.Size(800, 600);
-			UI.Window = Window;
-			UI.Told.Clear();
-			UI.SaveAnswer = QueryResult.Yes;
 		}
 
-		public static AtomUI UI { get { return AtomUI.Started; } }
-		public AppMngr AppMngr { get { return UI.AppMngr; } }
+		public PelteMex.Atlas.Atlas Atlas { get { return _atlas; } }
+		public AppMngr AppMngr { get { return _atlas.AppMngr; } }
 		public MainWindow Main { get { return Window.MainWindow; } }
 		public MpsContext Context { get { return Main.ProjectContext; } }
 
@@ -91,102 +97,33 @@ namespace PelteMex.Tests.Atom
 
 		public void Dispose()
 		{
-			Window.Shutdown();
-			Window.ProjectManager.Close();
+			Main.PageCloseAll(false, false);
+			Atlas.CloseProject();
 			Window.Dispose();
 			try { Directory.Delete(Dir, true); } catch (IOException) { }
+		}
+
+		/// <summary>Shuts the started program down, as closing its window does.</summary>
+		public static void Shutdown()
+		{
+			if (_atlas == null)
+				return;
+			_atlas.AppMngr.Shutdown();
+			_atlas.Dispose();
+			_atlas = null;
 		}
 	}
 
 	/// <summary>
-	/// The tests that start the application share it, and shut it down when they are done, so
-	/// that its sound thread lets the speech engine go.
+	/// The tests that start the program share it, and shut it down when they are done, so that
+	/// its sound thread lets the speech engine go.
 	/// </summary>
 	[CollectionDefinition("Atom app")]
 	public class AtomAppCollection : ICollectionFixture<AtomAppCollection>, IDisposable
 	{
 		public void Dispose()
 		{
-			AtomUI.Shutdown();
+			AtomApp.Shutdown();
 		}
-	}
-
-	/// <summary>
-	/// The application's window as the app manager sees it: it answers the prompts from its
-	/// fields and records what it is told.
-	/// </summary>
-	public sealed class AtomUI : Form, IAppManagerUI
-	{
-		private static AtomUI _started;
-		public readonly AppMngr AppMngr;
-		public AppWindow Window;
-		public readonly List<string> Told = new List<string>();
-		public QueryResult SaveAnswer = QueryResult.Yes;
-		private readonly string[] _appStrings = new string[64];
-
-		private AtomUI()
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "atom-app");
-			_appStrings[(int)AppString.UserTemplatesDir] = Directory.CreateDirectory(Path.Combine(dir, "Templates")).FullName;
-			_appStrings[(int)AppString.UserProjectsDir] = Directory.CreateDirectory(Path.Combine(dir, "Projects")).FullName;
-			AppMngr = new AppMngr(this, ProductType.AtlasPlayer);
-			string msg;
-			AppMngr.InitApp(new FakeSplashScreen(), out msg, false);
-		}
-
-		public static AtomUI Started
-		{
-			get { return _started ?? (_started = new AtomUI()); }
-		}
-
-		public static void Shutdown()
-		{
-			if (_started == null)
-				return;
-			_started.AppMngr.Shutdown();
-			_started.Dispose();
-			_started = null;
-		}
-
-		public string[] AppStrings { get { return _appStrings; } }
-		public float DPI { get { return 96; } }
-		public AppWindow CurrentWindow { get { return Window; } }
-		public List<AppWindow> OpenWindows { get { return new List<AppWindow> { Window }; } }
-		public QueryResult QuerySavePage(Page page, bool allowCancel) { Told.Add("save? " + page.Name); return SaveAnswer; }
-		public QueryResult QueryPageName(Page page, bool saveAs, SavePageData data) { return QueryResult.Cancel; }
-		public QueryResult QueryNewPage(NewPageData data, NewPageQueryType type) { return QueryResult.Cancel; }
-		public QueryResult QuerySymbol(string symbolText, QuerySymbolData data) { return QueryResult.Cancel; }
-		public void PageAdded(Page page, int projectID) { Told.Add("added " + page.Name); }
-		public void PageUpdated(Page page) { }
-		public void PageUpdated(int pageId, bool reloadPage) { }
-		public void SetStatusText(string statusText, StatusTextType type) { }
-		public bool EditActionScript(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts) { return false; }
-		public SymbolReference EditSymbolImage(SymbolReference symRef, bool saveToProject = false) { return null; }
-		public void TryCreateGadget(PelteMex.Atom.Atom atom) { }
-		public Control GetWindowsForm() { return this; }
-		public bool TryExitRun() { return false; }
-		public void ExitApp(bool alwaysExit) { Told.Add("exit"); }
-		public bool OpenProjectDlg(out string filename) { filename = null; return false; }
-		public void OnEnvironmentChanged(ProductType environment) { }
-		public void OnSelectionListChanged(DesignMode mode, DesignSelectionList selectionList) { }
-		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool) { }
-		public void OnEditStatusChanged(MainWindow mainWindow, bool bStatus) { }
-		public void OnModeChanged(AppWindow appWindow, ApplicationMode oldMode, ApplicationMode newMode) { }
-		public void OnUndoChanged(AppWindow appWindow) { }
-		public void OnPropChanged() { }
-		public void OnProjectChanged() { }
-		public void OnProjectSetup() { }
-		public void OnOpenProject(string projectName) { }
-		public bool IsProjectDownloadable(string fileName) { return false; }
-		public bool IsProjectUploadable(string fileName) { return false; }
-		public void ShowPageTabs(bool show) { }
-		public void ShowRulers(bool show) { }
-		public void OnUnitTypeChanged(UnitType newUnitType) { }
-		public void OnChildTransformChanged(AppWindow appWin, PelteMex.Atom.Atom child, AtomTransformType type) { }
-		public void OnAppWinMouseMove(MouseEventArgs e) { }
-		public T GetSystemDialog<T>(MainWindow mainWindow) where T : IAtomSystemDialog { return default(T); }
-		public bool CheckFileVersion(MpsManager _mpsProject) { return true; }
-		public void ToggleLoginText() { }
-		public void ToggleLoginSpinner(bool bShow) { }
 	}
 }

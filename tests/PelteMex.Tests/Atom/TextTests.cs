@@ -1,4 +1,6 @@
 using System.Drawing;
+using KeyPressEventArgs = System.Windows.Forms.KeyPressEventArgs;
+using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using Xunit;
@@ -27,6 +29,76 @@ namespace PelteMex.Tests.Atom
 				Assert.Contains("{:b}red{:b-}", markup);
 				Assert.Contains("{:button label='apples' symbol=''}", markup);
 				Assert.Contains("{{and}", markup);
+			}
+		}
+	
+		[Fact]
+		public void TheMessageWindowTakesTypingUndoesAndReadsAFile()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 150) };
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", mw);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				mw = Assert.IsType<MessageWindow>(app.Main.PageOpen("Home").Children[0]);
+
+				app.Click(mw);
+				foreach (char c in "I see a dog")
+					app.Raise("OnKeyPress", new KeyPressEventArgs(c));
+				Assert.Equal("I see a dog", mw.GetText(GetTextType.Plain, false, false, false));
+				mw.DeleteWord();
+				Assert.Equal("I see a ", mw.GetText(GetTextType.Plain, false, false, false));
+				Assert.True(mw.CanUndo());
+				mw.Undo();
+				Assert.Equal("I see a dog", mw.GetText(GetTextType.Plain, false, false, false));
+
+				string file = System.IO.Path.Combine(app.Dir, "story.txt");
+				System.IO.File.WriteAllText(file, "Once {:b}upon{:b-} a time");
+				Assert.True(mw.LoadFile(file));
+				// a file of another program keeps its braces as text
+				Assert.Equal("Once {:b}upon{:b-} a time", mw.GetText(GetTextType.Plain, false, false, false));
+				mw.Undo();
+				Assert.Equal("I see a dog", mw.GetText(GetTextType.Plain, false, false, false));
+
+				bool spoken = false;
+				mw.SpeakAll(() => spoken = true);
+				for (int i = 0; i < 100 && !spoken; i++)
+				{
+					System.Windows.Forms.Application.DoEvents();
+					System.Threading.Thread.Sleep(50);
+				}
+				Assert.True(spoken);
+			}
+		}
+	
+		[Fact]
+		public void PredictionButtonsOfferWordsForTheStemAndOneReplacesIt()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 100) };
+				Button[] guesses = new Button[3];
+				for (int i = 0; i < guesses.Length; i++)
+					guesses[i] = new Button(app.Main, new Rectangle(10 + 120 * i, 150, 110, 50), (Bitmap)null, "", SmartSymLayout.LabelOnlyCenter, null)
+					{
+						ButtonType = ButtonType.WordPredictor
+					};
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", mw, guesses[0], guesses[1], guesses[2]);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				Page page = app.Main.PageOpen("Home");
+				mw = Assert.IsType<MessageWindow>(page.Children[0]);
+
+				app.Click(mw);
+				foreach (char c in "I want to h")
+					app.Raise("OnKeyPress", new KeyPressEventArgs(c));
+				string[] offered = new string[3];
+				for (int i = 0; i < 3; i++)
+					offered[i] = ((Button)page.Children[i + 1]).Text;
+				Assert.All(offered, w => Assert.StartsWith("h", w, System.StringComparison.OrdinalIgnoreCase));
+				app.Click(page.Children[1]);
+				Assert.Equal("I want to " + offered[0], mw.GetText(GetTextType.Plain, false, false, false).TrimEnd());
 			}
 		}
 	}

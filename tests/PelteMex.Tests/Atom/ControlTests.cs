@@ -1,0 +1,127 @@
+using System.Drawing;
+using PelteMex.AppManager;
+using PelteMex.Atom;
+using PelteMex.Core;
+using Xunit;
+
+namespace PelteMex.Tests.Atom
+{
+	/// <summary>
+	/// Questions, tabs, lists and the other controls a page holds, used as a user uses them.
+	/// </summary>
+	[Collection("Atom app")]
+	public class ControlTests
+	{
+		[Fact]
+		public void AMultipleChoiceQuestionTellsWhenTheRightAnswerIsPicked()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MultipleChoiceQuestion quiz = new MultipleChoiceQuestion(app.Main, "Which one is red?", new[] { "Sky", "Apple", "Grass" }, 1)
+				{
+					BoundingBox = new Rectangle(10, 10, 380, 200)
+				};
+				quiz.Events.Add(new ScriptEvent(ScriptEventType.Selected, "picked = \"yes\""));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Quiz", quiz);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				quiz = Assert.IsType<MultipleChoiceQuestion>(app.Main.PageOpen("Quiz").Children[0]);
+				Assert.Equal("Which one is red?", quiz.QuestionText);
+
+				MultipleChoiceAnswer sky = null, apple = null;
+				foreach (PelteMex.Atom.Atom child in quiz.Children)
+				{
+					MultipleChoiceAnswer answer = child as MultipleChoiceAnswer;
+					if (answer != null && answer.GetText(GetTextType.Plain, false, false, false) == "Sky") sky = answer;
+					if (answer != null && answer.GetText(GetTextType.Plain, false, false, false) == "Apple") apple = answer;
+				}
+				app.Click(sky);
+				Assert.Same(sky, quiz.SelectedAnswer);
+				Assert.Equal("yes", app.Var("picked"));
+				Assert.False(quiz.IsCorrect());
+				app.Click(apple);
+				Assert.Same(apple, quiz.SelectedAnswer);
+				Assert.True(quiz.IsCompletelyCorrect());
+			}
+		}
+	
+		[Fact]
+		public void TabsSwitchOnAClickAndAComboBoxShowsThePickedItem()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				TabControl tabs = new TabControl(app.Main, new Rectangle(10, 10, 300, 200));
+				tabs.TabPageCollection.Add("Food");
+				tabs.TabPageCollection.Add("Drink");
+				tabs.GetTab(1).AddChild(new Button(app.Main, new Rectangle(10, 10, 80, 40), (Bitmap)null, "Milk", SmartSymLayout.LabelOnlyCenter, null));
+				ComboBox combo = new ComboBox(app.Main, new Rectangle(10, 230, 200, 30));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", tabs, combo);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				Page page = app.Main.PageOpen("Home");
+				tabs = Assert.IsType<TabControl>(page.Children[0]);
+				combo = Assert.IsType<ComboBox>(page.Children[1]);
+
+				Assert.Equal(0, tabs.GetActiveTabIndex());
+				Tab drink = tabs.GetTab(1);
+				Rectangle header = drink.TabRect;
+				header.Offset(tabs.ScreenRect.Location);
+				app.Click(new Point(header.X + header.Width / 2, header.Y + header.Height / 2));
+				Assert.Equal(1, tabs.GetActiveTabIndex());
+				Assert.Equal("Milk", Assert.IsType<Button>(Assert.Single(tabs.GetActiveTab().Children)).Text);
+
+				// a combo box's items are filled while the page runs
+				Assert.Equal(0, combo.Count);
+				combo.AddString("red");
+				combo.AddString("green");
+				combo.SetCurSel(1);
+				Assert.Equal("green", combo.GetText(combo.CurrentSelection));
+				Assert.Equal("green", combo.GetEditBoxText());
+			}
+		}
+	
+		[Fact]
+		public void AVideoOnAPagePlaysItsClipFromTheProjectAndStops()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				string clip = System.IO.Path.Combine(app.Dir, "clip.wav");
+				System.IO.File.WriteAllBytes(clip, PelteMex.Tests.Core.MediaPlayerTests.Wave(16000));
+				Video video = new Video(app.Main) { BoundingBox = new Rectangle(10, 10, 320, 240) };
+				video.FileId = app.Main.MediaManager.CreateEmbeddedLink(clip);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", video);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				video = Assert.IsType<Video>(app.Main.PageOpen("Home").Children[0]);
+
+				Assert.True(System.IO.File.Exists(video.Filename));
+				Assert.True(video.Play());
+				Assert.Equal(PelteMex.Core.MediaPlayer.PlayerState.Running, video.GetState());
+				Assert.Equal(20000000L, video.GetDuration());
+				Assert.True(video.Stop());
+				Assert.Equal(0L, video.GetPosition());
+			}
+		}
+	
+		[Fact]
+		public void AVocabularyGridKeepsItsSourceAndTemplatesThroughThePageFile()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				ThorSearchBox grid = new ThorSearchBox(app.Main) { BoundingBox = new Rectangle(10, 10, 360, 240) };
+				grid.SearchSource = "Animals";
+				grid.ShowFolders = false;
+				grid.FillOrder = FillOrder.ColRow;
+				app.NewPage(app.Window.ProjectManager.RootProject, "Words", grid);
+				app.Main.PageCloseAll(false, false);
+
+				grid = Assert.IsType<ThorSearchBox>(app.Main.PageOpen("Words").Children[0]);
+				Assert.Equal("Animals", grid.SearchSource);
+				Assert.False(grid.ShowFolders);
+				Assert.Equal(FillOrder.ColRow, grid.FillOrder);
+				Assert.NotNull(grid.ButtonTemplate);
+				Assert.NotNull(grid.FolderTemplate);
+			}
+		}
+	}
+}
