@@ -1,0 +1,55 @@
+using System.Windows.Forms;
+using PelteMex.AseCore.Ast;
+using PelteMex.CoreDialogs;
+using PelteMex.WinControls;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.CoreDialogs
+{
+	public class TableEditorTests
+	{
+		private static T Find<T>(Form form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
+		}
+
+		private static void Click(Form form, string toolButton)
+		{
+			Find<ToolStrip>(form, "_toolStrip").Items[toolButton].PerformClick();
+		}
+
+		[Fact]
+		public void RowsAddedInTheEditorAreSavedIntoTheTableUnderItsColumns()
+		{
+			AseTableVar table = new AseTableVar();
+			table.AddColumns(new[] { new AseTableColumn("Name", null, AseValueType.Text, new AseVarConstraint(), 100),
+				new AseTableColumn("Age", null, AseValueType.Number, new AseVarConstraint(), 60) });
+			table.AddRow(null, new object[] { "Al", 30.0 });
+
+			using (TableEditor editor = new TableEditor(null, null, null, table, MpsVarFlags.None, false, null))
+			{
+				editor.Show();
+				DataGridView grid = Find<DataGridView>(editor, "_dataGrid");
+				Assert.Equal(2, grid.Columns.Count);
+				Assert.Equal("Al", grid.Rows[0].Cells[0].Value);
+				Assert.Equal("30", ((DvCustomImageCell)grid.Rows[0].Cells[1]).Text);
+
+				Click(editor, "_tsAddRowButton");
+				// the new row's first cell is current and takes what is typed
+				Assert.Same(grid.Rows[1].Cells[0], grid.CurrentCell);
+				grid.BeginEdit(false);
+				grid.EditingControl.Text = "Bo";
+				grid.EndEdit();
+				((DvCustomImageCell)grid.Rows[1].Cells[1]).Text = "7";
+				Find<Button>(editor, "_saveButton").PerformClick();
+				Assert.Equal(DialogResult.OK, editor.DialogResult);
+			}
+
+			Assert.Equal(2, table.Count);
+			Assert.Equal("Al", table.GetElement(1, "Name").ToString());
+			Assert.Equal("Bo", table.GetElement(2, "Name").ToString());
+			Assert.Equal(7.0, table.GetElement(2, "Age"));
+		}
+	}
+}
