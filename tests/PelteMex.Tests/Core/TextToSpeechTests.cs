@@ -12,8 +12,9 @@ namespace PelteMex.Tests.Core
 	{
 		static TextToSpeech EnglishVoice()
 		{
-			// The engines send their start event through the context of the thread that made them.
-			if (SynchronizationContext.Current == null)
+			// The engines send their start event through the context of the thread that made them;
+			// a window made by an earlier test on this thread leaves one that nothing pumps here.
+			if (SynchronizationContext.Current == null || SynchronizationContext.Current.GetType() != typeof(SynchronizationContext))
 				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 			TextToSpeech tts = TextToSpeech.Instance;
 			for (int i = 0; i < tts.NumVoices(); i++)

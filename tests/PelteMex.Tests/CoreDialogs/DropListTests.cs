@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.AseCore.Ast;
+using PelteMex.CoreDialogs;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.CoreDialogs
+{
+	public class DropListTests : IDisposable
+	{
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N"));
+		private readonly MpsManager _mngr = new MpsManager();
+
+		public DropListTests()
+		{
+			Directory.CreateDirectory(_dir);
+			Assert.True(_mngr.Open(Path.Combine(_dir, "Story.bpf")));
+		}
+
+		public void Dispose()
+		{
+			_mngr.Close();
+			Directory.Delete(_dir, true);
+		}
+
+		/// <summary>
+		/// Answers the next modal dialog of type T, once it is up, as a user would.
+		/// </summary>
+		private static void WhenShown<T>(Action<T> answer) where T : Form
+		{
+			EventHandler idle = null;
+			idle = delegate
+			{
+				T dlg = Application.OpenForms.OfType<T>().FirstOrDefault();
+				if (dlg == null || !dlg.Visible)
+					return;
+				Application.Idle -= idle;
+				answer(dlg);
+			};
+			Application.Idle += idle;
+		}
+
+		private static void Type(ScriptNewEnumEditor dlg, string name, params string[] values)
+		{
+			dlg.Controls.OfType<TextBox>().Single().Text = name;
+			DataGridView grid = dlg.Controls.OfType<DataGridView>().Single();
+			foreach (string value in values)
+				grid.Rows.Add(value, value.ToUpper());
+		}
+
+		[Fact]
+		public void ADropListMadeFromAVariablesConstraintJoinsTheProjectAndTheConstraint()
+		{
+			MpsRootProject root = _mngr.RootProject;
+			AseEnum sizes = new AseEnum { Name = "Sizes" };
+			sizes.Add("s", "Small");
+			Assert.True(root.AddEnum(sizes));
+			AseVarConstraint constraint = new AseVarConstraint();
+
+			using (Form form = new Form())
+			{
+				ScriptVariableConstraintEditor editor = new ScriptVariableConstraintEditor();
+				form.Controls.Add(editor);
+				form.Show();
+				editor.SetConstraint(root, AseValueType.DropList, constraint);
+				ScriptEnumComboBox dropList = (ScriptEnumComboBox)editor.Controls.Find("_dropList", true)[0];
+				Assert.Equal(2, dropList.Items.Count);
+
+				// choosing <new...> asks for the new list
+				WhenShown<ScriptNewEnumEditor>(dlg =>
+				{
+					Type(dlg, "Colours", "red", "blue");
+					dlg.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
+				});
+				dropList.SelectedIndex = dropList.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "<new...>");
+				Assert.True(editor.ValidateConstraint());
+				editor.GetConstraint(constraint);
+			}
+
+			Assert.Equal(AseVarConstraintType.Enum, constraint.Type);
+			Assert.Equal("Colours", constraint.EnumName);
+			AseEnum colours = root.GetEnum("Colours");
+			Assert.Equal(new[] { "red", "blue" }, colours.Select(v => v.ValueText));
+			Assert.Equal("BLUE", colours[1].LocalizedText);
+		}
+	}
+}
