@@ -450,9 +450,10 @@ namespace PelteMex.CoreDialogs
 					fileName = Path.Combine(_appMngr.AppUI.AppStrings[24], fileName);
 				}
 
-            // check for valid path
+            // check for valid path: the folder is the save folder or one chosen by browsing, so
+            // the file name is what the user typed
             string msg;
-            if (!NameValidator.NameIsValid(NameValidator.Type.File, fileName, "Location", out msg))
+            if (!NameValidator.NameIsValid(NameValidator.Type.File, Path.GetFileName(fileName), "Location", out msg))
             {
                MessageBox.Show(msg, "Error");
                // None keeps the dialog open so the user can correct the name.

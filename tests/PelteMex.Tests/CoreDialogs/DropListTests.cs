@@ -26,23 +26,6 @@ namespace PelteMex.Tests.CoreDialogs
 			Directory.Delete(_dir, true);
 		}
 
-		/// <summary>
-		/// Answers the next modal dialog of type T, once it is up, as a user would.
-		/// </summary>
-		private static void WhenShown<T>(Action<T> answer) where T : Form
-		{
-			EventHandler idle = null;
-			idle = delegate
-			{
-				T dlg = Application.OpenForms.OfType<T>().FirstOrDefault();
-				if (dlg == null || !dlg.Visible)
-					return;
-				Application.Idle -= idle;
-				answer(dlg);
-			};
-			Application.Idle += idle;
-		}
-
 		private static void Type(ScriptNewEnumEditor dlg, string name, params string[] values)
 		{
 			dlg.Controls.OfType<TextBox>().Single().Text = name;
@@ -70,7 +53,7 @@ namespace PelteMex.Tests.CoreDialogs
 				Assert.Equal(2, dropList.Items.Count);
 
 				// choosing <new...> asks for the new list
-				WhenShown<ScriptNewEnumEditor>(dlg =>
+				Modal.WhenShown<ScriptNewEnumEditor>(dlg =>
 				{
 					Type(dlg, "Colours", "red", "blue");
 					dlg.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using PelteMex.AppManager;
+using PelteMex.AseCore.Ast;
+using PelteMex.AtlasCore.AppManager;
+using PelteMex.CoreDialogs;
+using PelteMex.Interfaces;
+using PelteMex.Tests.Scripting;
+using PelteMex.WinControls;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.CoreDialogs
+{
+	/// <summary>
+	/// Dialogs that need the application started, as the main window starts it.
+	/// </summary>
+	public class AppDialogTests : IDisposable
+	{
+		private readonly string _file = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N") + ".bpf");
+		private readonly TestAppUI _ui = new TestAppUI();
+		private readonly AppMngr _appMngr;
+
+		public AppDialogTests()
+		{
+			_appMngr = new AppMngr(_ui, ProductType.Atlas);
+			string recovery;
+			_appMngr.InitApp(new FakeSplashScreen(), out recovery, true);
+		}
+
+		public void Dispose()
+		{
+			_appMngr.Shutdown();
+			_ui.Dispose();
+			File.Delete(_file);
+		}
+
+		[Fact]
+		public void VariablesAddedInTheEditorAreSavedToTheProjectWithTheirTypesAndValues()
+		{
+			MpsManager mngr = new MpsManager();
+			Assert.True(mngr.Open(_file));
+			MpsVariableStore store = mngr.RootProject.VariableStore;
+			Assert.True(store.AddVariable(new MpsVariable("score", new AseSingleVar(3.0), MpsVarFlags.SaveToProject) { Type = AseValueType.Number, OrderIndex = 0 }));
+			Assert.True(store.AddVariable(new MpsVariable("old", new AseSingleVar("x"), MpsVarFlags.None) { Type = AseValueType.Text, OrderIndex = 1 }));
+
+			using (VariableEditor editor = new VariableEditor(_appMngr, mngr.RootProject.VariableStore, null))
+			{
+				editor.Show();
+				DataGridView grid = (DataGridView)editor.Controls.Find("_dataGrid", true)[0];
+				Assert.Equal(new object[] { "score", "old" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["_nameColumn"].Value));
+				ToolStrip tools = (ToolStrip)editor.Controls.Find("_toolStrip", true)[0];
+
+				grid.CurrentCell = grid.Rows[1].Cells["_nameColumn"];
+				tools.Items["_tsDeleteRowButton"].PerformClick();
+				tools.Items["_tsAddRowButton"].PerformClick();
+				DataGridViewRow row = grid.Rows[1];
+				Assert.Same(row.Cells["_nameColumn"], grid.CurrentCell);
+				grid.BeginEdit(false);
+				grid.EditingControl.Text = "lives";
+				grid.EndEdit();
+				row.Cells["_typeColumn"].Value = AseValueType.Number;
+				((DvCustomImageCell)row.Cells["_valueColumn"]).Text = "5";
+				Modal.Click(editor, "_doneButton");
+			}
+			mngr.Close();
+
+			mngr = new MpsManager();
+			Assert.True(mngr.Open(_file, FileAccess.Read));
+			MpsVariable[] vars = mngr.RootProject.VariableStore.ToArray();
+			Assert.Equal(new[] { "score", "lives" }, vars.Select(v => v.Name));
+			Assert.Equal(AseValueType.Number, vars[1].Type);
+			Assert.Equal("5", vars[1].InitialValue.ToString());
+			mngr.Close();
+		}
+
+		[Fact]
+		public void ASoundRecordedFromTheMicrophoneIsHandedOnAsItsFile()
+		{
+			// the folder recordings are saved in
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			_ui.AppStrings[24] = folder;
+			Modal.WhenShown<ChooseSoundDlg>(choose =>
+			{
+				Modal.WhenShown<RecordAudioDlg>(record =>
+				{
+					Modal.Click(record, "_recordBtn");
+					Thread.Sleep(300);
+					Modal.Click(record, "_stopBtn");
+					Modal.Click(record, "_okBtn");
+				});
+				Modal.Click(choose, "_recBtn");
+			});
+			string refName;
+			Assert.Equal(DialogResult.OK, RecordAudioDlg.SelectFileOrRecord(_appMngr, null, out refName));
+			Assert.Equal(Path.Combine(folder, "Recording.wma"), refName);
+			Assert.True(new FileInfo(refName).Length > 44);
+			Directory.Delete(folder, true);
+		}
+	}
+}

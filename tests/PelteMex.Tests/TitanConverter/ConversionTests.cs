@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using ICSharpCode.SharpZipLib.Zip;
+using PelteMex.AppManager;
+using PelteMex.Atom;
+using PelteMex.AtlasCore.AppManager;
+using PelteMex.Interfaces;
+using PelteMex.TitanConverter;
+using PelteMex.Tests.Scripting;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.TitanConverter
+{
+	public class ConversionTests : IDisposable
+	{
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "titan-" + Guid.NewGuid().ToString("N"));
+
+		public ConversionTests()
+		{
+			Directory.CreateDirectory(_dir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+
+		/// <summary>
+		/// Converts the given boards or package as the converter dialog does, into the folder
+		/// "Boards" of a new project, and hands the project's folder and the converter to check.
+		/// </summary>
+		private void Convert(List<string> paths, Action<MpsProject, AtlasPort> check)
+		{
+			MpsManager mngr = new MpsManager();
+			Assert.True(mngr.Open(Path.Combine(_dir, "Converted.bpf")));
+			using (TestAppUI ui = new TestAppUI())
+			{
+				AppMngr appMngr = new AppMngr(ui, ProductType.Atlas);
+				string recovery;
+				appMngr.InitApp(new FakeSplashScreen(), out recovery, true);
+				try
+				{
+					AtlasPort porter = new AtlasPort(mngr.RootProject, appMngr);
+					porter.IsConsoleApp = true;
+					MpsProject imported = porter.Import(paths, null, "Boards");
+					Assert.Equal(@"\Boards", imported.GetFullPathName());
+					check(imported, porter);
+				}
+				finally
+				{
+					appMngr.Shutdown();
+					mngr.Close();
+				}
+			}
+		}
+
+		private static PelteMex.Atom.Button Button(Page page, string name)
+		{
+			return page.Children.OfType<PelteMex.Atom.Button>().Single(b => b.Name == name);
+		}
+
+		private static string Selected(Page page, string name)
+		{
+			return Button(page, name).Events[ScriptEventType.Selected];
+		}
+
+		private string[] TwoBoards(string dir)
+		{
+			Directory.CreateDirectory(dir);
+			TitanButton hello = BoardFiles.Button("hello", -1, new Rectangle(100000, 100000, 200000, 100000), new TitanAction(TitanActionEnum.Speak, "Hello there"));
+			hello.ItemList.Add(BoardFiles.Text("Hello", 200000, 120000));
+			TitanButton go = BoardFiles.Button("go", -1, new Rectangle(100000, 300000, 200000, 100000), new TitanAction(TitanActionEnum.ChangeBoard, "Second"));
+			return new[]
+			{
+				BoardFiles.Save(BoardFiles.Board(hello, go), Path.Combine(dir, "First.bm2")),
+				BoardFiles.Save(BoardFiles.Board(BoardFiles.Button("back", -1, new Rectangle(0, 0, 100000, 100000), new TitanAction(TitanActionEnum.Return))), Path.Combine(dir, "Second.bm2")),
+			};
+		}
+
+		[Fact]
+		public void BoardsBecomePagesWhoseButtonsRunTheOldActionsAsScripts()
+		{
+			Convert(new List<string>(TwoBoards(_dir)), (folder, porter) =>
+			{
+				Assert.Empty(porter.WarningList);
+				Assert.Equal(2, folder.PageCount());
+				Page first = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("First"));
+				// board units are 100000 an inch; pages are 96 dots an inch
+				Assert.Equal(new Rectangle(0, 0, 768, 576), first.BoundingBox);
+				Assert.Equal(new Rectangle(96, 96, 192, 96), Button(first, "hello").BoundingBox);
+				Assert.Equal("SpeakText(\"Hello there\")", Selected(first, "hello").Trim());
+				Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
+				Page second = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("Second"));
+				Assert.Contains("BackPage()", Selected(second, "back"));
+			});
+		}
+
+		[Fact]
+		public void APackageIsUnpackedAndItsBoardsConverted()
+		{
+			string[] boards = TwoBoards(Path.Combine(_dir, "boards"));
+			string package = Path.Combine(_dir, "Farm.zbp");
+			using (ZipOutputStream zip = new ZipOutputStream(File.Create(package)))
+			{
+				foreach (string board in boards)
+				{
+					zip.PutNextEntry(new ZipEntry("Farm/" + Path.GetFileName(board)));
+					byte[] bytes = File.ReadAllBytes(board);
+					zip.Write(bytes, 0, bytes.Length);
+				}
+			}
+			Convert(new List<string> { package }, (folder, porter) =>
+			{
+				Assert.Equal(2, folder.PageCount());
+				Page first = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("First"));
+				Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
+			});
+		}
+
+		[Fact]
+		public void ABoardThatDoesNotLoadIsReportedAndTheOthersStillConvert()
+		{
+			List<string> paths = new List<string>(TwoBoards(_dir));
+			string broken = Path.Combine(_dir, "Broken.bm2");
+			File.WriteAllBytes(broken, new byte[] { 1, 2, 3 });
+			paths.Add(broken);
+			Convert(paths, (folder, porter) =>
+			{
+				Assert.Equal(2, folder.PageCount());
+				AtlasWarning warning = Assert.Single(porter.WarningList);
+				Assert.Equal(WarningTypeEnum.InvalidBoard, warning.WarningType);
+				Assert.Equal(broken, Assert.Single(warning.BoardPathList));
+			});
+		}
+	}
+}
