@@ -11,7 +11,8 @@ namespace PelteMex.Tests.Core
 		[Fact]
 		public void QueuedSpeechPlaysInTurnOnTheSoundThread()
 		{
-			if (SynchronizationContext.Current == null)
+			// as in TextToSpeechTests: not a window's context left by an earlier test
+			if (SynchronizationContext.Current == null || SynchronizationContext.Current.GetType() != typeof(SynchronizationContext))
 				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 			string voice = TextToSpeech.Instance.NthVoice(0);
 			SoundManager sounds = new SoundManager(System.IntPtr.Zero, voice, 100, 5, voice, 100, 5);
