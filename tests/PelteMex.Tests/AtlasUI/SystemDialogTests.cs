@@ -14,7 +14,7 @@ namespace PelteMex.Tests.AtlasUI
 	/// <summary>
 	/// The main window started as Program.Main starts it, on a data store in a temporary folder.
 	/// </summary>
-	public class StartedAtlas
+	public class StartedAtlas : IDisposable
 	{
 		public readonly PelteMex.Atlas.Atlas Atlas;
 
@@ -26,6 +26,14 @@ namespace PelteMex.Tests.AtlasUI
 		}
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
+
+		/// <summary>
+		/// Lets go of the performance log, which the next application started on this profile opens.
+		/// </summary>
+		public void Dispose()
+		{
+			AppMngr.PerfEventMngr.Dispose();
+		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
 		public MainWindow NewMainWindow(ApplicationMode mode)

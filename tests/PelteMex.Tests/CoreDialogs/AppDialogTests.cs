@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,6 +10,8 @@ using PelteMex.AseCore.Ast;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.CoreDialogs;
 using PelteMex.Interfaces;
+using PelteMex.LWData;
+using Charity;
 using PelteMex.Tests.Scripting;
 using PelteMex.WinControls;
 using ProjectSys;
@@ -23,6 +27,7 @@ namespace PelteMex.Tests.CoreDialogs
 		private readonly string _file = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N") + ".bpf");
 		private readonly TestAppUI _ui = new TestAppUI();
 		private readonly AppMngr _appMngr;
+		private SymbolDataManager _library;
 
 		public AppDialogTests()
 		{
@@ -33,8 +38,12 @@ namespace PelteMex.Tests.CoreDialogs
 
 		public void Dispose()
 		{
-			_appMngr.Shutdown();
+			// the data store stays open for the tests after; the performance log is let go
+			_appMngr.PerfEventMngr.Dispose();
 			_ui.Dispose();
+			// a library made by a test is not left in the user's profile
+			if (_library != null)
+				File.Delete(_library.FileName);
 			File.Delete(_file);
 		}
 
@@ -99,6 +108,29 @@ namespace PelteMex.Tests.CoreDialogs
 			Assert.Equal(Path.Combine(folder, "Recording.wma"), refName);
 			Assert.True(new FileInfo(refName).Length > 44);
 			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void ASymbolFoundByItsLabelIsPickedInTheSymbolBrowser()
+		{
+			// a symbol of a user library, under a label no other symbol has
+			string label = "lighthouse" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			LanguageBoss language = LWDataManager.LanguageManager;
+			_library = language.AddUserLibrary(label + ".library", label, "Custom", "test");
+			Symbol lighthouse = language.AddSymbol(_library, new Bitmap(4, 4), new List<string> { label },
+				new List<TagCore> { TagBoss.Instance.GetTagCore("Generic:Custom") }, PartOfSpeech.Noun);
+			using (OpenSymbolBrowser browser = new OpenSymbolBrowser(null, label))
+			{
+				Modal.WhenShown<OpenSymbolBrowser>(dlg =>
+				{
+					// the list offers None first, then what the search found
+					dlg.SelectFirstNonBlank();
+					Modal.Click(dlg, "_openBtn");
+				});
+				Assert.Equal(DialogResult.OK, browser.ShowDialog());
+				Assert.Same(lighthouse, browser.CurrentSymbol);
+				Assert.Same(lighthouse, browser.CurrentSymbolRef.GetSymbol());
+			}
 		}
 	}
 }

@@ -52,7 +52,8 @@ namespace PelteMex.Tests.TitanConverter
 				}
 				finally
 				{
-					appMngr.Shutdown();
+					// the data store stays open for the tests after; the performance log is let go
+					appMngr.PerfEventMngr.Dispose();
 					mngr.Close();
 				}
 			}
