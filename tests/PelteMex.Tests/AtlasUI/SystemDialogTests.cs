@@ -28,11 +28,13 @@ namespace PelteMex.Tests.AtlasUI
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
 
 		/// <summary>
-		/// Lets go of the performance log, which the next application started on this profile opens.
+		/// Lets go of the performance log, which the next app core of this process opens again; the data
+		/// store stays open for the language tests that share it.
 		/// </summary>
 		public void Dispose()
 		{
 			AppMngr.PerfEventMngr.Dispose();
+			Atlas.Dispose();
 		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>

@@ -11,8 +11,7 @@ namespace PelteMex.Tests.Core
 		[Fact]
 		public void QueuedSpeechPlaysInTurnOnTheSoundThread()
 		{
-			// as in TextToSpeechTests: not a window's context left by an earlier test
-			if (SynchronizationContext.Current == null || SynchronizationContext.Current.GetType() != typeof(SynchronizationContext))
+			if (SynchronizationContext.Current == null)
 				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 			string voice = TextToSpeech.Instance.NthVoice(0);
 			SoundManager sounds = new SoundManager(System.IntPtr.Zero, voice, 100, 5, voice, 100, 5);

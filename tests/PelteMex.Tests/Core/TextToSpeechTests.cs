@@ -12,11 +12,13 @@ namespace PelteMex.Tests.Core
 	{
 		static TextToSpeech EnglishVoice()
 		{
-			// The engines send their start event through the context of the thread that made them;
-			// a window made by an earlier test on this thread leaves one that nothing pumps here.
-			if (SynchronizationContext.Current == null || SynchronizationContext.Current.GetType() != typeof(SynchronizationContext))
+			// The engines send their start event through the context of the thread that made them.
+			if (SynchronizationContext.Current == null)
 				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 			TextToSpeech tts = TextToSpeech.Instance;
+			// Another test may have made the engines on a thread that has ended; made again here, as the
+			// program makes them on its one window thread.
+			tts.InitializeVoices();
 			for (int i = 0; i < tts.NumVoices(); i++)
 			{
 				string name = tts.NthVoice(i);
