@@ -403,9 +403,9 @@ namespace PelteMex.LWData
     private void CleanupUnresovableSymbols(List<string> recordNames)
     {
       LanguageBoss lb = LWDataManager.LanguageManager;
-      // Only ids of 1000000 or more are checked for a backing record; ToList copies the matches so
-      // removal does not disturb the enumeration.
-      foreach (Symbol s in lb.GlobalSymbolBoss.SymbolList.Where(s=>s.ID >= 1000000 && !recordNames.Contains(s.ID.ToString())).ToList())
+      // Only ids of 1000000 or more are checked for a backing record, in this or another user
+      // library; ToList copies the matches so removal does not disturb the enumeration.
+      foreach (Symbol s in lb.GlobalSymbolBoss.SymbolList.Where(s=>s.ID >= 1000000 && !recordNames.Contains(s.ID.ToString()) && lb.GetSymbolManagerFromSymbol(s) == null).ToList())
       {
         // The sense is captured before the symbol is removed so its lexemes, tag references and
         // the sense itself can be released afterwards.

@@ -73,7 +73,7 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
-		public void DefinitionsComeFromTheSourceTheSettingsName()
+		public void DefinitionsComeFromTheSourceTheSettingsNameAndRecordingsFromTheWordsPartOfSpeech()
 		{
 			string path = NewFile("Definitions.Data");
 			var writer = new DefinitionManager();
@@ -94,8 +94,24 @@ namespace PelteMex.Tests.Language
 			}
 			writer.Close();
 
+			string recordings = NewFile("Recordings.Data");
+			var recorder = new RecordingManager();
+			Assert.True(recorder.Open(recordings));
+			var words = new SortedDataFolder("Sorted");
+			recorder.RootFolder.Add(words);
+			var take = new RecordingClusterDataRecord("record");
+			words.Add(take);
+			var takes = new HeritageRecordingCluster();
+			takes.AddRecording(new HeritageRecording { CompositePOS = "Noun", Word = "record", Buffer = new byte[] { 1 } });
+			takes.AddRecording(new HeritageRecording { CompositePOS = "Verb", Word = "record", Buffer = new byte[] { 2, 2 } });
+			Assert.True(take.SaveRecordingCluster(takes));
+			recorder.Close();
+
 			var dictionary = new HeritageBoss();
-			dictionary.Initialize(path, NewFile("Recordings.Data"));
+			dictionary.Initialize(path, recordings);
+			Assert.Equal(new byte[] { 2, 2 }, dictionary.GetRecordingBuffer("record", HeritagePOSEnum.Verb));
+			Assert.Equal(new byte[] { 1 }, dictionary.GetRecordingBuffer(" record", HeritagePOSEnum.Any));
+			Assert.False(dictionary.HasRecording("dog", HeritagePOSEnum.Any));
 
 			Assert.Contains("Child meaning of dog", dictionary.GetBestDefinition("dog", HeritageSourceEnum.Default, HeritagePOSEnum.Any));
 			dictionary.UpdateDefaultHeritageSource(HeritageSourceEnum.Student);

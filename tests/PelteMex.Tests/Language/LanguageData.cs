@@ -24,10 +24,21 @@ namespace PelteMex.Tests.Language
 				_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
 				LWDataManager.ApplicationPathMngr = null;
-				var appManager = new AppMngr(null, ProductType.Atlas);
-				Assert.True(LWDataManager.Open(appManager, appManager.BasePath, out RecoveryMessage, null));
+				Open();
 				return _folder;
 			}
+		}
+
+		static void Open()
+		{
+			var appManager = new AppMngr(null, ProductType.Atlas);
+			Assert.True(LWDataManager.Open(appManager, appManager.BasePath, out RecoveryMessage, null));
+		}
+
+		public static void Reopen()
+		{
+			LWDataManager.CloseDataFiles();
+			Open();
 		}
 	}
 }

@@ -39,6 +39,16 @@ namespace PelteMex.Tests.Language
 			Assert.Equal(Color.Red.ToArgb(), stored.GetPixel(2, 3).ToArgb());
 			Assert.Null(language.GetImage(symbol.ID.ToString(), 5));
 			Assert.Null(language.GetImage("999999"));
+
+			// Closed and opened again, as switching users does, each user library keeps its symbols.
+			Symbol cow = AddSymbol("Farm", new Bitmap(3, 3), "cow");
+			LanguageData.Reopen();
+			language = LWDataManager.LanguageManager;
+			Symbol kept = language.GetSymbol(symbol.ID.ToString());
+			Assert.Equal("dog", kept.GetBestLabel("en-US"));
+			Assert.Equal("Animals", language.GetSymbolManagerFromSymbol(kept).LibraryName);
+			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)language.GetImage(symbol.ID.ToString())).GetPixel(2, 3).ToArgb());
+			Assert.Equal("cow", language.GetSymbol(cow.ID.ToString()).GetBestLabel("en-US"));
 		}
 	
 		[Fact]
