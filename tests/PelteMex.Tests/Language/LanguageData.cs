@@ -20,8 +20,11 @@ namespace PelteMex.Tests.Language
 		{
 			get
 			{
-				if (_folder != null) return _folder;
-				_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+				// A main window started by another test may have closed the store or moved it.
+				if (_folder != null && LWDataManager.LanguageManager != null && LWDataManager.WinUserPath.StartsWith(_folder))
+					return _folder;
+				if (_folder == null)
+					_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
 				LWDataManager.ApplicationPathMngr = null;
 				Open();
