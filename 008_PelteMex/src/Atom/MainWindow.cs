@@ -832,11 +832,13 @@ namespace PelteMex.Atom
 		{
 			if (null != _appMngr)
 				_appMngr.SoundManager.HaltAllSounds();
-			// This assumes a project context is present.
-			ProjectContext.StopAll();
+			// A window with no project, such as a system popup's own host, has no scripts to
+			// stop and no variables to save.
+			if (null != _projContext)
+				ProjectContext.StopAll();
 			CloseAllModals();
 			CurrentPage = null;
-			if (ApplicationMode.Use == _mainWindowHost.Mode)
+			if (ApplicationMode.Use == _mainWindowHost.Mode && null != _projContext)
 			{ // If we are in USE mode, then save off variables.  This way if we
 				// crash, persistence exists.
 				_projContext.SaveAllPersistentVariables();

@@ -60,7 +60,14 @@ namespace PelteMex.Tests.AtlasUI
 		}
 	}
 
-	public class SystemDialogTests : IClassFixture<StartedAtlas>
+	/// <summary>The tests of this part share one started main window.</summary>
+	[CollectionDefinition("AtlasUI")]
+	public class AtlasUICollection : ICollectionFixture<StartedAtlas>
+	{
+	}
+
+	[Collection("AtlasUI")]
+	public class SystemDialogTests
 	{
 		private readonly StartedAtlas _atlas;
 
