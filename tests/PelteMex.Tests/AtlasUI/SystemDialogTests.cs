@@ -1,8 +1,10 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
 using PelteMex.AtlasCore.AppManager;
+using PelteMex.Core;
 using PelteMex.Atom;
 using PelteMex.Interfaces;
 using PelteMex.Tests.Language;
@@ -14,18 +16,31 @@ namespace PelteMex.Tests.AtlasUI
 	/// <summary>
 	/// The main window started as Program.Main starts it, on a data store in a temporary folder.
 	/// </summary>
-	public class StartedAtlas
+	public class StartedAtlas : IDisposable
 	{
 		public readonly PelteMex.Atlas.Atlas Atlas;
 
 		public StartedAtlas()
 		{
 			Assert.NotNull(LanguageData.Folder);
+			// The one speech engine answers on the context of the thread that first asks for it;
+			// the speech tests wait on it with a plain one, which no window message loop holds up.
+			SynchronizationContext context = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+			Assert.NotNull(TextToSpeech.Instance);
+			SynchronizationContext.SetSynchronizationContext(context);
 			Atlas = new PelteMex.Atlas.Atlas();
 			Atlas.init(ProductType.BMS, new FakeSplashScreen());
 		}
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
+
+		/// <summary>Lets go of the performance log, which the next start of the app opens again.</summary>
+		public void Dispose()
+		{
+			AppMngr.PerfEventMngr.Dispose();
+			Atlas.Dispose();
+		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
 		public MainWindow NewMainWindow(ApplicationMode mode)
@@ -36,7 +51,7 @@ namespace PelteMex.Tests.AtlasUI
 		/// <summary>Shows the dialog modally and, once it is up, does what a user would.</summary>
 		public static DialogReturn Show(IAtomSystemDialog dialog, Action whileShown)
 		{
-			Timer timer = new Timer() { Interval = 50 };
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
 			timer.Tick += (sender, e) => { timer.Stop(); whileShown(); };
 			timer.Start();
 			return dialog.ShowDlg();
