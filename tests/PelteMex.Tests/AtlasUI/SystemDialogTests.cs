@@ -1,10 +1,8 @@
 using System;
-using System.Threading;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
 using PelteMex.AtlasCore.AppManager;
-using PelteMex.Core;
 using PelteMex.Atom;
 using PelteMex.Interfaces;
 using PelteMex.Tests.Language;
@@ -23,19 +21,16 @@ namespace PelteMex.Tests.AtlasUI
 		public StartedAtlas()
 		{
 			Assert.NotNull(LanguageData.Folder);
-			// The one speech engine answers on the context of the thread that first asks for it;
-			// the speech tests wait on it with a plain one, which no window message loop holds up.
-			SynchronizationContext context = SynchronizationContext.Current;
-			SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-			Assert.NotNull(TextToSpeech.Instance);
-			SynchronizationContext.SetSynchronizationContext(context);
 			Atlas = new PelteMex.Atlas.Atlas();
 			Atlas.init(ProductType.BMS, new FakeSplashScreen());
 		}
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
 
-		/// <summary>Lets go of the performance log, which the next start of the app opens again.</summary>
+		/// <summary>
+		/// Lets go of the performance log, which the next app core of this process opens again; the data
+		/// store stays open for the language tests that share it.
+		/// </summary>
 		public void Dispose()
 		{
 			AppMngr.PerfEventMngr.Dispose();
@@ -51,7 +46,7 @@ namespace PelteMex.Tests.AtlasUI
 		/// <summary>Shows the dialog modally and, once it is up, does what a user would.</summary>
 		public static DialogReturn Show(IAtomSystemDialog dialog, Action whileShown)
 		{
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
+			Timer timer = new Timer() { Interval = 50 };
 			timer.Tick += (sender, e) => { timer.Stop(); whileShown(); };
 			timer.Start();
 			return dialog.ShowDlg();
