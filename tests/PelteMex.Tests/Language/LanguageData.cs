@@ -20,18 +20,28 @@ namespace PelteMex.Tests.Language
 		{
 			get
 			{
-				// An app core shut down by a test before closes the store; it is opened again.
-				if (_folder != null && LWDataManager.Settings != null) return _folder;
+				// A main window started by another test may have closed the store or moved it.
+				if (_folder != null && LWDataManager.LanguageManager != null && LWDataManager.WinUserPath.StartsWith(_folder))
+					return _folder;
 				if (_folder == null)
-				{
 					_folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-					Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
-				}
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _folder);
 				LWDataManager.ApplicationPathMngr = null;
-				var appManager = new AppMngr(null, ProductType.Atlas);
-				Assert.True(LWDataManager.Open(appManager, appManager.BasePath, out RecoveryMessage, null));
+				Open();
 				return _folder;
 			}
+		}
+
+		static void Open()
+		{
+			var appManager = new AppMngr(null, ProductType.Atlas);
+			Assert.True(LWDataManager.Open(appManager, appManager.BasePath, out RecoveryMessage, null));
+		}
+
+		public static void Reopen()
+		{
+			LWDataManager.CloseDataFiles();
+			Open();
 		}
 	}
 }
