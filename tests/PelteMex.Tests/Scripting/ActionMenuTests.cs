@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using PelteMex.ActionMenu;
 using Xunit;
 
@@ -28,6 +29,40 @@ namespace PelteMex.Tests.Scripting
 				menu.SelectItem(menu.CurrentItemIdx);
 				menu.SelectItem(99);
 				Assert.Equal(new List<object> { "show", "hide" }, chosen);
+			}
+		}
+
+		[Fact]
+		public void AnActionChosenInASubmenuClosesBothMenusAndLeftClosesOnlyTheSubmenu()
+		{
+			Bitmap icon = new Bitmap(8, 8);
+			using (ActionPopupMenu top = new ActionPopupMenu(null, icon, icon, icon, false))
+			{
+				top.Add("System", "System actions", "system", false, true, true);
+				List<string> opened = new List<string>();
+				top.IconClicked += (item, idx, type) => opened.Add((string)item.Tag);
+				top.Show(10, 10);
+				top.DoKeyDown(new KeyEventArgs(Keys.Down));
+				top.DoKeyDown(new KeyEventArgs(Keys.Right));
+				Assert.Equal(new List<string> { "system" }, opened);
+
+				using (ActionPopupMenu sub = new ActionPopupMenu(top, icon, icon, icon, false))
+				{
+					sub.Add("Say(text)", "Speaks", "say", false, false, false);
+					sub.Show(100, 10);
+					sub.DoKeyDown(new KeyEventArgs(Keys.Left));
+					Assert.False(sub.DropMenu.Visible);
+					Assert.True(top.DropMenu.Visible);
+
+					sub.Show(100, 10);
+					List<object> chosen = new List<object>();
+					sub.ItemSelected += (item, idx) => chosen.Add(item.Tag);
+					sub.DoKeyDown(new KeyEventArgs(Keys.Down));
+					sub.DoKeyDown(new KeyEventArgs(Keys.Return));
+					Assert.Equal(new List<object> { "say" }, chosen);
+					Assert.False(sub.DropMenu.Visible);
+					Assert.False(top.DropMenu.Visible);
+				}
 			}
 		}
 	}

@@ -55,5 +55,22 @@ namespace PelteMex.Tests.Scripting
 			Assert.Null(login.GetVerboseString());
 			Assert.Equal(4, login.Parameters.Count);
 		}
+
+		[Fact]
+		public void FontStylesComposeAndAValueWithoutAFontRefusesFontActions()
+		{
+			AseAtomEngine engine = new AseAtomEngine(null);
+			TestEngine debugger = new TestEngine();
+			engine.SetDebugger(debugger);
+			AseEvaluator evaluator = new AseEvaluator();
+			AstScriptBlock script = evaluator.EvaluateScript(
+				"f = NewFont(\"Arial\", 12, yes, yes)\r\nSetFontItalic(f, no)\r\nSetFontUnderline(f, yes)\r\n" +
+				"s = NewSpeechStyle()\r\nSetRate(s, 2.9)\r\n" +
+				"RETURN ToString(f) + \" \" + ToString(GetRate(s)) + \" \" + ToString(GetDoRate(s))");
+			Assert.Equal("Arial, 12, Bold, Underline 2 FALSE", new AseContext(engine).Evaluate(null, script));
+
+			Assert.Null(new AseContext(engine).Evaluate(null, evaluator.EvaluateScript("RETURN GetFontBold(NewColor(\"Red\"))")));
+			Assert.Contains(debugger.Printed, p => p.Contains("has no font"));
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using PelteMex.AseCore.Engine;
+using PelteMex.LWData;
 using Xunit;
 
 namespace PelteMex.Tests.Scripting
@@ -85,13 +86,21 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
-		public void VocabularyActionsAnswerFromTheDictionaries()
+		public void VocabularyActionsAnswerFromTheWordsTheLanguageKnows()
 		{
 			using (ScriptProject project = new ScriptProject())
 			{
+				LWDataManager.ActiveLemmaBoss.AddLexeme("cat", PartOfSpeech.Noun);
+				LWDataManager.ActiveLemmaBoss.AddLexeme("walk", PartOfSpeech.Verb);
+				// A capitalised word is looked up again in lower case.
+				Assert.Equal("TRUE FALSE TRUE", project.Run(
+					"RETURN ToString(IsWordInDictionary(\"Cat\")) + \" \" + ToString(IsWordInDictionary(\"cta\")) + \" \" + ToString(IsPartOfSpeech(\"cat\", \"Noun\"))"));
+				// An inflected word is inflected from its root; a form the word lacks gives nothing.
+				Assert.Equal("walked walking cats ", project.Run(
+					"RETURN TransformWord(\"walk\", \"VBD\") + \" \" + TransformWord(\"walks\", \"VBG\") + \" \" + TransformWord(\"cat\", \"NNS\") + \" \" + TransformWord(\"cat\", \"VBD\")"));
+				Assert.Equal("the cat Noun", project.Run("t = SymbolateText(\"the cat\", \"All\")\r\nRETURN t[1][1] + \" \" + t[2][1] + \" \" + t[2][3]"));
 				// No definitions file is installed: the program's empty dictionary answers.
 				Assert.Equal("FALSE 0", project.Run("RETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(Count(GetDefinitions(\"cat\")))"));
-				Assert.Equal(" FALSE", project.Run("RETURN TransformWord(\"\", \"Verb.PastTense\") + \" \" + ToString(IsWordInDictionary(\"\"))"));
 				Assert.Empty(project.Debugger.Printed);
 			}
 		}
