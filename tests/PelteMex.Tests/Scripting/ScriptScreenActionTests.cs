@@ -1,4 +1,9 @@
+using System.Drawing;
 using PelteMex.AseCore.Engine;
+using PelteMex.Atom;
+using ProjectSys;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using PelteMex.LWData;
 using Xunit;
 
@@ -82,6 +87,29 @@ namespace PelteMex.Tests.Scripting
 			{
 				Assert.Null(project.Run("RETURN NewLabel(\"title\", \"Hi\")"));
 				Assert.Contains(project.Debugger.Printed, p => p.Contains("There is no page to add the object to"));
+			}
+		}
+
+		[Fact]
+		public void AButtonsSelectScriptRunsWithTheButtonAsThisObject()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				project.Run("OpenPage(\"A\")\r\nNewMessageWindow(\"msg\", NewRectangle(0, 0, 300, 100))\r\nSaveChanges()\r\nOpenPage(\"B\")\r\nOpenPage(\"A\")");
+				Button button = new Button(project.MainWindow, new Rectangle(0, 120, 80, 40)) { Name = "go" };
+				button.Events.Add(new ScriptEvent(ScriptEventType.Selected, "InsertText(GetName(thisObject))"));
+				project.MainWindow.CurrentPage.AddChild(button);
+				MouseEventArgs inside = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+				button.OnMouseDown(inside);
+				button.OnMouseUp(inside);
+				for (int i = 0; i < 100 && project.Context.Update() != AseUpdateResult.NoUpdate; i++)
+				{
+				}
+				Assert.Equal("Go", project.Run("RETURN GetMessageWindowText()"));
+
+				// An action on the event's button refuses a script that has none.
+				Assert.Null(project.Run("InsertLabel()\r\nRETURN 1"));
+				Assert.Contains(project.Debugger.Printed, p => p.Contains("works on the button of its event"));
 			}
 		}
 

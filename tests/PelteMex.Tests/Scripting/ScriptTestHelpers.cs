@@ -110,77 +110,6 @@ namespace PelteMex.Tests.Scripting
 
 namespace PelteMex.Tests.Scripting
 {
-	using System.Windows.Forms;
-	using PelteMex.AppManager;
-	using PelteMex.Atom;
-	using PelteMex.Core;
-	using PelteMex.Interfaces;
-	using PelteMex.LWData;
-	using PelteMex.AtlasCore.AppManager;
-	using ProjectSys;
-
-	/// <summary>
-	/// The application's window as the app manager sees it, for scripts run outside the main window:
-	/// it answers no to every prompt and hands out no system dialog.
-	/// </summary>
-	internal class TestAppUI : Form, IAppManagerUI
-	{
-		private readonly string[] _appStrings = new string[(int)StringResourceId.N_StringResourceIds];
-
-		/// <summary>
-		/// The user's template and content folders are both the temporary folder.
-		/// </summary>
-		public TestAppUI()
-		{
-			_appStrings[(int)ProjectSys.StringId.PERSONAL_TEMPLATES_PATH] = System.IO.Path.GetTempPath();
-			_appStrings[(int)ProjectSys.StringId.PERSONAL_CONTENT_PATH] = System.IO.Path.GetTempPath();
-		}
-
-		public string[] AppStrings { get { return _appStrings; } }
-		public float DPI { get { return 96; } }
-		public AppWindow CurrentWindow { get { return null; } }
-		public List<AppWindow> OpenWindows { get { return new List<AppWindow>(); } }
-		public QueryResult QuerySavePage(Page page, bool allowCancel) { return QueryResult.No; }
-		public QueryResult QueryPageName(Page page, bool saveAs, SavePageData data) { return QueryResult.No; }
-		public QueryResult QueryNewPage(NewPageData data, NewPageQueryType type) { return QueryResult.No; }
-		public QueryResult QuerySymbol(string symbolText, QuerySymbolData data) { return QueryResult.No; }
-		public void PageAdded(Page page, int projectID) { }
-		public void PageUpdated(Page page) { }
-		public void PageUpdated(int pageId, bool reloadPage) { }
-		public void SetStatusText(string statusText, StatusTextType type) { }
-		public bool EditActionScript(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts) { return false; }
-		public SymbolReference EditSymbolImage(SymbolReference symRef, bool saveToProject = false) { return null; }
-		public void TryCreateGadget(PelteMex.Atom.Atom atom) { }
-		public Control GetWindowsForm() { return this; }
-		public bool TryExitRun() { return false; }
-		public void ExitApp(bool alwaysExit) { }
-		public bool OpenProjectDlg(out string filename) { filename = null; return false; }
-		public void OnEnvironmentChanged(ProductType environment) { }
-		public void OnSelectionListChanged(DesignMode mode, DesignSelectionList selectionList) { }
-		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool) { }
-		public void OnEditStatusChanged(MainWindow mainWindow, bool bStatus) { }
-		public void OnModeChanged(AppWindow appWindow, ApplicationMode oldMode, ApplicationMode newMode) { }
-		public void OnUndoChanged(AppWindow appWindow) { }
-		public void OnPropChanged() { }
-		public void OnProjectChanged() { }
-		public void OnProjectSetup() { }
-		public void OnOpenProject(string projectName) { }
-		public bool IsProjectDownloadable(string fileName) { return false; }
-		public bool IsProjectUploadable(string fileName) { return false; }
-		public void ShowPageTabs(bool show) { }
-		public void ShowRulers(bool show) { }
-		public void OnUnitTypeChanged(UnitType newUnitType) { }
-		public void OnChildTransformChanged(AppWindow appWin, PelteMex.Atom.Atom child, AtomTransformType type) { }
-		public void OnAppWinMouseMove(MouseEventArgs e) { }
-		public T GetSystemDialog<T>(MainWindow mainWindow) where T : IAtomSystemDialog { return default(T); }
-		public bool CheckFileVersion(MpsManager _mpsProject) { return true; }
-		public void ToggleLoginText() { }
-		public void ToggleLoginSpinner(bool bShow) { }
-	}
-}
-
-namespace PelteMex.Tests.Scripting
-{
 	using System;
 	using System.Drawing;
 	using System.IO;
@@ -191,8 +120,8 @@ namespace PelteMex.Tests.Scripting
 	using ProjectSys;
 
 	/// <summary>
-	/// A project of three pages (A, B, C) open in a main window, as the program runs one: scripts
-	/// run in the project's context, and what the engine prints is kept.
+	/// A project of three pages (A, B, C) open in a page window of the started program: scripts run
+	/// in the project's context, and what the engine prints is kept.
 	/// </summary>
 	internal class ScriptProject : IDisposable
 	{
@@ -201,15 +130,12 @@ namespace PelteMex.Tests.Scripting
 		public readonly MpsManager Manager = new MpsManager();
 		public readonly MpsContext Context;
 		public readonly MainWindow MainWindow;
-		private readonly TestAppUI _ui = new TestAppUI();
 		private readonly BasicMainWndHost _host = new BasicMainWndHost();
 		private readonly string _file = Path.Combine(Path.GetTempPath(), "script-project-" + Guid.NewGuid().ToString("N") + ".bpf");
 
 		public ScriptProject()
 		{
-			AppMngr = new AppMngr(_ui, PelteMex.Interfaces.ProductType.Atlas);
-			string recoveryMsg;
-			AppMngr.InitApp(new FakeSplashScreen(), out recoveryMsg, false);
+			AppMngr = new PelteMex.Tests.AtlasUI.StartedAtlas().AppMngr;
 			AppMngr.ScriptEngine.SetDebugger(Debugger);
 			Manager.Open(_file);
 			Context = new MpsContext(Manager, AppMngr.ScriptEngine, null);
@@ -227,8 +153,6 @@ namespace PelteMex.Tests.Scripting
 		{
 			MainWindow.Dispose();
 			_host.Dispose();
-			_ui.Dispose();
-			AppMngr.Shutdown();
 			Manager.Close();
 			File.Delete(_file);
 		}
