@@ -15,7 +15,7 @@ namespace PelteMex.Tests.AtlasUI
 	/// The main window started as Program.Main starts it, on a data store in a temporary folder; started
 	/// once for all tests, as only one program may run at a time.
 	/// </summary>
-	public class StartedAtlas
+	public class StartedAtlas : IDisposable
 	{
 		private static PelteMex.Atlas.Atlas _started;
 		public readonly PelteMex.Atlas.Atlas Atlas;
@@ -32,6 +32,16 @@ namespace PelteMex.Tests.AtlasUI
 		}
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
+
+		/// <summary>
+		/// Lets go of the performance log, which the next app core of this process opens again; the data
+		/// store stays open for the language tests that share it.
+		/// </summary>
+		public void Dispose()
+		{
+			AppMngr.PerfEventMngr.Dispose();
+			Atlas.Dispose();
+		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
 		public MainWindow NewMainWindow(ApplicationMode mode)
