@@ -12,23 +12,17 @@ using Xunit;
 namespace PelteMex.Tests.AtlasUI
 {
 	/// <summary>
-	/// The main window started as Program.Main starts it, on a data store in a temporary folder; started
-	/// once for all tests, as only one program may run at a time.
+	/// The main window started as Program.Main starts it, on a data store in a temporary folder.
 	/// </summary>
 	public class StartedAtlas : IDisposable
 	{
-		private static PelteMex.Atlas.Atlas _started;
 		public readonly PelteMex.Atlas.Atlas Atlas;
 
 		public StartedAtlas()
 		{
-			if (_started == null)
-			{
-				Assert.NotNull(LanguageData.Folder);
-				_started = new PelteMex.Atlas.Atlas();
-				_started.init(ProductType.BMS, new FakeSplashScreen());
-			}
-			Atlas = _started;
+			Assert.NotNull(LanguageData.Folder);
+			Atlas = new PelteMex.Atlas.Atlas();
+			Atlas.init(ProductType.BMS, new FakeSplashScreen());
 		}
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
