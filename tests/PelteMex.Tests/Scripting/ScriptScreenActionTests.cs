@@ -1,4 +1,10 @@
+using System.Drawing;
 using PelteMex.AseCore.Engine;
+using PelteMex.Atom;
+using ProjectSys;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+using PelteMex.LWData;
 using Xunit;
 
 namespace PelteMex.Tests.Scripting
@@ -85,13 +91,44 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
-		public void VocabularyActionsAnswerFromTheDictionaries()
+		public void AButtonsSelectScriptRunsWithTheButtonAsThisObject()
 		{
 			using (ScriptProject project = new ScriptProject())
 			{
+				project.Run("OpenPage(\"A\")\r\nNewMessageWindow(\"msg\", NewRectangle(0, 0, 300, 100))\r\nSaveChanges()\r\nOpenPage(\"B\")\r\nOpenPage(\"A\")");
+				Button button = new Button(project.MainWindow, new Rectangle(0, 120, 80, 40)) { Name = "go" };
+				button.Events.Add(new ScriptEvent(ScriptEventType.Selected, "InsertText(GetName(thisObject))"));
+				project.MainWindow.CurrentPage.AddChild(button);
+				MouseEventArgs inside = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+				button.OnMouseDown(inside);
+				button.OnMouseUp(inside);
+				for (int i = 0; i < 100 && project.Context.Update() != AseUpdateResult.NoUpdate; i++)
+				{
+				}
+				Assert.Equal("Go", project.Run("RETURN GetMessageWindowText()"));
+
+				// An action on the event's button refuses a script that has none.
+				Assert.Null(project.Run("InsertLabel()\r\nRETURN 1"));
+				Assert.Contains(project.Debugger.Printed, p => p.Contains("works on the button of its event"));
+			}
+		}
+
+		[Fact]
+		public void VocabularyActionsAnswerFromTheWordsTheLanguageKnows()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				LWDataManager.ActiveLemmaBoss.AddLexeme("cat", PartOfSpeech.Noun);
+				LWDataManager.ActiveLemmaBoss.AddLexeme("walk", PartOfSpeech.Verb);
+				// A capitalised word is looked up again in lower case.
+				Assert.Equal("TRUE FALSE TRUE", project.Run(
+					"RETURN ToString(IsWordInDictionary(\"Cat\")) + \" \" + ToString(IsWordInDictionary(\"cta\")) + \" \" + ToString(IsPartOfSpeech(\"cat\", \"Noun\"))"));
+				// An inflected word is inflected from its root; a form the word lacks gives nothing.
+				Assert.Equal("walked walking cats ", project.Run(
+					"RETURN TransformWord(\"walk\", \"VBD\") + \" \" + TransformWord(\"walks\", \"VBG\") + \" \" + TransformWord(\"cat\", \"NNS\") + \" \" + TransformWord(\"cat\", \"VBD\")"));
+				Assert.Equal("the cat Noun", project.Run("t = SymbolateText(\"the cat\", \"All\")\r\nRETURN t[1][1] + \" \" + t[2][1] + \" \" + t[2][3]"));
 				// No definitions file is installed: the program's empty dictionary answers.
 				Assert.Equal("FALSE 0", project.Run("RETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(Count(GetDefinitions(\"cat\")))"));
-				Assert.Equal(" FALSE", project.Run("RETURN TransformWord(\"\", \"Verb.PastTense\") + \" \" + ToString(IsWordInDictionary(\"\"))"));
 				Assert.Empty(project.Debugger.Printed);
 			}
 		}
