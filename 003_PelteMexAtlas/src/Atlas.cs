@@ -122,7 +122,8 @@ namespace PelteMex.Atlas
 			_recentProjects = new AtlasRecentFileList(MaxRecentProjects, _appStrings[(int)Strings.RecentProjectsRegValue], _appMngr);
 			_recentProjects.Load();
 
-			_pageDesignCtrl = new PageDesignCtrl(_appMngr) { TopLevel = false, FormBorderStyle = FormBorderStyle.None, Dock = DockStyle.Fill };
+			_pageDesignCtrl = new PageDesignCtrl(_appMngr) { TopLevel = false, FormBorderStyle = FormBorderStyle.None, Dock = DockStyle.Fill,
+				ShowTabs = _appMngr.SettingsCache.ShowPageTabControl, ShowRulers = _appMngr.SettingsCache.ShowRulers };
 			_pageDesignCtrl.SetRulerDpi(DPI);
 			_pageDesignCtrl.PageTabCtrl.TabSelected += PageTab_Selected;
 			_pageDesignCtrl.PageTabCtrl.TabCloseBtnClicked += PageTab_CloseBtnClicked;
@@ -785,17 +786,23 @@ namespace PelteMex.Atlas
 
 		public void ShowPageTabs(bool show)
 		{
-			_pageDesignCtrl.ShowTabs = show;
+			// The settings load in InitApp, before the page designer is made; it takes them when made.
+			if (_pageDesignCtrl != null)
+				_pageDesignCtrl.ShowTabs = show;
 		}
 
 		public void ShowRulers(bool show)
 		{
-			_pageDesignCtrl.ShowRulers = show;
+			// The settings load in InitApp, before the page designer is made; it takes them when made.
+			if (_pageDesignCtrl != null)
+				_pageDesignCtrl.ShowRulers = show;
 		}
 
 		public void OnUnitTypeChanged(UnitType newUnitType)
 		{
-			_pageDesignCtrl.OnUnitTypeChanged(newUnitType);
+			// The settings load in InitApp, before the page designer is made; it takes them when made.
+			if (_pageDesignCtrl != null)
+				_pageDesignCtrl.OnUnitTypeChanged(newUnitType);
 		}
 
 		public void OnChildTransformChanged(AppWindow appWin, Atom.Atom child, AtomTransformType type)

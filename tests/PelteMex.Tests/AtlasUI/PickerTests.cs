@@ -6,16 +6,15 @@ using Xunit;
 
 namespace PelteMex.Tests.AtlasUI
 {
-	[Collection("AtlasUI")]
+	[Collection("Started program")]
 	public class PickerTests
 	{
-		private readonly StartedAtlas _atlas;
+		private readonly StartedAtlas _atlas = new StartedAtlas();
 		private readonly MainWindow _window;
 
-		public PickerTests(StartedAtlas atlas)
+		public PickerTests()
 		{
-			_atlas = atlas;
-			_window = atlas.NewMainWindow(ApplicationMode.Design);
+			_window = _atlas.NewMainWindow(ApplicationMode.Design);
 		}
 
 		private static string TextOf(IAtomSystemDialog dialog, string name)

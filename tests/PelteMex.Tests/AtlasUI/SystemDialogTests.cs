@@ -12,30 +12,13 @@ using Xunit;
 namespace PelteMex.Tests.AtlasUI
 {
 	/// <summary>
-	/// The main window started as Program.Main starts it, on a data store in a temporary folder.
+	/// The started program's main window, and what the tests of its dialogs do with it.
 	/// </summary>
-	public class StartedAtlas : IDisposable
+	public class StartedAtlas
 	{
-		public readonly PelteMex.Atlas.Atlas Atlas;
-
-		public StartedAtlas()
-		{
-			Assert.NotNull(LanguageData.Folder);
-			Atlas = new PelteMex.Atlas.Atlas();
-			Atlas.init(ProductType.BMS, new FakeSplashScreen());
-		}
+		public PelteMex.Atlas.Atlas Atlas { get { return StartedProgram.Atlas; } }
 
 		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
-
-		/// <summary>
-		/// Lets go of the performance log, which the next app core of this process opens again; the data
-		/// store stays open for the language tests that share it.
-		/// </summary>
-		public void Dispose()
-		{
-			AppMngr.PerfEventMngr.Dispose();
-			Atlas.Dispose();
-		}
 
 		/// <summary>A page window on a new project; a Design one shows popups in their own form.</summary>
 		public MainWindow NewMainWindow(ApplicationMode mode)
@@ -70,21 +53,10 @@ namespace PelteMex.Tests.AtlasUI
 		}
 	}
 
-	/// <summary>The tests of this part share one started main window.</summary>
-	[CollectionDefinition("AtlasUI")]
-	public class AtlasUICollection : ICollectionFixture<StartedAtlas>
-	{
-	}
-
-	[Collection("AtlasUI")]
+	[Collection("Started program")]
 	public class SystemDialogTests
 	{
-		private readonly StartedAtlas _atlas;
-
-		public SystemDialogTests(StartedAtlas atlas)
-		{
-			_atlas = atlas;
-		}
+		private readonly StartedAtlas _atlas = new StartedAtlas();
 
 		[Fact]
 		public void ThePickersAreHandedOutByTheirInterfaceForTheAskingWindow()

@@ -11,7 +11,7 @@ namespace PelteMex.Tests.Atom
 	/// <summary>
 	/// The ways of picking a button other than a plain click: touch enter, touch exit and scanning.
 	/// </summary>
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class AccessTests
 	{
 		private static Page TwoButtons(AtomApp app)

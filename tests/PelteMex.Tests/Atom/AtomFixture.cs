@@ -11,38 +11,24 @@ using Xunit;
 namespace PelteMex.Tests.Atom
 {
 	/// <summary>
-	/// The program's main window, started once as Program starts it, with a new project of its
-	/// own for each test, made and opened through the main window.
+	/// The started program's main window, with a new project of its own for each test, made and
+	/// opened through the main window.
 	/// </summary>
 	public sealed class AtomApp : IDisposable
 	{
-		private static PelteMex.Atlas.Atlas _atlas;
 		public readonly string Dir = Path.Combine(Path.GetTempPath(), "atom-" + Guid.NewGuid().ToString("N"));
 		public readonly AppWindow Window;
 
 		public AtomApp()
 		{
-			if (_atlas == null)
-			{
-				// A user folder of its own, so that no other started app holds its files; the
-				// other tests get theirs back once it has started.
-				string userFolder = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(
-					Path.Combine(Path.GetTempPath(), "atom-user-" + Guid.NewGuid().ToString("N"))).FullName);
-				PelteMex.LWData.LWDataManager.ApplicationPathMngr = null;
-				_atlas = new PelteMex.Atlas.Atlas();
-				_atlas.init(ProductType.BMS, new FakeSplashScreen());
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", userFolder);
-				PelteMex.LWData.LWDataManager.ApplicationPathMngr = null;
-			}
 			Directory.CreateDirectory(Dir);
 			Assert.True(Atlas.CreateProject(Path.Combine(Dir, "Story.bpf")));
 			Window = Atlas.CurrentWindow;
 			Window.Size = new System.Drawing.Size(800, 600);
 		}
 
-		public PelteMex.Atlas.Atlas Atlas { get { return _atlas; } }
-		public AppMngr AppMngr { get { return _atlas.AppMngr; } }
+		public PelteMex.Atlas.Atlas Atlas { get { return StartedProgram.Atlas; } }
+		public AppMngr AppMngr { get { return Atlas.AppMngr; } }
 		public MainWindow Main { get { return Window.MainWindow; } }
 		public MpsContext Context { get { return Main.ProjectContext; } }
 
@@ -101,29 +87,6 @@ namespace PelteMex.Tests.Atom
 			Atlas.CloseProject();
 			Window.Dispose();
 			try { Directory.Delete(Dir, true); } catch (IOException) { }
-		}
-
-		/// <summary>Shuts the started program down, as closing its window does.</summary>
-		public static void Shutdown()
-		{
-			if (_atlas == null)
-				return;
-			_atlas.AppMngr.Shutdown();
-			_atlas.Dispose();
-			_atlas = null;
-		}
-	}
-
-	/// <summary>
-	/// The tests that start the program share it, and shut it down when they are done, so that
-	/// its sound thread lets the speech engine go.
-	/// </summary>
-	[CollectionDefinition("Atom app")]
-	public class AtomAppCollection : ICollectionFixture<AtomAppCollection>, IDisposable
-	{
-		public void Dispose()
-		{
-			AtomApp.Shutdown();
 		}
 	}
 }

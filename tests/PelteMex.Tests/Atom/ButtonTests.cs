@@ -13,7 +13,7 @@ namespace PelteMex.Tests.Atom
 	/// <summary>
 	/// Buttons, hot spots, freeform buttons and check boxes as a user clicks them in use mode.
 	/// </summary>
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class ButtonTests
 	{
 		[Fact]

@@ -9,7 +9,7 @@ namespace PelteMex.Tests.Atom
 	/// <summary>
 	/// Questions, tabs, lists and the other controls a page holds, used as a user uses them.
 	/// </summary>
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class ControlTests
 	{
 		[Fact]

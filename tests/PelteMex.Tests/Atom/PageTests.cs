@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Atom
 {
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class PageTests
 	{
 		[Fact]

@@ -10,7 +10,7 @@ namespace PelteMex.Tests.Atom
 	/// <summary>
 	/// The program's own message box, shown over the page as a popup.
 	/// </summary>
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class PopupTests
 	{
 		[Fact]

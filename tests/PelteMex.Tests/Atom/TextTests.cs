@@ -10,7 +10,7 @@ namespace PelteMex.Tests.Atom
 	/// <summary>
 	/// Rich text with symbols over words, in labels and in the message window.
 	/// </summary>
-	[Collection("Atom app")]
+	[Collection("Started program")]
 	public class TextTests
 	{
 		[Fact]

@@ -22,25 +22,15 @@ namespace PelteMex.Tests.CoreDialogs
 	/// <summary>
 	/// Dialogs that need the application started, as the main window starts it.
 	/// </summary>
+	[Collection("Started program")]
 	public class AppDialogTests : IDisposable
 	{
 		private readonly string _file = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N") + ".bpf");
-		private readonly TestAppUI _ui = new TestAppUI();
-		private readonly AppMngr _appMngr;
+		private readonly AppMngr _appMngr = StartedProgram.AppMngr;
 		private SymbolDataManager _library;
-
-		public AppDialogTests()
-		{
-			_appMngr = new AppMngr(_ui, ProductType.Atlas);
-			string recovery;
-			_appMngr.InitApp(new FakeSplashScreen(), out recovery, true);
-		}
 
 		public void Dispose()
 		{
-			// the data store stays open for the tests after; the performance log is let go
-			_appMngr.PerfEventMngr.Dispose();
-			_ui.Dispose();
 			// a library made by a test is not left in the user's profile
 			if (_library != null)
 				File.Delete(_library.FileName);
@@ -90,8 +80,7 @@ namespace PelteMex.Tests.CoreDialogs
 		public void ASoundRecordedFromTheMicrophoneIsHandedOnAsItsFile()
 		{
 			// the folder recordings are saved in
-			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-			_ui.AppStrings[24] = folder;
+			string folder = StartedProgram.Atlas.AppStrings[(int)AppString.UserRecordingsDir];
 			Modal.WhenShown<ChooseSoundDlg>(choose =>
 			{
 				Modal.WhenShown<RecordAudioDlg>(record =>
@@ -107,7 +96,7 @@ namespace PelteMex.Tests.CoreDialogs
 			Assert.Equal(DialogResult.OK, RecordAudioDlg.SelectFileOrRecord(_appMngr, null, out refName));
 			Assert.Equal(Path.Combine(folder, "Recording.wma"), refName);
 			Assert.True(new FileInfo(refName).Length > 44);
-			Directory.Delete(folder, true);
+			File.Delete(refName);
 		}
 
 		[Fact]

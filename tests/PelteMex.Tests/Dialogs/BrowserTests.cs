@@ -7,6 +7,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Dialogs
 {
+	[Collection("Started program")]
 	public class BrowserTests
 	{
 		[Fact]

@@ -9,13 +9,14 @@ using Xunit;
 
 namespace PelteMex.Tests.Dialogs
 {
+	[Collection("Started program")]
 	public class ScriptConsoleTests
 	{
 		[Fact]
 		public void ConsolePrintsWhatScriptsPrintOnlyWhileItIsShown()
 		{
 			AseAtomEngine engine = new AseAtomEngine(null);
-			using (ScriptConsole console = new ScriptConsole(new AppMngr(null, ProductType.Atlas)))
+			using (ScriptConsole console = new ScriptConsole(StartedProgram.AppMngr))
 			{
 				engine.SetDebugger(console);
 				TextBox output = SettingsTests.Child<TextBox>(console, "_outputText");

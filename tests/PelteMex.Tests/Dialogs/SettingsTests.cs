@@ -12,6 +12,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Dialogs
 {
+	[Collection("Started program")]
 	public class SettingsTests
 	{
 		internal static T Child<T>(Control parent, string name) where T : Control
@@ -28,7 +29,7 @@ namespace PelteMex.Tests.Dialogs
 		public void DesignerSettingsOpenAtTheAskedPanelAmongAllPanels()
 		{
 			OpenData();
-			using (AtlasSettings settings = new AtlasSettings(new AppMngr(null, ProductType.Atlas), BasicAtlasSettings.AtlasSettingsControlType.DataManagement))
+			using (AtlasSettings settings = new AtlasSettings(StartedProgram.AppMngr, BasicAtlasSettings.AtlasSettingsControlType.DataManagement))
 			{
 				DvControlTree tree = Child<DvControlTree>(settings, "_atlasSettingsTree");
 				Assert.Equal(new[] { "Interface", "Access Method", "Text To Speech", "Data Management" },

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Dialogs
 {
+	[Collection("Started program")]
 	public class SmallDialogTests
 	{
 		[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Language
 {
-	[Collection("Language")]
+	[Collection("Started program")]
 	public class DataStoreTests
 	{
 		static string NewFile(string name)

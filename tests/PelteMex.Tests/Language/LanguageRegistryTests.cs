@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Language
 {
-	[Collection("Language")]
+	[Collection("Started program")]
 	public class LanguageRegistryTests
 	{
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Language
 {
-	[Collection("Language")]
+	[Collection("Started program")]
 	public class PredictionTests
 	{
 		// A word data file made by the program's own writer from a corpus of one token a line.

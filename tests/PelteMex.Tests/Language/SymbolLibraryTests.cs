@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Language
 {
-	[Collection("Language")]
+	[Collection("Started program")]
 	public class SymbolLibraryTests
 	{
 		// A symbol added to a new user library of the opened data store, as the symbol browser adds one.

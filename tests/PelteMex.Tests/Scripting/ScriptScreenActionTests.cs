@@ -12,6 +12,7 @@ namespace PelteMex.Tests.Scripting
 	/// <summary>
 	/// Scripts that act on the pages and objects of a running project.
 	/// </summary>
+	[Collection("Started program")]
 	public class ScriptScreenActionTests
 	{
 		[Fact]

@@ -130,19 +130,12 @@ namespace PelteMex.Tests.Scripting
 		public readonly MpsManager Manager = new MpsManager();
 		public readonly MpsContext Context;
 		public readonly MainWindow MainWindow;
-		private static PelteMex.Tests.AtlasUI.StartedAtlas _program;
 		private readonly BasicMainWndHost _host = new BasicMainWndHost();
 		private readonly string _file = Path.Combine(Path.GetTempPath(), "script-project-" + Guid.NewGuid().ToString("N") + ".bpf");
 
 		public ScriptProject()
 		{
-			if (_program == null)
-			{
-				// Started once; its performance log is let go so the other tests can start theirs.
-				_program = new PelteMex.Tests.AtlasUI.StartedAtlas();
-				_program.AppMngr.PerfEventMngr.Dispose();
-			}
-			AppMngr = _program.AppMngr;
+			AppMngr = StartedProgram.AppMngr;
 			AppMngr.ScriptEngine.SetDebugger(Debugger);
 			Manager.Open(_file);
 			Context = new MpsContext(Manager, AppMngr.ScriptEngine, null);

@@ -11,6 +11,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
+	[Collection("Started program")]
 	public class ExportTests : IDisposable
 	{
 		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-export-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -31,31 +32,28 @@ namespace PelteMex.Tests.Shell
 			project.Close();
 
 			string exported = Path.Combine(_dir, "Animals only.bpf");
-			using (SingletonAppHelper singleton = new SingletonAppHelper("SHELL_" + Guid.NewGuid().ToString("N")))
-			using (Atlas.Atlas atlas = ShellWindow.Open(singleton))
+			Atlas.Atlas atlas = ShellWindow.Open();
+			Assert.True(atlas.OpenProject(source));
+			var actions = new Dictionary<string, Action<Form>>
 			{
-				Assert.True(atlas.OpenProject(source));
-				var actions = new Dictionary<string, Action<Form>>
+				["SubProjectExporter"] = form =>
 				{
-					["SubProjectExporter"] = form =>
-					{
-						DvTreeView tree = ShellWindow.Named<WinDvTreeView>(form, "_treeView").Tree;
-						// Everything starts ticked; the user unticks one activity and names the file.
-						Assert.Equal(CheckState.Checked, tree.Children[0].Checked);
-						tree.Children[0].Children.Single(n => n.Text == "Colours").Checked = CheckState.Unchecked;
-						DialogDriver.Type(form, "_exportFile", exported);
-						DialogDriver.Click(form, "_exportButton");
-						form.Close();
-					}
-				};
-				using (DialogDriver driver = new DialogDriver(actions))
-				{
-					ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
-					projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Export Part of Project...").PerformClick();
-					Assert.Contains("SubProjectExporter", driver.Seen);
+					DvTreeView tree = ShellWindow.Named<WinDvTreeView>(form, "_treeView").Tree;
+					// Everything starts ticked; the user unticks one activity and names the file.
+					Assert.Equal(CheckState.Checked, tree.Children[0].Checked);
+					tree.Children[0].Children.Single(n => n.Text == "Colours").Checked = CheckState.Unchecked;
+					DialogDriver.Type(form, "_exportFile", exported);
+					DialogDriver.Click(form, "_exportButton");
+					form.Close();
 				}
-				ShellWindow.Close(atlas);
+			};
+			using (DialogDriver driver = new DialogDriver(actions))
+			{
+				ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
+				projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Export Part of Project...").PerformClick();
+				Assert.Contains("SubProjectExporter", driver.Seen);
 			}
+			ShellWindow.Close(atlas);
 
 			project = new MpsManager();
 			Assert.True(project.Open(exported, FileAccess.Read));

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
+	[Collection("Started program")]
 	public class PageDesignTests : IDisposable
 	{
 		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-design-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -26,28 +27,25 @@ namespace PelteMex.Tests.Shell
 			project.RootProject.Add(new MpsPage("Home"));
 			project.Close();
 
-			using (SingletonAppHelper singleton = new SingletonAppHelper("SHELL_" + Guid.NewGuid().ToString("N")))
-			using (Atlas.Atlas atlas = ShellWindow.Open(singleton))
-			{
-				Assert.True(atlas.OpenProject(file));
-				PageDesignCtrl designer = atlas.PageDesigner;
-				Assert.Same(atlas.CurrentWindow, designer.AppWindow);
-				Assert.True(designer.Visible);
-				Ruler[] rulers = ShellWindow.All<Ruler>(designer).ToArray();
-				Assert.Equal(2, rulers.Length);
+			Atlas.Atlas atlas = ShellWindow.Open();
+			Assert.True(atlas.OpenProject(file));
+			PageDesignCtrl designer = atlas.PageDesigner;
+			Assert.Same(atlas.CurrentWindow, designer.AppWindow);
+			Assert.True(designer.Visible);
+			Ruler[] rulers = ShellWindow.All<Ruler>(designer).ToArray();
+			Assert.Equal(2, rulers.Length);
 
-				var settings = atlas.AppMngr.SettingsCache;
-				settings.ShowRulers = false;
-				Assert.All(rulers, r => Assert.False(r.Visible));
-				settings.ShowRulers = true;
-				Assert.All(rulers, r => Assert.True(r.Visible));
+			var settings = atlas.AppMngr.SettingsCache;
+			settings.ShowRulers = false;
+			Assert.All(rulers, r => Assert.False(r.Visible));
+			settings.ShowRulers = true;
+			Assert.All(rulers, r => Assert.True(r.Visible));
 
-				settings.UnitType = UnitType.Centimeters;
-				Assert.All(rulers, r => Assert.Equal(UnitType.Centimeters, r.ScaleMode));
-				settings.UnitType = UnitType.Inches;
-				Assert.All(rulers, r => Assert.Equal(UnitType.Inches, r.ScaleMode));
-				ShellWindow.Close(atlas);
-			}
+			settings.UnitType = UnitType.Centimeters;
+			Assert.All(rulers, r => Assert.Equal(UnitType.Centimeters, r.ScaleMode));
+			settings.UnitType = UnitType.Inches;
+			Assert.All(rulers, r => Assert.Equal(UnitType.Inches, r.ScaleMode));
+			ShellWindow.Close(atlas);
 		}
 	}
 }

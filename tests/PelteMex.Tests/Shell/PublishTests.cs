@@ -10,6 +10,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
+	[Collection("Started program")]
 	public class PublishTests : IDisposable
 	{
 		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-publish-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -29,34 +30,31 @@ namespace PelteMex.Tests.Shell
 			project.Close();
 			Guid sku = Guid.NewGuid();
 
-			using (SingletonAppHelper singleton = new SingletonAppHelper("SHELL_" + Guid.NewGuid().ToString("N")))
-			using (Atlas.Atlas atlas = ShellWindow.Open(singleton))
+			Atlas.Atlas atlas = ShellWindow.Open();
+			Assert.True(atlas.OpenProject(file));
+			bool refused = false;
+			var actions = new Dictionary<string, Action<Form>>
 			{
-				Assert.True(atlas.OpenProject(file));
-				bool refused = false;
-				var actions = new Dictionary<string, Action<Form>>
+				["PublishStandalone"] = form =>
 				{
-					["PublishStandalone"] = form =>
-					{
-						DialogDriver.Type(form, "ProductUrl_TextBox", " https://store.example/shop ");
-						DialogDriver.Type(form, "SKU_textBox", sku.ToString());
-						// A product id that is no number is refused and the window stays.
-						DialogDriver.Type(form, "ProductId_TextBox", "twelve");
-						DialogDriver.Click(form, "_okBtn");
-						refused = form.Visible && form.DialogResult == DialogResult.None;
-						DialogDriver.Type(form, "ProductId_TextBox", " 12 ");
-						DialogDriver.Click(form, "_okBtn");
-					}
-				};
-				using (DialogDriver driver = new DialogDriver(actions))
-				{
-					ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
-					projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "P&ublish Standalone...").PerformClick();
-					Assert.Contains("PublishStandalone", driver.Seen);
+					DialogDriver.Type(form, "ProductUrl_TextBox", " https://store.example/shop ");
+					DialogDriver.Type(form, "SKU_textBox", sku.ToString());
+					// A product id that is no number is refused and the window stays.
+					DialogDriver.Type(form, "ProductId_TextBox", "twelve");
+					DialogDriver.Click(form, "_okBtn");
+					refused = form.Visible && form.DialogResult == DialogResult.None;
+					DialogDriver.Type(form, "ProductId_TextBox", " 12 ");
+					DialogDriver.Click(form, "_okBtn");
 				}
-				Assert.True(refused);
-				ShellWindow.Close(atlas);
+			};
+			using (DialogDriver driver = new DialogDriver(actions))
+			{
+				ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
+				projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "P&ublish Standalone...").PerformClick();
+				Assert.Contains("PublishStandalone", driver.Seen);
 			}
+			Assert.True(refused);
+			ShellWindow.Close(atlas);
 
 			project = new MpsManager();
 			Assert.True(project.Open(Path.Combine(_dir, "Shop.bpm"), FileAccess.Read));

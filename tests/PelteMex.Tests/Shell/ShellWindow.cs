@@ -15,29 +15,22 @@ namespace PelteMex.Tests.Shell
 	/// </summary>
 	internal static class ShellWindow
 	{
-		public static Atlas.Atlas Open(SingletonAppHelper singleton)
+		public static Atlas.Atlas Open()
 		{
-			// The data store in a temporary folder, shared with the language tests.
-			Assert.NotNull(Tests.Language.LanguageData.Folder);
-			Atlas.Atlas atlas = Atlas.Program.OpenMainWindow(singleton, new[] { "PelteMex.exe" });
-			atlas.Show();
-			return atlas;
+			return StartedProgram.Atlas;
 		}
 
 		/// <summary>
-		/// Closes the project and lets go of the main window. The main window takes a project window
-		/// off its design surface undisposed (on closing the project, and on saving it under another
-		/// name); these are let go here while the app manager still runs, since a window left behind
-		/// answers later focus changes and closings of the next test's windows. The performance log is
-		/// let go for the next app core of the process; the data store stays open for the language tests.
+		/// Closes the project. The main window takes a project window off its design surface
+		/// undisposed (on closing the project, and on saving it under another name); these are let go
+		/// here while the app manager still runs, since a window left behind answers later focus
+		/// changes and closings of the next test's windows.
 		/// </summary>
 		public static void Close(Atlas.Atlas atlas)
 		{
 			Assert.True(atlas.CloseProject());
 			foreach (AppManager.AppWindow window in Application.OpenForms.OfType<AppManager.AppWindow>().ToArray())
 				window.Dispose();
-			atlas.AppMngr.PerfEventMngr.Dispose();
-			atlas.Dispose();
 		}
 
 		/// <summary>Runs the window's messages until the condition holds; fails after 30 seconds.</summary>

@@ -16,27 +16,20 @@ namespace PelteMex.Tests.Start
 	/// The main window as the start opens it behind the licence check (Program.OpenMainWindow),
 	/// and the jobs reached from it through its menus and the Dashboard.
 	/// </summary>
+	[Collection("Started program")]
 	public class MainWindowTests
 	{
 		/// <summary>Opens the main window as the start does, with args as the command line, runs test on it and closes it.</summary>
 		private static void WithMainWindow(string[] args, Action<Atlas.Atlas> test)
 		{
-			string[] commandLine = new string[args.Length + 1];
-			commandLine[0] = "PelteMex.exe";
-			args.CopyTo(commandLine, 1);
-			Atlas.Atlas atlas;
-			using (SingletonAppHelper singleton = new SingletonAppHelper("BMS_TEST"))
-				atlas = Atlas.Program.OpenMainWindow(singleton, commandLine);
+			Atlas.Atlas atlas = StartedProgram.Open(args);
 			try
 			{
-				atlas.Show();
-				Application.DoEvents();
 				test(atlas);
 			}
 			finally
 			{
-				atlas.Close();
-				atlas.Dispose();
+				StartedProgram.Close(atlas);
 			}
 		}
 

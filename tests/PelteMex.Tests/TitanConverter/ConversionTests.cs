@@ -15,6 +15,7 @@ using Xunit;
 
 namespace PelteMex.Tests.TitanConverter
 {
+	[Collection("Started program")]
 	public class ConversionTests : IDisposable
 	{
 		private readonly string _dir = Path.Combine(Path.GetTempPath(), "titan-" + Guid.NewGuid().ToString("N"));
@@ -37,25 +38,17 @@ namespace PelteMex.Tests.TitanConverter
 		{
 			MpsManager mngr = new MpsManager();
 			Assert.True(mngr.Open(Path.Combine(_dir, "Converted.bpf")));
-			using (TestAppUI ui = new TestAppUI())
+			try
 			{
-				AppMngr appMngr = new AppMngr(ui, ProductType.Atlas);
-				string recovery;
-				appMngr.InitApp(new FakeSplashScreen(), out recovery, true);
-				try
-				{
-					AtlasPort porter = new AtlasPort(mngr.RootProject, appMngr);
-					porter.IsConsoleApp = true;
-					MpsProject imported = porter.Import(paths, null, "Boards");
-					Assert.Equal(@"\Boards", imported.GetFullPathName());
-					check(imported, porter);
-				}
-				finally
-				{
-					// the data store stays open for the tests after; the performance log is let go
-					appMngr.PerfEventMngr.Dispose();
-					mngr.Close();
-				}
+				AtlasPort porter = new AtlasPort(mngr.RootProject, StartedProgram.AppMngr);
+				porter.IsConsoleApp = true;
+				MpsProject imported = porter.Import(paths, null, "Boards");
+				Assert.Equal(@"\Boards", imported.GetFullPathName());
+				check(imported, porter);
+			}
+			finally
+			{
+				mngr.Close();
 			}
 		}
 
