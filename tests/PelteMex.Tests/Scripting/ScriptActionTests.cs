@@ -1,46 +1,14 @@
-using System.IO;
 using PelteMex.AseAction;
 using PelteMex.AseAtom;
 using PelteMex.AseCore.Ast;
 using PelteMex.AseCore.Compiler;
 using PelteMex.AseCore.Engine;
-using PelteMex.LWData;
 using Xunit;
 
 namespace PelteMex.Tests.Scripting
 {
 	public class ScriptActionTests
 	{
-		[Fact]
-		public void SystemActionsKeepSettingsWordListsAndTextFiles()
-		{
-			if (LWDataManager.Settings == null)
-				LWDataManager.Settings = new UserSettings();
-			AseAtomEngine engine = new AseAtomEngine(null);
-			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-			Directory.CreateDirectory(folder);
-			try
-			{
-				engine.SetVariable("folder", new AseSingleVar(folder + Path.DirectorySeparatorChar));
-				AstScriptBlock script = new AseEvaluator().EvaluateScript(
-					"SetNumberSetting(\"ScriptTestNumber\", 2.9)\r\n" +
-					"SetBooleanSetting(\"ScriptTestFlag\", yes)\r\n" +
-					"words = NewList()\r\nListAdd(words, \" cat \")\r\nListAdd(words, \"dog\")\r\n" +
-					"SaveWordList(folder + \"words.lst\", words)\r\n" +
-					"WriteTextToFile(folder + \"note.txt\", \"one\", FALSE)\r\n" +
-					"WriteTextToFile(folder + \"note.txt\", \" two\", TRUE)\r\n" +
-					"WriteTextToFile(folder + \"note.doc\", \"never\", FALSE)\r\n" +
-					"back = LoadWordList(folder + \"words.lst\")\r\n" +
-					"RETURN ToString(GetNumberSetting(\"ScriptTestNumber\")) + \" \" + ToString(GetBooleanSetting(\"ScriptTestFlag\")) + \" \" + back[1] + back[2] + \" \" + LoadTextFromFile(folder + \"note.txt\")");
-				Assert.Equal("2 TRUE catdog one two", new AseContext(engine).Evaluate(null, script));
-				Assert.False(File.Exists(Path.Combine(folder, "note.doc")));
-			}
-			finally
-			{
-				Directory.Delete(folder, true);
-			}
-		}
-
 		[Fact]
 		public void ClassActionsDeclareTheirParameters()
 		{

@@ -116,44 +116,48 @@ namespace PelteMex.Tests.Scripting
 	using PelteMex.AppManager;
 	using PelteMex.AseAtom;
 	using PelteMex.Atom;
-	using PelteMex.AtlasCore.AppManager;
+	using PelteMex.AseCore.Engine;
 	using ProjectSys;
 
 	/// <summary>
-	/// A project of three pages (A, B, C) open in a page window of the started program: scripts run
-	/// in the project's context, and what the engine prints is kept.
+	/// A project of three pages (A, B, C) made and opened in the started main window and played
+	/// there (Use mode): scripts run in the project's context, and what the engine prints is kept.
 	/// </summary>
 	internal class ScriptProject : IDisposable
 	{
 		public readonly TestEngine Debugger = new TestEngine();
-		public readonly AppMngr AppMngr;
-		public readonly MpsManager Manager = new MpsManager();
-		public readonly MpsContext Context;
+		public readonly PelteMex.Atlas.Atlas Atlas = StartedProgram.Atlas;
 		public readonly MainWindow MainWindow;
-		private readonly BasicMainWndHost _host = new BasicMainWndHost();
 		private readonly string _file = Path.Combine(Path.GetTempPath(), "script-project-" + Guid.NewGuid().ToString("N") + ".bpf");
 
 		public ScriptProject()
 		{
-			AppMngr = StartedProgram.AppMngr;
-			AppMngr.ScriptEngine.SetDebugger(Debugger);
-			Manager.Open(_file);
-			Context = new MpsContext(Manager, AppMngr.ScriptEngine, null);
-			MainWindow = new MainWindow(AppMngr, Context, _host);
+			Atlas.AppMngr.SetDebugger(Debugger);
+			Xunit.Assert.True(Atlas.CreateProject(_file));
+			MainWindow = Atlas.CurrentWindow.MainWindow;
 			foreach (string name in new[] { "A", "B", "C" })
 				Page.NewPage(MainWindow, new NewPageProps(Manager.RootProject, name, new Size(400, 300)), (string)null).Save();
+			Atlas.SetMode(ApplicationMode.Use);
 		}
+
+		public MpsManager Manager { get { return Atlas.CurrentWindow.ProjectManager; } }
+		public MpsContext Context { get { return MainWindow.ProjectContext; } }
 
 		public object Run(string script)
 		{
 			return Context.Evaluate(script, null, null);
 		}
 
+		/// <summary>Lets the program's idle loop run the scripts that events started.</summary>
+		public void RunEvents()
+		{
+			for (int i = 0; i < 100 && Context.Update() != AseUpdateResult.NoUpdate; i++)
+				System.Windows.Forms.Application.DoEvents();
+		}
+
 		public void Dispose()
 		{
-			MainWindow.Dispose();
-			_host.Dispose();
-			Manager.Close();
+			Atlas.CloseProject();
 			File.Delete(_file);
 		}
 	}

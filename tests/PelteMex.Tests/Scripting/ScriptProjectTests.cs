@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using PelteMex.AseCore.Engine;
+using PelteMex.AseAtom;
 using PelteMex.Atom;
 using ProjectSys;
 using MouseButtons = System.Windows.Forms.MouseButtons;
@@ -10,10 +13,10 @@ using Xunit;
 namespace PelteMex.Tests.Scripting
 {
 	/// <summary>
-	/// Scripts that act on the pages and objects of a running project.
+	/// Scripts that run in a project played in the started main window, and act on it.
 	/// </summary>
 	[Collection("Started program")]
-	public class ScriptScreenActionTests
+	public class ScriptProjectTests
 	{
 		[Fact]
 		public void ScriptsMoveThroughThePagesAndTheirHistory()
@@ -103,9 +106,7 @@ namespace PelteMex.Tests.Scripting
 				MouseEventArgs inside = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
 				button.OnMouseDown(inside);
 				button.OnMouseUp(inside);
-				for (int i = 0; i < 100 && project.Context.Update() != AseUpdateResult.NoUpdate; i++)
-				{
-				}
+				project.RunEvents();
 				Assert.Equal("Go", project.Run("RETURN GetMessageWindowText()"));
 
 				// An action on the event's button refuses a script that has none.
@@ -132,6 +133,48 @@ namespace PelteMex.Tests.Scripting
 				Assert.Equal("FALSE 0", project.Run("RETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(Count(GetDefinitions(\"cat\")))"));
 				Assert.Empty(project.Debugger.Printed);
 			}
+		}
+
+		[Fact]
+		public void QueuedEventScriptsRunInTurnFromTheIdleLoopWithTheirSettings()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				EventObjectSetting[] activity = { new EventObjectSetting(EventObjectType.ActivityName, "Farm") };
+				List<EventQueueItem> queue = new List<EventQueueItem>
+				{
+					new EventQueueItem(new ScriptEvent(ScriptEventType.ActivityOpen, "seen = thisActivityName\r\nSleep(0)"), activity),
+					new EventQueueItem(new ScriptEvent(ScriptEventType.PageOpen, "seen = seen + \" \" + ToString(thisActivityName = NULL)"), null),
+				};
+				Assert.Equal(AseUpdateResult.Continue, project.Context.Execute(queue));
+				Assert.True(project.Context.IsRunning);
+				project.RunEvents();
+				Assert.False(project.Context.IsRunning);
+				Assert.Equal("Farm TRUE", project.Run("RETURN seen"));
+			}
+		}
+
+		[Fact]
+		public void SystemActionsKeepSettingsWordListsAndTextFiles()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(folder);
+			using (ScriptProject project = new ScriptProject())
+			{
+				Assert.Equal("2 TRUE catdog one two", project.Run(
+					"folder = \"" + folder + "\"\r\n" +
+					"SetNumberSetting(\"ScriptTestNumber\", 2.9)\r\n" +
+					"SetBooleanSetting(\"ScriptTestFlag\", yes)\r\n" +
+					"words = NewList()\r\nListAdd(words, \" cat \")\r\nListAdd(words, \"dog\")\r\n" +
+					"SaveWordList(folder + \"words.lst\", words)\r\n" +
+					"WriteTextToFile(folder + \"note.txt\", \"one\", FALSE)\r\n" +
+					"WriteTextToFile(folder + \"note.txt\", \" two\", TRUE)\r\n" +
+					"WriteTextToFile(folder + \"note.doc\", \"never\", FALSE)\r\n" +
+					"back = LoadWordList(folder + \"words.lst\")\r\n" +
+					"RETURN ToString(GetNumberSetting(\"ScriptTestNumber\")) + \" \" + ToString(GetBooleanSetting(\"ScriptTestFlag\")) + \" \" + back[1] + back[2] + \" \" + LoadTextFromFile(folder + \"note.txt\")"));
+				Assert.False(File.Exists(folder + "note.doc"));
+			}
+			Directory.Delete(folder, true);
 		}
 	}
 }
