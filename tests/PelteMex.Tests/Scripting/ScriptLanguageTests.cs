@@ -38,12 +38,13 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
-		public void RandomRunsExactlyOneOption()
+		public void RandomRunsExactlyOneOptionAndRandomNumberStaysFromOneToItsMaximum()
 		{
 			for (int i = 0; i < 20; i++)
 			{
 				object result = _engine.Run("n = 0\r\nRANDOM\r\nOPTION\r\nn = n + 1\r\nOPTION\r\nn = n + 10\r\nEND\r\nRETURN n");
 				Assert.Contains(result, new object[] { 1.0, 10.0 });
+				Assert.InRange((double)_engine.Run("RETURN RandomNumber(2)"), 1.0, 2.0);
 			}
 		}
 
@@ -68,8 +69,8 @@ namespace PelteMex.Tests.Scripting
 				"{name} = 10\r\n" +
 				"list[3] = score * 2\r\n" +
 				"RETURN list[3] + score"));
+			_engine.SetVariable("t", new AseTableVar("x", "y"));
 			Assert.Equal("b", _engine.Run(
-				"t = NewTable()\r\nTableAddColumn(t, \"x\")\r\nTableAddColumn(t, \"y\")\r\n" +
 				"t[2][\"y\"] = \"b\"\r\nRETURN t[2][2]"));
 			// A LOCAL stays in the script; a plain assignment goes to the shared store.
 			_engine.Run("LOCAL hidden = 1\r\nshown = 2");
@@ -108,6 +109,39 @@ namespace PelteMex.Tests.Scripting
 			Assert.Contains(_engine.Printed, p => p.Contains("NoSuchAction"));
 		}
 
+		[Theory]
+		[InlineData("s = \"abc\"\r\ns[1][2] = 1", "s is not a table")]
+		[InlineData("n = 5\r\nn[2] = 1", "n is not a list")]
+		[InlineData("l[1] = 1\r\nl[0] = 2", "count from 1")]
+		[InlineData("t[1][\"y\"] = 1", "no column y")]
+		[InlineData("LOOP i FROM 1 TO 3 STEP 0\r\nEND", "A LOOP cannot STEP by 0")]
+		[InlineData("Say(þ)", "A parameter has not been filled in")]
+		[InlineData("RETURN GetCount(\"x\")", "The values given do not suit GetCount")]
+		[InlineData("RETURN Again()", "Macros call each other too deeply")]
+		public void EachKindOfRuntimeFaultIsPrintedAndGivesNothing(string script, string fault)
+		{
+			_engine.Macros["Again"] = "\nRETURN Again()";
+			_engine.SetVariable("t", new AseTableVar("x"));
+			Assert.Null(_engine.Run(script));
+			Assert.Contains(_engine.Printed, p => p.Contains(fault));
+		}
+
+		[Theory]
+		[InlineData("x = 1\r\ny = \"open", "A string has no closing quote", 1)]
+		[InlineData("x = 1 # 2", "Unexpected character '#'", 0)]
+		[InlineData("x = 1\r\nELSE", "ELSE has no IF before it", 1)]
+		[InlineData("OPTION", "OPTION has no RANDOM before it", 0)]
+		[InlineData("RANDOM\r\nx = 1\r\nEND", "RANDOM must be followed by OPTION", 1)]
+		[InlineData("t[1][2][3] = 1", "A variable takes at most two indexes", 0)]
+		[InlineData("Say(1", "')' was expected", 0)]
+		public void EachKindOfFaultInTheTextRefusesTheScriptWithItsLine(string script, string fault, int line)
+		{
+			AseEvaluator strict = new AseEvaluator();
+			Assert.Null(strict.EvaluateScript(script));
+			Assert.Equal(fault, strict.LastError);
+			Assert.Equal(line, strict.LastErrorLine);
+		}
+
 		[Fact]
 		public void BadScriptsFailToParseButTheEditorKeepsTheirLines()
 		{
@@ -133,8 +167,8 @@ namespace PelteMex.Tests.Scripting
 				"XmlAddChild(doc, \"w\")\r\n" +
 				"list = XmlGetNodes(doc, \"w\")\r\n" +
 				"XmlSortNodeList(list, \"PlaceAtEnd\", \"@n\")\r\n" +
-				"RETURN XmlGetValue(list[1]) + \",\" + XmlGetValue(list[2]) + \",\" + ToString(Count(list))");
-			Assert.Equal("cat,wolf,4", result);
+				"RETURN XmlGetValue(list[1]) + \",\" + XmlGetValue(list[2]) + \",\" + ToString(list[4] <> NULL)");
+			Assert.Equal("cat,wolf,TRUE", result);
 		}
 
 		[Fact]

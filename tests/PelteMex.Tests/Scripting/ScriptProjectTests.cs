@@ -130,7 +130,7 @@ namespace PelteMex.Tests.Scripting
 					"RETURN TransformWord(\"walk\", \"VBD\") + \" \" + TransformWord(\"walks\", \"VBG\") + \" \" + TransformWord(\"cat\", \"NNS\") + \" \" + TransformWord(\"cat\", \"VBD\")"));
 				Assert.Equal("the cat Noun", project.Run("t = SymbolateText(\"the cat\", \"All\")\r\nRETURN t[1][1] + \" \" + t[2][1] + \" \" + t[2][3]"));
 				// No definitions file is installed: the program's empty dictionary answers.
-				Assert.Equal("FALSE 0", project.Run("RETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(Count(GetDefinitions(\"cat\")))"));
+				Assert.Equal("FALSE TRUE", project.Run("d = GetDefinitions(\"cat\")\r\nRETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(d[1] = NULL)"));
 				Assert.Empty(project.Debugger.Printed);
 			}
 		}
@@ -155,6 +155,23 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
+		public void AnEventThatInterruptsAllStopsTheScriptsStillRunningAndOthersRunBeside()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "Sleep(60000)\r\nwoke = 1"), null);
+				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "beside = 1"), null);
+				project.RunEvents();
+				Assert.True(project.Context.IsRunning);
+
+				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "stopper = 1") { InterruptType = AseInterruptType.InterruptAll }, null);
+				project.RunEvents();
+				Assert.False(project.Context.IsRunning);
+				Assert.Equal("1 1 TRUE", project.Run("RETURN ToString(beside) + \" \" + ToString(stopper) + \" \" + ToString(woke = NULL)"));
+			}
+		}
+
+		[Fact]
 		public void SystemActionsKeepSettingsWordListsAndTextFiles()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
@@ -165,7 +182,7 @@ namespace PelteMex.Tests.Scripting
 					"folder = \"" + folder + "\"\r\n" +
 					"SetNumberSetting(\"ScriptTestNumber\", 2.9)\r\n" +
 					"SetBooleanSetting(\"ScriptTestFlag\", yes)\r\n" +
-					"words = NewList()\r\nListAdd(words, \" cat \")\r\nListAdd(words, \"dog\")\r\n" +
+					"words[1] = \" cat \"\r\nwords[2] = \"dog\"\r\n" +
 					"SaveWordList(folder + \"words.lst\", words)\r\n" +
 					"WriteTextToFile(folder + \"note.txt\", \"one\", FALSE)\r\n" +
 					"WriteTextToFile(folder + \"note.txt\", \" two\", TRUE)\r\n" +
