@@ -10,7 +10,7 @@ namespace PelteMex.Core
     public static class NameValidator
     {
         //======================================================================
-        public enum Type { Object, FuncOrVar, TagList, File, Path, CategoryPath, TagCore };
+        public enum Type { Object, FuncOrVar, TagList, File, Path, CategoryPath, TagCore, Device = Object };
 
         //======================================================================
         public static bool NameIsValid(Type type, string name)

@@ -108,7 +108,7 @@ namespace PelteMex.AppManager
 		/// reload.
 		/// </summary>
 		void			PageUpdated(int pageId, bool reloadPage);
-		void			SetStatusText(string statusText, StatusTextType type);
+		void			SetStatusText(string statusText, StatusTextType type = StatusTextType.StatusHelp);
 
 		// Action edit
 		bool			EditActionScript(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts);

@@ -45,7 +45,8 @@ namespace PelteMex.Atom
 		/// Sits after the real modes so that MAX_APP_MODE can alias it without renumbering them.
 		/// </summary>
 		None,	// Used by PageRef to represent that no association is currently made
-		MAX_APP_MODE = None
+		MAX_APP_MODE = None,
+		Presentation = Use
 	}
 
 
@@ -269,7 +270,8 @@ namespace PelteMex.Atom
         IsMouse,
         IsHighlight,
         ActivityName,
-        MAX_OBJECT_TYPE
+        MAX_OBJECT_TYPE,
+        Page = ThisObject
     }
 
     public enum MultipleChoiceLayout

@@ -674,7 +674,7 @@ namespace PelteMex.Atom
 			if (null == ProjectContext) return false;
 			return (0 != (int)ProjectContext.Execute(atomEvent, settings));
 		}
-		public object EvaluateEvent(ScriptEvent atomEvent, EventObjectSetting[] settings)
+		public object EvaluateEvent(ScriptEvent atomEvent, params EventObjectSetting[] settings)
 		{
 			if (null == ProjectContext) return false;
 			return ProjectContext.Evaluate(atomEvent, null, settings);

@@ -31,6 +31,7 @@ namespace PelteMex.Atom
 		RightSelected	= 1 << 15,	// alternate navigation selection
 		Highlighted		= 1 << 16,	// mouse entered view
 		Design			= 1 << 17,  // View edited with editor
+		OnPageGenerated	= Design,	// the design script, run when pages are generated
 		ProjectClose	= 1 << 18,	// Owning project is closing
 		ActivityOpen    = 1 << 19,  // Page belongs to an activity which is about to be launched
 		ActivityClose   = 1 << 20,  // Page belongs to an activity which is closing

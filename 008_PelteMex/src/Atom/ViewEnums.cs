@@ -41,6 +41,7 @@ namespace PelteMex.Atom
 
         Saveable = 1 << 6, // mark an object as able to be saved to disk
         // ie: dynamic objects cannot be saved as part of a page definition, per bug: 1035
+        Savable = Saveable,
 
         EditInPlace = 1 << 7, // mark an object as able to switch to edit mode at runtime
         Focusable = 1 << 8, // object can get focus
@@ -48,6 +49,7 @@ namespace PelteMex.Atom
         Swappable = 1 << 10, // object can have its contents swapped at runtime
         SystemButton = 1 << 11, // object has unconfigurable background and borders, treated like a button
         Dynamic = 1 << 12, // object can adapt to changes in parents or final rendering environment
+        DynamicArea = Dynamic,
         Sizable = 1 << 13, // object may resized
         // Flags that the system pickers set or clear; no atom reads them yet.
         AutoSelect = 1 << 14, // button scan setting

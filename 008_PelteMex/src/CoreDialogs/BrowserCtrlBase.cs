@@ -361,7 +361,7 @@ namespace PelteMex.CoreDialogs
 			return (_searchEntry != null && _searchEntry.Type == type) ? _searchEntry.Record : null;
 		}
 
-		protected bool GetCurrentLocation(SearchEntryType type, ref object location)
+		public bool GetCurrentLocation(SearchEntryType type, ref object location)
 		{
 			location = GetCurrentLocation(type);
 			return location != null;

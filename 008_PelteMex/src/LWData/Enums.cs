@@ -39,6 +39,7 @@ namespace PelteMex.LWData
         Browser,
         Custom,
         Top = TopLevel,
+        Project = Folder,
         String = Search
     }
 
@@ -74,7 +75,8 @@ namespace PelteMex.LWData
         Project = 19,
         Category = 20,
         SubCategory = 21,
-        Gadget = Project
+        Gadget = Project,
+        SymbolSet = Page
     }
 
     /// <summary>

@@ -23,6 +23,7 @@ namespace PelteMex.AseCore.Base
 		ContextRemoved,
 		ContextPaused,
 		ContextUnpaused,
+		ProjectContextDetached,
 		Added = ContextAdded,
 		Removed = ContextRemoved
 	}
