@@ -39,24 +39,6 @@ namespace PelteMex.AseCore.Engine
 			return new AseColor(System.Drawing.Color.FromArgb(Clamp(red), Clamp(green), Clamp(blue)));
 		}
 
-		public double Red
-		{
-			[ActionAttr(null, "GetRed_DescriptionKey")]
-			get { return _color.R; }
-		}
-
-		public double Green
-		{
-			[ActionAttr(null, "GetGreen_DescriptionKey")]
-			get { return _color.G; }
-		}
-
-		public double Blue
-		{
-			[ActionAttr(null, "GetBlue_DescriptionKey")]
-			get { return _color.B; }
-		}
-
 		public static explicit operator Color(AseColor color)
 		{
 			return color._color;

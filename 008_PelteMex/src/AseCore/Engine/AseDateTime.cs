@@ -29,14 +29,6 @@ namespace PelteMex.AseCore.Engine
 			return new AseDateTime(DateTime.Now);
 		}
 
-		[ActionAttr(null, "NewDateTime_DescriptionKey")]
-		public static AseDateTime NewDateTime([ActionParam("NewDateTime_year_desc")] double year, [ActionParam("NewDateTime_month_desc")] double month,
-			[ActionParam("NewDateTime_day_desc")] double day, [ActionParam("NewDateTime_hour_desc")] double hour,
-			[ActionParam("NewDateTime_minute_desc")] double minute, [ActionParam("NewDateTime_second_desc")] double second)
-		{
-			return new AseDateTime(new DateTime((int)year, (int)month, (int)day, (int)hour, (int)minute, (int)second));
-		}
-
 		/// <summary>
 		/// Seconds since the computer started, for timing.
 		/// </summary>
@@ -46,25 +38,6 @@ namespace PelteMex.AseCore.Engine
 			return (Environment.TickCount & int.MaxValue) / 1000.0;
 		}
 
-		/// <summary>
-		/// The date as text in a .NET date format ("dd/MM/yyyy", "dddd", "t", ...).
-		/// </summary>
-		[ActionAttr(null, "FormatDateTime_DescriptionKey")]
-		public static string FormatDateTime([ActionParam("FormatDateTime_date_desc")] AseDateTime dateTime, [ActionParam("FormatDateTime_format_desc")] string format)
-		{
-			return dateTime._dateTime.ToString(format, CultureInfo.CurrentCulture);
-		}
-
-		/// <summary>
-		/// The date moved on by a number of days (back when negative).
-		/// </summary>
-		[ActionAttr(null, "AddDays_DescriptionKey")]
-		public static AseDateTime AddDays([ActionParam("AddDays_date_desc")] AseDateTime dateTime, [ActionParam("AddDays_days_desc")] double days)
-		{
-			return new AseDateTime(dateTime._dateTime.AddDays(days));
-		}
-
-		public double Year { [ActionAttr(null, "GetYear_DescriptionKey")] get { return _dateTime.Year; } }
 		public double Month { [ActionAttr(null, "GetMonth_DescriptionKey")] get { return _dateTime.Month; } }
 		public double Day { [ActionAttr(null, "GetDay_DescriptionKey")] get { return _dateTime.Day; } }
 		public double Hour { [ActionAttr(null, "GetHour_DescriptionKey")] get { return _dateTime.Hour; } }

@@ -23,12 +23,6 @@ namespace PelteMex.AseCore.Engine
 			_height = height;
 		}
 
-		[ActionAttr(null, "NewSize_DescriptionKey")]
-		public static AseSize NewSize([ActionParam("NewSize_width_desc")] double width, [ActionParam("NewSize_height_desc")] double height)
-		{
-			return new AseSize(width, height);
-		}
-
 		public override double Width { get { return _width; } set { _width = value; } }
 		public override double Height { get { return _height; } set { _height = value; } }
 
