@@ -46,7 +46,7 @@ namespace PelteMex.Atom
 		/// </summary>
 		None,	// Used by PageRef to represent that no association is currently made
 		MAX_APP_MODE = None,
-		Presentation = Use
+		Presentation = Design	// pages shown for design-time runs, whose use-mode events stay quiet
 	}
 
 

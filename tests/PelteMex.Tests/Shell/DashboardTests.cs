@@ -11,15 +11,8 @@ using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
-	public class DashboardTests : IDisposable
+	public class DashboardTests : ShellTest
 	{
-		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-dashboard-" + Guid.NewGuid().ToString("N"))).FullName;
-
-		public void Dispose()
-		{
-			Directory.Delete(_dir, true);
-		}
-
 		private class RecentList : RecentFileList
 		{
 			private readonly string[] _items;

@@ -12,24 +12,13 @@ using Xunit;
 namespace PelteMex.Tests.Shell
 {
 	[Collection("Started program")]
-	public class ExportTests : IDisposable
+	public class ExportTests : ShellTest
 	{
-		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-export-" + Guid.NewGuid().ToString("N"))).FullName;
-
-		public void Dispose()
-		{
-			Directory.Delete(_dir, true);
-		}
-
 		[Fact]
 		public void ExportKeepsOnlyTheTickedActivitiesOfTheOpenProject()
 		{
 			string source = Path.Combine(_dir, "Library.bpf");
-			MpsManager project = new MpsManager();
-			Assert.True(project.Open(source));
-			foreach (string part in new[] { "Animals", "Colours" })
-				project.RootProject.AddRelativeProject(part).Add(new MpsPage(part + " page"));
-			project.Close();
+			ShellWindow.MakeProject(source, "Animals/Animals page", "Colours/Colours page");
 
 			string exported = Path.Combine(_dir, "Animals only.bpf");
 			Atlas.Atlas atlas = ShellWindow.Open();
@@ -55,7 +44,7 @@ namespace PelteMex.Tests.Shell
 			}
 			ShellWindow.Close(atlas);
 
-			project = new MpsManager();
+			MpsManager project = new MpsManager();
 			Assert.True(project.Open(exported, FileAccess.Read));
 			Assert.NotNull(project.RootProject.GetProjectRelative("Animals"));
 			Assert.Null(project.RootProject.GetProjectRelative("Colours"));

@@ -3,29 +3,18 @@ using System.IO;
 using System.Linq;
 using PelteMex.Atlas;
 using PelteMex.Core;
-using ProjectSys;
 using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
 	[Collection("Started program")]
-	public class PageDesignTests : IDisposable
+	public class PageDesignTests : ShellTest
 	{
-		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-design-" + Guid.NewGuid().ToString("N"))).FullName;
-
-		public void Dispose()
-		{
-			Directory.Delete(_dir, true);
-		}
-
 		[Fact]
 		public void TheOpenProjectShowsOnTheDesignSurfaceWhoseRulersFollowTheSettings()
 		{
 			string file = Path.Combine(_dir, "Board.bpf");
-			MpsManager project = new MpsManager();
-			Assert.True(project.Open(file));
-			project.RootProject.Add(new MpsPage("Home"));
-			project.Close();
+			ShellWindow.MakeProject(file, "Home");
 
 			Atlas.Atlas atlas = ShellWindow.Open();
 			Assert.True(atlas.OpenProject(file));

@@ -11,23 +11,13 @@ using Xunit;
 namespace PelteMex.Tests.Shell
 {
 	[Collection("Started program")]
-	public class PublishTests : IDisposable
+	public class PublishTests : ShellTest
 	{
-		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-publish-" + Guid.NewGuid().ToString("N"))).FullName;
-
-		public void Dispose()
-		{
-			Directory.Delete(_dir, true);
-		}
-
 		[Fact]
 		public void PublishStampsTheProductAndSavesAStoreCopyAfterRefusingABadId()
 		{
 			string file = Path.Combine(_dir, "Shop.bpf");
-			MpsManager project = new MpsManager();
-			Assert.True(project.Open(file));
-			project.RootProject.Add(new MpsPage("Home"));
-			project.Close();
+			ShellWindow.MakeProject(file, "Home");
 			Guid sku = Guid.NewGuid();
 
 			Atlas.Atlas atlas = ShellWindow.Open();
@@ -56,7 +46,7 @@ namespace PelteMex.Tests.Shell
 			Assert.True(refused);
 			ShellWindow.Close(atlas);
 
-			project = new MpsManager();
+			MpsManager project = new MpsManager();
 			Assert.True(project.Open(Path.Combine(_dir, "Shop.bpm"), FileAccess.Read));
 			Assert.Equal(12, project.ProductId);
 			Assert.Equal("https://store.example/shop", project.ProductUrl);

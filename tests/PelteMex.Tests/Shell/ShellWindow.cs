@@ -1,14 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PelteMex.Core;
+using ProjectSys;
 using Xunit;
 
 namespace PelteMex.Tests.Shell
 {
+	/// <summary>A shell test with a folder of its own for the files it makes, removed after it.</summary>
+	public abstract class ShellTest : IDisposable
+	{
+		protected readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N"))).FullName;
+
+		public virtual void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+	}
+
 	/// <summary>
 	/// The main window as the start opens it behind the licence check, and the few things the
 	/// shell tests do to its windows: wait for them, find their parts, click what has no PerformClick.
@@ -18,6 +31,20 @@ namespace PelteMex.Tests.Shell
 		public static Atlas.Atlas Open()
 		{
 			return StartedProgram.Atlas;
+		}
+
+		/// <summary>Makes a project file with an empty page of each name; "Folder/Page" puts it in that folder.</summary>
+		public static void MakeProject(string file, params string[] pages)
+		{
+			MpsManager project = new MpsManager();
+			Assert.True(project.Open(file));
+			foreach (string page in pages)
+			{
+				int slash = page.LastIndexOf('/');
+				MpsProject folder = slash < 0 ? project.RootProject : project.RootProject.AddRelativeProject(page.Substring(0, slash));
+				folder.Add(new MpsPage(page.Substring(slash + 1)));
+			}
+			project.Close();
 		}
 
 		/// <summary>
@@ -69,7 +96,13 @@ namespace PelteMex.Tests.Shell
 		/// <summary>What a user's click raises, also on controls that are not buttons.</summary>
 		public static void Click(Control control)
 		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+			Raise(control, "OnClick", EventArgs.Empty);
+		}
+
+		/// <summary>Raises one of a control's input events (OnMouseDown, ...), as the form does.</summary>
+		public static void Raise(Control control, string handler, EventArgs e)
+		{
+			typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
 		}
 	}
 }
