@@ -40,8 +40,13 @@ namespace PelteMex.Tests.Shell
 			return page;
 		}
 
-		[Fact]
-		public void DesignScriptsRunOnceOnEachPageAndTheDesignOnlyPagesGo()
+		/// <summary>
+		/// A project of a page whose design script adds a label, a design-only page and a folder of
+		/// design templates, run as LCL_DesignScript (or with deleteOnly, LCL_DeleteDesignScript) runs
+		/// it, but on the program's app core: its own host window can't be made under Mono (shell32).
+		/// Gives the main window with the project opened again.
+		/// </summary>
+		private Atlas.Atlas MakeAndRun(bool deleteOnly)
 		{
 			string file = Path.Combine(_dir, "Design.bpf");
 			Atlas.Atlas atlas = ShellWindow.Open();
@@ -57,31 +62,48 @@ namespace PelteMex.Tests.Shell
 			// Pages run design scripts for a power user only, whom the program knows by a file on drive C:
 			// that can't be made here; this process counts as one from now on, as it would with the file.
 			typeof(LWDataManager).GetField("_privilegeLevel", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1);
-			// As LCL_DesignScript runs them, on the program's app core: its own host window can't be made
-			// under Mono (shell32).
 			MpsManager project = new MpsManager();
 			Assert.True(project.Open(file, FileAccess.ReadWrite, true));
 			PageGenerator generator = new PageGenerator();
-			generator.RunEventsLCL(atlas.AppMngr, project, null, false);
+			generator.RunEventsLCL(atlas.AppMngr, project, null, deleteOnly);
 			generator.WaitForLclScriptCompletion();
 			project.Close();
 
 			Assert.True(atlas.OpenProject(file));
-			window = atlas.CurrentWindow;
-			root = window.ProjectManager.RootProject;
-			Assert.Null(root.GetPage("DesignModePage"));
-			Assert.Null(root.GetProjectRelative("DesignModeTemplates"));
-			Page home = window.MainWindow.PageOpen("Home");
+			Assert.Null(atlas.CurrentWindow.ProjectManager.RootProject.GetProjectRelative("DesignModeTemplates"));
+			return atlas;
+		}
+
+		[Fact]
+		public void DesignScriptsRunOnceOnEachPageAndTheDesignOnlyPagesGo()
+		{
+			Atlas.Atlas atlas = MakeAndRun(false);
+			MainWindow main = atlas.CurrentWindow.MainWindow;
+			Assert.Null(atlas.CurrentWindow.ProjectManager.RootProject.GetPage("DesignModePage"));
+			Page home = main.PageOpen("Home");
 			Label title = Assert.IsType<Label>(home.Children.Single(c => c.Name == "title"));
 			Assert.Equal("Made at build", title.Text);
 			Assert.True(string.IsNullOrEmpty(home.Events[ScriptEventType.OnPageGenerated]));
-			window.MainWindow.PageCloseAll(false, false);
+			main.PageCloseAll(false, false);
 			ShellWindow.Close(atlas);
 
 			// A build step for a missing project fails with an error of its own.
 			BuildLog log = new BuildLog();
 			Assert.False(new RunDesignScripts { BpfFileFullPath = Path.Combine(_dir, "None.bpf"), BuildEngine = log }.Execute());
 			Assert.Contains(log.Errors, e => e.Contains("does not exist"));
+		}
+
+		[Fact]
+		public void DeletingDesignScriptsLeavesThePagesAsTheyWere()
+		{
+			Atlas.Atlas atlas = MakeAndRun(true);
+			MainWindow main = atlas.CurrentWindow.MainWindow;
+			Assert.NotNull(atlas.CurrentWindow.ProjectManager.RootProject.GetPage("DesignModePage"));
+			Page home = main.PageOpen("Home");
+			Assert.Empty(home.Children);
+			Assert.True(string.IsNullOrEmpty(home.Events[ScriptEventType.OnPageGenerated]));
+			main.PageCloseAll(false, false);
+			ShellWindow.Close(atlas);
 		}
 	}
 }
