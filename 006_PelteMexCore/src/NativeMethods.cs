@@ -8,7 +8,7 @@ namespace PelteMex.Native
 	/// The Windows calls the program makes itself: window messages, window placement, sounds,
 	/// process tokens and shutdown, folders and the command line.
 	/// </summary>
-	public static class NativeMethods
+	public static partial class NativeMethods
 	{
 		#region Window messages
 		public const int WM_SETREDRAW		= 0x000B;
@@ -55,19 +55,7 @@ namespace PelteMex.Native
 		[DllImport("user32.dll")]
 		public static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref RECT lParam);
 
-		/// <summary>
-		/// A window handle of 0 peeks at every window of this thread.
-		/// </summary>
-		[DllImport("user32.dll")]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool PeekMessage(ref MSG msg, int hWnd, uint filterMin, uint filterMax, PeekMessageOption remove);
-
-		[DllImport("user32.dll")]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool TranslateMessage(ref MSG msg);
-
-		[DllImport("user32.dll")]
-		public static extern IntPtr DispatchMessage(ref MSG msg);
+		// PeekMessage, TranslateMessage and DispatchMessage: stubs/User32/NativeMethods.Messages.cs
 		#endregion
 
 		#region Window placement
