@@ -10,7 +10,7 @@ namespace PelteMex.AtlasUI
 	/// null.  If the user presses the OK button, the string picker returns the text (which could
 	/// be an empty string).
 	/// </summary>
-	public class StringPicker : SystemDialogPopupWrapper, Atom.IStringPicker
+	public class StringPicker : SystemDialogPopupWrapper, Atom.IStringPicker, Atom.INumberPicker
 	{
 		/// <summary>
 		/// Using the backing variable given by the Interface will cause problems since we are relying on 
@@ -93,6 +93,43 @@ namespace PelteMex.AtlasUI
 		/// </summary>
 		public string Text
 		{get{return _text;}}
+
+		#endregion
+
+		#region INumberPicker Members
+
+		private int _initial;
+		private int? _min;
+		private int? _max;
+
+		/// <summary>
+		/// Asks for a whole number in the numeric text box, seeded with the initial value.
+		/// </summary>
+		public void InitializeDialog(int initial_val, int? min, int? max)
+		{
+			_initial = initial_val;
+			_min = min;
+			_max = max;
+			InitializeDialog(null, initial_val.ToString(), true);
+		}
+
+		/// <summary>
+		/// The number typed, kept within min and max; the initial value where no whole number was typed.
+		/// </summary>
+		public int IntResult
+		{
+			get
+			{
+				int value;
+				if (!int.TryParse(_text, out value))
+					value = _initial;
+				if (_min.HasValue && value < _min.Value)
+					value = _min.Value;
+				if (_max.HasValue && value > _max.Value)
+					value = _max.Value;
+				return value;
+			}
+		}
 
 		#endregion
 

@@ -21,6 +21,11 @@ namespace PelteMex.AtlasUI
 		/// </summary>
 		private Dictionary<Type, ConstructorInfo> _atomTypeToEditorTypeMap;
 		private Dictionary<Type, ConstructorInfo> _dialogTypeToConstructorMap;
+		/// <summary>
+		/// The Windows-form dialogs, by the interface they implement, made with no arguments where
+		/// no atom dialog implements that interface.
+		/// </summary>
+		private Dictionary<Type, ConstructorInfo> _formDialogTypeToConstructorMap;
 
 		/// <summary>
 		/// Implements the interface Common.ISystemDialogFactory
@@ -41,7 +46,11 @@ namespace PelteMex.AtlasUI
 			// be that interface; an unknown T yields default(T), which is null for reference
 			// types.
 			if (!_dialogTypeToConstructorMap.TryGetValue(typeof(T), out constructor))
+			{
+				if (_formDialogTypeToConstructorMap.TryGetValue(typeof(T), out constructor))
+					return (T)constructor.Invoke(new object[0]);
 				return default(T);
+			}
 
 			// Argument order must match the (IMainWindow, bool) constructor selected in BuildMaps.
 			return (T)constructor.Invoke(new object[]{mainWindow, display});
@@ -91,6 +100,7 @@ namespace PelteMex.AtlasUI
 
 			_atomTypeToEditorTypeMap = new Dictionary<Type, ConstructorInfo>(helper.AtomModifyTypes.Count);
 			_dialogTypeToConstructorMap = new Dictionary<Type, ConstructorInfo>(helper.SystemDialogTypes.Count);
+			_formDialogTypeToConstructorMap = new Dictionary<Type, ConstructorInfo>();
 
 			// Iterate over the discovered IAtomModifyMenu implementing types...
 			foreach (Type type in helper.AtomModifyTypes)
@@ -144,6 +154,7 @@ namespace PelteMex.AtlasUI
 				// with a type...get the constructor of (mainWindow, display)
 				ConstructorInfo [] constructors = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance);
 				ConstructorInfo constructor = null;
+				ConstructorInfo formConstructor = null;
 				Type userType = null;
 
 				// The last (IMainWindow, bool) constructor wins.
@@ -156,11 +167,13 @@ namespace PelteMex.AtlasUI
 					{
 						constructor = constructors[idx];
 					}
+					else if (parameters.Length == 0)
+						formConstructor = constructors[idx];
 				}
 
-				// All parts build into one assembly, so the Windows-form dialogs that their callers
-				// make with other constructors are found too; they are not made here.
-				if (constructor == null)
+				// All parts build into one assembly, so the Windows-form dialogs are found too;
+				// those with no constructor of their own shape or without arguments are not made here.
+				if (constructor == null && formConstructor == null)
 					continue;
 
 				// Must rely on this AtomWindowUser being the correct type
@@ -168,18 +181,19 @@ namespace PelteMex.AtlasUI
 
 				for (int idx = 0; idx < type.GetInterfaces().Length; idx++)
 				{
-					// The first interface whose own interfaces include IAtomSystemDialog becomes
-					// the key; IAtomSystemDialog itself is not matched because it does not
-					// implement itself.
+					// Each interface whose own interfaces include IAtomSystemDialog becomes a key
+					// (the string picker is the number picker too); IAtomSystemDialog itself is
+					// not matched because it does not implement itself.
 					if(ImplementsInterface(type.GetInterfaces()[idx], typeof(PelteMex.Interfaces.IAtomSystemDialog)))
 					{
 						userType = type.GetInterfaces()[idx];
-						break;
+						// Two dialogs sharing one interface throw.
+						if (constructor == null)
+							_formDialogTypeToConstructorMap[userType] = formConstructor;
+						else
+							_dialogTypeToConstructorMap.Add(userType, constructor);
 					}
 				}
-				// A null userType makes Add throw, and two dialogs sharing one interface also
-				// throw.
-				_dialogTypeToConstructorMap.Add(userType, constructor);
 			}
 
 			AppDomain.Unload(otherDomain);

@@ -8,9 +8,9 @@ using PelteMex.Interfaces;
 namespace PelteMex.Atom
 {
 	/// <summary>
-	/// Video Popup.
+	/// Video Popup. As the system's video player dialog it plays the clip given to PlayFile.
 	/// </summary>
-	public class VideoPopup : Page
+	public class VideoPopup : Page, IVideoPlayerDialog
 	{
 		#region Members
 		/// <summary>
@@ -78,6 +78,37 @@ namespace PelteMex.Atom
 			AddChild(_videoObj);
 		}
 
+
+		/// <summary>
+		/// The video player dialog as the system dialog factory makes it, with no clip yet.
+		/// </summary>
+		public VideoPopup(MainWindow mainWindow, bool display) : this(mainWindow, (string)null)
+		{
+		}
+		#endregion
+
+		#region IVideoPlayerDialog
+		/// <summary>
+		/// Takes the clip's media id; false when it can't be loaded.
+		/// </summary>
+		public bool PlayFile(string file)
+		{
+			_videoObj.FileId = file;
+			return _videoObj.Preload();
+		}
+
+		/// <summary>
+		/// Plays the clip over the whole page until it ends or Escape is pressed.
+		/// </summary>
+		public DialogReturn ShowDlg()
+		{
+			return ShowDialog(DefaultPopupOverlayColor, -1);
+		}
+
+		public ProductType AppliesToProductType
+		{
+			get { return ProductType.Atlas; }
+		}
 		#endregion
 
 		#region _closePopupTimer_Tick

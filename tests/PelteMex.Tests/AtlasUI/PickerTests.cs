@@ -47,6 +47,22 @@ namespace PelteMex.Tests.AtlasUI
 		}
 
 		[Fact]
+		public void TheNumberPickerGivesBackTheTypedNumberWithinItsRange()
+		{
+			using (INumberPicker picker = _atlas.AppMngr.GetSystemDialog<INumberPicker>(_window))
+			{
+				picker.InitializeDialog(5, 0, 10);
+				Assert.Equal("5", TextOf(picker, "textBox"));
+				Assert.Equal(DialogReturn.Ok, StartedAtlas.Show(picker, () =>
+				{
+					((PelteMex.Atom.TextBox)StartedAtlas.Child(picker, "textBox")).SetText("42", true, SymbolateType.OnTop);
+					StartedAtlas.Press(picker, "okBtn");
+				}));
+				Assert.Equal(10, picker.IntResult);
+			}
+		}
+
+		[Fact]
 		public void TheListPickerStartsOnTheCurrentItemAndGivesBackTheOneChosen()
 		{
 			using (IStringListPickerDialog picker = _atlas.AppMngr.GetSystemDialog<IStringListPickerDialog>(_window))

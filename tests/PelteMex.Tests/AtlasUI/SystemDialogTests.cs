@@ -80,14 +80,17 @@ namespace PelteMex.Tests.AtlasUI
 		}
 
 		[Fact]
-		public void DialogsTheFactoryCannotMakeComeBackEmpty()
+		public void AWindowsFormDialogIsHandedOutOnlyWhereNoPageDialogImplementsTheInterface()
 		{
 			MainWindow window = _atlas.NewMainWindow(ApplicationMode.Use);
-			// A Windows-form dialog made by its callers with other constructors, and an interface
-			// that no class implements.
-			Assert.Null(_atlas.AppMngr.GetSystemDialog<ISpeechStyleEditor>(window));
-			Assert.Null(_atlas.AppMngr.GetSystemDialog<INumberPicker>(window));
-			// No modify menu is built for any atom.
+			// The spell checker and the speech style editor are forms, made with no arguments; the
+			// list chooser form is not handed out, as the list picker page implements its interface.
+			using (ISpellCheckDialog spelling = _atlas.AppMngr.GetSystemDialog<ISpellCheckDialog>(window))
+				Assert.IsType<PelteMex.Dialogs.SpellCheckerMenu>(spelling);
+			using (ISpeechStyleEditor styles = _atlas.AppMngr.GetSystemDialog<ISpeechStyleEditor>(window))
+				Assert.IsType<PelteMex.Dialogs.SpeechStyleEditor>(styles);
+			// An interface that no class implements, and no modify menu for any atom.
+			Assert.Null(_atlas.AppMngr.GetSystemDialog<IExpressionPicker>(window));
 			Assert.Null(new PelteMex.AtlasUI.SystemDialogFactory().GetEditor(window, window));
 		}
 	}

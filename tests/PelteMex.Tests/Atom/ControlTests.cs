@@ -104,6 +104,33 @@ namespace PelteMex.Tests.Atom
 		}
 	
 		[Fact]
+		public void TheVideoPlayerActionPlaysTheClipOverThePageUntilEscape()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				string clip = System.IO.Path.Combine(app.Dir, "clip.wav");
+				System.IO.File.WriteAllBytes(clip, PelteMex.Tests.Core.MediaPlayerTests.Wave(16000));
+				Button play = new Button(app.Main, new Rectangle(10, 10, 80, 40), (Bitmap)null, "Play", SmartSymLayout.LabelOnlyCenter, null);
+				play.Events.Add(new ScriptEvent(ScriptEventType.Selected, "OpenVideoPlayer(\"" + app.Main.MediaManager.CreateEmbeddedLink(clip) + "\")"));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", play);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				play = Assert.IsType<Button>(app.Main.PageOpen("Home").Children[0]);
+
+				PelteMex.Core.MediaPlayer.PlayerState state = PelteMex.Core.MediaPlayer.PlayerState.None;
+				// Reaches the window while the player waits over the page.
+				app.Window.BeginInvoke((System.Action)(() =>
+				{
+					state = Assert.IsType<Video>(Assert.IsType<VideoPopup>(app.Main.TopPage).Children[0]).GetState();
+					app.Raise("OnKeyDown", new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Escape));
+				}));
+				app.Click(play);
+				Assert.Equal(PelteMex.Core.MediaPlayer.PlayerState.Running, state);
+				Assert.Equal("Home", app.Main.TopPage.Name);
+			}
+		}
+	
+		[Fact]
 		public void AVocabularyGridKeepsItsSourceAndTemplatesThroughThePageFile()
 		{
 			using (AtomApp app = new AtomApp())

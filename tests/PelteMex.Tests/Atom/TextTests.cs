@@ -33,7 +33,7 @@ namespace PelteMex.Tests.Atom
 		}
 	
 		[Fact]
-		public void TheMessageWindowTakesTypingUndoesAndReadsAFile()
+		public void TheMessageWindowTakesTypingUndoesAndReadsAndSavesAFile()
 		{
 			using (AtomApp app = new AtomApp())
 			{
@@ -69,7 +69,40 @@ namespace PelteMex.Tests.Atom
 					System.Threading.Thread.Sleep(50);
 				}
 				Assert.True(spoken);
+
+				// save as asks for the name in the file browser
+				string saved = System.IO.Path.Combine(app.Dir, "mine.txt");
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 100 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+					{
+						System.Windows.Forms.Control name = Find(form, c => c is System.Windows.Forms.ComboBox && c.Text == "File1.txt");
+						System.Windows.Forms.Control save = Find(form, c => c is System.Windows.Forms.Button && c.Text.Replace("&", "") == "Save");
+						if (name != null && save != null)
+						{
+							timer.Stop();
+							name.Text = saved;
+							((System.Windows.Forms.Button)save).PerformClick();
+							return;
+						}
+					}
+				};
+				timer.Start();
+				Assert.True(mw.SaveFileAs());
+				Assert.Contains("I see a dog", System.IO.File.ReadAllText(saved));
 			}
+		}
+
+		private static System.Windows.Forms.Control Find(System.Windows.Forms.Control parent, System.Func<System.Windows.Forms.Control, bool> match)
+		{
+			foreach (System.Windows.Forms.Control child in parent.Controls)
+			{
+				System.Windows.Forms.Control found = match(child) ? child : Find(child, match);
+				if (found != null)
+					return found;
+			}
+			return null;
 		}
 	
 		[Fact]
