@@ -96,16 +96,16 @@ namespace PelteMex.Core
 		}
 
 		/// <summary>
-		/// Copies the buffer leaving out the given region of the target; a null region leaves out
-		/// nothing.
+		/// Copies the buffer within the given region of the target, the part of the screen left to
+		/// it; a null region copies all of it.
 		/// </summary>
-		public void EndPaint(Graphics target, Region excluded)
+		public void EndPaint(Graphics target, Region clip)
 		{
 			if (_bitmap == null || target == null)
 				return;
 			GraphicsState state = target.Save();
-			if (excluded != null)
-				target.ExcludeClip(excluded);
+			if (clip != null)
+				target.IntersectClip(clip);
 			target.DrawImageUnscaled(_bitmap, 0, 0);
 			target.Restore(state);
 		}

@@ -34,6 +34,15 @@ namespace PelteMex.Tests.Atom
 				Assert.Equal(new Rectangle(20, 20, 120, 60), loaded.BoundingBox);
 				using (Bitmap bmp = page.CreateBitmap())
 					Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(80, 25).ToArgb());
+
+				// the window shows the page as it runs
+				app.Window.Mode = ApplicationMode.Use;
+				loaded = Assert.IsType<Button>(Assert.Single(app.Main.CurrentPage.Children));
+				using (Bitmap screen = new Bitmap(app.Window.Width, app.Window.Height))
+				{
+					app.Window.DrawToBitmap(screen, new Rectangle(Point.Empty, screen.Size));
+					Assert.Equal(Color.Red.ToArgb(), screen.GetPixel(loaded.ScreenRect.X + 60, loaded.ScreenRect.Y + 5).ToArgb());
+				}
 			}
 		}
 	
