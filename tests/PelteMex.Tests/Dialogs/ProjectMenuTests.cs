@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MainWindow = PelteMex.Atom.MainWindow;
+using NewPageProps = PelteMex.Atom.NewPageProps;
+using PelteMex.Tests.Licensing;
+using PelteMex.Tests.Shell;
+using PelteMex.WinControls;
+using Xunit;
+
+namespace PelteMex.Tests.Dialogs
+{
+	/// <summary>The dialogs that the main window's File and Project menus open on the open project.</summary>
+	[Collection("Started program")]
+	public class ProjectMenuTests : IDisposable
+	{
+		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dialogs-menu-" + Guid.NewGuid().ToString("N"))).FullName;
+
+		public void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+
+		/// <summary>Makes a project of the named pages, clicks menu > item, and lets actions answer the dialogs.</summary>
+		private List<string> ClickOnProject(string[] pages, string menu, string item, Dictionary<string, Action<Form>> actions)
+		{
+			Atlas.Atlas atlas = StartedProgram.Atlas;
+			Assert.True(atlas.CreateProject(Path.Combine(_dir, "Board.bpf")));
+			MainWindow main = atlas.CurrentWindow.MainWindow;
+			try
+			{
+				foreach (string page in pages)
+				{
+					main.PageNewAndOpen(new NewPageProps(atlas.CurrentWindow.ProjectManager.RootProject, page, new Size(400, 300)), null);
+					Assert.True(main.PageSave());
+				}
+				using (DialogDriver driver = new DialogDriver(actions))
+				{
+					ToolStripMenuItem top = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == menu);
+					top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+					return driver.Seen;
+				}
+			}
+			finally
+			{
+				main.PageCloseAll(false, false);
+				ShellWindow.Close(atlas);
+			}
+		}
+
+		private static string Text(Form form, string name)
+		{
+			return ShellWindow.Named<Control>(form, name).Text;
+		}
+
+		[Fact]
+		public void PrintPreviewsEachPageAndSplitsOddAndEvenPages()
+		{
+			List<string> pagesShown = new List<string>();
+			var actions = new Dictionary<string, Action<Form>>
+			{
+				["PrintSetup"] = form =>
+				{
+					pagesShown.Add(Text(form, "_pageNumLbl"));
+					ShellWindow.Named<RadioButton>(form, "_radioOddPages").Checked = true;
+					pagesShown.Add(Text(form, "_pageNumLbl"));
+					ShellWindow.Named<RadioButton>(form, "_radioEvenPages").Checked = true;
+					pagesShown.Add(Text(form, "_pageNumLbl"));
+					ShellWindow.Named<RadioButton>(form, "_allRadio").Checked = true;
+					ShellWindow.Named<Button>(form, "_nextBtn").PerformClick();
+					ShellWindow.Named<Button>(form, "_nextBtn").PerformClick();
+					pagesShown.Add(Text(form, "_pageNumLbl") + (ShellWindow.Named<Button>(form, "_nextBtn").Enabled ? " next" : " last"));
+					form.Close();
+				}
+			};
+			Assert.Contains("PrintSetup", ClickOnProject(new[] { "One", "Two", "Three" }, "&File", "&Print...", actions));
+			Assert.Equal(new[] { "Page 1 of 3", "Page 1 of 2", "Page 1 of 1", "Page 3 of 3 last" }, pagesShown);
+		}
+
+		[Fact]
+		public void RecordViewerShowsEachRecordWithItsDataAndItsStreamsAsHex()
+		{
+			List<string> shown = new List<string>();
+			var actions = new Dictionary<string, Action<Form>>
+			{
+				["DataRecordViewer"] = form =>
+				{
+					DvTreeView tree = ShellWindow.All<WinDvTreeView>(form).Single().Tree;
+					foreach (string node in new[] { "Home (R", "Stream : 0" })
+					{
+						tree.Selected = tree.AllNodes(false).First(n => n.Text.StartsWith(node));
+						shown.Add(Text(form, "_properyText"));
+						shown.Add(Text(form, "_propertyContents"));
+					}
+					tree.Selected = tree.Children[0];   // the project file
+					shown.Add(Text(form, "_propertyContents"));
+					form.Close();
+				}
+			};
+			Assert.Contains("DataRecordViewer", ClickOnProject(new[] { "Home" }, "&Project", "&Records...", actions));
+			Assert.Contains("Name: \"Home\"", shown[0]);
+			Assert.Contains("Streams: 2", shown[0]);
+			Assert.StartsWith("Stream: ", shown[2]);
+			Assert.StartsWith("00000000   ", shown[3]);   // the stream's bytes, address first
+			Assert.Contains("NumPages: 1", shown[4]);
+		}
+	}
+}
