@@ -66,46 +66,26 @@ namespace PelteMex.CoreDialogs
 			_value = new AseFont(new FontDescr(_family.Text.Trim(), size, style));
 		}
 
+		/// <summary>Places a control made for this form, with its text.</summary>
+		private static T Place<T>(T control, string text, int x, int y, int width, int height) where T : Control
+		{
+			control.Text = text;
+			control.Location = new Point(x, y);
+			control.Size = new Size(width, height);
+			return control;
+		}
+
 		private void InitializeComponent()
 		{
-			_family = new ComboBox();
-			_family.Location = new Point(75, 15);
-			_family.Size = new Size(180, 21);
-			_size = new ComboBox();
-			_size.Location = new Point(75, 45);
-			_size.Size = new Size(80, 21);
-			_bold = new CheckBox();
-			_bold.Text = "Bold";
-			_bold.Location = new Point(75, 75);
-			_bold.Size = new Size(60, 20);
-			_italic = new CheckBox();
-			_italic.Text = "Italic";
-			_italic.Location = new Point(135, 75);
-			_italic.Size = new Size(60, 20);
-			_underline = new CheckBox();
-			_underline.Text = "Underline";
-			_underline.Location = new Point(195, 75);
-			_underline.Size = new Size(80, 20);
-			Label familyLabel = new Label();
-			familyLabel.Text = "Font:";
-			familyLabel.TextAlign = ContentAlignment.MiddleRight;
-			familyLabel.Location = new Point(10, 15);
-			familyLabel.Size = new Size(60, 20);
-			Label sizeLabel = new Label();
-			sizeLabel.Text = "Size:";
-			sizeLabel.TextAlign = ContentAlignment.MiddleRight;
-			sizeLabel.Location = new Point(10, 45);
-			sizeLabel.Size = new Size(60, 20);
-			Button saveButton = new Button();
-			saveButton.Text = "Save";
-			saveButton.DialogResult = DialogResult.OK;
-			saveButton.Location = new Point(120, 110);
-			saveButton.Size = new Size(70, 25);
-			Button cancelButton = new Button();
-			cancelButton.Text = "Cancel";
-			cancelButton.DialogResult = DialogResult.Cancel;
-			cancelButton.Location = new Point(195, 110);
-			cancelButton.Size = new Size(70, 25);
+			_family = Place(new ComboBox(), "", 75, 15, 180, 21);
+			_size = Place(new ComboBox(), "", 75, 45, 80, 21);
+			_bold = Place(new CheckBox(), "Bold", 75, 75, 60, 20);
+			_italic = Place(new CheckBox(), "Italic", 135, 75, 60, 20);
+			_underline = Place(new CheckBox(), "Underline", 195, 75, 80, 20);
+			Label familyLabel = Place(new Label() { TextAlign = ContentAlignment.MiddleRight }, "Font:", 10, 15, 60, 20);
+			Label sizeLabel = Place(new Label() { TextAlign = ContentAlignment.MiddleRight }, "Size:", 10, 45, 60, 20);
+			Button saveButton = Place(new Button() { DialogResult = DialogResult.OK }, "Save", 120, 110, 70, 25);
+			Button cancelButton = Place(new Button() { DialogResult = DialogResult.Cancel }, "Cancel", 195, 110, 70, 25);
 			Controls.AddRange(new Control[] { familyLabel, _family, sizeLabel, _size, _bold, _italic, _underline, saveButton, cancelButton });
 			AcceptButton = saveButton;
 			CancelButton = cancelButton;

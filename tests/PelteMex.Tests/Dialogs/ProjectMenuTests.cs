@@ -6,9 +6,11 @@ using System.Linq;
 using System.Windows.Forms;
 using MainWindow = PelteMex.Atom.MainWindow;
 using NewPageProps = PelteMex.Atom.NewPageProps;
+using PelteMex.Dialogs;
 using PelteMex.Tests.Licensing;
 using PelteMex.Tests.Shell;
 using PelteMex.WinControls;
+using ProjectSys;
 using Xunit;
 
 namespace PelteMex.Tests.Dialogs
@@ -24,8 +26,8 @@ namespace PelteMex.Tests.Dialogs
 			Directory.Delete(_dir, true);
 		}
 
-		/// <summary>Makes a project of the named pages, clicks menu > item, and lets actions answer the dialogs.</summary>
-		private List<string> ClickOnProject(string[] pages, string menu, string item, Dictionary<string, Action<Form>> actions)
+		/// <summary>Makes a project of the named pages, clicks menu > item, lets actions answer the dialogs, and checks the project.</summary>
+		private List<string> ClickOnProject(string[] pages, string menu, string item, Dictionary<string, Action<Form>> actions, Action<Atlas.Atlas> check = null)
 		{
 			Atlas.Atlas atlas = StartedProgram.Atlas;
 			Assert.True(atlas.CreateProject(Path.Combine(_dir, "Board.bpf")));
@@ -41,6 +43,8 @@ namespace PelteMex.Tests.Dialogs
 				{
 					ToolStripMenuItem top = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == menu);
 					top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+					if (check != null)
+						check(atlas);
 					return driver.Seen;
 				}
 			}
@@ -54,6 +58,31 @@ namespace PelteMex.Tests.Dialogs
 		private static string Text(Form form, string name)
 		{
 			return ShellWindow.Named<Control>(form, name).Text;
+		}
+
+		[Fact]
+		public void NewPageAsksAgainForABlankNameAndAddsThePageNamed()
+		{
+			bool keptOpen = false;
+			var actions = new Dictionary<string, Action<Form>>
+			{
+				["NewPage"] = form =>
+				{
+					// The user picks the first page size of the blank pane.
+					ListView sizes = ShellWindow.All<ListView>(form).Single(l => l.Visible && l.Name != "_viewList");
+					sizes.Items[0].Selected = false;
+					sizes.Items[0].Selected = true;
+					DialogDriver.Type(form, "_pageName", "");
+					DialogDriver.Click(form, "createButton");   // an error, and the dialog stays
+					keptOpen = form.Visible;
+					DialogDriver.Type(form, "_pageName", "Farm");
+					DialogDriver.Click(form, "createButton");
+				}
+			};
+			List<string> seen = ClickOnProject(new[] { "Home" }, "&File", "New &Page...", actions, atlas =>
+				Assert.NotNull(atlas.CurrentWindow.ProjectManager.RootProject.GetPage("Farm")));
+			Assert.Equal(new[] { "NewPage", "MessageBoxForm" }, seen);
+			Assert.True(keptOpen);
 		}
 
 		[Fact]
@@ -106,6 +135,28 @@ namespace PelteMex.Tests.Dialogs
 			Assert.StartsWith("Stream: ", shown[2]);
 			Assert.StartsWith("00000000   ", shown[3]);   // the stream's bytes, address first
 			Assert.Contains("NumPages: 1", shown[4]);
+		}
+
+		[Fact]
+		public void CleanerCleansEachProjectInTheFolderAndLogsIt()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(_dir, "Projects")).FullName;
+			foreach (string name in new[] { "One.bpf", "Two.bpf" })
+			{
+				MpsManager project = new MpsManager();
+				Assert.True(project.Open(Path.Combine(folder, name)));
+				project.Close();
+			}
+			File.WriteAllText(Path.Combine(folder, "notes.txt"), "not a project");
+
+			// Tools > Clean Projects opens this on the folder the user picks.
+			using (Cleaner_Progress cleaner = new Cleaner_Progress(StartedProgram.AppMngr, folder))
+				cleaner.ShowDialog();   // it closes itself when the cleaning is done
+
+			string[] log = File.ReadAllLines(Path.Combine(folder, "cleaner.log"));
+			Assert.Equal(2, log.Length);
+			Assert.Contains(log, l => l.EndsWith("One.bpf"));
+			Assert.Contains(log, l => l.EndsWith("Two.bpf"));
 		}
 	}
 }
