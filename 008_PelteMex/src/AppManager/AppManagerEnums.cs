@@ -28,7 +28,9 @@ namespace PelteMex.AppManager
 		Cancel		= 2,
 		NewOp		= 3,
 		DoneEdit	= 4,
-		NoResult	= 5
+		// The op goes on and nothing is to be done: what every op's input handlers answer while it
+		// runs, under the name DesignMode.HandleOpResult reads.
+		NoResult	= Continue
 	}
 
 	public enum OpCancelReason

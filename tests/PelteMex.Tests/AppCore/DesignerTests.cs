@@ -1,0 +1,210 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.AppManager;
+using PelteMex.Atom;
+using PelteMex.Tests.Atom;
+using Xunit;
+using PelteMex.Core;
+using Button = PelteMex.Atom.Button;
+using Label = PelteMex.Atom.Label;
+
+namespace PelteMex.Tests.AppCore
+{
+	/// <summary>
+	/// The app core and the page designer of the started program: a project opened through the main
+	/// window, worked with its menus, the design context menu and the mouse, as a user does.
+	/// </summary>
+	[Collection("Started program")]
+	public class DesignerTests
+	{
+		private static Button NewButton(AtomApp app, int x, int y)
+		{
+			return new Button(app.Main, new Rectangle(x, y, 100, 60));
+		}
+
+		/// <summary>A label, which a click selects as a whole (a click on a button selects what is on it).</summary>
+		private static Label NewLabel(AtomApp app, int x, int y)
+		{
+			return new Label(app.Main, "Hi", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(x, y, 100, 60));
+		}
+
+		/// <summary>Clicks File/Edit/Project/Tools > item in the main window's menu.</summary>
+		private static void Menu(AtomApp app, string menu, string item)
+		{
+			ToolStripMenuItem top = app.Atlas.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First(m => m.Text.Replace("&", "") == menu);
+			top.DropDownItems.OfType<ToolStripItem>().First(i => i.Text.Replace("&", "") == item).PerformClick();
+		}
+
+		/// <summary>Opens the designer's context menu on the selection and clicks the item at the path.</summary>
+		private static void ContextMenu(AtomApp app, params string[] path)
+		{
+			using (ContextMenuStrip menu = new ContextMenuStrip())
+			{
+				app.Window.DesignModeHandler.OnContextMenu(menu);
+				ToolStripItemCollection items = menu.Items;
+				ToolStripItem item = null;
+				foreach (string name in path)
+				{
+					item = items.OfType<ToolStripItem>().First(i => i.Text == name);
+					if (item is ToolStripMenuItem)
+						items = ((ToolStripMenuItem)item).DropDownItems;
+				}
+				item.PerformClick();
+			}
+		}
+
+		private static Point Centre(PelteMex.Atom.Atom atom)
+		{
+			Rectangle r = atom.ScreenRect;
+			return new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+		}
+
+		/// <summary>Presses the left button at from, drags to to in steps and lets go there.</summary>
+		private static void Drag(AtomApp app, Point from, Point to)
+		{
+			app.Raise("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, from.X, from.Y, 0));
+			app.Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+			for (int i = 1; i <= 4; i++)
+			{
+				Point p = new Point(from.X + (to.X - from.X) * i / 4, from.Y + (to.Y - from.Y) * i / 4);
+				app.Raise("OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, p.X, p.Y, 0));
+			}
+			app.Raise("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+		}
+
+		[Fact]
+		public void TheStartedAppCoreHoldsItsServicesAndTheDesignTools()
+		{
+			AppMngr mngr = StartedProgram.AppMngr;
+			Assert.NotNull(mngr.ScriptEngine);
+			Assert.NotNull(mngr.SoundManager);
+			Assert.NotNull(mngr.PrintMngr);
+			Assert.NotNull(mngr.HotKeyList);
+			Assert.NotNull(mngr.Predictor);
+			// an unknown theme falls back to the default one
+			Assert.Same(mngr.DefaultTheme, mngr.GetTheme(Guid.NewGuid()));
+			// the design tools come from DesignMode.config in the shared data
+			Assert.Equal(DesignOpType.RectArray, mngr.DesignManager.ToolList[(int)DesignToolType.RectArray].OpType);
+			Assert.Equal(DesignToolType.Selector, mngr.DesignManager.DefaultTool);
+		}
+
+		[Fact]
+		public void TheEditMenuSwitchesTheProjectWindowThroughItsModes()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", NewButton(app, 10, 10));
+
+				Menu(app, "Edit", "Run");
+				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
+				Assert.IsType<UseMode>(app.Window.CurrentModeHandler);
+				Menu(app, "Edit", "Modify");
+				Assert.IsType<ModifyMode>(app.Window.CurrentModeHandler);
+				Menu(app, "Edit", "Swap");
+				Assert.IsType<SwapMode>(app.Window.CurrentModeHandler);
+				Menu(app, "Edit", "Design");
+				Assert.IsType<DesignMode>(app.Window.CurrentModeHandler);
+			}
+		}
+
+		[Fact]
+		public void TheSprayToolFillsARowWithCopiesOfTheObjectDraggedOn()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label a = NewLabel(app, 10, 10);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a);
+
+				ContextMenu(app, "Tools", "Rectangular Spray Tool");
+				Assert.Equal(DesignToolType.RectArray, app.Window.DesignModeHandler.CurrentTool);
+				Point from = Centre(a);
+				Drag(app, from, new Point(from.X + 230, from.Y));
+
+				Assert.Equal(3, page.Children.Count);
+				Assert.All(page.Children, c => Assert.IsType<Label>(c));
+				Assert.Equal(3, page.Children.Select(c => c.BoundingBox.X).Distinct().Count());
+				Assert.All(page.Children, c => Assert.Equal(10, c.BoundingBox.Y));
+			}
+		}
+
+		[Fact]
+		public void AClickSelectsAnObjectAndADragMovesIt()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label a = NewLabel(app, 10, 10);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a);
+
+				app.Click(a);
+				Assert.Same(a, app.Window.DesignModeHandler.SelectionList.Single().Atom);
+
+				Point from = Centre(a);
+				Drag(app, from, new Point(from.X + 50, from.Y + 30));
+				Assert.Equal(new Point(60, 40), a.BoundingBox.Location);
+				Assert.True(page.IsDirty);
+			}
+		}
+
+		[Fact]
+		public void TheAlignMenuLinesTheSelectionUpAndZoomInScalesThePage()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				Button b = NewButton(app, 40, 100);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+
+				Menu(app, "Edit", "Select All");
+				Assert.Equal(2, app.Window.DesignModeHandler.SelectionList.Count);
+				ContextMenu(app, "Align", "Lefts");
+				Assert.Equal(a.BoundingBox.X, b.BoundingBox.X);
+
+				ContextMenu(app, "Tools", "Zoom In");
+				Assert.Equal(1f + DesignMode.SCALE_INC, page.Scale.X);
+			}
+		}
+
+		[Fact]
+		public void CopyPasteAddsAnObjectAndUndoRedoTakeItAwayAndBack()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", NewLabel(app, 10, 10));
+				// opened again, as a user finds it, so that its first undo point holds the label
+				int id = page.PageId;
+				app.Main.PageClose(page);
+				page = app.Main.PageOpen(id);
+
+				app.Click(page.Children[0]);
+				Menu(app, "Edit", "Copy");
+				Menu(app, "Edit", "Paste");
+				Assert.Equal(2, page.Children.Count);
+				Assert.Equal(new Point(10 + DesignManager.CopyPasteOffset, 10 + DesignManager.CopyPasteOffset), page.Children[1].BoundingBox.Location);
+
+				Menu(app, "Edit", "Undo");
+				Assert.Single(app.Window.MainWindow.CurrentPage.Children);
+				Menu(app, "Edit", "Redo");
+				Assert.Equal(2, app.Window.MainWindow.CurrentPage.Children.Count);
+			}
+		}
+
+		[Fact]
+		public void InSwapModeTwoClickedButtonsTradePlaces()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				Button b = NewButton(app, 200, 10);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+
+				Menu(app, "Edit", "Swap");
+				app.Click(a);
+				app.Click(b);
+				Assert.Equal(200, a.BoundingBox.X);
+				Assert.Equal(10, b.BoundingBox.X);
+			}
+		}
+	}
+}
