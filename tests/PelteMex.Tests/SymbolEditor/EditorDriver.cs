@@ -40,7 +40,7 @@ namespace PelteMex.Tests.SymbolEditor
 			return new EditorDriver(new Editor(image, width, height));
 		}
 
-		private static T Find<T>(Control parent) where T : Control
+		internal static T Find<T>(Control parent) where T : Control
 		{
 			foreach (Control c in parent.Controls)
 			{
