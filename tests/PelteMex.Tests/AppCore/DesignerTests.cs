@@ -126,6 +126,29 @@ namespace PelteMex.Tests.AppCore
 				Assert.All(page.Children, c => Assert.IsType<Label>(c));
 				Assert.Equal(3, page.Children.Select(c => c.BoundingBox.X).Distinct().Count());
 				Assert.All(page.Children, c => Assert.Equal(10, c.BoundingBox.Y));
+				// the spray tool isn't repeatable: the designer goes back to the default tool
+				Assert.Equal(DesignToolType.Selector, app.Window.DesignModeHandler.CurrentTool);
+			}
+		}
+
+		[Fact]
+		public void AChosenDefaultToolBecomesTheDefaultAndIsSavedAsTheSelector()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				DesignManager design = app.AppMngr.DesignManager;
+				try
+				{
+					ContextMenu(app, "Tools", "Quick Selection Tool");
+					Assert.Equal(DesignToolType.DynamicSelector, design.DefaultTool);
+					design.SaveUserSettings();
+					Assert.Equal("Selector", PelteMex.LWData.LWDataManager.DesignSettings.GetString("defaultTool", null));
+					Assert.Equal(DesignToolType.Selector, design.DefaultTool);
+				}
+				finally
+				{
+					design.DefaultTool = DesignToolType.Selector;
+				}
 			}
 		}
 
@@ -144,6 +167,27 @@ namespace PelteMex.Tests.AppCore
 				Drag(app, from, new Point(from.X + 50, from.Y + 30));
 				Assert.Equal(new Point(60, 40), a.BoundingBox.Location);
 				Assert.True(page.IsDirty);
+			}
+		}
+
+		[Fact]
+		public void AMarqueeSelectsWhatItCrossesAndALeftClickPassesOverALockedObject()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label a = NewLabel(app, 10, 10);
+				Label b = NewLabel(app, 150, 10);
+				Label far = NewLabel(app, 10, 200);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b, far);
+				DesignMode design = app.Window.DesignModeHandler;
+
+				Rectangle r = page.ScreenRect;
+				Drag(app, new Point(r.X + 5, r.Y + 5), new Point(r.X + 200, r.Y + 40));
+				Assert.Equal(new[] { a, b }, design.SelectionList.Select(s => s.Atom).OrderBy(x => x.BoundingBox.X));
+
+				far.Locked = true;
+				app.Click(far);
+				Assert.DoesNotContain(design.SelectionList, s => s.Atom == far);
 			}
 		}
 
@@ -191,6 +235,30 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
+		public void CutTakesTheObjectAwayAndPasteStyleCarriesItsFontToAnother()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label a = NewLabel(app, 10, 10);
+				Label b = NewLabel(app, 150, 10);
+				a.Font = new Font(FontFamily.GenericSansSerif, 20f, FontStyle.Bold);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+
+				app.Click(a);
+				ContextMenu(app, "Copy Style");
+				app.Click(b);
+				ContextMenu(app, "Paste Style");
+				Assert.Equal(20f, b.Font.Size);
+				Assert.True(b.Font.Bold);
+
+				Menu(app, "Edit", "Cut");
+				Assert.Equal(new[] { a }, page.Children);
+				Menu(app, "Edit", "Paste");
+				Assert.Equal(2, page.Children.Count);
+			}
+		}
+
+		[Fact]
 		public void InSwapModeTwoClickedButtonsTradePlaces()
 		{
 			using (AtomApp app = new AtomApp())
@@ -204,6 +272,27 @@ namespace PelteMex.Tests.AppCore
 				app.Click(b);
 				Assert.Equal(200, a.BoundingBox.X);
 				Assert.Equal(10, b.BoundingBox.X);
+			}
+		}
+
+		[Fact]
+		public void EscapeLeavesSwapModeForRunAndDropsTheHalfMadeSwap()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				Button b = NewButton(app, 200, 10);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+
+				Menu(app, "Edit", "Swap");
+				app.Click(a);
+				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Escape));
+				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
+
+				Menu(app, "Edit", "Swap");
+				app.Click(b);
+				Assert.Equal(10, a.BoundingBox.X);
+				Assert.Equal(200, b.BoundingBox.X);
 			}
 		}
 	}

@@ -12,6 +12,7 @@ using PelteMex.Atom;
 using PelteMex.LWData;
 using PelteMex.Tests.Atom;
 using PelteMex.WinControls;
+using PelteMex.Tests.Licensing;
 using ProjectSys;
 using Xunit;
 using Button = PelteMex.Atom.Button;
@@ -25,30 +26,71 @@ namespace PelteMex.Tests.AppCore
 	[Collection("Started program")]
 	public class SymbolAndGadgetTests
 	{
+		/// <summary>Adds a symbol to the user's own library, as the symbol browser adds one.</summary>
+		private static void AddSymbol(string label)
+		{
+			LanguageBoss language = LWDataManager.LanguageManager;
+			SymbolDataManager library = language.AddUserLibrary("Fruit.library", "Fruit", "Custom", "test");
+			language.AddSymbol(library, new Bitmap(6, 6), new List<string> { label },
+				new List<TagCore> { TagBoss.Instance.GetTagCore("Generic:Custom") }, PartOfSpeech.Noun);
+		}
+
+		/// <summary>Searches the symbol panel for the word: its symbol is chosen, and with it the add-button tool.</summary>
+		private static DvListView ChooseSymbol(AtomApp app, string word)
+		{
+			SymbolTool panel = PelteMex.Tests.SymbolEditor.EditorDriver.Find<SymbolTool>(app.Atlas);
+			panel.Controls.Find("_searchTB", true)[0].Text = word;
+			((System.Windows.Forms.Button)panel.Controls.Find("_searchBtn", true)[0]).PerformClick();
+			DvListView list = ((WinSymToolListView)panel.Controls.Find("_searchResultList", true)[0]).ListView;
+			Assert.Equal(1, list.SelectedItems.Count);
+			Assert.Equal(DesignToolType.AddButton, app.Window.DesignModeHandler.CurrentTool);
+			return list;
+		}
+
 		[Fact]
 		public void ASymbolChosenInTheSymbolPanelGoesOntoTheBlankButton()
 		{
 			using (AtomApp app = new AtomApp())
 			{
-				// a symbol of the user's own library, added as the symbol browser adds one
-				LanguageBoss language = LWDataManager.LanguageManager;
-				SymbolDataManager library = language.AddUserLibrary("Fruit.library", "Fruit", "Custom", "test");
-				language.AddSymbol(library, new Bitmap(6, 6), new List<string> { "kiwi" },
-					new List<TagCore> { TagBoss.Instance.GetTagCore("Generic:Custom") }, PartOfSpeech.Noun);
+				AddSymbol("kiwi");
 				Button blank = new Button(app.Main, new Rectangle(10, 10, 100, 80));
 				app.NewPage(app.Window.ProjectManager.RootProject, "Home", blank);
 				Assert.True(blank.IsBlankButton());
 
-				SymbolTool panel = PelteMex.Tests.SymbolEditor.EditorDriver.Find<SymbolTool>(app.Atlas);
-				panel.Controls.Find("_searchTB", true)[0].Text = "kiwi";
-				((System.Windows.Forms.Button)panel.Controls.Find("_searchBtn", true)[0]).PerformClick();
-				DvListView list = ((WinSymToolListView)panel.Controls.Find("_searchResultList", true)[0]).ListView;
-				Assert.Equal(1, list.SelectedItems.Count);
 				// Enter on the chosen symbol does what a double click does
-				list.OnKeyDown(new KeyEventArgs(Keys.Enter));
-
+				ChooseSymbol(app, "kiwi").OnKeyDown(new KeyEventArgs(Keys.Enter));
 				Assert.False(blank.IsBlankButton());
 				Assert.NotNull(blank.SymbolRef);
+			}
+		}
+
+		[Fact]
+		public void ASymbolDroppedOnAButtonThatHasOneAsksFirstAndCancelKeepsTheOldOne()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				AddSymbol("lime");
+				AddSymbol("pear");
+				Button button = new Button(app.Main, new Rectangle(10, 10, 100, 80));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", button);
+				ChooseSymbol(app, "lime").OnKeyDown(new KeyEventArgs(Keys.Enter));
+				string lime = button.SymbolRef.Identifier;
+
+				ChooseSymbol(app, "pear");
+				string answer = "Cancel";
+				Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>>();
+				answers["Form"] = form => form.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == answer).PerformClick();
+				using (DialogDriver driver = new DialogDriver(answers))
+				{
+					// the add-button tool drops the chosen symbol where the button is clicked
+					app.Click(button);
+					Assert.Equal(new[] { "Form" }, driver.Seen);
+					Assert.Equal(lime, button.SymbolRef.Identifier);
+
+					answer = "Replace";
+					app.Click(button);
+					Assert.NotEqual(lime, button.SymbolRef.Identifier);
+				}
 			}
 		}
 
