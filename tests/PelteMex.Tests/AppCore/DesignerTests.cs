@@ -259,7 +259,7 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
-		public void InSwapModeTwoClickedButtonsTradePlaces()
+		public void InSwapModeTwoClickedButtonsTradePlacesAndEscapeDropsAHalfMadeSwap()
 		{
 			using (AtomApp app = new AtomApp())
 			{
@@ -272,27 +272,15 @@ namespace PelteMex.Tests.AppCore
 				app.Click(b);
 				Assert.Equal(200, a.BoundingBox.X);
 				Assert.Equal(10, b.BoundingBox.X);
-			}
-		}
 
-		[Fact]
-		public void EscapeLeavesSwapModeForRunAndDropsTheHalfMadeSwap()
-		{
-			using (AtomApp app = new AtomApp())
-			{
-				Button a = NewButton(app, 10, 10);
-				Button b = NewButton(app, 200, 10);
-				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
-
-				Menu(app, "Edit", "Swap");
+				// Escape goes back to Run, and the button picked before it is forgotten
 				app.Click(a);
 				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Escape));
 				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
-
 				Menu(app, "Edit", "Swap");
 				app.Click(b);
-				Assert.Equal(10, a.BoundingBox.X);
-				Assert.Equal(200, b.BoundingBox.X);
+				Assert.Equal(200, a.BoundingBox.X);
+				Assert.Equal(10, b.BoundingBox.X);
 			}
 		}
 	}
