@@ -8,6 +8,7 @@ using PelteMex.Tests.Atom;
 using Xunit;
 using PelteMex.Core;
 using Button = PelteMex.Atom.Button;
+using GroupBox = PelteMex.Atom.GroupBox;
 using Label = PelteMex.Atom.Label;
 
 namespace PelteMex.Tests.AppCore
@@ -281,6 +282,25 @@ namespace PelteMex.Tests.AppCore
 				app.Click(b);
 				Assert.Equal(200, a.BoundingBox.X);
 				Assert.Equal(10, b.BoundingBox.X);
+			}
+		}
+
+		[Fact]
+		public void InRunAButtonThatMovesIsDraggedIntoATargetAndOneThatDoesntStays()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				a.DragType = MovableObjectType.Move;
+				Button still = NewButton(app, 10, 100);
+				GroupBox box = new GroupBox(app.Main) { BoundingBox = new Rectangle(150, 10, 200, 200), IsTarget = true };
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, still, box);
+
+				Menu(app, "Edit", "Run");
+				Drag(app, Centre(a), Centre(box));
+				Assert.Same(box, a.Parent);
+				Drag(app, Centre(still), Centre(box));
+				Assert.Same(page, still.Parent);
 			}
 		}
 	}
