@@ -72,6 +72,7 @@ namespace PelteMex.Atlas
 		{
 			_projectTree = new ProjectTree(this, appWin.ProjectManager) { Dock = DockStyle.Fill };
 			_treePanel.Controls.Add(_projectTree);
+			_projectTree.UpdateProjectNode();
 			_treePanel.Visible = true;
 		}
 

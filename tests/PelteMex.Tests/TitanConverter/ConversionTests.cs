@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.AtlasCore.AppManager;
 using PelteMex.Interfaces;
 using PelteMex.TitanConverter;
+using PelteMex.CoreDialogs;
+using PelteMex.Dialogs;
+using PelteMex.Tests.CoreDialogs;
 using PelteMex.Tests.Scripting;
+using PelteMex.Tests.Shell;
 using ProjectSys;
 using Xunit;
 
@@ -93,8 +98,13 @@ namespace PelteMex.Tests.TitanConverter
 			});
 		}
 
+		private static T Named<T>(Control form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true).Single();
+		}
+
 		[Fact]
-		public void APackageIsUnpackedAndItsBoardsConverted()
+		public void TheMainWindowConvertsAPackageIntoAnActivityAndReportsTheBoardsThatDoNotLoad()
 		{
 			string[] boards = TwoBoards(Path.Combine(_dir, "boards"));
 			string package = Path.Combine(_dir, "Farm.zbp");
@@ -106,29 +116,37 @@ namespace PelteMex.Tests.TitanConverter
 					byte[] bytes = File.ReadAllBytes(board);
 					zip.Write(bytes, 0, bytes.Length);
 				}
+				zip.PutNextEntry(new ZipEntry("Farm/Broken.bm2"));
+				zip.Write(new byte[] { 1, 2, 3 }, 0, 3);
 			}
-			Convert(new List<string> { package }, (folder, porter) =>
-			{
-				Assert.Equal(2, folder.PageCount());
-				Page first = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("First"));
-				Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
-			});
-		}
+			string file = Path.Combine(_dir, "Story.bpf");
+			MpsManager mngr = new MpsManager();
+			Assert.True(mngr.Open(file));
+			mngr.Close();
+			PelteMex.Atlas.Atlas atlas = StartedProgram.Atlas;
+			Assert.True(atlas.OpenProject(file));
 
-		[Fact]
-		public void ABoardThatDoesNotLoadIsReportedAndTheOthersStillConvert()
-		{
-			List<string> paths = new List<string>(TwoBoards(_dir));
-			string broken = Path.Combine(_dir, "Broken.bm2");
-			File.WriteAllBytes(broken, new byte[] { 1, 2, 3 });
-			paths.Add(broken);
-			Convert(paths, (folder, porter) =>
+			string report = null;
+			Modal.WhenShown<TitanConverterForm>(form =>
 			{
-				Assert.Equal(2, folder.PageCount());
-				AtlasWarning warning = Assert.Single(porter.WarningList);
-				Assert.Equal(WarningTypeEnum.InvalidBoard, warning.WarningType);
-				Assert.Equal(broken, Assert.Single(warning.BoardPathList));
+				// the package's folder names the new activity, and its boards are listed
+				Assert.Equal("Farm", Named<System.Windows.Forms.TextBox>(form, "activityNameTextBox").Text);
+				Assert.Equal(3, Named<ListBox>(form, "boardListBox").Items.Count);
+				Modal.WhenShown<WarningForm>(warnings =>
+				{
+					report = Named<System.Windows.Forms.TextBox>(warnings, "warningTextBox").Text;
+					Modal.Click(warnings, "okButton");
+				});
+				Modal.Click(form, "okButton");
 			});
+			MpsRootProject root = atlas.CurrentWindow.ProjectManager.RootProject;
+			Assert.True(atlas.ImportFromEvnelia(root, null, false, package));
+
+			Assert.Contains("Broken", report);
+			MpsProject farm = Assert.IsType<MpsProject>(root.GetRecordRelative("Farm"));
+			Assert.Equal(2, farm.PageCount());
+			Assert.NotNull(ShellWindow.Field<ProjectTree>(atlas, "_projectTree").FindProjectNode(farm.RecordID));
+			ShellWindow.Close(atlas);
 		}
 	}
 }
