@@ -6,6 +6,7 @@ using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.CoreDialogs;
+using PelteMex.WinControls;
 using ProjectSys;
 
 namespace PelteMex.Atlas
@@ -66,6 +67,12 @@ namespace PelteMex.Atlas
 			_toolsMenu.DropDownItems.Add("&Page Browser...", null, delegate { ShowBrowser("Page"); });
 			_toolsMenu.DropDownItems.Add("&Clean Projects...", null, delegate { CleanProjects(); });
 			_toolsMenu.DropDownItems.Add("&Settings...", null, delegate { ProjectSetup(false); });
+
+			// the app core's notifications, behind a button at the right of the menu bar
+			WinDvToolbar notifications = new WinDvToolbar() { Size = new System.Drawing.Size(28, 24) };
+			notifications.Toolbar.Add(new CustomToolbarNotificationButton(this, "Notifications", PelteMex.DesignerCore.Properties.Resources.ok16,
+				PelteMex.DesignerCore.Properties.Resources.info16, PelteMex.DesignerCore.Properties.Resources.info16, 24, 24, 16, 16));
+			_menu.Items.Add(new ToolStripControlHost(notifications) { Alignment = ToolStripItemAlignment.Right });
 		}
 
 		partial void ProjectOpened(AppWindow appWin)

@@ -57,6 +57,7 @@ namespace PelteMex.WinControls
 		public void Show(Control control, int x, int y)
 		{
 			this.Show();
+			_controlHost.Size = Size;
 			_popup.Show(control, x, y);
 			if (this.AutoFocus)
 				this.Focus();
@@ -64,6 +65,7 @@ namespace PelteMex.WinControls
 		public void Show(int x, int y)
 		{
 			this.Show();
+			_controlHost.Size = Size;
 			_popup.Show(x, y);
 			if (AutoFocus)
 				this.Focus();

@@ -299,6 +299,9 @@ namespace PelteMex.TitanConverter
         /// </summary>
         public static void RememberRecentBoards(List<string> boardPathList, int saveCount)
         {
+            // Stored as GetRecentBoardPathList reads them back: forward slashes, "@@@" between entries.
+            string[] paths = boardPathList.Take(saveCount).Select(path => path.Replace("\\", "/")).ToArray();
+            LWDataManager.Settings.SetString("MostRecentImportedEvneliaFile", string.Join("@@@", paths));
         }
 
         private List<string> _boardPathList;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using PelteMex.AppManager;
@@ -13,6 +14,7 @@ using PelteMex.Interfaces;
 using PelteMex.LWData;
 using Charity;
 using PelteMex.Tests.Scripting;
+using PelteMex.Tests.Shell;
 using PelteMex.WinControls;
 using ProjectSys;
 using Xunit;
@@ -20,38 +22,35 @@ using Xunit;
 namespace PelteMex.Tests.CoreDialogs
 {
 	/// <summary>
-	/// Dialogs that need the application started, as the main window starts it.
+	/// Dialogs and buttons that need the application started, as the main window starts it.
 	/// </summary>
 	[Collection("Started program")]
-	public class AppDialogTests : IDisposable
+	public class AppDialogTests : ProjectFile
 	{
-		private readonly string _file = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N") + ".bpf");
 		private readonly AppMngr _appMngr = StartedProgram.AppMngr;
 		private SymbolDataManager _library;
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			// a library made by a test is not left in the user's profile
 			if (_library != null)
 				File.Delete(_library.FileName);
-			File.Delete(_file);
+			base.Dispose();
 		}
 
 		[Fact]
 		public void VariablesAddedInTheEditorAreSavedToTheProjectWithTheirTypesAndValues()
 		{
-			MpsManager mngr = new MpsManager();
-			Assert.True(mngr.Open(_file));
-			MpsVariableStore store = mngr.RootProject.VariableStore;
+			MpsVariableStore store = _mngr.RootProject.VariableStore;
 			Assert.True(store.AddVariable(new MpsVariable("score", new AseSingleVar(3.0), MpsVarFlags.SaveToProject) { Type = AseValueType.Number, OrderIndex = 0 }));
 			Assert.True(store.AddVariable(new MpsVariable("old", new AseSingleVar("x"), MpsVarFlags.None) { Type = AseValueType.Text, OrderIndex = 1 }));
 
-			using (VariableEditor editor = new VariableEditor(_appMngr, mngr.RootProject.VariableStore, null))
+			using (VariableEditor editor = new VariableEditor(_appMngr, store, null))
 			{
 				editor.Show();
-				DataGridView grid = (DataGridView)editor.Controls.Find("_dataGrid", true)[0];
+				DataGridView grid = ShellWindow.Named<DataGridView>(editor, "_dataGrid");
 				Assert.Equal(new object[] { "score", "old" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["_nameColumn"].Value));
-				ToolStrip tools = (ToolStrip)editor.Controls.Find("_toolStrip", true)[0];
+				ToolStrip tools = ShellWindow.Named<ToolStrip>(editor, "_toolStrip");
 
 				grid.CurrentCell = grid.Rows[1].Cells["_nameColumn"];
 				tools.Items["_tsDeleteRowButton"].PerformClick();
@@ -65,9 +64,9 @@ namespace PelteMex.Tests.CoreDialogs
 				((DvCustomImageCell)row.Cells["_valueColumn"]).Text = "5";
 				Modal.Click(editor, "_doneButton");
 			}
-			mngr.Close();
+			_mngr.Close();
 
-			mngr = new MpsManager();
+			MpsManager mngr = new MpsManager();
 			Assert.True(mngr.Open(_file, FileAccess.Read));
 			MpsVariable[] vars = mngr.RootProject.VariableStore.ToArray();
 			Assert.Equal(new[] { "score", "lives" }, vars.Select(v => v.Name));
@@ -120,6 +119,30 @@ namespace PelteMex.Tests.CoreDialogs
 				Assert.Same(lighthouse, browser.CurrentSymbol);
 				Assert.Same(lighthouse, browser.CurrentSymbolRef.GetSymbol());
 			}
+		}
+
+		[Fact]
+		public void TheMainWindowsNotificationsButtonCountsTheAppsNotificationsAndListsThemToActOn()
+		{
+			CustomToolbarNotificationButton button = ShellWindow.All<WinDvToolbar>(StartedProgram.Atlas)
+				.Select(bar => bar.Toolbar.FindItem(item => item is CustomToolbarNotificationButton, true)).OfType<CustomToolbarNotificationButton>().Single();
+			NotificationItem acted = null;
+			NotificationItem backup = _appMngr.NotificationMngr.AddNotification(NotificationType.Information, "Backup", "Saved " + _file, item => acted = item);
+			// the count reaches the button through the window's messages
+			ShellWindow.WaitFor(() => button.NotificationCount == _appMngr.NotificationMngr.Count);
+			Assert.Equal(_appMngr.NotificationMngr.GetUnviewedCount(), button.UnviewedNotificationCount);
+
+			// a click lists the notifications; choosing one runs its action
+			typeof(DvToolbarItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+			DVNotificationMenu menu = ShellWindow.Field<DVNotificationMenu>(button, "_popupMenu");
+			Assert.True(menu.Visible);
+			// the drop-down takes the list's whole size
+			Assert.Equal(new Size(DVNotificationMenu.MENU_WIDTH, menu.Height), menu.DropMenu.Items[0].Size);
+			menu.SelectItem(_appMngr.NotificationMngr.GetNotifications().ToList().IndexOf(backup));
+			Assert.Same(backup, acted);
+			menu.Close();
+			Assert.True(_appMngr.NotificationMngr.DismissNotification(backup));
+			ShellWindow.WaitFor(() => button.NotificationCount == _appMngr.NotificationMngr.Count);
 		}
 	}
 }

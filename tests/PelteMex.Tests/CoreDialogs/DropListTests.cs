@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using PelteMex.AseCore.Ast;
@@ -9,23 +7,8 @@ using Xunit;
 
 namespace PelteMex.Tests.CoreDialogs
 {
-	public class DropListTests : IDisposable
+	public class DropListTests : ProjectFile
 	{
-		private readonly string _dir = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N"));
-		private readonly MpsManager _mngr = new MpsManager();
-
-		public DropListTests()
-		{
-			Directory.CreateDirectory(_dir);
-			Assert.True(_mngr.Open(Path.Combine(_dir, "Story.bpf")));
-		}
-
-		public void Dispose()
-		{
-			_mngr.Close();
-			Directory.Delete(_dir, true);
-		}
-
 		private static void Type(ScriptNewEnumEditor dlg, string name, params string[] values)
 		{
 			dlg.Controls.OfType<TextBox>().Single().Text = name;

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using PelteMex.AseCore.Ast;
 using PelteMex.CoreDialogs;
 using PelteMex.WinControls;
@@ -10,15 +8,10 @@ using Xunit;
 
 namespace PelteMex.Tests.CoreDialogs
 {
-	public class ProjectTreeTests : IDisposable
+	public class ProjectTreeTests : ProjectFile
 	{
-		private readonly string _dir = Path.Combine(Path.GetTempPath(), "coredialogs-" + Guid.NewGuid().ToString("N"));
-		private readonly MpsManager _mngr = new MpsManager();
-
 		public ProjectTreeTests()
 		{
-			Directory.CreateDirectory(_dir);
-			Assert.True(_mngr.Open(Path.Combine(_dir, "Story.bpf")));
 			MpsRootProject root = _mngr.RootProject;
 			MpsProject farm = root.AddRelativeProject("Farm");
 			// pages saved by the designer carry their thumbnails, which the page nodes show
@@ -30,12 +23,6 @@ namespace PelteMex.Tests.CoreDialogs
 			}
 			farm.VariableStore.AddVariable(new MpsVariable("animals", new AseSingleVar(2.0), MpsVarFlags.Setup));
 			root.AddRelativeProject("Shop");
-		}
-
-		public void Dispose()
-		{
-			_mngr.Close();
-			Directory.Delete(_dir, true);
 		}
 
 		private static List<string> Names(DvTreeNode node)

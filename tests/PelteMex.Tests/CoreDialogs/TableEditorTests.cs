@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using PelteMex.AseCore.Ast;
 using PelteMex.CoreDialogs;
+using PelteMex.Tests.Shell;
 using PelteMex.WinControls;
 using ProjectSys;
 using Xunit;
@@ -9,16 +10,6 @@ namespace PelteMex.Tests.CoreDialogs
 {
 	public class TableEditorTests
 	{
-		private static T Find<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
-		private static void Click(Form form, string toolButton)
-		{
-			Find<ToolStrip>(form, "_toolStrip").Items[toolButton].PerformClick();
-		}
-
 		[Fact]
 		public void RowsAddedInTheEditorAreSavedIntoTheTableUnderItsColumns()
 		{
@@ -30,19 +21,19 @@ namespace PelteMex.Tests.CoreDialogs
 			using (TableEditor editor = new TableEditor(null, null, null, table, MpsVarFlags.None, false, null))
 			{
 				editor.Show();
-				DataGridView grid = Find<DataGridView>(editor, "_dataGrid");
+				DataGridView grid = ShellWindow.Named<DataGridView>(editor, "_dataGrid");
 				Assert.Equal(2, grid.Columns.Count);
 				Assert.Equal("Al", grid.Rows[0].Cells[0].Value);
 				Assert.Equal("30", ((DvCustomImageCell)grid.Rows[0].Cells[1]).Text);
 
-				Click(editor, "_tsAddRowButton");
+				ShellWindow.Named<ToolStrip>(editor, "_toolStrip").Items["_tsAddRowButton"].PerformClick();
 				// the new row's first cell is current and takes what is typed
 				Assert.Same(grid.Rows[1].Cells[0], grid.CurrentCell);
 				grid.BeginEdit(false);
 				grid.EditingControl.Text = "Bo";
 				grid.EndEdit();
 				((DvCustomImageCell)grid.Rows[1].Cells[1]).Text = "7";
-				Find<Button>(editor, "_saveButton").PerformClick();
+				Modal.Click(editor, "_saveButton");
 				Assert.Equal(DialogResult.OK, editor.DialogResult);
 			}
 

@@ -1,19 +1,13 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
-using PelteMex.AppManager;
 using PelteMex.Atom;
-using PelteMex.AtlasCore.AppManager;
-using PelteMex.Interfaces;
 using PelteMex.TitanConverter;
-using PelteMex.CoreDialogs;
 using PelteMex.Dialogs;
 using PelteMex.Tests.CoreDialogs;
-using PelteMex.Tests.Scripting;
 using PelteMex.Tests.Shell;
 using ProjectSys;
 using Xunit;
@@ -21,42 +15,8 @@ using Xunit;
 namespace PelteMex.Tests.TitanConverter
 {
 	[Collection("Started program")]
-	public class ConversionTests : IDisposable
+	public class ConversionTests : ProjectFile
 	{
-		private readonly string _dir = Path.Combine(Path.GetTempPath(), "titan-" + Guid.NewGuid().ToString("N"));
-
-		public ConversionTests()
-		{
-			Directory.CreateDirectory(_dir);
-		}
-
-		public void Dispose()
-		{
-			Directory.Delete(_dir, true);
-		}
-
-		/// <summary>
-		/// Converts the given boards or package as the converter dialog does, into the folder
-		/// "Boards" of a new project, and hands the project's folder and the converter to check.
-		/// </summary>
-		private void Convert(List<string> paths, Action<MpsProject, AtlasPort> check)
-		{
-			MpsManager mngr = new MpsManager();
-			Assert.True(mngr.Open(Path.Combine(_dir, "Converted.bpf")));
-			try
-			{
-				AtlasPort porter = new AtlasPort(mngr.RootProject, StartedProgram.AppMngr);
-				porter.IsConsoleApp = true;
-				MpsProject imported = porter.Import(paths, null, "Boards");
-				Assert.Equal(@"\Boards", imported.GetFullPathName());
-				check(imported, porter);
-			}
-			finally
-			{
-				mngr.Close();
-			}
-		}
-
 		private static PelteMex.Atom.Button Button(Page page, string name)
 		{
 			return page.Children.OfType<PelteMex.Atom.Button>().Single(b => b.Name == name);
@@ -83,24 +43,21 @@ namespace PelteMex.Tests.TitanConverter
 		[Fact]
 		public void BoardsBecomePagesWhoseButtonsRunTheOldActionsAsScripts()
 		{
-			Convert(new List<string>(TwoBoards(_dir)), (folder, porter) =>
-			{
-				Assert.Empty(porter.WarningList);
-				Assert.Equal(2, folder.PageCount());
-				Page first = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("First"));
-				// board units are 100000 an inch; pages are 96 dots an inch
-				Assert.Equal(new Rectangle(0, 0, 768, 576), first.BoundingBox);
-				Assert.Equal(new Rectangle(96, 96, 192, 96), Button(first, "hello").BoundingBox);
-				Assert.Equal("SpeakText(\"Hello there\")", Selected(first, "hello").Trim());
-				Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
-				Page second = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("Second"));
-				Assert.Contains("BackPage()", Selected(second, "back"));
-			});
-		}
-
-		private static T Named<T>(Control form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true).Single();
+			// as the converter dialog hands them on, into the folder "Boards" of the project
+			AtlasPort porter = new AtlasPort(_mngr.RootProject, StartedProgram.AppMngr);
+			porter.IsConsoleApp = true;
+			MpsProject folder = porter.Import(new List<string>(TwoBoards(_dir)), null, "Boards");
+			Assert.Equal(@"\Boards", folder.GetFullPathName());
+			Assert.Empty(porter.WarningList);
+			Assert.Equal(2, folder.PageCount());
+			Page first = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("First"));
+			// board units are 100000 an inch; pages are 96 dots an inch
+			Assert.Equal(new Rectangle(0, 0, 768, 576), first.BoundingBox);
+			Assert.Equal(new Rectangle(96, 96, 192, 96), Button(first, "hello").BoundingBox);
+			Assert.Equal("SpeakText(\"Hello there\")", Selected(first, "hello").Trim());
+			Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
+			Page second = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("Second"));
+			Assert.Contains("BackPage()", Selected(second, "back"));
 		}
 
 		[Fact]
@@ -119,22 +76,19 @@ namespace PelteMex.Tests.TitanConverter
 				zip.PutNextEntry(new ZipEntry("Farm/Broken.bm2"));
 				zip.Write(new byte[] { 1, 2, 3 }, 0, 3);
 			}
-			string file = Path.Combine(_dir, "Story.bpf");
-			MpsManager mngr = new MpsManager();
-			Assert.True(mngr.Open(file));
-			mngr.Close();
+			_mngr.Close();
 			PelteMex.Atlas.Atlas atlas = StartedProgram.Atlas;
-			Assert.True(atlas.OpenProject(file));
+			Assert.True(atlas.OpenProject(_file));
 
-			string report = null;
+			string name = null, report = null;
+			int listed = 0;
 			Modal.WhenShown<TitanConverterForm>(form =>
 			{
-				// the package's folder names the new activity, and its boards are listed
-				Assert.Equal("Farm", Named<System.Windows.Forms.TextBox>(form, "activityNameTextBox").Text);
-				Assert.Equal(3, Named<ListBox>(form, "boardListBox").Items.Count);
+				name = ShellWindow.Named<System.Windows.Forms.TextBox>(form, "activityNameTextBox").Text;
+				listed = ShellWindow.Named<ListBox>(form, "boardListBox").Items.Count;
 				Modal.WhenShown<WarningForm>(warnings =>
 				{
-					report = Named<System.Windows.Forms.TextBox>(warnings, "warningTextBox").Text;
+					report = ShellWindow.Named<System.Windows.Forms.TextBox>(warnings, "warningTextBox").Text;
 					Modal.Click(warnings, "okButton");
 				});
 				Modal.Click(form, "okButton");
@@ -142,10 +96,15 @@ namespace PelteMex.Tests.TitanConverter
 			MpsRootProject root = atlas.CurrentWindow.ProjectManager.RootProject;
 			Assert.True(atlas.ImportFromEvnelia(root, null, false, package));
 
+			// the package's folder names the new activity, and its boards are listed
+			Assert.Equal("Farm", name);
+			Assert.Equal(3, listed);
 			Assert.Contains("Broken", report);
+			// remembered for "Import Most Recent"
+			Assert.Equal(new[] { package.Replace('/', '\\') }, AtlasPort.GetRecentBoardPathList());
 			MpsProject farm = Assert.IsType<MpsProject>(root.GetRecordRelative("Farm"));
 			Assert.Equal(2, farm.PageCount());
-			Assert.NotNull(ShellWindow.Field<ProjectTree>(atlas, "_projectTree").FindProjectNode(farm.RecordID));
+			Assert.NotNull(atlas.ProjectTree.FindProjectNode(farm.RecordID));
 			ShellWindow.Close(atlas);
 		}
 	}
