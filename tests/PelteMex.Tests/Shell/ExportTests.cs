@@ -49,7 +49,7 @@ namespace PelteMex.Tests.Shell
 			};
 			using (DialogDriver driver = new DialogDriver(actions))
 			{
-				ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Project");
+				ToolStripMenuItem projectMenu = atlas.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Project");
 				projectMenu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Export Part of Project...").PerformClick();
 				Assert.Contains("SubProjectExporter", driver.Seen);
 			}
