@@ -39,7 +39,7 @@ namespace PelteMex.Tests.Dialogs
 				}
 				using (DialogDriver driver = new DialogDriver(actions))
 				{
-					ToolStripMenuItem top = atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == menu);
+					ToolStripMenuItem top = atlas.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == menu);
 					top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
 					return driver.Seen;
 				}
