@@ -1,14 +1,15 @@
 using System;
 using System.IO;
 using System.Configuration;
+using System.Threading;
 using PelteMex.Stubs.BmoOnline;
-using Xunit;
 
 namespace PelteMex.Tests.Services
 {
 	/// <summary>
 	/// Starts the loopback stand-in of the online services where the settings point, on a new data
-	/// folder, for the tests of the "Online services" collection, which run one at a time.
+	/// folder, before the started program of a test class first looks for them. The program's local
+	/// online folder (BmoRootOnlineDirectory, under %HOME%) goes into that folder too.
 	/// </summary>
 	public sealed class OnlineServicesFixture : IDisposable
 	{
@@ -18,26 +19,35 @@ namespace PelteMex.Tests.Services
 
 		public OnlineServicesFixture()
 		{
+			Environment.SetEnvironmentVariable("HOME", Directory.CreateDirectory(Path.Combine(dataDirectory, "home")).FullName);
 			Start();
 		}
 
-		/// <summary>Starts the services again, on the files they kept, after Server.Stop.</summary>
+		/// <summary>
+		/// Starts the services again, on the files they kept, after Server.Stop. While another test
+		/// run on this machine holds the address, it waits for it.
+		/// </summary>
 		public void Start()
 		{
 			var master = new Uri(ConfigurationManager.AppSettings["BmoMasterServiceHealthUrl"]);
-			Server = new BmoOnlineServer(master.GetLeftPart(UriPartial.Authority), dataDirectory);
-			Server.Start();
+			for (int attempt = 0; ; attempt++)
+			{
+				Server = new BmoOnlineServer(master.GetLeftPart(UriPartial.Authority), Path.Combine(dataDirectory, "server"));
+				try
+				{
+					Server.Start();
+					return;
+				}
+				catch (Exception) when (attempt < 300)
+				{
+					Thread.Sleep(1000);
+				}
+			}
 		}
 
 		public void Dispose()
 		{
 			Server.Stop();
-			Directory.Delete(dataDirectory, true);
 		}
-	}
-
-	[CollectionDefinition("Online services")]
-	public class OnlineServicesCollection : ICollectionFixture<OnlineServicesFixture>
-	{
 	}
 }
