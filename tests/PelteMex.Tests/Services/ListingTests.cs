@@ -87,23 +87,25 @@ namespace PelteMex.Tests.Services
 			var store = online.Server.Store;
 			long garden = store.AddFolder("Garden", store.Root.Id);
 			long moved = store.AddActivity("Roses", garden, new byte[] { 1 }, new DateTime(2026, 1, 1));
+			string deletedName = "Tulips" + Guid.NewGuid().ToString("N");
 			OnlineProgram.SignIn();
 			try
 			{
 				string movedCopy = OnlineFile(moved + ".bpf");
 				string deletedCopy = OnlineFile("9999.bpf");
-				ServiceHelpers.CreateActivityMapFile(9999, "Tulips");
+				ServiceHelpers.CreateActivityMapFile(9999, deletedName);
 
 				var result = OnlineProgram.OnlineTab(OnlineProgram.Folders(ServicesStatus.Available), ServicesStatus.Available);
 
 				Assert.False(File.Exists(movedCopy));
 				Assert.True(File.Exists(Path.Combine(ServiceSettings.BmoRootOnlineDirectory, "Garden", moved + ".bpf")));
 				Assert.False(File.Exists(deletedCopy));
-				Assert.Equal(new[] { "Tulips" }, result.FilesDeletedOnline);
-				Assert.True(File.Exists(Path.Combine(OnlineProgram.ProjectsFolder, "Tulips.bpf")));
+				Assert.Equal(new[] { deletedName }, result.FilesDeletedOnline);
+				Assert.True(File.Exists(Path.Combine(OnlineProgram.ProjectsFolder, deletedName + ".bpf")));
 			}
 			finally
 			{
+				File.Delete(Path.Combine(OnlineProgram.ProjectsFolder, deletedName + ".bpf"));
 				OnlineProgram.SignOut();
 			}
 		}
@@ -112,11 +114,12 @@ namespace PelteMex.Tests.Services
 		public void OfflineTheLocalOnlineFolderIsListedWithTheNamesFromTheMapFiles()
 		{
 			OnlineProgram.SignIn();
+			string draft = "Draft" + Guid.NewGuid().ToString("N");
+			string pondFile = OnlineFile("Lakes", "42.bpf");
 			try
 			{
-				OnlineFile("Lakes", "42.bpf");
 				ServiceHelpers.CreateActivityMapFile(42, "Pond");
-				OnlineFile("Draft.bpf");
+				OnlineFile(draft + ".bpf");
 
 				var activities = OnlineProgram.OnlineTab(OnlineProgram.Folders(ServicesStatus.Unavailable), ServicesStatus.Unavailable).Activities;
 
@@ -124,10 +127,13 @@ namespace PelteMex.Tests.Services
 				Assert.Equal("Pond", pond.Name);
 				Assert.Equal("Lakes", pond.ParentFolderName);
 				Assert.Equal(ActivityState.Downloaded, pond.State);
-				Assert.Equal(ServiceSettings.BmoRootFolderServiceValue, activities.Single(a => a.Name == "Draft").ParentFolderName);
+				Assert.Equal(ServiceSettings.BmoRootFolderServiceValue, activities.Single(a => a.Name == draft).ParentFolderName);
 			}
 			finally
 			{
+				// The draft is on no list: the online tab moves it out to the projects folder as deleted online.
+				File.Delete(pondFile);
+				File.Delete(Path.Combine(OnlineProgram.ProjectsFolder, draft + ".bpf"));
 				OnlineProgram.SignOut();
 			}
 		}
