@@ -9,7 +9,7 @@ namespace PelteMex.Atlas
 	{
 		partial void ShowPageProperties(Page page, bool saveAs, SavePageData data, ref QueryResult result)
 		{
-			using (PageProperties dlg = new PageProperties(CurrentWindow.MainWindow.ProjectContext, page, saveAs ? "Save Page As" : "Save Page", page.Name))
+			using (SavePage dlg = new SavePage(CurrentWindow.MainWindow.ProjectContext, page, saveAs))
 			{
 				if (dlg.ShowDialog(this) != DialogResult.OK)
 					return;

@@ -525,7 +525,7 @@ namespace PelteMex.Atlas
 
 		private void _symbolSettings_Click( object sender, EventArgs e )
 		{
-			BasicAtlasSettings settings = new BasicAtlasSettings( _atlas.AppMngr, BasicAtlasSettings.AtlasSettingsControlType.DataManagement );
+			AtlasSettings settings = new AtlasSettings( _atlas.AppMngr, BasicAtlasSettings.AtlasSettingsControlType.DataManagement );
             if (settings.ShowDialog() == DialogResult.OK)
             {
                 this.Refresh();
