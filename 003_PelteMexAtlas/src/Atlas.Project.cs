@@ -62,7 +62,7 @@ namespace PelteMex.Atlas
 			_projectMenu.DropDownItems.Add("Me&dia...", null, delegate { if (CurrentWindow != null) ShowMediaViewer(); });
 			_projectMenu.DropDownItems.Add("&Records...", null, delegate { if (CurrentWindow != null) ShowRecordViewer(); });
 			_toolsMenu.DropDownItems.Add("S&ymbol Browser...", null, delegate { ShowBrowser("Symbol"); });
-			_toolsMenu.DropDownItems.Add("D&ictionary Browser...", null, delegate { ShowBrowser("Dictionary"); });
+			_toolsMenu.DropDownItems.Add("D&ictionary Browser...", null, delegate { ShowBrowser("Vocabulary"); });
 			_toolsMenu.DropDownItems.Add("&Page Browser...", null, delegate { ShowBrowser("Page"); });
 			_toolsMenu.DropDownItems.Add("&Clean Projects...", null, delegate { CleanProjects(); });
 			_toolsMenu.DropDownItems.Add("&Settings...", null, delegate { ProjectSetup(false); });

@@ -336,8 +336,10 @@ namespace PelteMex.CoreDialogs
         {
             base.OnPaint (e);
 
-            // Clear out all previous drawing
-            e.Graphics.FillRectangle(new SolidBrush(Parent.BackColor), 0, 0, Width, Height);
+            // Clear out all previous drawing, in the parent's colour, which BackColor takes on.
+            // Under Mono the separator paints once before it has a parent (CreateGraphics in the
+            // constructor shows its window).
+            e.Graphics.FillRectangle(new SolidBrush(BackColor), 0, 0, Width, Height);
 
             SizeF size = e.Graphics.MeasureString(_title, _titleFont);
             e.Graphics.DrawString(_title, _titleFont, new SolidBrush(_titleColor), (float)1, (float)1);

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.AppManager;
+using PelteMex.AseCore.Engine;
+using PelteMex.Atlas;
+using MainWindow = PelteMex.Atom.MainWindow;
+using NewPageProps = PelteMex.Atom.NewPageProps;
+using PelteMex.Dialogs;
+using PelteMex.Tests.Licensing;
+using PelteMex.WinControls;
+using ProjectSys;
+using Xunit;
+
+namespace PelteMex.Tests.Start
+{
+	/// <summary>
+	/// The designer's jobs as a user reaches them in the started main window: its menus and its
+	/// side panels, each dialog answered as a user would.
+	/// </summary>
+	[Collection("Started program")]
+	public class MenuTests : IDisposable
+	{
+		private readonly Atlas.Atlas _atlas = StartedProgram.Atlas;
+		private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-menu-" + Guid.NewGuid().ToString("N"))).FullName;
+
+		public void Dispose()
+		{
+			Assert.True(_atlas.CloseProject());
+			foreach (AppWindow window in Application.OpenForms.OfType<AppWindow>().ToArray())
+				window.Dispose();
+		}
+
+		/// <summary>Opens a new project.</summary>
+		private void OpenProject()
+		{
+			Assert.True(_atlas.CreateProject(Path.Combine(_dir, "Menus.bpf")));
+		}
+
+		/// <summary>Clicks a menu item with the dialogs it opens answered by answers; returns the dialogs seen.</summary>
+		private List<string> Click(string menu, string item, Dictionary<string, Action<Form>> answers = null)
+		{
+			ToolStripMenuItem top = _atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text.Replace("&", "") == menu);
+			using (DialogDriver driver = new DialogDriver(answers))
+			{
+				top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.Replace("&", "") == item).PerformClick();
+				return driver.Seen;
+			}
+		}
+
+		/// <summary>
+		/// The user picks "Blank" and its first size in the new page dialog (Mono raises no
+		/// selection event for the items the dialog selects before it is shown).
+		/// </summary>
+		private static void PickFirst(Form form)
+		{
+			ListView kinds = Named<ListView>(form, "_viewList");
+			kinds.Items[0].Selected = false;
+			kinds.Items[0].Selected = true;
+			ListView blanks = Named<Panel>(form, "contentPanel").Controls.OfType<ListView>().Single(l => l.Visible);
+			blanks.Items[0].Selected = false;
+			blanks.Items[0].Selected = true;
+		}
+
+		private static T Named<T>(Control root, string name) where T : Control
+		{
+			return (T)root.Controls.Find(name, true).Single();
+		}
+
+		[Fact]
+		public void ANewPageNamedInTheNewPageDialogOpensInATab()
+		{
+			OpenProject();
+			Click("File", "New Page...", new Dictionary<string, Action<Form>>
+			{
+				["NewPage"] = form =>
+				{
+					PickFirst(form);
+					DialogDriver.Type(form, "_pageName", "Animals");
+					DialogDriver.Click(form, "createButton");
+				}
+			});
+			Assert.Equal("Animals", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+			Assert.Equal("Animals", _atlas.PageDesigner.PageTabCtrl.TabPages[0].Text);
+		}
+
+		[Fact]
+		public void ProjectPropertiesAreSavedIntoTheProject()
+		{
+			OpenProject();
+			Click("Project", "Properties...", new Dictionary<string, Action<Form>>
+			{
+				["ProjectProps"] = form =>
+				{
+					DialogDriver.Type(form, "_authorTB", "Ann Author");
+					DialogDriver.Click(form, "_okBtn");
+				}
+			});
+			Assert.Equal("Ann Author", _atlas.CurrentWindow.ProjectManager.RootProject.Properties[ContentPropertyList.Type.Author]);
+		}
+
+		[Fact]
+		public void PrintingPreviewsEveryPageOfTheProject()
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			foreach (string name in new[] { "One", "Two" })
+				window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, name, new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			string pages = null;
+			Click("File", "Print...", new Dictionary<string, Action<Form>>
+			{
+				["PrintSetup"] = form =>
+				{
+					pages = Named<Label>(form, "_pageNumLbl").Text;
+					form.Close();
+				}
+			});
+			Assert.Equal("Page 1 of 2", pages);
+		}
+
+		[Fact]
+		public void TheScriptConsoleFromTheToolsMenuShowsWhatTheProgramsScriptsPrint()
+		{
+			Click("Tools", "Script Console");
+			ScriptConsole console = Application.OpenForms.OfType<ScriptConsole>().Single();
+			try
+			{
+				Assert.True(console.Visible);
+				EngineFuncs.DbPrint(new AseContext(_atlas.AppMngr.ScriptEngine), "hello from a script");
+				Assert.Contains("hello from a script", Named<TextBox>(console, "_outputText").Text);
+			}
+			finally
+			{
+				console.Hide();
+			}
+		}
+
+		[Fact]
+		public void TheSettingsKeepTheStartUpActionAndTheSymbolPanelOpensThemAtItsData()
+		{
+			OpenProject();
+			SymbolTool symbols = ShellWindowControls<SymbolTool>().Single();
+			Assert.True(symbols.Visible);
+			Assert.Same(symbols, _atlas.AppMngr.DesignManager.ToolList[(int)DesignToolType.AddButton].Provider);
+			Assert.Same(ShellWindowControls<GadgetTool>().Single(), _atlas.AppMngr.DesignManager.ToolList[(int)DesignToolType.GadgetTool].Provider);
+
+			BasicAtlasSettings.AtlasSettingsControlType? panel = null;
+			using (DialogDriver driver = new DialogDriver(new Dictionary<string, Action<Form>>
+			{
+				["AtlasSettings"] = form => { panel = (BasicAtlasSettings.AtlasSettingsControlType)Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel; form.Close(); }
+			}))
+			{
+				Named<Button>(symbols, "_symbolSettings").PerformClick();
+				Assert.Equal(new[] { "AtlasSettings" }, driver.Seen);
+			}
+			Assert.Equal(BasicAtlasSettings.AtlasSettingsControlType.DataManagement, panel);
+
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						Named<DvComboBox>(form, "_onStartupCombo").SelectedIndex = 2;   // "Open Designer"
+						DialogDriver.Click(form, "_okBtn");
+					}
+				});
+				Assert.Equal(Atlas.Atlas.AppStartupAction.OpenDesigner, (Atlas.Atlas.AppStartupAction)_atlas.AppMngr.SettingsCache.GetSetting("AppStartAction", Atlas.Atlas.AppStartupAction.OpenConnect));
+			}
+			finally
+			{
+				_atlas.AppMngr.SettingsCache.SetSetting("AppStartAction", Atlas.Atlas.AppStartupAction.OpenConnect);
+			}
+		}
+
+		[Fact]
+		public void TheBrowsersOpenFromTheToolsMenu()
+		{
+			List<string> titles = new List<string>();
+			Action<Form> note = form => { titles.Add(form.Text); form.Close(); };
+			Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>> { ["Browser"] = note };
+			Click("Tools", "Symbol Browser...", answers);
+			Click("Tools", "Dictionary Browser...", answers);
+			Click("Tools", "Page Browser...", answers);
+			Assert.Equal(new[] { "Symbol Manager", "Dictionary Manager", "Page Browser" }, titles);
+		}
+
+		private IEnumerable<T> ShellWindowControls<T>() where T : Control
+		{
+			return Shell.ShellWindow.All<T>(_atlas);
+		}
+	}
+}
