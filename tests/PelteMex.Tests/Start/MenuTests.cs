@@ -42,7 +42,7 @@ namespace PelteMex.Tests.Start
 		/// <summary>Clicks a menu item with the dialogs it opens answered by answers; returns the dialogs seen.</summary>
 		private List<string> Click(string menu, string item, Dictionary<string, Action<Form>> answers = null)
 		{
-			ToolStripMenuItem top = _atlas.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text.Replace("&", "") == menu);
+			ToolStripMenuItem top = _atlas.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text.Replace("&", "") == menu);
 			using (DialogDriver driver = new DialogDriver(answers))
 			{
 				top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.Replace("&", "") == item).PerformClick();
