@@ -122,6 +122,23 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void TheMacrosEditorListsTheMacrosOfTheProject()
+		{
+			OpenProject();
+			_atlas.CurrentWindow.ProjectManager.RootProject.MacroStore.Add(new MpsMacro("Greet", "says hello", "Print(\"hello\")"));
+			List<string> listed = null;
+			Click("Project", "Macros...", new Dictionary<string, Action<Form>>
+			{
+				["MacrosEditor"] = form =>
+				{
+					listed = Named<ListView>(form, "_macroList").Items.Cast<ListViewItem>().Select(i => i.Text + ": " + i.SubItems[1].Text).ToList();
+					DialogDriver.Click(form, "_doneBtn");
+				}
+			});
+			Assert.Equal(new[] { "Greet: says hello" }, listed);
+		}
+
+		[Fact]
 		public void TheScriptConsoleFromTheToolsMenuShowsWhatTheProgramsScriptsPrint()
 		{
 			Click("Tools", "Script Console");
@@ -150,7 +167,7 @@ namespace PelteMex.Tests.Start
 			BasicAtlasSettings.AtlasSettingsControlType? panel = null;
 			using (DialogDriver driver = new DialogDriver(new Dictionary<string, Action<Form>>
 			{
-				["AtlasSettings"] = form => { panel = (BasicAtlasSettings.AtlasSettingsControlType)Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel; form.Close(); }
+				["AtlasSettings"] = form => { panel = (BasicAtlasSettings.AtlasSettingsControlType)Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel; KeepPanels(form); form.Close(); }
 			}))
 			{
 				Named<Button>(symbols, "_symbolSettings").PerformClick();
@@ -164,6 +181,7 @@ namespace PelteMex.Tests.Start
 				{
 					["AtlasSettings"] = form =>
 					{
+						KeepPanels(form);
 						Named<DvComboBox>(form, "_onStartupCombo").SelectedIndex = 2;   // "Open Designer"
 						DialogDriver.Click(form, "_okBtn");
 					}
@@ -173,7 +191,17 @@ namespace PelteMex.Tests.Start
 			finally
 			{
 				_atlas.AppMngr.SettingsCache.SetSetting("AppStartAction", Atlas.Atlas.AppStartupAction.OpenConnect);
+				// Only the shown panel belongs to the form; the others' media players are let go here.
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
 			}
+		}
+
+		private readonly List<Control> _panels = new List<Control>();
+
+		private void KeepPanels(Form settings)
+		{
+			_panels.AddRange(Named<DvControlTree>(settings, "_atlasSettingsTree").ControlPanels);
 		}
 
 		[Fact]
