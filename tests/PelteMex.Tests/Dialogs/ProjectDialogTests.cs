@@ -7,16 +7,12 @@ using PelteMex.Dialogs;
 using PelteMex.LWData;
 using ProjectSys;
 using Xunit;
+using static PelteMex.Tests.Dialogs.SettingsTests;
 
 namespace PelteMex.Tests.Dialogs
 {
 	public class ProjectDialogTests
 	{
-		private static T Child<T>(Control parent, string name) where T : Control
-		{
-			return SettingsTests.Child<T>(parent, name);
-		}
-
 		[Fact]
 		public void CategoryEditorOffersTheCacheCategoriesAndTheirSubCategories()
 		{

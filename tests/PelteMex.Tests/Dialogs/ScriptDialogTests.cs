@@ -3,16 +3,12 @@ using System.Windows.Forms;
 using PelteMex.Dialogs;
 using ProjectSys;
 using Xunit;
+using static PelteMex.Tests.Dialogs.SettingsTests;
 
 namespace PelteMex.Tests.Dialogs
 {
 	public class ScriptDialogTests
 	{
-		private static T Child<T>(Control parent, string name) where T : Control
-		{
-			return SettingsTests.Child<T>(parent, name);
-		}
-
 		[Fact]
 		public void MacroPropertiesRenameTheMacroAndAddAParameterOnOk()
 		{
