@@ -12,9 +12,12 @@ namespace PelteMex.WinControls
         RoundedWithImage,
         FlatWithImage,
         BUTTON,
-        Toggle,
-        Toolbar,
-        DropDown,
+
+        // Names the callers use for the same kinds: the notifications' items, and the items of a
+        // flat split button (Toolbar) and of another split button (DropDown).
+        Toggle = RoundedWithImage,
+        Toolbar = FlatWithImage,
+        DropDown = RoundedWithImage,
     }
 
     #endregion
