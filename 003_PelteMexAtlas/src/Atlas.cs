@@ -132,6 +132,7 @@ namespace PelteMex.Atlas
 
 			BuildMenus();
 			InitTools();
+			BuildToolbar();
 			InitScripting();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 		}
@@ -462,6 +463,7 @@ namespace PelteMex.Atlas
 		public void SetTool(DesignToolType toolType, bool setToolBtn)
 		{
 			SetTool(toolType);
+			if (setToolBtn) SetToolButton(toolType);
 		}
 
 		public void SetDefaultTool()
@@ -724,6 +726,7 @@ namespace PelteMex.Atlas
 
 		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool)
 		{
+			SetToolButton(newTool);
 			ToolChanged(prevTool, newTool);
 		}
 
