@@ -463,7 +463,8 @@ namespace PelteMex.Atlas
 		public void SetTool(DesignToolType toolType, bool setToolBtn)
 		{
 			SetTool(toolType);
-			if (setToolBtn) SetToolButton(toolType);
+			if (setToolBtn)
+				SetToolButton(toolType);
 		}
 
 		public void SetDefaultTool()
