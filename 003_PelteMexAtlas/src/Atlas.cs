@@ -132,6 +132,7 @@ namespace PelteMex.Atlas
 
 			BuildMenus();
 			InitTools();
+			InitPropertyPane();
 			InitScripting();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 		}
@@ -720,6 +721,7 @@ namespace PelteMex.Atlas
 		public void OnSelectionListChanged(DesignMode mode, DesignSelectionList selectionList)
 		{
 			SetStatusText(selectionList == null ? null : selectionList.Count + " selected", StatusTextType.StatusSelections);
+			ShowSelectionProperties(selectionList);
 		}
 
 		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool)
@@ -736,6 +738,7 @@ namespace PelteMex.Atlas
 		public void OnModeChanged(AppWindow appWindow, ApplicationMode oldMode, ApplicationMode newMode)
 		{
 			_toolPanel.Visible = newMode == ApplicationMode.Design && _toolPanel.Controls.Count > 0;
+			ShowSelectionProperties(null);
 			_pageDesignCtrl.ShowRulers = newMode == ApplicationMode.Design && _appMngr.SettingsCache.ShowRulers;
 			SetStatusText(newMode.ToString(), StatusTextType.StatusHelp);
 		}

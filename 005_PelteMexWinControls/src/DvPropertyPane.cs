@@ -85,8 +85,9 @@ namespace PelteMex.WinControls
 
 			if (_selectedObjects != null)
 			{
+				// The pane's Tag reaches every editor as its collection's Tag.
 				foreach (object obj in _selectedObjects)
-					_items.Add(obj, _descriptors, null);
+					_items.Add(obj, _descriptors, Tag);
 			}
 			_items.Sort(PropPaneItem.Compare);
 

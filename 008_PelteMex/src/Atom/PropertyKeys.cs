@@ -1,44 +1,44 @@
 namespace PelteMex.Atom
 {
-	// Keys that page objects give their properties in the design property pane. A key the pane
-	// has a descriptor for gets that descriptor's editor; any other key gets an editor chosen by the
-	// property's value type. -1 (None, Default) names no descriptor.
+	// Keys that page objects give their properties in the design property pane: each is the
+	// property's AtomPropertyType, which the main window's pane maps to an editor. A key with no
+	// editor there (Generic, -1 for None and Default) gets one chosen by the property's value type.
 
 	/// <summary>
 	/// Property-pane keys of check boxes and hotspots.
 	/// </summary>
 	public static class PropertyDescId
 	{
-		public const int TextStr = 0;
-		public const int RteStr = 1;
-		public const int SymbolStr = 2;
-		public const int FontStr = 3;
-		public const int TextColorStr = 4;
-		public const int TextBgColorStr = 5;
-		public const int LayoutStr = 6;
-		public const int HorzJustStr = 7;
-		public const int VertJustStr = 8;
-		public const int CheckedSymbolStr = 9;
-		public const int UncheckedSymbolStr = 10;
-		public const int SubClassIdStr = 11;
-		public const int ShapeStr = 12;
-		public const int BgColorStr = 13;
-		public const int BgGradientStr = 14;
-		public const int BgGradientColorStr = 15;
-		public const int BorderColorStr = 16;
-		public const int BorderWidthStr = 17;
-		public const int BorderStyleStr = 18;
-		public const int HiddenStr = 19;
-		public const int DisabledStr = 20;
-		public const int SelectableStr = 21;
-		public const int LockedStr = 22;
-		public const int ScannableStr = 23;
+		public const int TextStr = (int)AtomPropertyType.Text;
+		public const int RteStr = (int)AtomPropertyType.RichText;
+		public const int SymbolStr = (int)AtomPropertyType.Symbol;
+		public const int FontStr = (int)AtomPropertyType.Font;
+		public const int TextColorStr = (int)AtomPropertyType.FontColor;
+		public const int TextBgColorStr = (int)AtomPropertyType.FontBackgroundColor;
+		public const int LayoutStr = (int)AtomPropertyType.SymLayout;
+		public const int HorzJustStr = (int)AtomPropertyType.HorizontalJust;
+		public const int VertJustStr = (int)AtomPropertyType.VerticalJust;
+		public const int CheckedSymbolStr = (int)AtomPropertyType.CheckStateSymbol;
+		public const int UncheckedSymbolStr = (int)AtomPropertyType.UncheckStateSymbol;
+		public const int SubClassIdStr = (int)AtomPropertyType.SubClassId;
+		public const int ShapeStr = (int)AtomPropertyType.Shape;
+		public const int BgColorStr = (int)AtomPropertyType.BgColor;
+		public const int BgGradientStr = (int)AtomPropertyType.BgGradient;
+		public const int BgGradientColorStr = (int)AtomPropertyType.BgGradientColor;
+		public const int BorderColorStr = (int)AtomPropertyType.BorderColor;
+		public const int BorderWidthStr = (int)AtomPropertyType.BorderWidth;
+		public const int BorderStyleStr = (int)AtomPropertyType.BorderStyle;
+		public const int HiddenStr = (int)AtomPropertyType.Hidden;
+		public const int DisabledStr = (int)AtomPropertyType.Disabled;
+		public const int SelectableStr = (int)AtomPropertyType.Selectable;
+		public const int LockedStr = (int)AtomPropertyType.Locked;
+		public const int ScannableStr = (int)AtomPropertyType.Scannable;
 		public const int None = -1;
-		public const int NameStr = 24;
-		public const int EventStr = 25;
-		public const int CheckBoxTypeStr = 26;
-		public const int HAlignStr = 27;
-		public const int VAlignStr = 28;
+		public const int NameStr = (int)AtomPropertyType.ObjectName;
+		public const int EventStr = (int)AtomPropertyType.Events;
+		public const int CheckBoxTypeStr = (int)AtomPropertyType.CheckboxType;
+		public const int HAlignStr = (int)AtomPropertyType.HorizontalAlignment;
+		public const int VAlignStr = (int)AtomPropertyType.VerticalAlignment;
 	}
 
 	/// <summary>
@@ -46,35 +46,35 @@ namespace PelteMex.Atom
 	/// </summary>
 	public static class PropertyId
 	{
-		public const int ButtonStyle = 0;
-		public const int ButtonStyleShape = 1;
-		public const int ButtonStyleBgColor = 2;
-		public const int ButtonStyleBgGradient = 3;
-		public const int ButtonStyleBgGradientColor = 4;
-		public const int ButtonStyleBorderColor = 5;
-		public const int ButtonStyleBorderWidth = 6;
-		public const int ButtonStyleBorderStyle = 7;
-		public const int Hidden = 8;
-		public const int Disabled = 9;
-		public const int Selectable = 10;
-		public const int Locked = 11;
-		public const int Name = 12;
-		public const int Events = 13;
-		public const int AudioCue = 14;
-		public const int Count = 15;
-		public const int CheckboxSymbolLayout = 16;
-		public const int MultichoiceQuestionLayout = 17;
-		public const int MultichoiceQuestionAnswerOrientation = 18;
-		public const int MultichoiceQuestionAnswerImageSize = 19;
-		public const int MultichoiceQuestionAnswersVisible = 20;
-		public const int MultichoiceQuestionRandomOrder = 21;
-		public const int Text = 22;
-		public const int TextMarkup = 23;
-		public const int HorzTextJust = 24;
-		public const int VertTextJust = 25;
-		public const int Font = 26;
-		public const int TextColor = 27;
-		public const int TextBackgroundColor = 28;
+		public const int ButtonStyle = (int)AtomPropertyType.SubClassId;
+		public const int ButtonStyleShape = (int)AtomPropertyType.Shape;
+		public const int ButtonStyleBgColor = (int)AtomPropertyType.BgColor;
+		public const int ButtonStyleBgGradient = (int)AtomPropertyType.BgGradient;
+		public const int ButtonStyleBgGradientColor = (int)AtomPropertyType.BgGradientColor;
+		public const int ButtonStyleBorderColor = (int)AtomPropertyType.BorderColor;
+		public const int ButtonStyleBorderWidth = (int)AtomPropertyType.BorderWidth;
+		public const int ButtonStyleBorderStyle = (int)AtomPropertyType.BorderStyle;
+		public const int Hidden = (int)AtomPropertyType.Hidden;
+		public const int Disabled = (int)AtomPropertyType.Disabled;
+		public const int Selectable = (int)AtomPropertyType.Selectable;
+		public const int Locked = (int)AtomPropertyType.Locked;
+		public const int Name = (int)AtomPropertyType.ObjectName;
+		public const int Events = (int)AtomPropertyType.Events;
+		public const int AudioCue = (int)AtomPropertyType.Generic;
+		public const int Count = (int)AtomPropertyType.MultipleChoiceAnswers;
+		public const int CheckboxSymbolLayout = (int)AtomPropertyType.SymLayout;
+		public const int MultichoiceQuestionLayout = (int)AtomPropertyType.Generic;
+		public const int MultichoiceQuestionAnswerOrientation = (int)AtomPropertyType.Generic;
+		public const int MultichoiceQuestionAnswerImageSize = (int)AtomPropertyType.Generic;
+		public const int MultichoiceQuestionAnswersVisible = (int)AtomPropertyType.Generic;
+		public const int MultichoiceQuestionRandomOrder = (int)AtomPropertyType.Generic;
+		public const int Text = (int)AtomPropertyType.Text;
+		public const int TextMarkup = (int)AtomPropertyType.RichText;
+		public const int HorzTextJust = (int)AtomPropertyType.HorizontalJust;
+		public const int VertTextJust = (int)AtomPropertyType.VerticalJust;
+		public const int Font = (int)AtomPropertyType.Font;
+		public const int TextColor = (int)AtomPropertyType.FontColor;
+		public const int TextBackgroundColor = (int)AtomPropertyType.FontBackgroundColor;
 	}
 
 	/// <summary>
@@ -82,20 +82,20 @@ namespace PelteMex.Atom
 	/// </summary>
 	public static class PropertyType
 	{
-		public const int Hidden = 0;
-		public const int Disabled = 1;
-		public const int Selectable = 2;
-		public const int Scannable = 3;
-		public const int Locked = 4;
-		public const int Name = 5;
-		public const int AtomEvents = 6;
-		public const int FileId = 7;
-		public const int ImageFileId = 8;
-		public const int Custom = 9;
-		public const int PositionHorizontalAlignment = 10;
-		public const int PositionVerticalAlignment = 11;
-		public const int HorizontalAlignment = 12;
-		public const int VerticalAlignment = 13;
+		public const int Hidden = (int)AtomPropertyType.Hidden;
+		public const int Disabled = (int)AtomPropertyType.Disabled;
+		public const int Selectable = (int)AtomPropertyType.Selectable;
+		public const int Scannable = (int)AtomPropertyType.Scannable;
+		public const int Locked = (int)AtomPropertyType.Locked;
+		public const int Name = (int)AtomPropertyType.ObjectName;
+		public const int AtomEvents = (int)AtomPropertyType.Events;
+		public const int FileId = (int)AtomPropertyType.Video;
+		public const int ImageFileId = (int)AtomPropertyType.VideoPreview;
+		public const int Custom = (int)AtomPropertyType.Generic;
+		public const int PositionHorizontalAlignment = (int)AtomPropertyType.HorizontalAlignment;
+		public const int PositionVerticalAlignment = (int)AtomPropertyType.VerticalAlignment;
+		public const int HorizontalAlignment = (int)AtomPropertyType.HorizontalAlignment;
+		public const int VerticalAlignment = (int)AtomPropertyType.VerticalAlignment;
 	}
 
 	/// <summary>
@@ -103,25 +103,25 @@ namespace PelteMex.Atom
 	/// </summary>
 	public static class BasicProperty
 	{
-		public const int Text = 0;
-		public const int RichTextEditorMarkedUpText = 1;
-		public const int HorzJust = 2;
-		public const int VertJust = 3;
-		public const int Font = 4;
-		public const int TextColor = 5;
-		public const int TextBackgroundColor = 6;
-		public const int Hidden = 7;
-		public const int Disabled = 8;
-		public const int Locked = 9;
-		public const int Name = 10;
-		public const int Events = 11;
+		public const int Text = (int)AtomPropertyType.Text;
+		public const int RichTextEditorMarkedUpText = (int)AtomPropertyType.RichText;
+		public const int HorzJust = (int)AtomPropertyType.HorizontalJust;
+		public const int VertJust = (int)AtomPropertyType.VerticalJust;
+		public const int Font = (int)AtomPropertyType.Font;
+		public const int TextColor = (int)AtomPropertyType.FontColor;
+		public const int TextBackgroundColor = (int)AtomPropertyType.FontBackgroundColor;
+		public const int Hidden = (int)AtomPropertyType.Hidden;
+		public const int Disabled = (int)AtomPropertyType.Disabled;
+		public const int Locked = (int)AtomPropertyType.Locked;
+		public const int Name = (int)AtomPropertyType.ObjectName;
+		public const int Events = (int)AtomPropertyType.Events;
 		public const int Default = -1;
-		public const int DragType = 12;
-		public const int Symbolate = 13;
-		public const int SymbolateProps = 14;
-		public const int LineLeading = 15;
-		public const int HorizontalAlignment = 16;
-		public const int VerticalAlignment = 17;
+		public const int DragType = (int)AtomPropertyType.DragType;
+		public const int Symbolate = (int)AtomPropertyType.SymbolateMode;
+		public const int SymbolateProps = (int)AtomPropertyType.Symbolate;
+		public const int LineLeading = (int)AtomPropertyType.LineLeading;
+		public const int HorizontalAlignment = (int)AtomPropertyType.HorizontalAlignment;
+		public const int VerticalAlignment = (int)AtomPropertyType.VerticalAlignment;
 	}
 
 	/// <summary>
@@ -129,14 +129,14 @@ namespace PelteMex.Atom
 	/// </summary>
 	public static class PropertyItem
 	{
-		public const int SubclassID = 0;
-		public const int Hidden = 1;
-		public const int Disabled = 2;
-		public const int Locked = 3;
-		public const int Name = 4;
-		public const int Tag = 5;
-		public const int HorizontalAlignment = 6;
-		public const int VerticalAlignment = 7;
+		public const int SubclassID = (int)AtomPropertyType.SubClassId;
+		public const int Hidden = (int)AtomPropertyType.Hidden;
+		public const int Disabled = (int)AtomPropertyType.Disabled;
+		public const int Locked = (int)AtomPropertyType.Locked;
+		public const int Name = (int)AtomPropertyType.ObjectName;
+		public const int Tag = (int)AtomPropertyType.Generic;
+		public const int HorizontalAlignment = (int)AtomPropertyType.HorizontalAlignment;
+		public const int VerticalAlignment = (int)AtomPropertyType.VerticalAlignment;
 	}
 
 	/// <summary>
@@ -144,12 +144,12 @@ namespace PelteMex.Atom
 	/// </summary>
 	public static class DisplayGroup
 	{
-		public const int Basic = 0;
-		public const int State = 1;
-		public const int Security = 2;
-		public const int Identity = 3;
-		public const int Actions = 4;
-		public const int TextControl = 5;
-		public const int Hidden = 6;
+		public const int Basic = (int)AtomPropertyType.Hidden;
+		public const int State = (int)AtomPropertyType.Disabled;
+		public const int Security = (int)AtomPropertyType.Locked;
+		public const int Identity = (int)AtomPropertyType.ObjectName;
+		public const int Actions = (int)AtomPropertyType.Events;
+		public const int TextControl = (int)AtomPropertyType.VocabularyList;
+		public const int Hidden = (int)AtomPropertyType.Generic;
 	}
 }

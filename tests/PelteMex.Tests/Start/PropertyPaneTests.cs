@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using PelteMex.Atom;
+using PelteMex.Core;
+using PelteMex.CoreDialogs;
+using PelteMex.Dialogs;
+using PelteMex.Tests.Atom;
+using PelteMex.WinControls;
+using Xunit;
+using Label = PelteMex.Atom.Label;
+
+namespace PelteMex.Tests.Start
+{
+	/// <summary>
+	/// The main window's property pane: what the designer selects is shown there, each property in
+	/// the editor made for its type, and an edit there changes the objects.
+	/// </summary>
+	[Collection("Started program")]
+	public class PropertyPaneTests
+	{
+		private static Label NewLabel(AtomApp app, int x)
+		{
+			return new Label(app.Main, "Hi", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(x, 10, 100, 60));
+		}
+
+		private static List<T> Editors<T>(Control root) where T : Control
+		{
+			List<T> found = new List<T>();
+			foreach (Control c in root.Controls)
+			{
+				if (c is T)
+					found.Add((T)c);
+				found.AddRange(Editors<T>(c));
+			}
+			return found;
+		}
+
+		/// <summary>Presses the bold button of the pane's one font editor.</summary>
+		private static void Bold(DvPropertyPane pane)
+		{
+			Editors<AtlasFontPropertyEditor>(pane).Single().Controls.OfType<CheckBox>().First().Checked = true;
+		}
+
+		[Fact]
+		public void ALabelClickedInTheDesignerIsShownInThePaneAndItsFontEditorChangesIt()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label label = NewLabel(app, 10);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", label);
+				app.Click(label);
+
+				DvPropertyPane pane = app.Atlas.PropertyPane;
+				Assert.True(pane.Visible);
+				Assert.Equal(new object[] { label }, pane.SelectedObjects);
+				Assert.Single(Editors<ObjectNamePropertyEditor>(pane));
+				Assert.Single(Editors<EventListPropertyEditor>(pane));
+
+				Bold(pane);
+				Assert.True(label.Font.Bold);
+				Assert.True(page.IsDirty);
+			}
+		}
+
+		[Fact]
+		public void SeveralSelectedObjectsShareOneEditorThatChangesThemAll()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label a = NewLabel(app, 10), b = NewLabel(app, 150);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+				app.Window.DesignModeHandler.SelectionAdd(a, false, true);
+				app.Window.DesignModeHandler.SelectionAdd(b, true, true);
+
+				Bold(app.Atlas.PropertyPane);
+				Assert.True(a.Font.Bold && b.Font.Bold);
+			}
+		}
+
+		[Fact]
+		public void WithNothingSelectedThePaneShowsThePageWithItsThemePicker()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", NewLabel(app, 10));
+				app.Window.DesignModeHandler.SelectionsRemoveAll(true, false);
+
+				Assert.Equal(new object[] { page }, app.Atlas.PropertyPane.SelectedObjects);
+				Assert.Single(Editors<ThemePropertyEditor>(app.Atlas.PropertyPane));
+			}
+		}
+	}
+}
