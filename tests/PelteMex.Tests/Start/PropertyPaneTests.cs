@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.CoreDialogs;
 using PelteMex.Dialogs;
 using PelteMex.Tests.Atom;
+using PelteMex.ThemesEditors;
 using PelteMex.WinControls;
 using Xunit;
 using Label = PelteMex.Atom.Label;
@@ -80,15 +82,23 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void WithNothingSelectedThePaneShowsThePageWithItsThemePicker()
+		public void WithNothingSelectedThePaneShowsThePageWhoseThemePickerResetsItsTheme()
 		{
 			using (AtomApp app = new AtomApp())
 			{
 				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", NewLabel(app, 10));
+				page.Theme = app.AppMngr.Themes.Values.First(t => t != app.AppMngr.DefaultTheme);
 				app.Window.DesignModeHandler.SelectionsRemoveAll(true, false);
-
 				Assert.Equal(new object[] { page }, app.Atlas.PropertyPane.SelectedObjects);
-				Assert.Single(Editors<ThemePropertyEditor>(app.Atlas.PropertyPane));
+
+				// The user clicks the picker and picks "Use Default Theme" from its menu.
+				ThemePropertyEditor picker = Editors<ThemePropertyEditor>(app.Atlas.PropertyPane).Single();
+				typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(picker, new object[] { new MouseEventArgs(MouseButtons.Left, 1, picker.Width / 2, picker.Height / 2, 0) });
+				ToolStripDropDownMenu menu = (ToolStripDropDownMenu)typeof(ThemePropPaneEditor).GetField("_menu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
+				menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Use Default Theme").PerformClick();
+				Assert.Same(app.AppMngr.DefaultTheme, page.Theme);
+				Assert.True(page.IsDirty);
 			}
 		}
 	}
