@@ -47,9 +47,13 @@ namespace PelteMex.Atlas
 			Describe(AtomPropertyType.VocabularyList, AtomPropertyGroup.Content, "Vocabulary List", typeof(VocabularyListPropertyEditor));
 			Describe(AtomPropertyType.Video, AtomPropertyGroup.Content, "Video", typeof(VideoPropertyEditor));
 			Describe(AtomPropertyType.VideoPreview, AtomPropertyGroup.Content, "Preview Frame", typeof(VideoFramePropertyEditor));
+			Describe(AtomPropertyType.MultipleChoiceAnswers, AtomPropertyGroup.Content, "Answers", typeof(MultipleChoiceAnswersPropEditor));
 			Describe(AtomPropertyType.Symbolate, AtomPropertyGroup.Symbolate, "Symbolate", typeof(SymbolatePropertyEditor));
 
 			Describe(AtomPropertyType.SymLayout, AtomPropertyGroup.Layout, "Layout", typeof(ButtonLayoutPropPaneEditor));
+			Describe(AtomPropertyType.AtomLayoutType, AtomPropertyGroup.Layout, "Arrange", typeof(AtomLayoutPropPaneEditor));
+			Describe(AtomPropertyType.HorizontalJust, AtomPropertyGroup.Layout, "Horizontal Justify", typeof(HorizJustPropPaneEditor));
+			Describe(AtomPropertyType.VerticalJust, AtomPropertyGroup.Layout, "Vertical Justify", typeof(VertJustPropPaneEditor));
 			Describe(AtomPropertyType.GridCols, AtomPropertyGroup.Layout, "Grid", typeof(GridSizePropertyEditor), NoParent, GridSizePropertyEditor.ColsPropId);
 			Describe(AtomPropertyType.GridRows, AtomPropertyGroup.Layout, "Grid", typeof(GridSizePropertyEditor), AtomPropertyType.GridCols, GridSizePropertyEditor.RowsPropId);
 
