@@ -14,10 +14,6 @@ namespace PelteMex.WinControls
 		/// Key into the descriptor dictionary; a type with no entry gets a generic editor.
 		/// </summary>
 		public int Type;
-		/// <summary>
-		/// The title the pane shows for the property; null shows its name.
-		/// </summary>
-		public string Label;
 		public PropertyPaneProperty(string name, int type)
 		{
 			Name = name;
@@ -26,11 +22,6 @@ namespace PelteMex.WinControls
 
 		public PropertyPaneProperty(string name) : this(name, -1)
 		{
-		}
-
-		public PropertyPaneProperty(string name, string label) : this(name, -1)
-		{
-			Label = label;
 		}
 	}
 

@@ -153,3 +153,48 @@ namespace PelteMex.Atom
 		public const int Hidden = (int)AtomPropertyType.Generic;
 	}
 }
+
+namespace PelteMex.AtlasCore.Atom
+{
+	using PelteMex.Atom;
+
+	/// <summary>
+	/// Property-pane keys of buttons.
+	/// </summary>
+	public partial class Res
+	{
+		public const int Type = (int)AtomPropertyType.ButtonType;
+		public const int Symbol = (int)AtomPropertyType.Symbol;
+		public const int CaptionText = (int)AtomPropertyType.RawText;
+		public const int CaptionRichText = (int)AtomPropertyType.RichText;
+		public const int Image = (int)AtomPropertyType.SymEdit;
+		public const int SoundCaption = (int)AtomPropertyType.SymbolSearch;
+		public const int Symbolate = (int)AtomPropertyType.Symbolate;
+		public const int SymbolLayout = (int)AtomPropertyType.SymLayout;
+		public const int HAlign = (int)AtomPropertyType.HorizontalJust;
+		public const int VAlign = (int)AtomPropertyType.VerticalJust;
+		public const int Font = (int)AtomPropertyType.Font;
+		public const int TextColor = (int)AtomPropertyType.FontColor;
+		public const int TextBackground = (int)AtomPropertyType.FontBackgroundColor;
+		public const int Appearance = (int)AtomPropertyType.SubClassId;
+		public const int Shape = (int)AtomPropertyType.Shape;
+		public const int BkgImageNormal = (int)AtomPropertyType.BkgImage;
+		public const int Bg = (int)AtomPropertyType.BgColor;
+		public const int BgGradient = (int)AtomPropertyType.BgGradient;
+		public const int BgGradientColor = (int)AtomPropertyType.BgGradientColor;
+		public const int Border = (int)AtomPropertyType.BorderColor;
+		public const int BorderWidth = (int)AtomPropertyType.BorderWidth;
+		public const int BorderLine = (int)AtomPropertyType.BorderStyle;
+		public const int Show = (int)AtomPropertyType.Hidden;
+		public const int Active = (int)AtomPropertyType.Disabled;
+		public const int Selectable = (int)AtomPropertyType.Selectable;
+		public const int Locked = (int)AtomPropertyType.Locked;
+		public const int Name = (int)AtomPropertyType.ObjectName;
+		public const int Events = (int)AtomPropertyType.Events;
+		public const int DragType = (int)AtomPropertyType.DragType;
+		public const int HorzAlign = (int)AtomPropertyType.HorizontalAlignment;
+		public const int VertAlign = (int)AtomPropertyType.VerticalAlignment;
+		public const int ContentMargin = (int)AtomPropertyType.ClientMargin;
+		public const int RowSpacing = (int)AtomPropertyType.LineLeading;
+	}
+}

@@ -67,11 +67,12 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void SeveralSelectedObjectsShareOneEditorThatChangesThemAll()
+		public void ObjectsOfSeveralKindsSelectedShareOneEditorThatChangesThemAll()
 		{
 			using (AtomApp app = new AtomApp())
 			{
-				Label a = NewLabel(app, 10), b = NewLabel(app, 150);
+				Label a = NewLabel(app, 10);
+				PelteMex.Atom.Button b = new PelteMex.Atom.Button(app.Main, new Rectangle(150, 10, 100, 60));
 				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
 				app.Window.DesignModeHandler.SelectionAdd(a, false, true);
 				app.Window.DesignModeHandler.SelectionAdd(b, true, true);
