@@ -75,7 +75,10 @@ namespace PelteMex.Atlas
 			Describe(AtomPropertyType.Events, AtomPropertyGroup.Programming, "Actions", typeof(EventListPropertyEditor));
 
 			_propertyPane.PropertyValueChanged += PropertyPane_PropertyValueChanged;
+			// Docked inside the menu, the status bar and the side panels, right of the page designer.
 			Controls.Add(_propertyPane);
+			_propertyPane.BringToFront();
+			_pageDesignCtrl.BringToFront();
 		}
 
 		/// <summary>
