@@ -129,10 +129,10 @@ namespace PelteMex.Atlas
 			_pageDesignCtrl.PageTabCtrl.TabCloseBtnClicked += PageTab_CloseBtnClicked;
 			Controls.Add(_pageDesignCtrl);
 			_pageDesignCtrl.BringToFront();
+			InitPropertyPane();
 
 			BuildMenus();
 			InitTools();
-			InitPropertyPane();
 			InitScripting();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 		}
