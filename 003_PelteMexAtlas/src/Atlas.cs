@@ -129,6 +129,7 @@ namespace PelteMex.Atlas
 			_pageDesignCtrl.PageTabCtrl.TabCloseBtnClicked += PageTab_CloseBtnClicked;
 			Controls.Add(_pageDesignCtrl);
 			_pageDesignCtrl.BringToFront();
+			InitPropertyPane();
 
 			BuildMenus();
 			InitTools();
@@ -723,6 +724,7 @@ namespace PelteMex.Atlas
 		public void OnSelectionListChanged(DesignMode mode, DesignSelectionList selectionList)
 		{
 			SetStatusText(selectionList == null ? null : selectionList.Count + " selected", StatusTextType.StatusSelections);
+			ShowSelectionProperties(selectionList);
 		}
 
 		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool)
@@ -740,6 +742,7 @@ namespace PelteMex.Atlas
 		public void OnModeChanged(AppWindow appWindow, ApplicationMode oldMode, ApplicationMode newMode)
 		{
 			_toolPanel.Visible = newMode == ApplicationMode.Design && _toolPanel.Controls.Count > 0;
+			ShowSelectionProperties(null);
 			_pageDesignCtrl.ShowRulers = newMode == ApplicationMode.Design && _appMngr.SettingsCache.ShowRulers;
 			SetStatusText(newMode.ToString(), StatusTextType.StatusHelp);
 		}
