@@ -14,9 +14,10 @@ using PelteMex.LWData;
 namespace PelteMex.CoreDialogs
 {
 	/// <summary>
-	/// This form allows the user to record an audio clip.
+	/// This form allows the user to record an audio clip. As the system's record sound dialog it
+	/// records for the seconds a script gives, placed beside the object that asks.
 	/// </summary>
-	public class RecordAudioDlg : Form
+	public class RecordAudioDlg : WindowsDialogFormWrapper, PelteMex.Atom.IRecordSoundDialog
 	{
 		#region Forms Designer Code
 
@@ -270,12 +271,15 @@ namespace PelteMex.CoreDialogs
 		#region Member
 
 		private string _finalFile;
+		private double _totalSeconds = 60;
 
 		#endregion
 
 		#region Constructor
 
 		public string Recording { get { return _finalFile; } }
+
+		public string AudioFileName { get { return _finalFile; } }
 
 		public static DialogResult SelectFileOrRecord(AppMngr appMngr, MpsMediaCacheManager mediaManager, out string refName)
 		{
@@ -360,6 +364,36 @@ namespace PelteMex.CoreDialogs
 			   string filename = PelteMex.LWData.Utilities.GetUniqueFileName("Recording", ".wma", baseFolder);
 			   _fileTB.Text = Path.GetFileNameWithoutExtension(filename);
          }
+		}
+
+		/// <summary>
+		/// The record sound dialog as the system dialog factory makes it, for the window's app.
+		/// </summary>
+		public RecordAudioDlg(PelteMex.Atom.MainWindow mainWindow, bool display) : this(mainWindow.AppMngr)
+		{
+		}
+
+		public void InitializeDialog(double totalSeconds, bool hideStopButton)
+		{
+			_totalSeconds = totalSeconds;
+			_stopBtn.Visible = !hideStopButton;
+		}
+
+		/// <summary>
+		/// Shows the dialog justified against the target on the desktop and moved by offset.
+		/// </summary>
+		public PelteMex.Interfaces.DialogReturn ShowDialog(PelteMex.Atom.Atom target, Point offset, HorizontalJust horizontalJust, VerticalJust verticalJust)
+		{
+			if (target != null)
+			{
+				Rectangle at = target.ScreenRect;
+				at.Location = target.MainWindow.MainWindowHost.PointToScreen(at.Location);
+				int x = horizontalJust == HorizontalJust.Right ? at.Right - Width : horizontalJust == HorizontalJust.Center ? at.X + (at.Width - Width) / 2 : at.X;
+				int y = verticalJust == VerticalJust.Bottom ? at.Bottom - Height : verticalJust == VerticalJust.Center ? at.Y + (at.Height - Height) / 2 : at.Y;
+				StartPosition = FormStartPosition.Manual;
+				Location = new Point(x + offset.X, y + offset.Y);
+			}
+			return ShowDlg();
 		}
 
 		void _recorderPlayer_PlayCompleted()
@@ -612,9 +646,9 @@ namespace PelteMex.CoreDialogs
 		private void _recordTimeoutTimer_Tick(object sender, EventArgs e)
 		{
 			TimeSpan diff = DateTime.Now - _recordStartTime;
-			// Recording stops automatically after 60 seconds; the timer ticks once a second, so a
-			// clip may run up to about a second longer.
-			if (diff.TotalSeconds >= 60) // 60 second timeout
+			// Recording stops automatically after 60 seconds, or the seconds a script gave; the
+			// timer ticks once a second, so a clip may run up to about a second longer.
+			if (diff.TotalSeconds >= _totalSeconds)
 			{
 				_stopBtn_Click(this, EventArgs.Empty);
 			}

@@ -6,7 +6,11 @@ using System.Xml.Serialization;
 
 namespace PelteMex.Dialogs
 {
-	public partial class KeyboardKeyEditor : Form
+	/// <summary>
+	/// Edits the keys a key action inserts, one text for each combination of modifier keys; as the
+	/// system's insert key action dialog it is made empty and given the keys by InitializeDialog.
+	/// </summary>
+	public partial class KeyboardKeyEditor : PelteMex.CoreDialogs.WindowsDialogFormWrapper, IInsertKeyActionDialog
 	{
 		private List<KeyModifierMapping> _modKeys;
 		
@@ -20,6 +24,16 @@ namespace PelteMex.Dialogs
 			if (_modKeys == null)
 				_modKeys = new List<KeyModifierMapping>();
 			InitializeComponent();
+			ResetLetter();
+		}
+
+		public KeyboardKeyEditor() : this(null)
+		{
+		}
+
+		public void InitializeDialog(List<KeyModifierMapping> modKeys)
+		{
+			_modKeys = modKeys ?? new List<KeyModifierMapping>();
 			ResetLetter();
 		}
 
