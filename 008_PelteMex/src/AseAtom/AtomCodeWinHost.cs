@@ -61,7 +61,10 @@ namespace PelteMex.AseAtom {
 			get
 			{
 				// The client area is the theme's inset of LocalRect; every mouse coordinate
-				// forwarded to the code window is made relative to its top-left corner.
+				// forwarded to the code window is made relative to its top-left corner. The base
+				// constructor's scroll bars ask before the theme is set.
+				if (_themeSubClass == null)
+					return LocalRect;
 				Rectangle rcClient = _themeSubClass.GetRect(ThemeRect.Client, LocalRect, null);
 				return rcClient;
 			}

@@ -2,14 +2,16 @@ using System.Windows.Forms;
 using System.Drawing;
 using System;
 using PelteMex.Atom;
+using PelteMex.Interfaces;
 
 namespace PelteMex.Dialogs
 {
 	/// <summary>
 	/// A drop-down of thumbnails of the interactive objects on the open pages, grouped by page,
-	/// that reports the chosen object.
+	/// that reports the chosen object. As the system's object picker it waits at the pointer until
+	/// an object is chosen or the user clicks away.
 	/// </summary>
-	public class AtomPickerPopup
+	public class AtomPickerPopup : IPickAnAtom
 	{
 		private const int _img_size = 64;
 
@@ -60,8 +62,17 @@ namespace PelteMex.Dialogs
 		public event SelectedEventHandler Selected;
 		public event ClosedEventHandler Closed;
 
-		public AtomPickerPopup(AppManager.AppMngr appMngr, Atom.Atom curAtom)
+		private Atom.Atom _selectedAtom;
+
+		public AtomPickerPopup(AppManager.AppMngr appMngr, Atom.Atom curAtom) : this()
 		{
+			InitializeDialog(appMngr, curAtom);
+		}
+
+		public AtomPickerPopup()
+		{
+			Selected += delegate(Atom.Atom atom) { _selectedAtom = atom; };
+
 			_list = new PickerListView();
 			_list.Bounds = new Rectangle(0, 0, 500, 300);
 			_list.View = View.LargeIcon;
@@ -80,7 +91,11 @@ namespace PelteMex.Dialogs
 			_controlHost.Margin = new Padding();
 			_controlHost.AutoSize = false;
 			_popup.Items.Add(_controlHost);
+		}
 
+		public void InitializeDialog(object appMngrObject, Atom.Atom curAtom)
+		{
+			AppManager.AppMngr appMngr = (AppManager.AppMngr)appMngrObject;
 			// The current object's page is added first so its group comes first; the loop skips it
 			// so it is not listed twice.
 			Page curPage = null;
@@ -115,6 +130,33 @@ namespace PelteMex.Dialogs
 		public void Close()
 		{
 			_popup.Close();
+		}
+
+		public Atom.Atom SelectedAtom
+		{
+			get { return _selectedAtom; }
+		}
+
+		public DialogReturn ShowDlg()
+		{
+			_selectedAtom = null;
+			Show(Cursor.Position.X, Cursor.Position.Y);
+			while (_popup.Visible)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(1);
+			}
+			return _selectedAtom != null ? DialogReturn.Ok : DialogReturn.Cancel;
+		}
+
+		public ProductType AppliesToProductType
+		{
+			get { return ProductType.Atlas; }
+		}
+
+		public void Dispose()
+		{
+			_popup.Dispose();
 		}
 
 		private void _popup_Closed(object sender, ToolStripDropDownClosedEventArgs e)

@@ -519,8 +519,9 @@ namespace PelteMex.Dialogs {
 	}
 
 	// =================================================================================
-	// This class pops up an expression editor in a drop-down.
-	public class ScriptExpressionEditorPopup : ScriptExpressionEditor {
+	// This class pops up an expression editor in a drop-down. As the system's expression picker
+	// it waits at the pointer until a button closes it or the user clicks away (Cancel).
+	public class ScriptExpressionEditorPopup : ScriptExpressionEditor, PelteMex.Atom.IExpressionPicker {
 		/// <summary>
 		/// This redeclares the delegate and event and hides the base ones. Subscribers to this type
 		/// get events only after the popup has closed.
@@ -533,6 +534,7 @@ namespace PelteMex.Dialogs {
 
 		protected ToolStripDropDown _popup;
 		protected ToolStripControlHost _controlHost;
+		private PelteMex.Interfaces.DialogReturn _dialogReturn;
 
 		// =================================================================================
 		public bool AutoClose {
@@ -599,6 +601,8 @@ namespace PelteMex.Dialogs {
 		}
 
 		private void base_ButtonClicked(ScriptExpressionEditor.Button button) {
+			// Next and Prev keep the edit, as they do in the script editor.
+			_dialogReturn = button == Button.Cancel ? PelteMex.Interfaces.DialogReturn.Cancel : PelteMex.Interfaces.DialogReturn.Ok;
 			// Hide the popup
 			Close();
 
@@ -610,6 +614,31 @@ namespace PelteMex.Dialogs {
 		private void _popup_Closed(object sender, ToolStripDropDownClosedEventArgs e) {
 			if (Closed != null)
 				Closed(sender, e);
+		}
+
+		// =================================================================================
+		public void InitializeDialog(string seed) {
+			Text = seed;
+			SelectionStart = Text.Length;
+		}
+
+		public string Script {
+			get { return Text; }
+		}
+
+		public PelteMex.Interfaces.DialogReturn ShowDlg() {
+			_dialogReturn = PelteMex.Interfaces.DialogReturn.Cancel;
+			Show(Cursor.Position.X, Cursor.Position.Y);
+			Focus();
+			while (_popup.Visible) {
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(1);
+			}
+			return _dialogReturn;
+		}
+
+		public PelteMex.Interfaces.ProductType AppliesToProductType {
+			get { return PelteMex.Interfaces.ProductType.Atlas; }
 		}
 
 		protected override void Dispose(bool disposing) {

@@ -90,7 +90,7 @@ namespace PelteMex.Tests.AtlasUI
 			using (ISpeechStyleEditor styles = _atlas.AppMngr.GetSystemDialog<ISpeechStyleEditor>(window))
 				Assert.IsType<PelteMex.Dialogs.SpeechStyleEditor>(styles);
 			// An interface that no class implements, and no modify menu for any atom.
-			Assert.Null(_atlas.AppMngr.GetSystemDialog<IExpressionPicker>(window));
+			Assert.Null(_atlas.AppMngr.GetSystemDialog<ISystemSettingsDialog>(window));
 			Assert.Null(new PelteMex.AtlasUI.SystemDialogFactory().GetEditor(window, window));
 		}
 	}
