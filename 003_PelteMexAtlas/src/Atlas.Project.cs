@@ -6,6 +6,8 @@ using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.CoreDialogs;
+using PelteMex.Interfaces;
+using PelteMex.LWData;
 using PelteMex.WinControls;
 using ProjectSys;
 
@@ -81,10 +83,13 @@ namespace PelteMex.Atlas
 			_treePanel.Controls.Add(_projectTree);
 			_projectTree.UpdateProjectNode();
 			_treePanel.Visible = true;
+			// the page browsers (Save Page As among them) browse and search the open project's pages
+			SearchHelper.RegisterAvailableSearchProvider(new SearchProvider(new MpsPageSearchWrapper(appWin.ProjectManager.RootProject), SearchType.Page, "Pages"));
 		}
 
 		partial void ProjectClosed()
 		{
+			SearchHelper.UnRegisterAvailableSearchProvider(SearchType.Page);
 			_treePanel.Visible = false;
 			_treePanel.Controls.Clear();
 			_projectTree.Dispose();

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
+using PelteMex.CoreDialogs;
 using PelteMex.Atlas;
 using MainWindow = PelteMex.Atom.MainWindow;
 using NewPageProps = PelteMex.Atom.NewPageProps;
@@ -84,6 +85,40 @@ namespace PelteMex.Tests.Start
 			});
 			Assert.Equal("Animals", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
 			Assert.Equal("Animals", _atlas.PageDesigner.PageTabCtrl.TabPages[0].Text);
+		}
+
+		[Fact]
+		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
+		{
+			OpenProject();
+			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
+			MpsProject animals = new MpsProject("Animals");
+			root.Add(animals);
+			_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
+			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
+			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
+			{
+				["SavePage"] = form =>
+				{
+					// the user searches the project for the activity and opens it (double-click), then saves;
+					// the dialog is closed whatever happens, so a failure here ends the test
+					try
+					{
+						PageBrowser browser = Named<PageBrowser>(form, "_browserCtrl");
+						browser.OpenSearch("Animals");
+						DvListViewItem found = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView.Items.First;
+						browser.OpenFolder((PelteMex.LWData.SearchResult)found.Tag);
+						DialogDriver.Type(form, "pageName", "Kitten");
+						DialogDriver.Click(form, "saveButton");
+					}
+					finally
+					{
+						form.Close();
+					}
+				}
+			});
+			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
+			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
 		}
 
 		[Fact]
