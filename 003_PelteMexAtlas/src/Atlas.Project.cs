@@ -160,7 +160,11 @@ namespace PelteMex.Atlas
 		/// <summary>Makes the project the new-project dialog asks for, from its template or blank, and opens it.</summary>
 		partial void ShowNewProject()
 		{
-			NewProjectData data = NewProject(false, false, null);
+			// the dialog shows no location for a project: it places the name it is handed in the projects folder
+			string name = "New Project";
+			for (int i = 2; File.Exists(Path.Combine(_appStrings[(int)Strings.DefaultProjectPath], name + FileExtensionManager.GetDefaultExtension(FileType.Project))); i++)
+				name = "New Project " + i;
+			NewProjectData data = NewProject(false, false, name);
 			if (data == null)
 				return;
 			if (!string.IsNullOrEmpty(data.SrcFilename))
