@@ -122,6 +122,27 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void APagePickedInTheOpenPageDialogOpensInTheDesigner()
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			foreach (string name in new[] { "One", "Two" })
+				window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, name, new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			Click("File", "Open Page...", new Dictionary<string, Action<Form>>
+			{
+				["OpenPage"] = form =>
+				{
+					foreach (DvListViewItem page in Shell.ShellWindow.All<WinSearchResultList>(form).Single().ListView.Items)
+						if (page.Text == "One")
+							page.Selected = true;
+					DialogDriver.Click(form, "_openBtn");
+				}
+			});
+			Assert.Equal("One", window.CurrentPage.Name);
+		}
+
+		[Fact]
 		public void ProjectPropertiesAreSavedIntoTheProject()
 		{
 			OpenProject();
