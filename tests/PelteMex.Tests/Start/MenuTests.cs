@@ -195,6 +195,30 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void TheMediaViewerListsTheMediaEmbeddedInTheProject()
+		{
+			OpenProject();
+			string sound = Path.Combine(_dir, "bell.wav");
+			File.WriteAllBytes(sound, new byte[] { 1, 2, 3, 4, 5 });
+			Assert.NotNull(_atlas.CurrentWindow.ProjectManager.MediaManager.CreateEmbeddedLink(sound));
+			List<string> listed = null;
+			string status = null;
+			Click("Project", "Media...", new Dictionary<string, Action<Form>>
+			{
+				["EmbeddedMediaViewer"] = form =>
+				{
+					TreeView folders = Named<TreeView>(form, "_treeView");
+					folders.SelectedNode = folders.Nodes[0].Nodes[0];
+					listed = Named<ListView>(form, "_listView").Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+					status = form.Controls.OfType<StatusStrip>().Single().Items[0].Text;
+					form.Close();
+				}
+			});
+			Assert.Equal(new[] { "bell.wav" }, listed);
+			Assert.Equal("1 Item   5 bytes", status);
+		}
+
+		[Fact]
 		public void TheScriptConsoleFromTheToolsMenuShowsWhatTheProgramsScriptsPrint()
 		{
 			Click("Tools", "Script Console");
