@@ -6,6 +6,8 @@ using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.CoreDialogs;
+using PelteMex.Interfaces;
+using PelteMex.LWData;
 using PelteMex.WinControls;
 using ProjectSys;
 
@@ -81,10 +83,13 @@ namespace PelteMex.Atlas
 			_treePanel.Controls.Add(_projectTree);
 			_projectTree.UpdateProjectNode();
 			_treePanel.Visible = true;
+			// the page browsers (Save Page As among them) browse and search the open project's pages
+			SearchHelper.RegisterAvailableSearchProvider(new SearchProvider(new MpsPageSearchWrapper(appWin.ProjectManager.RootProject), SearchType.Page, "Pages"));
 		}
 
 		partial void ProjectClosed()
 		{
+			SearchHelper.UnRegisterAvailableSearchProvider(SearchType.Page);
 			_treePanel.Visible = false;
 			_treePanel.Controls.Clear();
 			_projectTree.Dispose();
@@ -155,7 +160,11 @@ namespace PelteMex.Atlas
 		/// <summary>Makes the project the new-project dialog asks for, from its template or blank, and opens it.</summary>
 		partial void ShowNewProject()
 		{
-			NewProjectData data = NewProject(false, false, null);
+			// the dialog shows no location for a project: it places the name it is handed in the projects folder
+			string name = "New Project";
+			for (int i = 2; File.Exists(Path.Combine(_appStrings[(int)Strings.DefaultProjectPath], name + FileExtensionManager.GetDefaultExtension(FileType.Project))); i++)
+				name = "New Project " + i;
+			NewProjectData data = NewProject(false, false, name);
 			if (data == null)
 				return;
 			if (!string.IsNullOrEmpty(data.SrcFilename))

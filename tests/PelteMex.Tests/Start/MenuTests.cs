@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.AseCore.Engine;
+using PelteMex.CoreDialogs;
 using PelteMex.Atlas;
 using MainWindow = PelteMex.Atom.MainWindow;
 using NewPageProps = PelteMex.Atom.NewPageProps;
@@ -87,6 +88,61 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
+		{
+			OpenProject();
+			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
+			MpsProject animals = new MpsProject("Animals");
+			root.Add(animals);
+			_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
+			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
+			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
+			{
+				["SavePage"] = form =>
+				{
+					// the user searches the project for the activity and opens it (double-click), then saves;
+					// the dialog is closed whatever happens, so a failure here ends the test
+					try
+					{
+						PageBrowser browser = Named<PageBrowser>(form, "_browserCtrl");
+						browser.OpenSearch("Animals");
+						DvListViewItem found = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView.Items.First;
+						browser.OpenFolder((PelteMex.LWData.SearchResult)found.Tag);
+						DialogDriver.Type(form, "pageName", "Kitten");
+						DialogDriver.Click(form, "saveButton");
+					}
+					finally
+					{
+						form.Close();
+					}
+				}
+			});
+			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
+			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
+		}
+
+		[Fact]
+		public void APagePickedInTheOpenPageDialogOpensInTheDesigner()
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			foreach (string name in new[] { "One", "Two" })
+				window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, name, new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			Click("File", "Open Page...", new Dictionary<string, Action<Form>>
+			{
+				["OpenPage"] = form =>
+				{
+					foreach (DvListViewItem page in Shell.ShellWindow.All<WinSearchResultList>(form).Single().ListView.Items)
+						if (page.Text == "One")
+							page.Selected = true;
+					DialogDriver.Click(form, "_openBtn");
+				}
+			});
+			Assert.Equal("One", window.CurrentPage.Name);
+		}
+
+		[Fact]
 		public void ProjectPropertiesAreSavedIntoTheProject()
 		{
 			OpenProject();
@@ -136,6 +192,30 @@ namespace PelteMex.Tests.Start
 				}
 			});
 			Assert.Equal(new[] { "Greet: says hello" }, listed);
+		}
+
+		[Fact]
+		public void TheMediaViewerListsTheMediaEmbeddedInTheProject()
+		{
+			OpenProject();
+			string sound = Path.Combine(_dir, "bell.wav");
+			File.WriteAllBytes(sound, new byte[] { 1, 2, 3, 4, 5 });
+			Assert.NotNull(_atlas.CurrentWindow.ProjectManager.MediaManager.CreateEmbeddedLink(sound));
+			List<string> listed = null;
+			string status = null;
+			Click("Project", "Media...", new Dictionary<string, Action<Form>>
+			{
+				["EmbeddedMediaViewer"] = form =>
+				{
+					TreeView folders = Named<TreeView>(form, "_treeView");
+					folders.SelectedNode = folders.Nodes[0].Nodes[0];
+					listed = Named<ListView>(form, "_listView").Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+					status = form.Controls.OfType<StatusStrip>().Single().Items[0].Text;
+					form.Close();
+				}
+			});
+			Assert.Equal(new[] { "bell.wav" }, listed);
+			Assert.Equal("1 Item   5 bytes", status);
 		}
 
 		[Fact]
