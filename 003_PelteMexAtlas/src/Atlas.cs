@@ -745,6 +745,7 @@ namespace PelteMex.Atlas
 			ShowSelectionProperties(null);
 			_pageDesignCtrl.ShowRulers = newMode == ApplicationMode.Design && _appMngr.SettingsCache.ShowRulers;
 			SetStatusText(newMode.ToString(), StatusTextType.StatusHelp);
+			SetToolButton(appWindow.DesignModeHandler.CurrentTool);
 		}
 
 		public void OnUndoChanged(AppWindow appWindow)
