@@ -88,6 +88,37 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void ANewPageOfACustomSizeTakesTheSizeSetInPageSetup()
+		{
+			OpenProject();
+			System.Drawing.Size custom = System.Drawing.Size.Empty;
+			Click("File", "New Page...", new Dictionary<string, Action<Form>>
+			{
+				["NewPage"] = form =>
+				{
+					PickFirst(form);
+					ListView blanks = Named<Panel>(form, "contentPanel").Controls.OfType<ListView>().Single(l => l.Visible);
+					blanks.Items[0].Selected = false;
+					blanks.Items[blanks.Items.Count - 1].Selected = true;   // "Custom"
+					DialogDriver.Type(form, "_pageName", "Wide");
+					DialogDriver.Click(form, "createButton");
+				},
+				["PageSetupDlg"] = form =>
+				{
+					NumericUpDown width = Named<NumericUpDown>(form, "_widthSpin"), height = Named<NumericUpDown>(form, "_heightSpin");
+					decimal longer = Math.Max(width.Value, height.Value) + 1, shorter = Math.Min(width.Value, height.Value);
+					width.Value = longer;
+					height.Value = shorter;
+					custom = System.Drawing.Size.Round(((PageSetupDlg)form).GetPageSize(PelteMex.Core.UnitType.Points));
+					DialogDriver.Click(form, "_okBtn");
+				}
+			});
+			Assert.Equal("Wide", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+			Assert.True(custom.Width > custom.Height);
+			Assert.Equal(custom, _atlas.CurrentWindow.MainWindow.CurrentPage.Size);
+		}
+
+		[Fact]
 		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
 		{
 			OpenProject();
