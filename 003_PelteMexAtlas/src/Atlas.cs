@@ -129,9 +129,11 @@ namespace PelteMex.Atlas
 			_pageDesignCtrl.PageTabCtrl.TabCloseBtnClicked += PageTab_CloseBtnClicked;
 			Controls.Add(_pageDesignCtrl);
 			_pageDesignCtrl.BringToFront();
+			InitPropertyPane();
 
 			BuildMenus();
 			InitTools();
+			BuildToolbar();
 			InitScripting();
 			Text = _appStrings[(int)AppString.FullAppTitle];
 		}
@@ -462,6 +464,8 @@ namespace PelteMex.Atlas
 		public void SetTool(DesignToolType toolType, bool setToolBtn)
 		{
 			SetTool(toolType);
+			if (setToolBtn)
+				SetToolButton(toolType);
 		}
 
 		public void SetDefaultTool()
@@ -720,10 +724,12 @@ namespace PelteMex.Atlas
 		public void OnSelectionListChanged(DesignMode mode, DesignSelectionList selectionList)
 		{
 			SetStatusText(selectionList == null ? null : selectionList.Count + " selected", StatusTextType.StatusSelections);
+			ShowSelectionProperties(selectionList);
 		}
 
 		public void OnCurrentToolChanged(DesignMode mode, DesignToolType prevTool, DesignToolType newTool)
 		{
+			SetToolButton(newTool);
 			ToolChanged(prevTool, newTool);
 		}
 
@@ -736,6 +742,7 @@ namespace PelteMex.Atlas
 		public void OnModeChanged(AppWindow appWindow, ApplicationMode oldMode, ApplicationMode newMode)
 		{
 			_toolPanel.Visible = newMode == ApplicationMode.Design && _toolPanel.Controls.Count > 0;
+			ShowSelectionProperties(null);
 			_pageDesignCtrl.ShowRulers = newMode == ApplicationMode.Design && _appMngr.SettingsCache.ShowRulers;
 			SetStatusText(newMode.ToString(), StatusTextType.StatusHelp);
 		}
