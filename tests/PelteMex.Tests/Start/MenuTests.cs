@@ -308,6 +308,37 @@ namespace PelteMex.Tests.Start
 			}
 		}
 
+		[Fact]
+		public void ALibraryUncheckedInTheDataManagementSettingsIsKeptOff()
+		{
+			PelteMex.LWData.LanguageBoss language = PelteMex.LWData.LWDataManager.LanguageManager;
+			language.AddUserLibrary("Birds.library", "Birds", "Custom", "test");
+			string birds = null;
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						KeepPanels(form);
+						Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel = BasicAtlasSettings.AtlasSettingsControlType.DataManagement;
+						ListView libraries = Named<ListView>(form, "libraryListView");
+						ListViewItem item = libraries.Items.Cast<ListViewItem>().Single(i => i.Text.Contains("Birds"));
+						birds = (string)item.Tag;
+						Shell.ShellWindow.Click(libraries);
+						item.Checked = false;
+						DialogDriver.Click(form, "_okBtn");
+					}
+				});
+				Assert.False(language.GetLibrarySettings()[birds]);
+			}
+			finally
+			{
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
+			}
+		}
+
 		private readonly List<Control> _panels = new List<Control>();
 
 		private void KeepPanels(Form settings)
