@@ -88,6 +88,37 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void ANewPageOfACustomSizeTakesTheSizeSetInPageSetup()
+		{
+			OpenProject();
+			System.Drawing.Size custom = System.Drawing.Size.Empty;
+			Click("File", "New Page...", new Dictionary<string, Action<Form>>
+			{
+				["NewPage"] = form =>
+				{
+					PickFirst(form);
+					ListView blanks = Named<Panel>(form, "contentPanel").Controls.OfType<ListView>().Single(l => l.Visible);
+					blanks.Items[0].Selected = false;
+					blanks.Items[blanks.Items.Count - 1].Selected = true;   // "Custom"
+					DialogDriver.Type(form, "_pageName", "Wide");
+					DialogDriver.Click(form, "createButton");
+				},
+				["PageSetupDlg"] = form =>
+				{
+					NumericUpDown width = Named<NumericUpDown>(form, "_widthSpin"), height = Named<NumericUpDown>(form, "_heightSpin");
+					decimal longer = Math.Max(width.Value, height.Value) + 1, shorter = Math.Min(width.Value, height.Value);
+					width.Value = longer;
+					height.Value = shorter;
+					custom = System.Drawing.Size.Round(((PageSetupDlg)form).GetPageSize(PelteMex.Core.UnitType.Points));
+					DialogDriver.Click(form, "_okBtn");
+				}
+			});
+			Assert.Equal("Wide", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+			Assert.True(custom.Width > custom.Height);
+			Assert.Equal(custom, _atlas.CurrentWindow.MainWindow.CurrentPage.Size);
+		}
+
+		[Fact]
 		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
 		{
 			OpenProject();
@@ -272,6 +303,37 @@ namespace PelteMex.Tests.Start
 			{
 				_atlas.AppMngr.SettingsCache.SetSetting("AppStartAction", Atlas.Atlas.AppStartupAction.OpenConnect);
 				// Only the shown panel belongs to the form; the others' media players are let go here.
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
+			}
+		}
+
+		[Fact]
+		public void ALibraryUncheckedInTheDataManagementSettingsIsKeptOff()
+		{
+			PelteMex.LWData.LanguageBoss language = PelteMex.LWData.LWDataManager.LanguageManager;
+			language.AddUserLibrary("Birds.library", "Birds", "Custom", "test");
+			string birds = null;
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						KeepPanels(form);
+						Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel = BasicAtlasSettings.AtlasSettingsControlType.DataManagement;
+						ListView libraries = Named<ListView>(form, "libraryListView");
+						ListViewItem item = libraries.Items.Cast<ListViewItem>().Single(i => i.Text.Contains("Birds"));
+						birds = (string)item.Tag;
+						Shell.ShellWindow.Click(libraries);
+						item.Checked = false;
+						DialogDriver.Click(form, "_okBtn");
+					}
+				});
+				Assert.False(language.GetLibrarySettings()[birds]);
+			}
+			finally
+			{
 				foreach (Control settingsPanel in _panels.Distinct())
 					settingsPanel.Dispose();
 			}
