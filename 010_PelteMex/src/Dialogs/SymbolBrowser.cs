@@ -83,6 +83,15 @@ namespace PelteMex.Dialogs
             return true;
         }
 
+        protected override void AddStaticTasks(ContextMenuStrip menu)
+        {
+            menu.Items.Add("New Symbol...", Resources.NewDocumentHS, this.AddSymbol);
+            menu.Items.Add("Import Symbol...", Resources.import16, this.ImportSymbol);
+            if (CanPaste())
+                menu.Items.Add("Paste", Resources.PasteHS, this.Paste);
+            menu.Items.Add("Symbol Library Settings...", Resources.OptionsHS, this.SymbolOptions);
+        }
+
         protected override void AddSingleFolderTasks(ContextMenuStrip menu)
         {
             menu.Items.Add("Open", CoreDialogs.Resources.openHS, this.OpenFolder);
