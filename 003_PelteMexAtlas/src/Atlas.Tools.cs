@@ -1,7 +1,10 @@
+using System.Drawing;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.Core;
+using PelteMex.CoreDialogs;
 using PelteMex.LWData;
+using PelteMex.WinControls;
 using ProjectSys;
 
 namespace PelteMex.Atlas
@@ -23,12 +26,21 @@ namespace PelteMex.Atlas
 			_appMngr.DesignManager.ToolList[(int)DesignToolType.AddButton].Provider = _symbolTool;
 			_appMngr.DesignManager.ToolList[(int)DesignToolType.GadgetTool].Provider = _gadgetTool;
 
-			TabControl tabs = new TabControl() { Dock = DockStyle.Fill };
-			tabs.TabPages.Add("Symbols");
-			tabs.TabPages.Add("Gadgets");
-			tabs.TabPages[0].Controls.Add(_symbolTool);
-			tabs.TabPages[1].Controls.Add(_gadgetTool);
-			_toolPanel.Controls.Add(tabs);
+			// the auxiliary tool bar below the panels: its outlook-style button shows its panel
+			WinDvToolbar auxBar = new WinDvToolbar() { Dock = DockStyle.Bottom, Height = 56 };
+			DvToolbarGroup panelButtons = new DvToolbarGroup() { Orientation = Orientation.Vertical, MinimumSize = new Size(_toolPanel.Width, 0) };
+			auxBar.Toolbar.Add(panelButtons);
+			foreach (Control panel in new Control[] { _symbolTool, _gadgetTool })
+			{
+				bool symbols = panel == _symbolTool;
+				OutlookToolbarButton btn = new OutlookToolbarButton(symbols ? "Symbols" : "Gadgets", symbols ? PelteMex.DesignerCore.Properties.Resources.Symbol32 : null,
+					_toolPanel.Width, 28, 16, 16, false, symbols ? "Find a symbol and add it as a button" : "Place a saved gadget on the page") { CheckType = DvToolbarItem.CheckStateType.Radio, Checked = symbols };
+				btn.Click += delegate { _symbolTool.Visible = symbols; _gadgetTool.Visible = !symbols; };
+				panelButtons.Add(btn);
+				_toolPanel.Controls.Add(panel);
+			}
+			_gadgetTool.Visible = false;
+			_toolPanel.Controls.Add(auxBar);
 		}
 
 		partial void ToolChanged(DesignToolType prevTool, DesignToolType newTool)

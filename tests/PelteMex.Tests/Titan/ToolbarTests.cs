@@ -114,5 +114,30 @@ namespace PelteMex.Tests.Titan
 				Assert.False(page.IsDirty);
 			}
 		}
+
+		[Fact]
+		public void TheGadgetsButtonOnTheAuxiliaryToolBarShowsTheGadgetPanel()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				PelteMex.Atlas.SymbolTool symbols = PelteMex.Tests.SymbolEditor.EditorDriver.Find<PelteMex.Atlas.SymbolTool>(app.Atlas);
+				PelteMex.Atlas.GadgetTool gadgets = PelteMex.Tests.SymbolEditor.EditorDriver.Find<PelteMex.Atlas.GadgetTool>(app.Atlas);
+				DvToolbar auxBar = symbols.Parent.Controls.OfType<WinDvToolbar>().Single().Toolbar;
+				OutlookToolbarButton[] buttons = ((DvToolbarGroup)auxBar[0]).Cast<OutlookToolbarButton>().ToArray();
+				Assert.True(symbols.Visible);
+				Assert.False(gadgets.Visible);
+
+				foreach (OutlookToolbarButton btn in buttons.Reverse())
+				{
+					Point p = btn.GetPos(true);
+					MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X + 4, p.Y + 4, 0);
+					auxBar.OnMouseDown(e);
+					auxBar.OnMouseUp(e);
+					Assert.Equal(btn.Text == "Gadgets", gadgets.Visible);
+					Assert.Equal(btn.Text == "Symbols", symbols.Visible);
+					Assert.True(btn.Checked);
+				}
+			}
+		}
 	}
 }
