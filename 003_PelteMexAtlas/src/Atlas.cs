@@ -454,11 +454,15 @@ namespace PelteMex.Atlas
 				CurrentWindow.Mode = mode;
 		}
 
-		/// <summary>Chooses the design tool of the open project's window.</summary>
+		/// <summary>Chooses the design tool of the open project's window and tells the panels and the tool bar, as the designer's menu does.</summary>
 		public void SetTool(DesignToolType toolType)
 		{
-			if (CurrentWindow != null)
-				CurrentWindow.DesignModeHandler.CurrentTool = toolType;
+			if (CurrentWindow == null)
+				return;
+			DesignMode mode = CurrentWindow.DesignModeHandler;
+			DesignToolType oldTool = mode.CurrentTool;
+			mode.CurrentTool = toolType;
+			OnCurrentToolChanged(mode, oldTool, toolType);
 		}
 
 		public void SetTool(DesignToolType toolType, bool setToolBtn)

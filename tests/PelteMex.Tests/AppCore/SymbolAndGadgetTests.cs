@@ -57,8 +57,11 @@ namespace PelteMex.Tests.AppCore
 				app.NewPage(app.Window.ProjectManager.RootProject, "Home", blank);
 				Assert.True(blank.IsBlankButton());
 
+				DvListView list = ChooseSymbol(app, "kiwi");
+				// the main window's tool bar shows the tool the panel chose
+				Assert.True(PelteMex.Tests.Titan.ToolbarTests.Button(app, DesignToolType.AddButton).Checked);
 				// Enter on the chosen symbol does what a double click does
-				ChooseSymbol(app, "kiwi").OnKeyDown(new KeyEventArgs(Keys.Enter));
+				list.OnKeyDown(new KeyEventArgs(Keys.Enter));
 				Assert.False(blank.IsBlankButton());
 				Assert.NotNull(blank.SymbolRef);
 			}

@@ -24,7 +24,7 @@ namespace PelteMex.Tests.Titan
 		}
 
 		/// <summary>The tool's button; the file commands' buttons come first.</summary>
-		private static CustomToolbarButton Button(AtomApp app, DesignToolType type)
+		internal static CustomToolbarButton Button(AtomApp app, DesignToolType type)
 		{
 			return ((DvToolbarGroup)ToolBar(app)[1]).Cast<CustomToolbarButton>().Single(b => b.Tool.Type == type);
 		}
