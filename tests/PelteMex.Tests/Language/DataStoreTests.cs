@@ -25,9 +25,11 @@ namespace PelteMex.Tests.Language
 				Assert.True(File.Exists(Path.Combine(LWDataManager.UserPath, name)), name);
 			Assert.True(File.Exists(Path.Combine(LWDataManager.DesignUserPath, "DesignSettings.Data")));
 
-			Assert.IsType<DummyDictionary>(LWDataManager.DictionaryManager);
+			Assert.IsType<HeritageBoss>(LWDataManager.DictionaryManager);
 			Assert.Contains("eat", LWDataManager.Predictor.GetPredictionList("I want to "));
-			Assert.True(LWDataManager.LanguageManager.GlobalSymbolBoss.SymbolCount > 0);
+			// the stock library and the lexicon the shipped language file holds
+			Assert.Contains(LWDataManager.LanguageManager.GetLibraryList(true), library => library.IsReadOnly && library.SymbolCount > 0);
+			Assert.True(LWDataManager.ActiveLemmaBoss.IsKnownWord("went"));
 		}
 
 		[Fact]

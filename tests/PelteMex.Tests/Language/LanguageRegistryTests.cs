@@ -20,7 +20,7 @@ namespace PelteMex.Tests.Language
 			Assert.True(CultureBoss.CurrentLanguage.HasInflector);
 			Assert.False(spanish.HasInflector);
 			Assert.Equal(Path.Combine(LWDataManager.ApplicationPath, "English"), CultureBoss.GetLanguagePath(null));
-			Assert.Null(CultureBoss.GetSpellingPath(null));
+			Assert.Equal(Path.Combine(CultureBoss.GetLanguagePath(null), "Spelling.Data"), CultureBoss.GetSpellingPath(null));
 		}
 
 		[Fact]

@@ -120,8 +120,6 @@ namespace PelteMex.Tests.Scripting
 		{
 			using (ScriptProject project = new ScriptProject())
 			{
-				LWDataManager.ActiveLemmaBoss.AddLexeme("cat", PartOfSpeech.Noun);
-				LWDataManager.ActiveLemmaBoss.AddLexeme("walk", PartOfSpeech.Verb);
 				// A capitalised word is looked up again in lower case.
 				Assert.Equal("TRUE FALSE TRUE", project.Run(
 					"RETURN ToString(IsWordInDictionary(\"Cat\")) + \" \" + ToString(IsWordInDictionary(\"cta\")) + \" \" + ToString(IsPartOfSpeech(\"cat\", \"Noun\"))"));
@@ -129,8 +127,11 @@ namespace PelteMex.Tests.Scripting
 				Assert.Equal("walked walking cats ", project.Run(
 					"RETURN TransformWord(\"walk\", \"VBD\") + \" \" + TransformWord(\"walks\", \"VBG\") + \" \" + TransformWord(\"cat\", \"NNS\") + \" \" + TransformWord(\"cat\", \"VBD\")"));
 				Assert.Equal("the cat Noun", project.Run("t = SymbolateText(\"the cat\", \"All\")\r\nRETURN t[1][1] + \" \" + t[2][1] + \" \" + t[2][3]"));
-				// No definitions file is installed: the program's empty dictionary answers.
-				Assert.Equal("FALSE TRUE", project.Run("d = GetDefinitions(\"cat\")\r\nRETURN ToString(HasDefinition(\"cat\")) + \" \" + ToString(d[1] = NULL)"));
+				// The shipped words' irregular forms, stock symbols and categories answer.
+				Assert.Equal("went TRUE SYM: apple", project.Run("s = SymbolsForWord(\"apple\")\r\nw = WordsFromTag(\"Food\")\r\n"
+					+ "RETURN TransformWord(\"go\", \"VBD\") + \" \" + ToString(IsWordInDictionary(\"children\")) + \" \" + Mid(s[1], 1, 4) + \" \" + w[1]"));
+				// The definitions the program ships answer.
+				Assert.Equal("TRUE a small furry animal that says meow", project.Run("d = GetDefinitions(\"cat\")\r\nRETURN ToString(HasDefinition(\"cat\")) + \" \" + d[1][1]"));
 				Assert.Empty(project.Debugger.Printed);
 			}
 		}
