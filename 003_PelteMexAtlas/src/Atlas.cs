@@ -462,7 +462,10 @@ namespace PelteMex.Atlas
 			DesignMode mode = CurrentWindow.DesignModeHandler;
 			DesignToolType oldTool = mode.CurrentTool;
 			mode.CurrentTool = toolType;
-			OnCurrentToolChanged(mode, oldTool, toolType);
+			// told of a change only, as DesignMode.InternalChangeTool tells them: the symbol panel
+			// drops its selection on any other tool, so choosing the tool it is on again did that
+			if (oldTool != toolType)
+				OnCurrentToolChanged(mode, oldTool, toolType);
 		}
 
 		public void SetTool(DesignToolType toolType, bool setToolBtn)

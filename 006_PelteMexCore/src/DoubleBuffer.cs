@@ -89,10 +89,19 @@ namespace PelteMex.Core
 			EndPaint(target, 0, 0);
 		}
 
+		/// <summary>
+		/// Copies the buffer to the target's pixel (x, y), whatever transform the target has: an
+		/// atom's hosted control is given its place on the screen while the atom's graphics are
+		/// already moved to the atom.
+		/// </summary>
 		public void EndPaint(Graphics target, int x, int y)
 		{
-			if (_bitmap != null && target != null)
-				target.DrawImageUnscaled(_bitmap, x, y);
+			if (_bitmap == null || target == null)
+				return;
+			System.Drawing.Drawing2D.Matrix transform = target.Transform;
+			target.ResetTransform();
+			target.DrawImageUnscaled(_bitmap, x, y);
+			target.Transform = transform;
 		}
 
 		/// <summary>

@@ -244,6 +244,16 @@ namespace PelteMex.Atom
 			// against this field.
 			_curSlot = slot;
 			_searchStack.Add(new SearchStackItem(slot));
+			ShowSlot();
+		}
+
+		/// <summary>
+		/// Fills the list with what the vocabulary search provider (the language manager's) finds
+		/// for the current slot.
+		/// </summary>
+		private void ShowSlot()
+		{
+			_list.ListView.DoSearch(new SearchEntry(_curSlot));
 		}
 
 		private void Home()
@@ -285,6 +295,7 @@ namespace PelteMex.Atom
 			// Keeps _curSlot in step after back or forward, so the home test and Refresh use the
 			// list now shown.
 			_curSlot = CurSlot();
+			ShowSlot();
 		}
 
 		private void _searchStack_StackChanged()

@@ -394,7 +394,21 @@ namespace PelteMex.CoreDialogs
 		/// </summary>
 		public override void Refresh()
 		{
+			// What was chosen stays chosen: Mono refreshes a control each time it is enabled or
+			// disabled, as a modal dialog opened from the browser does to its window.
+			SearchResult[] chosen = CurrentItems;
 			PopulateItemList();
+			if (chosen != null)
+			{
+				DvListView list = _searchResultList.ListView;
+				list.SelectedItems.Clear();
+				for (int i = 0; i < list.Items.Count; i++)
+				{
+					SearchResult result = list.Items[i].Tag as SearchResult;
+					if (result != null && result.ResultObject != null && Array.Exists(chosen, c => result.ResultObject.Equals(c.ResultObject)))
+						list.Items[i].Selected = true;
+				}
+			}
 			base.Refresh();
 		}
 
@@ -767,6 +781,9 @@ namespace PelteMex.CoreDialogs
 			ToolStripButton homeBtn = new ToolStripButton("Home", Resources.browser_nav_home, delegate { Home(); });
 			_searchBox = new ToolStripTextBox();
 			_searchBox.Size = new Size(160, 25);
+			// the tool bar lays the box out at its text box's preferred width, which Mono gives as 0
+			// for an empty box whatever size is set
+			_searchBox.TextBox.MinimumSize = new Size(160, 0);
 			_searchBox.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Enter) DoSearchBox(); };
 			ToolStripButton searchBtn = new ToolStripButton("Search", Resources.Search, delegate { DoSearchBox(); });
 			ToolStripDropDownButton viewBtn = new ToolStripDropDownButton("Views");

@@ -73,7 +73,10 @@ namespace PelteMex.LWData
         Browser = 17,
         Remote = 18,
         Project = 19,
-        Category = 20,
+        /// <summary>
+        /// The symbol panel's name for the category folders the language manager's browse gives.
+        /// </summary>
+        Category = Folder,
         SubCategory = 21,
         Gadget = Project,
         SymbolSet = Page

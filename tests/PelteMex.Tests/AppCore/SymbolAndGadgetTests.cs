@@ -68,6 +68,25 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
+		public void ACategoryDoubleClickedInTheSymbolPanelShowsItsStockSymbols()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home");
+				SymbolTool panel = PelteMex.Tests.SymbolEditor.EditorDriver.Find<SymbolTool>(app.Atlas);
+				((System.Windows.Forms.Button)panel.Controls.Find("_homeBtn", true)[0]).PerformClick();
+				DvListView list = ((WinSymToolListView)panel.Controls.Find("_searchResultList", true)[0]).ListView;
+				DvListViewItem food = Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i]).Single(i => i.Text == "Food");
+				// the first click of the double click chooses the category, the second opens it
+				food.Selected = true;
+				list.OnMouseDoubleClick(new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+				List<string> symbols = Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i].Text).ToList();
+				Assert.Contains("apple", symbols);
+				Assert.DoesNotContain("dog", symbols);
+			}
+		}
+
+		[Fact]
 		public void ASymbolDroppedOnAButtonThatHasOneAsksFirstAndCancelKeepsTheOldOne()
 		{
 			using (AtomApp app = new AtomApp())

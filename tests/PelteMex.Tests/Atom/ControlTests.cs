@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using PelteMex.AppManager;
 using PelteMex.Atom;
@@ -130,6 +132,32 @@ namespace PelteMex.Tests.Atom
 			}
 		}
 	
+		[Fact]
+		public void AVocabularyListBoxListsTheWordsOfItsListAndShowsThem()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home");
+				SearchBox box = new SearchBox(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 250), VocabularyList = "ea" };
+				app.Main.PageOpen("Home").AddChild(box);
+				// leaving the designer searches the list again
+				app.Window.Mode = ApplicationMode.Use;
+				AtomSearchResultList list = ((AtomOpen)box.Children[0]).Children.OfType<AtomSearchResultList>().Single();
+				List<string> words = Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i].Text).ToList();
+				Assert.Contains("eat", words);
+				Assert.Contains("bread", words);
+				Assert.DoesNotContain("dog", words);
+
+				// the window draws the listed words (the list's own frame lies at its edge)
+				Rectangle r = list.ScreenRect;
+				using (Bitmap screen = new Bitmap(app.Window.Width, app.Window.Height))
+				{
+					app.Window.DrawToBitmap(screen, new Rectangle(Point.Empty, screen.Size));
+					Assert.Contains(Enumerable.Range(r.X + 5, r.Width - 70), x => Enumerable.Range(r.Y + 5, r.Height - 10).Any(y => screen.GetPixel(x, y).GetBrightness() < 0.5));
+				}
+			}
+		}
+
 		[Fact]
 		public void AVocabularyGridKeepsItsSourceAndTemplatesThroughThePageFile()
 		{

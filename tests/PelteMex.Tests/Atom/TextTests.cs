@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using PelteMex.Tests.Licensing;
+using Form = System.Windows.Forms.Form;
+using ListView = System.Windows.Forms.ListView;
+using ListViewItem = System.Windows.Forms.ListViewItem;
 using KeyPressEventArgs = System.Windows.Forms.KeyPressEventArgs;
 using PelteMex.AppManager;
 using PelteMex.Atom;
@@ -32,6 +39,59 @@ namespace PelteMex.Tests.Atom
 			}
 		}
 	
+		[Fact]
+		public void ASentenceOfCommonWordsSpellChecksCleanAndAMisspellingGetsSuggestions()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 150) };
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", mw);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				mw = Assert.IsType<MessageWindow>(app.Main.PageOpen("Home").Children[0]);
+				app.Click(mw);
+				foreach (char c in "I want to eat the apples because I'm hungry. My friends were happy and we went home with an aple and a banana.")
+					app.Raise("OnKeyPress", new KeyPressEventArgs(c));
+
+				// only the misspelt word is offered for correction
+				string[] suggested = null;
+				using (DialogDriver driver = new DialogDriver(new Dictionary<string, Action<Form>>
+				{
+					// the dialog shows the sentence in a window of its own
+					["MainWndHost"] = form => { },
+					["SpellCheckerMenu"] = form =>
+					{
+						suggested = ((ListView)form.Controls.Find("_suggestionsList", true)[0]).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+						DialogDriver.Click(form, "_ignoreBtn");
+					}
+				}))
+				{
+					// the check ends with a message over the page, answered as a user clicks its OK: the
+					// answer is posted to the window, as only the message's own wait dispatches then
+					System.Threading.Timer poll = null;
+					Action answer = null;
+					answer = () =>
+					{
+						AtomMessageBox box = app.Main.TopPage as AtomMessageBox;
+						if (box == null)
+						{
+							poll.Change(50, System.Threading.Timeout.Infinite);
+							return;
+						}
+						Rectangle ok = box.Children.OfType<Button>().Single(b => b.Text == "OK").ScreenRect;
+						System.Windows.Forms.MouseEventArgs e = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, ok.X + ok.Width / 2, ok.Y + ok.Height / 2, 0);
+						app.Raise("OnMouseMove", e);
+						app.Raise("OnMouseDown", e);
+						app.Raise("OnMouseUp", e);
+					};
+					using (poll = new System.Threading.Timer(state => app.Window.BeginInvoke(answer), null, 50, System.Threading.Timeout.Infinite))
+						mw.SpellCheck();
+					Assert.Single(driver.Seen, name => name == "SpellCheckerMenu");
+				}
+				Assert.Contains("apple", suggested);
+			}
+		}
+
 		[Fact]
 		public void TheMessageWindowTakesTypingUndoesAndReadsAndSavesAFile()
 		{

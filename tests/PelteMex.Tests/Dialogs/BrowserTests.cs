@@ -38,6 +38,37 @@ namespace PelteMex.Tests.Dialogs
 		}
 
 		[Fact]
+		public void ATagAddedInEditTagsGoesOnTheStockSymbolFoundByTheSearchBox()
+		{
+			SettingsTests.OpenData();
+			using (Browser symbols = new Browser(SearchType.Symbol, StartedProgram.AppMngr))
+			{
+				symbols.Show();
+				BrowserCtrlBase browser = symbols.Controls.OfType<BrowserCtrlBase>().Single();
+				// the search box is wide enough to type into, and finds the stock symbol
+				ToolStripTextBox box = ShellWindow.All<ToolStrip>(symbols).SelectMany(t => t.Items.OfType<ToolStripTextBox>()).Single();
+				Assert.True(box.Width >= 100, "search box " + box.Width + " px wide");
+				browser.OpenSearch("apple");
+				SearchResult apple = Assert.IsType<SearchResult>(Assert.Single(Enumerable.Range(0, browser.LvItems.Count).Select(i => browser.LvItems[i]), i => i.Text == "apple").Tag);
+				browser.TrySelectItem(apple.ResultObject);
+
+				LinkLabel editTags = ShellWindow.All<LinkLabel>(symbols).Single(l => l.Text == "Edit Tags...");
+				Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>>
+				{
+					["EditTagsForm"] = form => { DialogDriver.Click(form, "_addTagButton"); DialogDriver.Click(form, "_okButton"); },
+					["TagRequestList"] = form => { DialogDriver.Type(form, "_comboBox", "crunchy"); DialogDriver.Click(form, "okButton"); }
+				};
+				using (DialogDriver driver = new DialogDriver(answers))
+				{
+					typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+						.Invoke(editTags, new object[] { new LinkLabelLinkClickedEventArgs(editTags.Links[0]) });
+					Assert.Equal(new[] { "EditTagsForm", "TagRequestList" }, driver.Seen);
+				}
+				Assert.Contains(apple.ResultSymbol.DefaultSense.Tags, t => t.TagCore.GetCompositeName() == "Generic:Custom\\crunchy");
+			}
+		}
+
+		[Fact]
 		public void ImportingAnImageFromTheSymbolTasksAddsASymbolTheLibraryFinds()
 		{
 			SettingsTests.OpenData();

@@ -130,8 +130,10 @@ namespace PelteMex.Tests.Scripting
 				// The shipped words' irregular forms, stock symbols and categories answer.
 				Assert.Equal("went TRUE SYM: apple", project.Run("s = SymbolsForWord(\"apple\")\r\nw = WordsFromTag(\"Food\")\r\n"
 					+ "RETURN TransformWord(\"go\", \"VBD\") + \" \" + ToString(IsWordInDictionary(\"children\")) + \" \" + Mid(s[1], 1, 4) + \" \" + w[1]"));
-				// The definitions the program ships answer.
+				// The definitions and recordings the program ships answer; an inflected word is defined by its root.
 				Assert.Equal("TRUE a small furry animal that says meow", project.Run("d = GetDefinitions(\"cat\")\r\nRETURN ToString(HasDefinition(\"cat\")) + \" \" + d[1][1]"));
+				Assert.Equal("to move from one place to another TRUE FALSE", project.Run(
+					"RETURN GetBestDefinition(\"went\") + \" \" + ToString(HasWordRecording(\"hello\")) + \" \" + ToString(HasWordRecording(\"cat\"))"));
 				Assert.Empty(project.Debugger.Printed);
 			}
 		}

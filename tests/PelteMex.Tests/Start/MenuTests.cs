@@ -339,6 +339,66 @@ namespace PelteMex.Tests.Start
 			}
 		}
 
+		[Fact]
+		public void ALegacyLibraryImportedInTheDataManagementSettingsKeepsThePanelsChoices()
+		{
+			PelteMex.LWData.LanguageBoss language = PelteMex.LWData.LWDataManager.LanguageManager;
+			string kept = PelteMex.LWData.LWDataManager.Settings.GetString("SymbolLibrarySettings");
+			string library = "Fruit" + Guid.NewGuid().ToString("N").Substring(0, 6);
+			// a PC2 library as README lays it out: one category, one symbol with its packed colour bitmap
+			string pc2 = Path.Combine(Path.GetTempPath(), library + ".pc2");
+			byte[] dib;
+			using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(8, 8))
+			using (MemoryStream bmp = new MemoryStream())
+			{
+				image.Save(bmp, System.Drawing.Imaging.ImageFormat.Bmp);
+				dib = bmp.ToArray().Skip(14).ToArray();
+			}
+			using (BinaryWriter pc = new BinaryWriter(File.Create(pc2)))
+			{
+				Action<string> text = t => { pc.Write(t.Length + 1); pc.Write(System.Text.Encoding.ASCII.GetBytes(t + "\0")); };
+				pc.Write((short)1);
+				pc.Write(1); text("Fruit");
+				pc.Write(1); pc.Write(1); text("kiwifruit"); pc.Write(1); pc.Write(0);
+				pc.Write((byte)0); pc.Write(dib.Length); pc.Write(dib);
+				pc.Write((byte)0); pc.Write(0);
+			}
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						KeepPanels(form);
+						Named<DvControlTree>(form, "_atlasSettingsTree").ActivePanel = BasicAtlasSettings.AtlasSettingsControlType.DataManagement;
+						ListView libraries = Named<ListView>(form, "libraryListView");
+						Shell.ShellWindow.Click(libraries);
+						libraries.Items.Cast<ListViewItem>().Single(i => (string)i.Tag == "Library:Basic").Checked = false;
+						Named<Button>(form, "importButton").PerformClick();
+						DialogDriver.Click(form, "_okBtn");
+					},
+					// the user types the file's path and presses Open, then names a new library
+					["DialogForm"] = form =>
+					{
+						Shell.ShellWindow.All<ComboBox>(form).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = pc2;
+						Shell.ShellWindow.All<Button>(form).Single(b => b.Text.Replace("&", "") == "Open").PerformClick();
+					},
+					["SymbolLibraryChooser"] = form => { DialogDriver.Type(form, "libraryComboBox", library); DialogDriver.Click(form, "okButton"); }
+				});
+				Dictionary<string, bool> settings = language.GetLibrarySettings();
+				Assert.False(settings["Library:Basic"]);
+				Assert.True(settings["Library:User\\" + library]);
+				Assert.NotNull(language.GetExactSymbolRefList("kiwifruit"));
+			}
+			finally
+			{
+				PelteMex.LWData.LWDataManager.Settings.SetString("SymbolLibrarySettings", kept);
+				language.UpdateLibraryList();
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
+			}
+		}
+
 		private readonly List<Control> _panels = new List<Control>();
 
 		private void KeepPanels(Form settings)

@@ -119,14 +119,20 @@ namespace PelteMex.DesignerCore.Dialogs
 				{
 					return String.Compare(manager1.LibraryName, manager2.LibraryName);
 				});
+				// the checks the panel shows stay on the libraries it shows
+				Dictionary<string, bool> shown = new Dictionary<string, bool>();
+				foreach (ListViewItem row in libraryListView.Items)
+					shown[(string)row.Tag] = row.Checked;
 				libraryListView.Items.Clear();
 				foreach (SymbolDataManager dsmManager in availableLibraries)
 				{
 					ListViewItem libraryRow = new ListViewItem();
-					libraryRow.Tag = dsmManager;
+					// the composite name, as BasicSymbolSettings' own rows hold it for OnSaveSettings
+					libraryRow.Tag = dsmManager.CompositeNameList[0];
 					libraryRow.Text = dsmManager.LibraryName;
-					libraryRow.Checked = dsmManager.IsActive;
-					libraryRow.ForeColor = dsmManager.IsActive ? System.Drawing.Color.Black : System.Drawing.Color.Gray;
+					bool check;
+					libraryRow.Checked = shown.TryGetValue((string)libraryRow.Tag, out check) ? check : dsmManager.IsActive;
+					libraryRow.ForeColor = libraryRow.Checked ? System.Drawing.Color.Black : System.Drawing.Color.Gray;
 					libraryListView.Items.Add(libraryRow);
 				}
 				// Rebuilding the rows changes the shown settings, so the dialog is marked as
