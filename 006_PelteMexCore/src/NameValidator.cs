@@ -28,7 +28,7 @@ namespace PelteMex.Core
             if( type == Type.File )
                 return _fileNamingRegEx.IsMatch(name) && ! _allSpacesRegEx.IsMatch(name);
             if( type == Type.Path )
-                return _pathNamingRegEx.IsMatch(name) && ! _allSpacesRegEx.IsMatch(name);
+                return (_pathNamingRegEx.IsMatch(name) || (System.IO.Path.DirectorySeparatorChar == '/' && _hostPathNamingRegEx.IsMatch(name))) && ! _allSpacesRegEx.IsMatch(name);
             if( type == Type.CategoryPath )
                 return _categoryPathNamingRegEx.IsMatch(name) && ! _allSpacesRegEx.IsMatch(name);
             if( type == Type.TagCore )
@@ -269,6 +269,8 @@ namespace PelteMex.Core
 		/// backslash-separated segments, for example "C:\dir\file".
 		/// </summary>
 		private static Regex _pathNamingRegEx = new Regex(@"^(([a-zA-Z]\:)|(\\))(\\{1}|((\\{1})[^\\]([^/:*?<>""|]*))+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled); //Matches any valid path
+		/// <summary>On a host whose paths are rooted at "/" (Mono on Unix), such a path, for example "/home/dir/file".</summary>
+		private static Regex _hostPathNamingRegEx = new Regex(@"^/[^*?<>""|]*$", RegexOptions.Compiled);
         private static Regex _categoryPathNamingRegEx = new Regex(@"^(\s*\w*\s*\\*)*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         private static Regex _tagCoreNamingRegEx = new Regex(@"^[^\\:]*$", RegexOptions.Compiled);
     }

@@ -402,6 +402,16 @@ namespace PelteMex.Dialogs
 			return null;
 		}
 
+		/// <summary>
+		/// The content chosen in the constructor is shown again once the lists have handles: Mono's
+		/// list view reports no selected items before then, so Create would stay disabled.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			_curContent.Show(true);
+		}
+
 		protected override void OnClosed(EventArgs e)
 		{
 			_templateContent.Dispose();

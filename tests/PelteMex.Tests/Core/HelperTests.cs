@@ -41,6 +41,12 @@ namespace PelteMex.Tests.Core
 			Assert.False(NameValidator.NameIsValid(NameValidator.Type.Object, "   "));
 			Assert.False(NameValidator.NameIsValid(NameValidator.Type.Object, "", "apple", out error));
 			Assert.Equal("An apple name cannot be blank.", error);
+
+			// a location: rooted on Windows as ever, or on this host at "/"
+			foreach (string taken in new[] { @"C:\Users\Ann\Fruit.bpf", @"c:\", @"\\server\share\Fruit.bpf", "/home/ann/New Project.bpf" })
+				Assert.True(NameValidator.NameIsValid(NameValidator.Type.Path, taken), taken);
+			foreach (string refused in new[] { @"Fruit.bpf", @"C:", @"C:Fruit", @"\Fruit", @"C:\a:b", @"C:\a/b", @"C:\Fr*it", @"\\server\a|b", "/home/Fr?it", "   " })
+				Assert.False(NameValidator.NameIsValid(NameValidator.Type.Path, refused), refused);
 		}
 
 		[Fact]

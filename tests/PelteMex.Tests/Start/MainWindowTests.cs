@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PelteMex.Atom;
@@ -90,6 +91,65 @@ namespace PelteMex.Tests.Start
 				Assert.Equal(1, atlas.PageDesigner.PageTabCtrl.TabPages.Count);
 				Assert.EndsWith(" - Home", atlas.Text);
 			});
+		}
+
+		[Fact]
+		public void FileNewProjectMakesAndOpensAProjectBlankOrFromATemplate()
+		{
+			// a template of one page, in the user's templates folder, where the window finds it as it starts
+			string file = NewProjectFile(), templates = null;
+			WithMainWindow(new[] { file }, atlas =>
+			{
+				templates = atlas.AppStrings[(int)PelteMex.AppManager.AppString.UserTemplatesDir];
+				atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(atlas.CurrentWindow.ProjectManager.RootProject, "Home", new Size(400, 300)), null);
+				Assert.True(atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
+			});
+			string templateName = "Lesson" + Guid.NewGuid().ToString("N");
+			string template = Path.Combine(templates, templateName + ".bptf");
+			File.Move(file, template);
+			List<string> made = new List<string>();
+			try
+			{
+				WithMainWindow(new string[0], atlas =>
+				{
+					string projects = atlas.AppStrings[(int)PelteMex.AppManager.AppString.UserProjectsDir];
+					NewProject(atlas, form => { });
+					made.Add(atlas.CurrentProject);
+					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
+					Assert.Null(atlas.CurrentWindow.ProjectManager.FindFirstPage(true));
+
+					NewProject(atlas, form =>
+					{
+						ListView kinds = (ListView)form.Controls.Find("_viewList", true)[0];
+						foreach (ListViewItem kind in kinds.Items)
+							kind.Selected = kind.Text == "All Templates";
+						foreach (PelteMex.WinControls.DvListViewItem item in Shell.ShellWindow.All<PelteMex.CoreDialogs.WinSearchResultList>(form).Single(l => l.Visible).ListView.Items)
+							item.Selected = item.Text == templateName;
+					});
+					made.Add(atlas.CurrentProject);
+					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
+					Assert.Equal("Home", atlas.CurrentWindow.ProjectManager.FindFirstPage(true).Name);
+				});
+			}
+			finally
+			{
+				File.Delete(template);
+				made.ForEach(File.Delete);
+			}
+		}
+
+		/// <summary>File > New Project, its dialog answered by pick, then Create.</summary>
+		private static void NewProject(Atlas.Atlas atlas, Action<Form> pick)
+		{
+			using (DialogDriver driver = new DialogDriver(new Dictionary<string, Action<Form>> { ["NewProject"] = form =>
+				{
+					pick(form);
+					DialogDriver.Click(form, "createButton");
+					form.Close();
+				} }))
+			{
+				ClickMenu(atlas, "File", "New Project...");
+			}
 		}
 
 		[Fact]
