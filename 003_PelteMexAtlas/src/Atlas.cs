@@ -848,11 +848,14 @@ namespace PelteMex.Atlas
 			SetStatusText(_appMngr.IsUserLoggedInToSSO() ? "Signed in as " + _appMngr.GetFirstName() : "Not signed in", StatusTextType.StatusHelp);
 		}
 
+		/// <summary>"Signing in..." while a sign-in runs; after it, who is signed in.</summary>
 		public void ToggleLoginSpinner(bool bShow)
 		{
 			UseWaitCursor = bShow;
 			if (bShow)
 				SetStatusText("Signing in...", StatusTextType.StatusHelp);
+			else
+				ToggleLoginText();
 		}
 
 		#endregion

@@ -104,6 +104,7 @@ namespace PelteMex.Atlas
       pageSize = Convert.ToInt32(ConfigurationManager.AppSettings["ActivityListPageSize"]);
 
       RefreshToken.accessTokenRefreshed += new AccessTokenRefreshedEvent(TokenRefreshed);
+      HttpService.Instance.loginRequired += LoginRequired;
 
       bmoServiceHealthCheck = BmoServiceHealthCheck.Instance;
       bmoServiceHealthCheck.Start();
@@ -1409,6 +1410,15 @@ namespace PelteMex.Atlas
       appMngr.SetBmoUserID(ServiceSettings.BmoUserId);
     }
 
+    /// <summary>
+    /// A request refused even after a token refresh: the user is asked to sign in again, and the
+    /// request goes on after it.
+    /// </summary>
+    private Task<LoginRequiredResult> LoginRequired()
+    {
+      return new BrowserLogin(appMngr).Login();
+    }
+
     private void Dashboard_Resize(object sender, EventArgs e)
     {
       // Scrolling is turned off while minimized. On restore, it is turned back on and visible
@@ -1468,6 +1478,7 @@ namespace PelteMex.Atlas
       bmoServiceHealthCheck.ServicesStatusChanged -= ServicesStatusChanged;
 
       RefreshToken.accessTokenRefreshed -= new AccessTokenRefreshedEvent(TokenRefreshed);
+      HttpService.Instance.loginRequired -= LoginRequired;
 
       FileMonitorService.FileSyncStartedEvent -= FileMonitorService_FileSyncStartedEvent;
       _loadingCancellationTokenSource?.Cancel();

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Windows.Forms;
 using System.Threading;
 using System.Web;
 using PelteMex.AppManager;
@@ -7,7 +9,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 1: sign in through the sign-in window and out, and the token refresh the requests rest on.</summary>
+	/// <summary>Job 1: sign in through the sign-in window and out, as the status bar tells, and the token refresh and sign-in again that the requests rest on.</summary>
 	[Collection("Started program")]
 	public class SignInTests : IClassFixture<OnlineServicesFixture>
 	{
@@ -18,14 +20,22 @@ namespace PelteMex.Tests.Services
 			this.online = online;
 		}
 
+		/// <summary>What the main window's status bar says.</summary>
+		private static string StatusText()
+		{
+			return StartedProgram.Atlas.Controls.OfType<StatusStrip>().Single().Items[0].Text;
+		}
+
 		[Fact]
 		public void SignInKeepsTheAccountsTokensAndSiteAndSignOutForgetsThem()
 		{
 			var account = online.Server.Store.Records;
 
+			Assert.Equal("Not signed in", StatusText());
 			AppMngr app = OnlineProgram.SignIn();
 
 			Assert.True(app.IsUserLoggedInToSSO());
+			Assert.Equal("Signed in as " + account.FirstName, StatusText());
 			Assert.Equal(account.BmoUserId, app.GetBmoUserID());
 			Assert.Equal(account.FirstName, app.GetFirstName());
 			Assert.Equal(online.Server.BaseUrl + "site/1/", app.GetServiceEndpointUrl());
@@ -36,6 +46,7 @@ namespace PelteMex.Tests.Services
 			Assert.False(ServiceSettings.IsUserLoggedIn);
 			Assert.False(app.IsUserLoggedInToSSO());
 			Assert.Null(app.GetBmoUserID());
+			Assert.Equal("Not signed in", StatusText());
 		}
 
 		[Fact]
@@ -59,7 +70,7 @@ namespace PelteMex.Tests.Services
 		}
 
 		[Fact]
-		public void WhenTheRefreshIsRefusedTooTheRequestFailsAsUnauthorized()
+		public void WhenTheRefreshIsRefusedTooTheUserSignsInAgainAndTheRequestGoesOn()
 		{
 			AppMngr app = OnlineProgram.SignIn();
 			try
@@ -67,9 +78,10 @@ namespace PelteMex.Tests.Services
 				app.SetAccessToken("expired");
 				online.Server.Store.RevokeAllTokens();
 
-				var refused = Assert.Throws<HttpException>(() => OnlineProgram.Folders(ServicesStatus.Available));
+				Assert.Contains(OnlineProgram.Folders(ServicesStatus.Available), f => f.Name == ServiceSettings.BmoRootFolderServiceValue);
 
-				Assert.Equal(401, refused.GetHttpCode());
+				Assert.True(online.Server.Store.IsValidToken(app.GetAccessToken(), false));
+				Assert.Equal("Signed in as " + online.Server.Store.Records.FirstName, StatusText());
 			}
 			finally
 			{
