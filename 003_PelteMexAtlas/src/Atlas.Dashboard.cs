@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.Atom;
@@ -38,9 +39,19 @@ namespace PelteMex.Atlas
 				_dashboard.BringToFront();
 		}
 
-		/// <summary>An online activity asked for from the command line: the Dashboard takes it on its online tab.</summary>
+		/// <summary>
+		/// An online activity asked for from the command line (bmo://edit/ID): the request goes to the app
+		/// manager, and the Dashboard takes it on its online tab, at its start or, where it runs, now. The
+		/// link's numbers end with the account's id and the activity's, as in
+		/// BmoEditActivityRequest-[version]-[user id]-[activity id]; a link with the activity's alone is
+		/// for the account signed in here.
+		/// </summary>
 		partial void OnOnlineRequest(string url)
 		{
+			long id;
+			long[] ids = url.Split('/', '-').Where(s => long.TryParse(s, out id)).Select(long.Parse).ToArray();
+			if (ids.Length > 0)
+				_appMngr.FireBmoEditActivityRequestEvent(ids[ids.Length - 1], ids.Length > 1 ? ids[ids.Length - 2] : _appMngr.GetBmoUserID());
 			ShowDashboard(true);
 			_dashboard.ExternalHandleInitialOnlineActivity(false).DoNotWait();
 		}

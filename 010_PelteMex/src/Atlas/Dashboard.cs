@@ -167,6 +167,10 @@ namespace PelteMex.Atlas
       this.ResetPaginationControls();
 
       await this.LoadDisplay(true, true, true, true);
+      if (InitialOnlineActivityIDExists())
+      {
+        await HandleInitialOnlineActivity();
+      }
       // Clearing this flag only after the first load lets the mode buttons respond from here on.
       isModeChanging = false;
 
@@ -1012,6 +1016,7 @@ namespace PelteMex.Atlas
       currentFolderID = 0;
 
       await LoadDisplay(true, true, true, true);
+      await HandleInitialOnlineActivity();
       isModeChanging = false;      
     }
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using PelteMex.Services;
 using PelteMex.Stubs.BmoOnline;
 using Xunit;
@@ -60,6 +61,31 @@ namespace PelteMex.Tests.Services
 			}
 			finally
 			{
+				OnlineProgram.SignOut();
+			}
+		}
+
+		[Fact]
+		public void AnEditLinkOnTheCommandLineAsksTheDashboardForThatActivityOfTheSignedInAccount()
+		{
+			var store = online.Server.Store;
+			long id = store.AddActivity("Linked", store.Root.Id, new byte[] { 1 }, DateTime.Now);
+			OnlineProgram.SignIn();
+			Atlas.Atlas linked = StartedProgram.Open(new[] { "bmo://edit/" + id });
+			try
+			{
+				// Under Mono the Dashboard's online tab stops at its first list (its font, see README), before the download.
+				Control count = linked.Dashboard.Controls.Find("activitiesLabel", true)[0];
+				OnlineProgram.WaitFor(() => count.Text.StartsWith("Activities ("));
+
+				Assert.Equal(id, linked.AppMngr.DownloadActivityID);
+				Assert.Equal(store.Records.BmoUserId, linked.AppMngr.DownloadActivityUserID);
+				Assert.False(Atlas.Dashboard.isLocal);
+			}
+			finally
+			{
+				StartedProgram.Close(linked);
+				Atlas.Dashboard.isLocal = true; // as a new process starts
 				OnlineProgram.SignOut();
 			}
 		}
