@@ -189,9 +189,9 @@ namespace PelteMex.Atlas
     {
       try
       {
-        // With no known user and no reload requested, there is nothing to redraw, so the method
-        // returns early.
-        if (!ServiceSettings.BmoUserId.HasValue && !loadData)
+        // On the online tab, with no known user and no reload requested, there is nothing to
+        // redraw, so the method returns early.
+        if (!isLocal && !ServiceSettings.BmoUserId.HasValue && !loadData)
         {
           return;
         }

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.Tests.Licensing;
@@ -71,6 +73,35 @@ namespace PelteMex.Tests.Start
 				Assert.Null(atlas.CurrentProject);
 				Assert.Equal("Tobii Peltemex Evnelia Studio", atlas.Text);
 			});
+		}
+
+		[Fact]
+		public void WithNoOnlineUserTheDashboardsLocalTabRedrawsAllActivities()
+		{
+			string projects = StartedProgram.Atlas.AppStrings[(int)AppString.UserProjectsDir];
+			string[] made = { Path.Combine(projects, Guid.NewGuid().ToString("N") + ".bpf"), Path.Combine(projects, Guid.NewGuid().ToString("N") + ".bpf") };
+			Array.ForEach(made, f => File.WriteAllText(f, ""));
+			try
+			{
+				WithMainWindow(new string[0], atlas =>
+				{
+					Control count = atlas.Dashboard.Controls.Find("activitiesLabel", true)[0];
+					Services.OnlineProgram.WaitFor(() => count.Text.StartsWith("Activities ("));
+					int all = Directory.GetFiles(projects, "*.bpf").Length;
+
+					((IButtonControl)atlas.Dashboard.Controls.Find("allActivitiesButton", true)[0]).PerformClick();
+					// the redraw a key in the search box asks for (under Mono the Dashboard's font stops the
+					// button's own, which clears the search box first)
+					atlas.Dashboard.LoadDisplay(false, false, false, true);
+
+					Assert.Equal("Activities (" + all + ")", count.Text);
+				});
+			}
+			finally
+			{
+				Array.ForEach(made, File.Delete);
+				Atlas.Dashboard.isLocalRecent = true; // as a new process starts
+			}
 		}
 
 		[Fact]
