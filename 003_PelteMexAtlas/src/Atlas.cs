@@ -112,6 +112,7 @@ namespace PelteMex.Atlas
 
 			string recoveryMsg;
 			_appMngr = new AppMngr(this, product);
+			ApplySymbolUpdate();
 			_appMngr.InitApp(splash, out recoveryMsg, false);
 			if (!string.IsNullOrEmpty(recoveryMsg))
 				_appMngr.NotificationMngr.AddNotification(NotificationType.Error, Text, recoveryMsg);
@@ -297,6 +298,9 @@ namespace PelteMex.Atlas
 		partial void ProjectOpened(AppWindow appWin);
 		partial void ShowNewProject();
 		partial void ProjectClosed();
+		partial void ApplySymbolUpdate();
+		partial void CheckForUpdates();
+		partial void BuildHelpMenu();
 
 		#endregion
 
@@ -438,6 +442,7 @@ namespace PelteMex.Atlas
 			_toolsMenu.DropDownItems.Add("Symbol &Editor...", null, delegate { EditSymbolImage(null, false); });
 			_toolsMenu.DropDownItems.Add("Show &Rulers", null, delegate { ShowRulers(!_pageDesignCtrl.ShowRulers); });
 			_toolsMenu.DropDownItems.Add("Show Page &Tabs", null, delegate { ShowPageTabs(!_pageDesignCtrl.ShowTabs); });
+			BuildHelpMenu();
 		}
 
 		private void SysButtonPress(SysButton btn)
@@ -842,10 +847,11 @@ namespace PelteMex.Atlas
 			return false;
 		}
 
-		/// <summary>Shows who is signed in to the online services.</summary>
+		/// <summary>Shows who is signed in to the online services; once signed in, the updates are looked for.</summary>
 		public void ToggleLoginText()
 		{
 			SetStatusText(_appMngr.IsUserLoggedInToSSO() ? "Signed in as " + _appMngr.GetFirstName() : "Not signed in", StatusTextType.StatusHelp);
+			CheckForUpdates();
 		}
 
 		/// <summary>"Signing in..." while a sign-in runs; after it, who is signed in.</summary>

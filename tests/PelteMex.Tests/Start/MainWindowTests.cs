@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Peltemex.Evnelia.Licensing.ControlLibrary.Video;
+using Peltemex.Evnelia.Licensing.Dialog;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
@@ -102,6 +104,32 @@ namespace PelteMex.Tests.Start
 				Array.ForEach(made, File.Delete);
 				Atlas.Dashboard.isLocalRecent = true; // as a new process starts
 			}
+		}
+
+		[Fact]
+		public void HelpOpensTheShippedTutorialVideosAndAsksTheLicenceServerForAnUpdate()
+		{
+			WithMainWindow(new string[0], atlas =>
+			{
+				int shipped = 0;
+				VideoPlayer.State state = VideoPlayer.State.Uninit;
+				Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>>();
+				answers["EvneliaVideos"] = form =>
+				{
+					shipped = EvneliaVideos.videoMenu.VideoMenuItems.Count(i => File.Exists(i.FileLocation));
+					state = EvneliaVideos.pvDialog.PlayerState;
+					form.Close();
+				};
+				using (DialogDriver driver = new DialogDriver(answers))
+				{
+					ClickMenu(atlas, "Help", "Tutorial Videos...");
+					// the licence server's stand-in knows no update
+					ClickMenu(atlas, "Help", "Check for Updates...");
+					Assert.Equal(new[] { "EvneliaVideos", "MessageBoxForm" }, driver.Seen);
+				}
+				Assert.Equal(11, shipped);
+				Assert.Equal(VideoPlayer.State.Playing, state);
+			});
 		}
 
 		[Fact]
