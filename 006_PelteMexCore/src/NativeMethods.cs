@@ -85,13 +85,7 @@ namespace PelteMex.Native
 			SND_PURGE	= 0x0040
 		}
 
-		/// <summary>
-		/// With SND_MEMORY the sound is a whole wave file held in memory; null with SND_PURGE
-		/// stops the sound playing.
-		/// </summary>
-		[DllImport("winmm.dll")]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool PlaySound(byte[] sound, IntPtr hModule, SoundFlags flags);
+		// PlaySound, winmm's, stands in stubs/WinMM.
 		#endregion
 
 		#region Process tokens

@@ -320,7 +320,7 @@ namespace CLI
         /// <summary>
         /// The length of a RIFF wave file at the offset, in 100 ns units; 0 for anything else.
         /// </summary>
-        private static long WaveDuration(Stream stream, long offset)
+        internal static long WaveDuration(Stream stream, long offset)
         {
             BinaryReader reader = new BinaryReader(stream, Encoding.ASCII);
             stream.Seek(offset, SeekOrigin.Begin);
