@@ -44,7 +44,7 @@ namespace PelteMex.Atlas
 			_treePanel = new Panel() { Dock = DockStyle.Right, Width = 220, Visible = false };
 			Controls.Add(_treePanel);
 
-			_fileMenu.DropDownItems.Add("New &Page...", null, delegate { if (CurrentWindow != null) NewPage(CurrentWindow.ProjectManager.RootProject, null, true, false); });
+			_fileMenu.DropDownItems.Add("New &Page...", null, delegate { if (CurrentWindow != null) _projectTree.AddPageToProject(NewPage(CurrentWindow.ProjectManager.RootProject, null, true, false), CurrentWindow.ProjectManager.RootProject); });
 			_fileMenu.DropDownItems.Add("Open Pa&ge...", null, delegate { ShowOpenPage(); });
 			_fileMenu.DropDownItems.Add("Save Page As...", null, delegate { if (CurrentWindow != null) CurrentWindow.MainWindow.PageSaveAs(); });
 			_fileMenu.DropDownItems.Add("&Print...", null, delegate { if (CurrentWindow != null) PrintProject(CurrentWindow.ProjectManager.RootProject, true); });

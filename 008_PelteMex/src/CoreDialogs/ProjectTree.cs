@@ -823,6 +823,7 @@ namespace PelteMex.CoreDialogs
 			// Add new project node to tree under parent project 
 			MpsProjectTreeNode treeNode = new MpsProjectTreeNode(_owner, subproject, this);
 			parentFolderNode.Children.Add(treeNode);
+			treeNode.BuildTree(subproject);
 			treeNode.EnsureVisible();
 			Invalidate();
 

@@ -85,6 +85,7 @@ namespace PelteMex.Tests.Start
 			});
 			Assert.Equal("Animals", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
 			Assert.Equal("Animals", _atlas.PageDesigner.PageTabCtrl.TabPages[0].Text);
+			Assert.NotNull(_atlas.ProjectTree.FindPageNode(_atlas.CurrentWindow.MainWindow.CurrentPage.PageRecord.RecordID));
 		}
 
 		[Fact]

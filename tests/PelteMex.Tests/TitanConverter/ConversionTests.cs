@@ -104,7 +104,8 @@ namespace PelteMex.Tests.TitanConverter
 			Assert.Equal(new[] { package.Replace('/', '\\') }, AtlasPort.GetRecentBoardPathList());
 			MpsProject farm = Assert.IsType<MpsProject>(root.GetRecordRelative("Farm"));
 			Assert.Equal(2, farm.PageCount());
-			Assert.NotNull(atlas.ProjectTree.FindProjectNode(farm.RecordID));
+			// the tree shows the new activity with its pages
+			Assert.Equal(2, atlas.ProjectTree.FindProjectNode(farm.RecordID).Children.Count);
 			ShellWindow.Close(atlas);
 		}
 	}
