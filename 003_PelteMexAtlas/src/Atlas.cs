@@ -664,23 +664,44 @@ namespace PelteMex.Atlas
 		partial void ShowScriptEditor(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts, ref bool edited);
 
 		/// <summary>
-		/// Opens the symbol image editor on the symbol's picture (a blank one without a symbol).
-		/// Returns the edited picture as a new symbol, null when cancelled.
+		/// Opens the symbol image editor on the symbol's picture (a blank one without a symbol). Its
+		/// "Save as New Symbol" puts the picture in the open project where a project's symbol is
+		/// edited (saveToProject), else in the user's library as a new symbol; "Save and Edit
+		/// Properties" adds it to the library once its properties are set. Returns the new symbol,
+		/// null when cancelled.
 		/// </summary>
 		public SymbolReference EditSymbolImage(SymbolReference symRef, bool saveToProject = false)
 		{
-			Image image = symRef == null ? null : symRef.GetNativeImage(0);
-			int width = image == null ? 256 : image.Width;
-			int height = image == null ? 256 : image.Height;
-
-			using (global::SymbolEditor.SymbolEditor editor = image == null
-				? new global::SymbolEditor.SymbolEditor(width, height)
-				: new global::SymbolEditor.SymbolEditor(image, width, height))
+			// a blank picture is opened as a picture too, so that its first edit can be undone
+			Image image = (symRef == null ? null : symRef.GetNativeImage(0)) ?? new Bitmap(256, 256);
+			DialogResult result;
+			Bitmap picture;
+			using (global::SymbolEditor.SymbolEditor editor = new global::SymbolEditor.SymbolEditor(image, image.Width, image.Height))
 			{
-				DialogResult result = editor.ShowDialog(this);
+				result = editor.ShowDialog(this);
 				if (result != DialogResult.OK && result != DialogResult.Yes)
 					return null;
-				return new SymbolReference(editor.GetCompositeBitmap());
+				picture = editor.GetCompositeBitmap();
+			}
+
+			if (result == DialogResult.OK && saveToProject && CurrentWindow != null)
+			{
+				MpsMediaCacheManager media = CurrentWindow.ProjectManager.MediaManager;
+				return new SymbolReference(media.CreateLinkedImage(picture), 0, media);
+			}
+			// seeded as the symbol browser seeds an imported symbol
+			List<Charity.TagCore> seeds = new List<Charity.TagCore>();
+			foreach (string tag in new[] { "Cat:Imported Symbols", "Generic:Custom" })
+				if (Charity.TagBoss.Instance.GetTagCore(tag) != null)
+					seeds.Add(Charity.TagBoss.Instance.GetTagCore(tag));
+			using (Dialogs.SymbolDataEditor properties = new Dialogs.SymbolDataEditor(picture, seeds, new List<string>() { "New Symbol" }))
+			{
+				if (result == DialogResult.Yes && properties.ShowDialog(this) != DialogResult.OK)
+					return null;
+				if (result == DialogResult.OK)
+					properties.SetInfoFromControls();
+				return new SymbolReference(LWDataManager.LanguageManager.AddSymbol(properties.SymbolManager, properties.LabelList,
+					properties.GenericTagCoreList, properties.CategoryTagCoreList, properties.RawImageList, properties.POS));
 			}
 		}
 

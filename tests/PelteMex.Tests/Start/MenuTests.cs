@@ -359,6 +359,60 @@ namespace PelteMex.Tests.Start
 			Assert.Equal(new[] { "Symbol Manager", "Dictionary Manager", "Page Browser" }, titles);
 		}
 
+		/// <summary>Answers the symbol editor as a user does: a stroke across the middle of the picture, then the save of that menu item.</summary>
+		private static Action<Form> DrawAndSave(string save, List<int> undone = null)
+		{
+			return form =>
+			{
+				Tests.SymbolEditor.EditorDriver editor = new Tests.SymbolEditor.EditorDriver((global::SymbolEditor.SymbolEditor)form);
+				editor.Drag(new System.Drawing.Point(20, 128), new System.Drawing.Point(200, 128));
+				editor.MenuItem("&Edit", "Undo").PerformClick();
+				undone?.Add(editor.Pixel(100, 128).A);
+				editor.MenuItem("&Edit", "Redo").PerformClick();
+				editor.MenuItem("&File", save).PerformClick();
+			};
+		}
+
+		private static int Stroke(System.Drawing.Image picture)
+		{
+			return ((System.Drawing.Bitmap)picture).GetPixel(100, 128).ToArgb();
+		}
+
+		[Fact]
+		public void APictureDrawnInTheSymbolEditorOfTheToolsMenuIsANewSymbolOfTheUsersLibrary()
+		{
+			PelteMex.LWData.LanguageBoss language = PelteMex.LWData.LWDataManager.LanguageManager;
+			Assert.Null(language.GetExactSymbolRef("New Symbol"));
+			List<int> undone = new List<int>();
+			Click("Tools", "Symbol Editor...", new Dictionary<string, Action<Form>> { ["SymbolEditor"] = DrawAndSave("&Save as New Symbol", undone) });
+			// the first stroke on the blank picture was undone, and saved when done again
+			Assert.Equal(new[] { 0 }, undone);
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(language.GetExactSymbolRef("New Symbol").GetNativeImage(0)));
+
+			string sun = "Sun" + Guid.NewGuid().ToString("N");
+			Click("Tools", "Symbol Editor...", new Dictionary<string, Action<Form>>
+			{
+				["SymbolEditor"] = DrawAndSave("Save and Edit Properties"),
+				["SymbolDataEditor"] = form =>
+				{
+					Named<ListView>(form, "_labelListView").Items[0].Text = sun;
+					DialogDriver.Click(form, "_okButton");
+				}
+			});
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(language.GetExactSymbolRef(sun).GetNativeImage(0)));
+		}
+
+		[Fact]
+		public void APictureOfTheProjectEditedInTheSymbolEditorIsKeptInTheProject()
+		{
+			OpenProject();
+			PelteMex.LWData.SymbolReference edited = null;
+			using (new DialogDriver(new Dictionary<string, Action<Form>> { ["SymbolEditor"] = DrawAndSave("&Save as New Symbol") }))
+				edited = _atlas.EditSymbolImage(new PelteMex.LWData.SymbolReference(new System.Drawing.Bitmap(256, 256)), true);
+			Assert.StartsWith("IMAGE:", edited.Identifier);
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(_atlas.CurrentWindow.ProjectManager.MediaManager.LoadImage(edited.Identifier)));
+		}
+
 		private IEnumerable<T> ShellWindowControls<T>() where T : Control
 		{
 			return Shell.ShellWindow.All<T>(_atlas);
