@@ -473,6 +473,10 @@ namespace PelteMex.AppManager
             theme = new BmsBlackAndWhiteTheme(null);
             _themes.Add(theme.UniqueID, theme);
 
+            OnProgress("Initializing HighContrast Theme...", CorrelationId);
+            theme = new BmsHighcontrastTheme(null);
+            _themes.Add(theme.UniqueID, theme);
+
             OnProgress("Initializing Windows Theme...", CorrelationId);
             theme = new WindowsTheme(null);
             _themes.Add(theme.UniqueID, theme);

@@ -82,22 +82,40 @@ namespace PelteMex.Tests.Start
 			}
 		}
 
+		private static void Mouse(Control control, string what, Point at)
+		{
+			typeof(Control).GetMethod(what, BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+		}
+
+		private static ToolStripDropDownMenu OpenMenu(ThemePropertyEditor picker)
+		{
+			Mouse(picker, "OnMouseDown", new Point(picker.Width / 2, picker.Height / 2));
+			return (ToolStripDropDownMenu)typeof(ThemePropPaneEditor).GetField("_menu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
+		}
+
 		[Fact]
-		public void WithNothingSelectedThePaneShowsThePageWhoseThemePickerResetsItsTheme()
+		public void WithNothingSelectedThePaneShowsThePageWhoseThemePickerChoosesAndResetsItsTheme()
 		{
 			using (AtomApp app = new AtomApp())
 			{
 				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", NewLabel(app, 10));
-				page.Theme = app.AppMngr.Themes.Values.First(t => t != app.AppMngr.DefaultTheme);
 				app.Window.DesignModeHandler.SelectionsRemoveAll(true, false);
 				Assert.Equal(new object[] { page }, app.Atlas.PropertyPane.SelectedObjects);
 
-				// The user clicks the picker and picks "Use Default Theme" from its menu.
+				// The user clicks the picker and the high-contrast theme in its grid.
 				ThemePropertyEditor picker = Editors<ThemePropertyEditor>(app.Atlas.PropertyPane).Single();
-				typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
-					.Invoke(picker, new object[] { new MouseEventArgs(MouseButtons.Left, 1, picker.Width / 2, picker.Height / 2, 0) });
-				ToolStripDropDownMenu menu = (ToolStripDropDownMenu)typeof(ThemePropPaneEditor).GetField("_menu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker);
-				menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Use Default Theme").PerformClick();
+				ToolStripDropDownMenu menu = OpenMenu(picker);
+				AtomThemePicker grid = menu.Items.OfType<AtomThemePickerToolStripItem>().Single().PickerControl;
+				object item = ((System.Collections.IList)typeof(PelteMex.ThemeEditors.ThemePicker).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid))
+					.Cast<object>().Single(i => (string)i.GetType().GetField("Name").GetValue(i) == "Evnelia High Contrast Theme");
+				Point at = ((Rectangle)item.GetType().GetField("Rect").GetValue(item)).Location + new Size(4, 4);
+				Mouse(grid, "OnMouseMove", at);
+				Mouse(grid, "OnMouseUp", at);
+				Assert.Equal("Evnelia High Contrast Theme", page.Theme.FriendlyName);
+
+				// Then "Use Default Theme" from its menu.
+				OpenMenu(picker).Items.Cast<ToolStripItem>().Single(i => i.Text == "Use Default Theme").PerformClick();
 				Assert.Same(app.AppMngr.DefaultTheme, page.Theme);
 				Assert.True(page.IsDirty);
 			}

@@ -45,7 +45,7 @@ namespace PelteMex.Tests.Themes
 		{
 			// The themes InitApp registers, in its order; it adds them to a dictionary by UniqueID.
 			Theme[] themes = { new BmsDfltTheme(null), new BmsPrimaryTheme(null), new BmsBlackAndWhiteTheme(null),
-				new WindowsTheme(null), new VividTheme(null), new SystemPagesTheme(null), new CompassTheme(null), new FlatTheme(null) };
+				new BmsHighcontrastTheme(null), new WindowsTheme(null), new VividTheme(null), new SystemPagesTheme(null), new CompassTheme(null), new FlatTheme(null) };
 			Dictionary<Guid, Theme> byId = new Dictionary<Guid, Theme>();
 			foreach (Theme theme in themes)
 			{
