@@ -22,9 +22,7 @@ namespace PelteMex.WinControls
 				return;
 
 			// Value is only set here, never read: reading it mid-edit would parse the text itself.
-			// Setting a new Value rewrites the text, which would move the caret to the start. Text
-			// the control writes itself parses to the Value it holds, and setting that changes
-			// nothing.
+			// Setting a new Value rewrites the text, which would move the caret to the start.
 			TextBox edit = source as TextBox;
 			int caret = (edit != null) ? edit.SelectionStart : 0;
 			_inSetValue = true;
@@ -32,6 +30,18 @@ namespace PelteMex.WinControls
 			_inSetValue = false;
 			if (edit != null)
 				edit.SelectionStart = Math.Min(caret, edit.TextLength);
+		}
+
+		/// <summary>
+		/// Text the control writes itself shows its Value rounded to DecimalPlaces: it is not taken
+		/// back as the value (a 0.052 shown with no decimals would become 0).
+		/// </summary>
+		protected override void UpdateEditText()
+		{
+			bool inSetValue = _inSetValue;
+			_inSetValue = true;
+			base.UpdateEditText();
+			_inSetValue = inSetValue;
 		}
 	}
 }

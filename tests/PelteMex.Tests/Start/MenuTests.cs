@@ -348,6 +348,37 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void DisplayUnitsSwitchWithoutLosingTheGridAndSpraySpacing()
+		{
+			DesignManager design = _atlas.AppMngr.DesignManager;
+			int grid = design.GridSize, spray = design.SprayToolSpacingX;
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						KeepPanels(form);
+						Named<NumericUpDown>(form, "_gridSpaceSpinner").Value = 5;
+						Named<NumericUpDown>(form, "_spraySpinner").Value = 5;
+						ComboBox units = Named<ComboBox>(form, "_unitCombo");
+						foreach (PelteMex.Core.UnitType unit in new[] { PelteMex.Core.UnitType.Inches, PelteMex.Core.UnitType.Millimeters, PelteMex.Core.UnitType.Pixels })
+							units.SelectedItem = unit;
+						DialogDriver.Click(form, "_okBtn");
+					}
+				});
+				Assert.Equal(new[] { 5, 5 }, new[] { design.GridSize, design.SprayToolSpacingX });
+			}
+			finally
+			{
+				design.GridSize = grid;
+				design.SprayToolSpacingX = design.SprayToolSpacingY = spray;
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
+			}
+		}
+
+		[Fact]
 		public void TheBrowsersOpenFromTheToolsMenu()
 		{
 			List<string> titles = new List<string>();
