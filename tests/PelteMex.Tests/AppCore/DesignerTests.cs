@@ -266,6 +266,10 @@ namespace PelteMex.Tests.AppCore
 			{
 				Button a = NewButton(app, 10, 10);
 				Button b = NewButton(app, 200, 10);
+				// each holds a symbol, as the symbol panel puts one on a button: a click on it picks the button
+				foreach (Button button in new[] { a, b })
+					button.AddAndPlaceChildren(new PelteMex.Atom.Atom[] { new SmartSym(app.Main, new Rectangle(0, 0, 50, 50),
+						new PelteMex.LWData.SymbolReference(new Bitmap(8, 8)), "pear", SmartSymLayout.BottomCenter, app.AppMngr.DefaultTheme.DefaultTextFormatting) }, new[] { false }, out bool _);
 				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
 
 				Menu(app, "Edit", "Swap");
