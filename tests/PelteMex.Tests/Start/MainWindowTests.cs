@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Peltemex.Evnelia.Licensing.ControlLibrary.Video;
+using Peltemex.Evnelia.Licensing.Dialog;
+using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
 using PelteMex.Tests.Licensing;
@@ -74,6 +78,61 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void WithNoOnlineUserTheDashboardsLocalTabRedrawsAllActivities()
+		{
+			string projects = StartedProgram.Atlas.AppStrings[(int)AppString.UserProjectsDir];
+			string[] made = { Path.Combine(projects, Guid.NewGuid().ToString("N") + ".bpf"), Path.Combine(projects, Guid.NewGuid().ToString("N") + ".bpf") };
+			Array.ForEach(made, f => File.WriteAllText(f, ""));
+			try
+			{
+				WithMainWindow(new string[0], atlas =>
+				{
+					Control count = atlas.Dashboard.Controls.Find("activitiesLabel", true)[0];
+					Services.OnlineProgram.WaitFor(() => count.Text.StartsWith("Activities ("));
+					int all = Directory.GetFiles(projects, "*.bpf").Length;
+
+					((IButtonControl)atlas.Dashboard.Controls.Find("allActivitiesButton", true)[0]).PerformClick();
+					// the redraw a key in the search box asks for (under Mono the Dashboard's font stops the
+					// button's own, which clears the search box first)
+					atlas.Dashboard.LoadDisplay(false, false, false, true);
+
+					Assert.Equal("Activities (" + all + ")", count.Text);
+				});
+			}
+			finally
+			{
+				Array.ForEach(made, File.Delete);
+				Atlas.Dashboard.isLocalRecent = true; // as a new process starts
+			}
+		}
+
+		[Fact]
+		public void HelpOpensTheShippedTutorialVideosAndAsksTheLicenceServerForAnUpdate()
+		{
+			WithMainWindow(new string[0], atlas =>
+			{
+				int shipped = 0;
+				VideoPlayer.State state = VideoPlayer.State.Uninit;
+				Dictionary<string, Action<Form>> answers = new Dictionary<string, Action<Form>>();
+				answers["EvneliaVideos"] = form =>
+				{
+					shipped = EvneliaVideos.videoMenu.VideoMenuItems.Count(i => File.Exists(i.FileLocation));
+					state = EvneliaVideos.pvDialog.PlayerState;
+					form.Close();
+				};
+				using (DialogDriver driver = new DialogDriver(answers))
+				{
+					ClickMenu(atlas, "Help", "Tutorial Videos...");
+					// the licence server's stand-in knows no update
+					ClickMenu(atlas, "Help", "Check for Updates...");
+					Assert.Equal(new[] { "EvneliaVideos", "MessageBoxForm" }, driver.Seen);
+				}
+				Assert.Equal(11, shipped);
+				Assert.Equal(VideoPlayer.State.Playing, state);
+			});
+		}
+
+		[Fact]
 		public void AProjectOnTheCommandLineOpensInTheDesignerWithItsTree()
 		{
 			string file = NewProjectFile();
@@ -90,6 +149,65 @@ namespace PelteMex.Tests.Start
 				Assert.Equal(1, atlas.PageDesigner.PageTabCtrl.TabPages.Count);
 				Assert.EndsWith(" - Home", atlas.Text);
 			});
+		}
+
+		[Fact]
+		public void FileNewProjectMakesAndOpensAProjectBlankOrFromATemplate()
+		{
+			// a template of one page, in the user's templates folder, where the window finds it as it starts
+			string file = NewProjectFile(), templates = null;
+			WithMainWindow(new[] { file }, atlas =>
+			{
+				templates = atlas.AppStrings[(int)PelteMex.AppManager.AppString.UserTemplatesDir];
+				atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(atlas.CurrentWindow.ProjectManager.RootProject, "Home", new Size(400, 300)), null);
+				Assert.True(atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
+			});
+			string templateName = "Lesson" + Guid.NewGuid().ToString("N");
+			string template = Path.Combine(templates, templateName + ".bptf");
+			File.Move(file, template);
+			List<string> made = new List<string>();
+			try
+			{
+				WithMainWindow(new string[0], atlas =>
+				{
+					string projects = atlas.AppStrings[(int)PelteMex.AppManager.AppString.UserProjectsDir];
+					NewProject(atlas, form => { });
+					made.Add(atlas.CurrentProject);
+					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
+					Assert.Null(atlas.CurrentWindow.ProjectManager.FindFirstPage(true));
+
+					NewProject(atlas, form =>
+					{
+						ListView kinds = (ListView)form.Controls.Find("_viewList", true)[0];
+						foreach (ListViewItem kind in kinds.Items)
+							kind.Selected = kind.Text == "All Templates";
+						foreach (PelteMex.WinControls.DvListViewItem item in Shell.ShellWindow.All<PelteMex.CoreDialogs.WinSearchResultList>(form).Single(l => l.Visible).ListView.Items)
+							item.Selected = item.Text == templateName;
+					});
+					made.Add(atlas.CurrentProject);
+					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
+					Assert.Equal("Home", atlas.CurrentWindow.ProjectManager.FindFirstPage(true).Name);
+				});
+			}
+			finally
+			{
+				File.Delete(template);
+				made.ForEach(File.Delete);
+			}
+		}
+
+		/// <summary>File > New Project, its dialog answered by pick, then Create.</summary>
+		private static void NewProject(Atlas.Atlas atlas, Action<Form> pick)
+		{
+			using (DialogDriver driver = new DialogDriver(new Dictionary<string, Action<Form>> { ["NewProject"] = form =>
+				{
+					pick(form);
+					DialogDriver.Click(form, "createButton");
+					form.Close();
+				} }))
+			{
+				ClickMenu(atlas, "File", "New Project...");
+			}
 		}
 
 		[Fact]

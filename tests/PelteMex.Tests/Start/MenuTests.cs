@@ -85,6 +85,7 @@ namespace PelteMex.Tests.Start
 			});
 			Assert.Equal("Animals", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
 			Assert.Equal("Animals", _atlas.PageDesigner.PageTabCtrl.TabPages[0].Text);
+			Assert.NotNull(_atlas.ProjectTree.FindPageNode(_atlas.CurrentWindow.MainWindow.CurrentPage.PageRecord.RecordID));
 		}
 
 		[Fact]
@@ -407,6 +408,37 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void DisplayUnitsSwitchWithoutLosingTheGridAndSpraySpacing()
+		{
+			DesignManager design = _atlas.AppMngr.DesignManager;
+			int grid = design.GridSize, spray = design.SprayToolSpacingX;
+			try
+			{
+				Click("Tools", "Settings...", new Dictionary<string, Action<Form>>
+				{
+					["AtlasSettings"] = form =>
+					{
+						KeepPanels(form);
+						Named<NumericUpDown>(form, "_gridSpaceSpinner").Value = 5;
+						Named<NumericUpDown>(form, "_spraySpinner").Value = 5;
+						ComboBox units = Named<ComboBox>(form, "_unitCombo");
+						foreach (PelteMex.Core.UnitType unit in new[] { PelteMex.Core.UnitType.Inches, PelteMex.Core.UnitType.Millimeters, PelteMex.Core.UnitType.Pixels })
+							units.SelectedItem = unit;
+						DialogDriver.Click(form, "_okBtn");
+					}
+				});
+				Assert.Equal(new[] { 5, 5 }, new[] { design.GridSize, design.SprayToolSpacingX });
+			}
+			finally
+			{
+				design.GridSize = grid;
+				design.SprayToolSpacingX = design.SprayToolSpacingY = spray;
+				foreach (Control settingsPanel in _panels.Distinct())
+					settingsPanel.Dispose();
+			}
+		}
+
+		[Fact]
 		public void TheBrowsersOpenFromTheToolsMenu()
 		{
 			List<string> titles = new List<string>();
@@ -416,6 +448,60 @@ namespace PelteMex.Tests.Start
 			Click("Tools", "Dictionary Browser...", answers);
 			Click("Tools", "Page Browser...", answers);
 			Assert.Equal(new[] { "Symbol Manager", "Dictionary Manager", "Page Browser" }, titles);
+		}
+
+		/// <summary>Answers the symbol editor as a user does: a stroke across the middle of the picture, then the save of that menu item.</summary>
+		private static Action<Form> DrawAndSave(string save, List<int> undone = null)
+		{
+			return form =>
+			{
+				Tests.SymbolEditor.EditorDriver editor = new Tests.SymbolEditor.EditorDriver((global::SymbolEditor.SymbolEditor)form);
+				editor.Drag(new System.Drawing.Point(20, 128), new System.Drawing.Point(200, 128));
+				editor.MenuItem("&Edit", "Undo").PerformClick();
+				undone?.Add(editor.Pixel(100, 128).A);
+				editor.MenuItem("&Edit", "Redo").PerformClick();
+				editor.MenuItem("&File", save).PerformClick();
+			};
+		}
+
+		private static int Stroke(System.Drawing.Image picture)
+		{
+			return ((System.Drawing.Bitmap)picture).GetPixel(100, 128).ToArgb();
+		}
+
+		[Fact]
+		public void APictureDrawnInTheSymbolEditorOfTheToolsMenuIsANewSymbolOfTheUsersLibrary()
+		{
+			PelteMex.LWData.LanguageBoss language = PelteMex.LWData.LWDataManager.LanguageManager;
+			Assert.Null(language.GetExactSymbolRef("New Symbol"));
+			List<int> undone = new List<int>();
+			Click("Tools", "Symbol Editor...", new Dictionary<string, Action<Form>> { ["SymbolEditor"] = DrawAndSave("&Save as New Symbol", undone) });
+			// the first stroke on the blank picture was undone, and saved when done again
+			Assert.Equal(new[] { 0 }, undone);
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(language.GetExactSymbolRef("New Symbol").GetNativeImage(0)));
+
+			string sun = "Sun" + Guid.NewGuid().ToString("N");
+			Click("Tools", "Symbol Editor...", new Dictionary<string, Action<Form>>
+			{
+				["SymbolEditor"] = DrawAndSave("Save and Edit Properties"),
+				["SymbolDataEditor"] = form =>
+				{
+					Named<ListView>(form, "_labelListView").Items[0].Text = sun;
+					DialogDriver.Click(form, "_okButton");
+				}
+			});
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(language.GetExactSymbolRef(sun).GetNativeImage(0)));
+		}
+
+		[Fact]
+		public void APictureOfTheProjectEditedInTheSymbolEditorIsKeptInTheProject()
+		{
+			OpenProject();
+			PelteMex.LWData.SymbolReference edited = null;
+			using (new DialogDriver(new Dictionary<string, Action<Form>> { ["SymbolEditor"] = DrawAndSave("&Save as New Symbol") }))
+				edited = _atlas.EditSymbolImage(new PelteMex.LWData.SymbolReference(new System.Drawing.Bitmap(256, 256)), true);
+			Assert.StartsWith("IMAGE:", edited.Identifier);
+			Assert.Equal(System.Drawing.Color.Black.ToArgb(), Stroke(_atlas.CurrentWindow.ProjectManager.MediaManager.LoadImage(edited.Identifier)));
 		}
 
 		private IEnumerable<T> ShellWindowControls<T>() where T : Control
