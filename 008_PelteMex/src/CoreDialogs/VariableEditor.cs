@@ -226,7 +226,8 @@ namespace PelteMex.CoreDialogs
 			_projTree.Focus();
 		}
 		/// <summary>
-		/// Rows are appended at the end and opened for name editing at once.
+		/// Rows are appended at the end and opened for name editing at once; a new row is an edit,
+		/// as a deleted one is.
 		/// </summary>
 		private void _tsAddRowButton_Click(object sender, EventArgs e)
 		{
@@ -234,6 +235,7 @@ namespace PelteMex.CoreDialogs
 				-1,
 				new MpsVariable(),
 				true);
+			SetDidEdit(true);
 		}
 		private void _tsDeleteRowButton_Click(object sender, EventArgs e)
 		{

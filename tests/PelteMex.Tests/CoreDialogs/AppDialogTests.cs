@@ -76,6 +76,21 @@ namespace PelteMex.Tests.CoreDialogs
 		}
 
 		[Fact]
+		public void ARowAddedAndNamedIsKeptWhenTheEditorCloses()
+		{
+			using (VariableEditor editor = new VariableEditor(_appMngr, _mngr.RootProject.VariableStore, null))
+			{
+				editor.Show();
+				DataGridView grid = ShellWindow.Named<DataGridView>(editor, "_dataGrid");
+				ShellWindow.Named<ToolStrip>(editor, "_toolStrip").Items["_tsAddRowButton"].PerformClick();
+				grid.BeginEdit(false);
+				grid.EditingControl.Text = "lives";
+				Modal.Click(editor, "_doneButton");
+			}
+			Assert.Equal(new[] { "lives" }, _mngr.RootProject.VariableStore.Select(v => v.Name));
+		}
+
+		[Fact]
 		public void ASoundRecordedFromTheMicrophoneIsHandedOnAsItsFile()
 		{
 			// the folder recordings are saved in
