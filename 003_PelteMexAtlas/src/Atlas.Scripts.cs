@@ -8,12 +8,19 @@ namespace PelteMex.Atlas
 	public partial class Atlas
 	{
 		private Dialogs.ScriptConsole _scriptConsole;
+		private Timer _idleTimer = new Timer() { Interval = 1 };
 
 		partial void InitScripting()
 		{
 			_scriptConsole = new Dialogs.ScriptConsole(_appMngr);
 			_appMngr.SetDebugger(_scriptConsole);
 			_toolsMenu.DropDownItems.Add("Script &Console", null, delegate { _scriptConsole.Show(this); _scriptConsole.Activate(); });
+
+			// The program's own loop drives the open project's window as Page.ShowDialog's modal loop
+			// does: every millisecond or so, whatever it answers, OnIdle runs the queued scripts and steps
+			// the access method and the animations.
+			_idleTimer.Tick += delegate { if (CurrentWindow != null) CurrentWindow.OnIdle(); };
+			_idleTimer.Start();
 		}
 
 		partial void ShowScriptEditor(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts, ref bool edited)

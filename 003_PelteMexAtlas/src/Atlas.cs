@@ -212,6 +212,7 @@ namespace PelteMex.Atlas
 
 			CloseProject();
 			_appMngr.Shutdown();
+			_idleTimer.Dispose();
 		}
 
 		private string[] BuildAppStrings()

@@ -2166,6 +2166,9 @@ namespace PelteMex.Atom
 
 				_projContext.ResetAllVariables(false);
 				_projContext.ClearPagehistory();
+				// The open page is the history's first entry, so Back from the next returns to it.
+				if (null != CurrentPage)
+					_projContext.PushPage(CurrentPage.PageRecord);
 			}
 			else if (ApplicationMode.Use == oldMode && ApplicationMode.Design == newMode)
 			{ // Design mode also needs persistent values, let helpers resave the values.
