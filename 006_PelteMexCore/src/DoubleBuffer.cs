@@ -89,10 +89,18 @@ namespace PelteMex.Core
 			EndPaint(target, 0, 0);
 		}
 
+		/// <summary>
+		/// x and y are the target's own pixels, as a copy to its device context lands: a hosted
+		/// control drawn by an atom, whose Graphics stands at the atom, gives its place in the window.
+		/// </summary>
 		public void EndPaint(Graphics target, int x, int y)
 		{
-			if (_bitmap != null && target != null)
-				target.DrawImageUnscaled(_bitmap, x, y);
+			if (_bitmap == null || target == null)
+				return;
+			GraphicsState state = target.Save();
+			target.ResetTransform();
+			target.DrawImageUnscaled(_bitmap, x, y);
+			target.Restore(state);
 		}
 
 		/// <summary>

@@ -689,6 +689,7 @@ namespace PelteMex.Atom
 			if (!HasSelection())
 				return;
 
+			OpenUndoFrame();
 			SuppressSpeech = true;
 			SuppressSpelling();
 			List<TextFormatPair> pairs = BuildTextPairsFromSelection();
@@ -718,6 +719,7 @@ namespace PelteMex.Atom
 			}
 			SuppressSpeech = false;
 			RestoreSpelling();
+			CloseUndoFrame();
 		}
 
 

@@ -112,7 +112,8 @@ namespace PelteMex.Atom
 					value = null;
 				else
 				{
-					stringPicker.InitializeDialog(prompt, seed, false);
+					// The picker takes plain text: a seed with its formatting is shown without it.
+					stringPicker.InitializeDialog(prompt, includeFormatting ? TextContent.StripMarkup(seed) : seed, false);
 
 					value = (stringPicker.ShowDlg() == Interfaces.DialogReturn.Ok) ?
 						stringPicker.Text : null;

@@ -88,9 +88,9 @@ namespace PelteMex.Dialogs
 			_valueSlider.SetRange( low, hi );
 			_valueSlider.TickFrequency = increment;
 			_valueSlider.Value = CurrentValue = val;
-			// Both steps equal pageSize, so arrow keys, page keys and the wheel handler all step
-			// by the same amount.
-			_valueSlider.SmallChange = _valueSlider.LargeChange = pageSize;
+			// The arrow keys step by increment; the page keys and the wheel handler by pageSize.
+			_valueSlider.SmallChange = increment;
+			_valueSlider.LargeChange = pageSize;
 			_lowLabel.Text = lowValString;
 			_hiLabel.Text = hiValString;
 			SystemDialogFactory_SliderValue = valueFn;
