@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
+using PelteMex.LWData;
 using Xunit;
 using Button = PelteMex.Atom.Button;
 
@@ -76,6 +77,44 @@ namespace PelteMex.Tests.Atom
 				app.Click(page.Children[1]);
 				app.Click(page.Children[1]);
 				Assert.Equal("XaAa", mw.GetText(GetTextType.Plain, false, false, false));
+			}
+		}
+
+		[Fact]
+		public void AutoscanMovesOnByItselfAndTheSwitchKeyPicks()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				LWDataManager.Settings.SetInteger(InputMethodScanning.SETTING_SPEED, 200);
+				Page page = TwoButtons(app);
+				page.Children[0].Events.Add(new ScriptEvent(ScriptEventType.Highlighted, "lit = \"yes\""));
+				page.Children[1].Events.Add(new ScriptEvent(ScriptEventType.Highlighted, "lit = \"no\""));
+				app.Window.InputType = InputMethodType.Scanning;
+
+				Shell.ShellWindow.WaitFor(() => "no".Equals(app.Var("lit")));
+				Shell.ShellWindow.WaitFor(() => "yes".Equals(app.Var("lit")));
+				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Left));
+				app.Raise("OnKeyUp", new KeyEventArgs(Keys.Left));
+				app.RunScripts();
+				Assert.Equal("yes", app.Var("picked"));
+				app.Window.InputType = InputMethodType.Null;
+			}
+		}
+
+		[Fact]
+		public void MousePausePicksTheButtonThePointerRestsOn()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				LWDataManager.Settings.SetInteger(InputMethodMousePause.SETTING_HOLDTIME, 300);
+				Page page = TwoButtons(app);
+				app.Window.InputType = InputMethodType.MousePause;
+				app.RunScripts();
+				MouseEventArgs over = At(page.Children[1]);
+				app.Raise("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, over.X - 1, over.Y, 0));
+				app.Raise("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, over.X, over.Y, 0));
+				Shell.ShellWindow.WaitFor(() => "no".Equals(app.Var("picked")));
+				app.Window.InputType = InputMethodType.Null;
 			}
 		}
 	}

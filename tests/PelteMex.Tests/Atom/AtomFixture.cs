@@ -32,12 +32,21 @@ namespace PelteMex.Tests.Atom
 		public MainWindow Main { get { return Window.MainWindow; } }
 		public MpsContext Context { get { return Main.ProjectContext; } }
 
-		/// <summary>Runs the queued scripts to their end, as the idle loop does.</summary>
+		/// <summary>Waits on the program's own messages, whose loop runs the queued scripts, until none runs (two seconds at most).</summary>
 		public void RunScripts()
 		{
-			for (int i = 0; i < 200 && Context.Update() != PelteMex.AseCore.Engine.AseUpdateResult.NoUpdate; i++)
+			RunScripts(Context);
+		}
+
+		public static void RunScripts(MpsContext context)
+		{
+			int start = Environment.TickCount;
+			do
 			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(1);
 			}
+			while (context.IsRunning && Environment.TickCount - start < 2000);
 		}
 
 		/// <summary>The value of a script variable, null when it isn't set.</summary>
@@ -47,27 +56,78 @@ namespace PelteMex.Tests.Atom
 			return (v == null || v.Var == null) ? null : v.Var.Value;
 		}
 
-		/// <summary>Clicks the middle of an atom with the left button, as the window passes it on.</summary>
+		/// <summary>Clicks the middle of an atom with the left button, as the window passes it on, and waits for its scripts.</summary>
 		public void Click(PelteMex.Atom.Atom atom)
 		{
-			System.Drawing.Rectangle r = atom.ScreenRect;
-			Click(new System.Drawing.Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+			Click(Middle(atom));
 		}
 
 		public void Click(System.Drawing.Point p)
 		{
-			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
-			Raise("OnMouseMove", e);
-			Raise("OnMouseDown", e);
-			Raise("OnMouseUp", e);
+			Press(Window, p);
 			RunScripts();
+		}
+
+		public static System.Drawing.Point Middle(PelteMex.Atom.Atom atom)
+		{
+			System.Drawing.Rectangle r = atom.ScreenRect;
+			return new System.Drawing.Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+		}
+
+		/// <summary>A left click at p, as the window passes it on, without waiting.</summary>
+		public static void Press(AppWindow window, System.Drawing.Point p)
+		{
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+			Raise(window, "OnMouseMove", e);
+			Raise(window, "OnMouseDown", e);
+			Raise(window, "OnMouseUp", e);
 		}
 
 		/// <summary>Raises one of the window's input events, as the form does.</summary>
 		public void Raise(string handler, EventArgs e)
 		{
+			Raise(Window, handler, e);
+		}
+
+		public static void Raise(AppWindow window, string handler, EventArgs e)
+		{
 			typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
-				.Invoke(Window, new object[] { e });
+				.Invoke(window, new object[] { e });
+		}
+
+		/// <summary>A button whose Selected script is the given one.</summary>
+		public PelteMex.Atom.Button Scripted(int x, int y, string text, string script)
+		{
+			PelteMex.Atom.Button button = new PelteMex.Atom.Button(Main, new System.Drawing.Rectangle(x, y, 100, 60), (System.Drawing.Bitmap)null, text, SmartSymLayout.LabelOnlyCenter, null);
+			button.Events.Add(new ScriptEvent(ScriptEventType.Selected, script));
+			return button;
+		}
+
+		/// <summary>
+		/// Answers, as a user does, once the program shows a popup of type T over the page: the window
+		/// tells of the popup, and the answer comes as a message that the popup's own wait dispatches.
+		/// </summary>
+		public void WhenShown<T>(Action<T> answer) where T : class
+		{
+			MainWindow.PopupChangeEvent shown = null;
+			shown = (popup, opened) =>
+			{
+				T dialog = popup as T;
+				if (!opened || dialog == null)
+					return;
+				Main.PopupChanged -= shown;
+				Window.BeginInvoke((Action)(() => answer(dialog)));
+			};
+			Main.PopupChanged += shown;
+		}
+
+		/// <summary>A new page Home of the project with the given atoms, opened again in Use mode.</summary>
+		public Page PlayHome(params PelteMex.Atom.Atom[] children)
+		{
+			NewPage(Window.ProjectManager.RootProject, "Home", children);
+			Main.PageCloseAll(false, false);
+			Window.Mode = ApplicationMode.Use;
+			return Main.PageOpen("Home");
 		}
 
 		/// <summary>A new page of the given project, saved and closed again.</summary>

@@ -86,5 +86,23 @@ namespace PelteMex.Tests.Atom
 				Assert.Equal(new[] { "Help opened", "Help closed" }, popups);
 			}
 		}
+
+		[Fact]
+		public void BackFromAPageAClickOpenedReturnsToThePageOpenWhenRunStarted()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MpsProject root = app.Window.ProjectManager.RootProject;
+				app.NewPage(root, "Help", app.Scripted(10, 10, "Back", "BackPage()"));
+				app.NewPage(root, "Home", app.Scripted(10, 10, "Help", "OpenPage(\"Help\")"));
+				Assert.Equal("Home", app.Main.CurrentPage.Name);
+
+				app.Atlas.SetMode(ApplicationMode.Use);
+				app.Click(app.Main.CurrentPage.Children[0]);
+				Assert.Equal("Help", app.Main.CurrentPage.Name);
+				app.Click(app.Main.CurrentPage.Children[0]);
+				Assert.Equal("Home", app.Main.CurrentPage.Name);
+			}
+		}
 	}
 }

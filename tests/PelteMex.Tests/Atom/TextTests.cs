@@ -134,5 +134,29 @@ namespace PelteMex.Tests.Atom
 				Assert.Equal("I want to " + offered[0], mw.GetText(GetTextType.Plain, false, false, false).TrimEnd());
 			}
 		}
+
+		[Fact]
+		public void UndoAfterDesymbolateBringsTheSymbolsBack()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Page page = app.PlayHome(new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 100) },
+					app.Scripted(10, 150, "Symbols", "SelectAll()\r\nSymbolate()"),
+					app.Scripted(120, 150, "Words", "SelectAll()\r\nDesymbolate()"),
+					app.Scripted(230, 150, "Undo", "Undo()"));
+				MessageWindow mw = Assert.IsType<MessageWindow>(page.Children[0]);
+
+				app.Click(mw);
+				foreach (char c in "the cat")
+					app.Raise("OnKeyPress", new KeyPressEventArgs(c));
+				app.Click(page.Children[1]);
+				string symbols = mw.GetText(GetTextType.TextMarkup, false, false, false);
+				Assert.Contains("{:button label='cat'", symbols);
+				app.Click(page.Children[2]);
+				Assert.Equal("The cat", mw.GetText(GetTextType.TextMarkup, false, false, false));
+				app.Click(page.Children[3]);
+				Assert.Equal(symbols, mw.GetText(GetTextType.TextMarkup, false, false, false));
+			}
+		}
 	}
 }

@@ -46,5 +46,19 @@ namespace PelteMex.Tests.Dialogs
 				Assert.Empty(chooser.AllCurrent);
 			}
 		}
+
+		[Fact]
+		public void TheNumberSliderStepsByItsIncrementAndPagesByItsPageSize()
+		{
+			using (NumberSlider slider = new NumberSlider())
+			{
+				slider.InitializeDialog("Steps", "0", "10", 0, 10, 4, 1, 2, null);
+				TrackBar bar = SettingsTests.Child<TrackBar>(slider, "_valueSlider");
+				Assert.Equal(2, bar.LargeChange);
+				Shell.ShellWindow.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Right));
+				Shell.ShellWindow.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Right));
+				Assert.Equal(6, slider.IntResult);
+			}
+		}
 	}
 }

@@ -27,25 +27,6 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
-		public void ContextsRunFromTheListAndWaitWhenAsked()
-		{
-			AseContextList list = new AseContextList();
-			Assert.Equal(AseUpdateResult.NoUpdate, list.Update());
-
-			AseContext waiting = Start("Say(\"one\")\r\nSay(\"two\")", AseInterruptType.Concurrent);
-			waiting.StartWait();
-			list.Start(waiting);
-			Assert.Equal(AseUpdateResult.Updated, list.Update());
-			Assert.True(waiting.IsRunning);
-
-			waiting.EndWait();
-			list.Update();
-			Assert.False(waiting.IsRunning);
-			Assert.Empty(list);
-			Assert.Equal(AseUpdateResult.NoUpdate, list.Update());
-		}
-
-		[Fact]
 		public void InterruptStopsOthersAndExclusiveIsReported()
 		{
 			AseContextList list = new AseContextList();
@@ -62,16 +43,6 @@ namespace PelteMex.Tests.Scripting
 			Assert.False(exclusive.IsRunning);
 			Assert.Equal(new[] { interrupting }, list.ToArray());
 			Assert.Equal(new List<bool> { true, false }, changes);
-		}
-
-		[Fact]
-		public void SleepHoldsTheScriptUntilItsTime()
-		{
-			AseContext context = Start("Say(\"x\")", AseInterruptType.Concurrent);
-			context.Sleep(60000);
-			Assert.Equal(AseUpdateResult.Updated, context.Update());
-			Assert.True(context.IsRunning);
-			context.Sleep(0);
 		}
 
 		[Fact]

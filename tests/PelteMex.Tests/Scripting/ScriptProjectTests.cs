@@ -5,8 +5,6 @@ using PelteMex.AseCore.Engine;
 using PelteMex.AseAtom;
 using PelteMex.Atom;
 using ProjectSys;
-using MouseButtons = System.Windows.Forms.MouseButtons;
-using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using PelteMex.LWData;
 using Xunit;
 
@@ -103,10 +101,7 @@ namespace PelteMex.Tests.Scripting
 				Button button = new Button(project.MainWindow, new Rectangle(0, 120, 80, 40)) { Name = "go" };
 				button.Events.Add(new ScriptEvent(ScriptEventType.Selected, "InsertText(GetName(thisObject))"));
 				project.MainWindow.CurrentPage.AddChild(button);
-				MouseEventArgs inside = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
-				button.OnMouseDown(inside);
-				button.OnMouseUp(inside);
-				project.RunEvents();
+				project.Click(button);
 				Assert.Equal("Go", project.Run("RETURN GetMessageWindowText()"));
 
 				// An action on the event's button refuses a script that has none.
@@ -136,38 +131,55 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
-		public void QueuedEventScriptsRunInTurnFromTheIdleLoopWithTheirSettings()
+		public void AnActivitysAndItsPagesOpenScriptsRunInTurnFromTheLoopWithTheirSettings()
 		{
 			using (ScriptProject project = new ScriptProject())
 			{
-				EventObjectSetting[] activity = { new EventObjectSetting(EventObjectType.ActivityName, "Farm") };
-				List<EventQueueItem> queue = new List<EventQueueItem>
-				{
-					new EventQueueItem(new ScriptEvent(ScriptEventType.ActivityOpen, "seen = thisActivityName\r\nSleep(0)"), activity),
-					new EventQueueItem(new ScriptEvent(ScriptEventType.PageOpen, "seen = seen + \" \" + ToString(thisActivityName = NULL)"), null),
-				};
-				Assert.Equal(AseUpdateResult.Continue, project.Context.Execute(queue));
-				Assert.True(project.Context.IsRunning);
-				project.RunEvents();
+				MpsProject farm = project.Manager.RootProject.AddRelativeProject("Farm");
+				farm.Events.Add(new ScriptEvent(ScriptEventType.ActivityOpen, "seen = thisActivityName\r\nSleep(0)"));
+				farm.Save();
+				Page barn = Page.NewPage(project.MainWindow, new NewPageProps(farm, "Barn", new Size(400, 300)), (string)null);
+				barn.Events.Add(new ScriptEvent(ScriptEventType.PageOpen, "seen = seen + \" \" + ToString(thisActivityName = NULL)"));
+				barn.Save();
+				project.MainWindow.PageOpen("A");
+				project.Click(project.AddButton(0, "OpenPage(\"Farm\\\\Barn\")"));
 				Assert.False(project.Context.IsRunning);
-				Assert.Equal("Farm TRUE", project.Run("RETURN seen"));
+				Assert.Equal(@"\Farm TRUE", project.Run("RETURN seen"));
 			}
 		}
 
 		[Fact]
-		public void AnEventThatInterruptsAllStopsTheScriptsStillRunningAndOthersRunBeside()
+		public void AClickThatInterruptsAllStopsTheScriptsStillRunningAndOthersRunBeside()
 		{
 			using (ScriptProject project = new ScriptProject())
 			{
-				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "Sleep(60000)\r\nwoke = 1"), null);
-				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "beside = 1"), null);
-				project.RunEvents();
+				project.MainWindow.PageOpen("A");
+				project.Click(project.AddButton(0, "Sleep(60000)\r\nwoke = 1"));
+				project.Click(project.AddButton(100, "beside = 1"));
 				Assert.True(project.Context.IsRunning);
 
-				project.Context.Execute(new ScriptEvent(ScriptEventType.Selected, "stopper = 1") { InterruptType = AseInterruptType.InterruptAll }, null);
-				project.RunEvents();
+				Button stopper = new Button(project.MainWindow, new Rectangle(200, 120, 80, 40));
+				stopper.Events.Add(new ScriptEvent(ScriptEventType.Selected, "stopper = 1") { InterruptType = AseInterruptType.InterruptAll });
+				project.MainWindow.CurrentPage.AddChild(stopper);
+				project.Click(stopper);
 				Assert.False(project.Context.IsRunning);
 				Assert.Equal("1 1 TRUE", project.Run("RETURN ToString(beside) + \" \" + ToString(stopper) + \" \" + ToString(woke = NULL)"));
+			}
+		}
+
+		[Fact]
+		public void AClickedScriptWaitsInTheLoopWhileItSpeaksAndSleeps()
+		{
+			using (ScriptProject project = new ScriptProject())
+			{
+				project.MainWindow.PageOpen("A");
+				Button button = project.AddButton(0, "said = 1\r\nSpeakText(\"one two three\", yes)\r\nspoke = 1\r\nSleep(0.5)\r\nslept = 1");
+				PelteMex.Tests.Atom.AtomApp.Press(project.Atlas.CurrentWindow, PelteMex.Tests.Atom.AtomApp.Middle(button));
+				Shell.ShellWindow.WaitFor(() => project.Var("said") != null);
+				Assert.Null(project.Var("spoke"));
+				Shell.ShellWindow.WaitFor(() => project.Var("spoke") != null);
+				Assert.Null(project.Var("slept"));
+				Shell.ShellWindow.WaitFor(() => project.Var("slept") != null);
 			}
 		}
 

@@ -148,11 +148,33 @@ namespace PelteMex.Tests.Scripting
 			return Context.Evaluate(script, null, null);
 		}
 
-		/// <summary>Lets the program's idle loop run the scripts that events started.</summary>
+		/// <summary>Lets the program's own loop run the scripts that events started.</summary>
 		public void RunEvents()
 		{
-			for (int i = 0; i < 100 && Context.Update() != AseUpdateResult.NoUpdate; i++)
-				System.Windows.Forms.Application.DoEvents();
+			PelteMex.Tests.Atom.AtomApp.RunScripts(Context);
+		}
+
+		/// <summary>The value of a script variable, null when it isn't set.</summary>
+		public object Var(string name)
+		{
+			PelteMex.AseCore.Ast.AseVarRef v = Context.GetVariable(name);
+			return (v == null || v.Var == null) ? null : v.Var.Value;
+		}
+
+		/// <summary>A button on the open page whose Selected script is the given one.</summary>
+		public Button AddButton(int x, string script)
+		{
+			Button button = new Button(MainWindow, new Rectangle(x, 120, 80, 40));
+			button.Events.Add(new ScriptEvent(ScriptEventType.Selected, script));
+			MainWindow.CurrentPage.AddChild(button);
+			return button;
+		}
+
+		/// <summary>Clicks the middle of an atom, as the window passes the click on, and lets the loop run its scripts.</summary>
+		public void Click(PelteMex.Atom.Atom atom)
+		{
+			PelteMex.Tests.Atom.AtomApp.Press(Atlas.CurrentWindow, PelteMex.Tests.Atom.AtomApp.Middle(atom));
+			RunEvents();
 		}
 
 		public void Dispose()
