@@ -104,6 +104,7 @@ namespace PelteMex.Atlas
       pageSize = Convert.ToInt32(ConfigurationManager.AppSettings["ActivityListPageSize"]);
 
       RefreshToken.accessTokenRefreshed += new AccessTokenRefreshedEvent(TokenRefreshed);
+      HttpService.Instance.loginRequired += LoginRequired;
 
       bmoServiceHealthCheck = BmoServiceHealthCheck.Instance;
       bmoServiceHealthCheck.Start();
@@ -166,6 +167,10 @@ namespace PelteMex.Atlas
       this.ResetPaginationControls();
 
       await this.LoadDisplay(true, true, true, true);
+      if (InitialOnlineActivityIDExists())
+      {
+        await HandleInitialOnlineActivity();
+      }
       // Clearing this flag only after the first load lets the mode buttons respond from here on.
       isModeChanging = false;
 
@@ -184,9 +189,9 @@ namespace PelteMex.Atlas
     {
       try
       {
-        // With no known user and no reload requested, there is nothing to redraw, so the method
-        // returns early.
-        if (!ServiceSettings.BmoUserId.HasValue && !loadData)
+        // On the online tab, with no known user and no reload requested, there is nothing to
+        // redraw, so the method returns early.
+        if (!isLocal && !ServiceSettings.BmoUserId.HasValue && !loadData)
         {
           return;
         }
@@ -1011,6 +1016,7 @@ namespace PelteMex.Atlas
       currentFolderID = 0;
 
       await LoadDisplay(true, true, true, true);
+      await HandleInitialOnlineActivity();
       isModeChanging = false;      
     }
 
@@ -1409,6 +1415,15 @@ namespace PelteMex.Atlas
       appMngr.SetBmoUserID(ServiceSettings.BmoUserId);
     }
 
+    /// <summary>
+    /// A request refused even after a token refresh: the user is asked to sign in again, and the
+    /// request goes on after it.
+    /// </summary>
+    private Task<LoginRequiredResult> LoginRequired()
+    {
+      return new BrowserLogin(appMngr).Login();
+    }
+
     private void Dashboard_Resize(object sender, EventArgs e)
     {
       // Scrolling is turned off while minimized. On restore, it is turned back on and visible
@@ -1468,6 +1483,7 @@ namespace PelteMex.Atlas
       bmoServiceHealthCheck.ServicesStatusChanged -= ServicesStatusChanged;
 
       RefreshToken.accessTokenRefreshed -= new AccessTokenRefreshedEvent(TokenRefreshed);
+      HttpService.Instance.loginRequired -= LoginRequired;
 
       FileMonitorService.FileSyncStartedEvent -= FileMonitorService_FileSyncStartedEvent;
       _loadingCancellationTokenSource?.Cancel();
