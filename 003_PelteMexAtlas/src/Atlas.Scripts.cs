@@ -17,8 +17,8 @@ namespace PelteMex.Atlas
 			_toolsMenu.DropDownItems.Add("Script &Console", null, delegate { _scriptConsole.Show(this); _scriptConsole.Activate(); });
 
 			// The program's own loop drives the open project's window as Page.ShowDialog's modal loop
-			// does: every millisecond or so, whatever it answers, OnIdle runs the queued scripts and steps
-			// the access method and the animations.
+			// does: at each tick, a millisecond apart as that loop sleeps, whatever it answers, OnIdle runs
+			// the queued scripts and steps the access method and the animations.
 			_idleTimer.Tick += delegate { if (CurrentWindow != null) CurrentWindow.OnIdle(); };
 			_idleTimer.Start();
 		}
