@@ -90,18 +90,17 @@ namespace PelteMex.Core
 		}
 
 		/// <summary>
-		/// Copies the buffer to the target's pixel (x, y), whatever transform the target has: an
-		/// atom's hosted control is given its place on the screen while the atom's graphics are
-		/// already moved to the atom.
+		/// x and y are the target's own pixels, as a copy to its device context lands: a hosted
+		/// control drawn by an atom, whose Graphics stands at the atom, gives its place in the window.
 		/// </summary>
 		public void EndPaint(Graphics target, int x, int y)
 		{
 			if (_bitmap == null || target == null)
 				return;
-			System.Drawing.Drawing2D.Matrix transform = target.Transform;
+			GraphicsState state = target.Save();
 			target.ResetTransform();
 			target.DrawImageUnscaled(_bitmap, x, y);
-			target.Transform = transform;
+			target.Restore(state);
 		}
 
 		/// <summary>
