@@ -405,6 +405,9 @@ namespace PelteMex.Dialogs
     public new void Show()
     {
       base.Show(_location);
+      // The editor keeps the keyboard: Mono's shown drop-down takes it even when it doesn't close by
+      // itself (typed keys after the first never reached the label), .NET leaves such a one out of menu mode.
+      typeof(ToolStrip).GetProperty("KeyboardActive", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.SetValue(this, false);
     }
 
 		public void DisableHJust()

@@ -193,6 +193,25 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
+		public void LettersTypedOnASelectedButtonBecomeItsLabelWhenReturnEndsTheEdit()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a);
+				app.Click(a);
+				ContextMenu(app, "Select Parent");
+
+				app.Raise("OnKeyPress", new KeyPressEventArgs('h'));
+				// the editor's task bar is up and leaves the keyboard to the page (Mono's loop drops keys held by a tool strip)
+				Assert.Null(typeof(Application).GetProperty("KeyboardCapture", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)?.GetValue(null));
+				app.Raise("OnKeyPress", new KeyPressEventArgs('i'));
+				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Return));
+				Assert.Equal("hi", a.Text);
+			}
+		}
+
+		[Fact]
 		public void TheAlignMenuLinesTheSelectionUpAndZoomInScalesThePage()
 		{
 			using (AtomApp app = new AtomApp())
