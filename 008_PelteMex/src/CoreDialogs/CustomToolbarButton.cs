@@ -395,7 +395,8 @@ namespace PelteMex.CoreDialogs
 			// Adds DISMISS_HEIGHT below the item area for the Dismiss All strip, and the double
 			// buffer is resized to match.
 			this.Size = new Size(this.Size.Width, this.Size.Height + DISMISS_HEIGHT);
-			this.DismissAllRect = new Rectangle(this.Bounds.Left, this.Bounds.Bottom - DISMISS_HEIGHT + 5, this.Bounds.Width, DISMISS_HEIGHT);
+			// In the menu's own coordinates, where it is drawn and clicked (its bounds in the drop-down move as the host lays it out).
+			this.DismissAllRect = new Rectangle(this.ClientRectangle.Left, this.ClientRectangle.Bottom - DISMISS_HEIGHT + 5, this.ClientRectangle.Width, DISMISS_HEIGHT);
 			_dblBuf.Resize(this.Size);
 		}
 		/// <summary>

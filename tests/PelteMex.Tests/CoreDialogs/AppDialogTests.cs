@@ -155,9 +155,11 @@ namespace PelteMex.Tests.CoreDialogs
 			Assert.Equal(new Size(DVNotificationMenu.MENU_WIDTH, menu.Height), menu.DropMenu.Items[0].Size);
 			menu.SelectItem(_appMngr.NotificationMngr.GetNotifications().ToList().IndexOf(backup));
 			Assert.Same(backup, acted);
+			// a click on the strip at the list's foot dismisses them all
+			ShellWindow.Raise(menu, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 10, menu.Height - 10, 0));
+			Assert.Equal(0, _appMngr.NotificationMngr.Count);
 			menu.Close();
-			Assert.True(_appMngr.NotificationMngr.DismissNotification(backup));
-			ShellWindow.WaitFor(() => button.NotificationCount == _appMngr.NotificationMngr.Count);
+			ShellWindow.WaitFor(() => button.NotificationCount == 0);
 		}
 	}
 }
