@@ -823,10 +823,11 @@ namespace PelteMex.Atom
 			if (!this.IsVisible())
 				return false;
 			
-			// Outside design, focus follows the edit mode. In design, it needs a non-play edit
+			// Outside design, focus follows the edit mode (a dialog's own text window, such as the
+			// rich text editor's, takes it too). In design, it needs a non-play edit
 			// mode, selection and an active in-place edit.
 			if (Mode != ApplicationMode.Design)
-				return EditMode == MessageWindowEditMode.PlayMode || EditMode == MessageWindowEditMode.PlayAndDesignMode;
+				return EditMode == MessageWindowEditMode.PlayMode || EditMode == MessageWindowEditMode.PlayAndDesignMode || EditMode == MessageWindowEditMode.MessageWindow;
 
 			if (EditMode == MessageWindowEditMode.PlayMode)
 				return false;

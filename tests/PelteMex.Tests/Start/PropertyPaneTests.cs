@@ -88,6 +88,30 @@ namespace PelteMex.Tests.Start
 				.Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
 		}
 
+		[Fact]
+		public void ClickingAButtonsTextOpensTheTextDialogWhoseTypedWordsBecomeItsLabel()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				PelteMex.Atom.Button button = new PelteMex.Atom.Button(app.Main, new Rectangle(10, 10, 100, 60));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", button);
+				app.Window.DesignModeHandler.SelectionAdd(button, false, true);
+
+				CoreDialogs.Modal.WhenShown<RichTextEditorDialog>(dialog =>
+				{
+					// a click in the dialog's text window, then the keys
+					PelteMex.AppManager.MainWndHost host = Editors<PelteMex.AppManager.MainWndHost>(dialog).Single();
+					Mouse(host, "OnMouseDown", new Point(20, 20));
+					Mouse(host, "OnMouseUp", new Point(20, 20));
+					foreach (char c in "cat")
+						typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, new object[] { new KeyPressEventArgs(c) });
+					CoreDialogs.Modal.Click(dialog, "_okBtn");
+				});
+				Mouse(Editors<TextBoxEx>(Editors<RichTextPropertyEditor>(app.Atlas.PropertyPane).Single()).Single(), "OnMouseDown", new Point(5, 5));
+				Assert.Equal("cat", button.Text, ignoreCase: true);
+			}
+		}
+
 		private static ToolStripDropDownMenu OpenMenu(ThemePropertyEditor picker)
 		{
 			Mouse(picker, "OnMouseDown", new Point(picker.Width / 2, picker.Height / 2));
