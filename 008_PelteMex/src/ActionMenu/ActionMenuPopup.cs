@@ -116,6 +116,8 @@ namespace PelteMex.ActionMenu
         public void Show(Control control, int x, int y)
         {
             Show();
+            // The host takes the menu's size, as it does on its control's resize where Mono's host doesn't.
+            _controlHost.Size = Size;
 
             _popup.Show(control, x, y);
             if (AutoFocus)
@@ -127,6 +129,8 @@ namespace PelteMex.ActionMenu
         public void Show(int x, int y)
         {
             Show();
+            // The host takes the menu's size, as it does on its control's resize where Mono's host doesn't.
+            _controlHost.Size = Size;
 
             _popup.Show(x, y);
             if (AutoFocus)
