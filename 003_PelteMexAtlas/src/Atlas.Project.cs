@@ -85,10 +85,14 @@ namespace PelteMex.Atlas
 			_treePanel.Visible = true;
 			// the page browsers (Save Page As among them) browse and search the open project's pages
 			SearchHelper.RegisterAvailableSearchProvider(new SearchProvider(new MpsPageSearchWrapper(appWin.ProjectManager.RootProject), SearchType.Page, "Pages"));
+			// the script console debugs the open project's scripts
+			_scriptConsole.ProjectContext = appWin.MainWindow.ProjectContext;
 		}
 
 		partial void ProjectClosed()
 		{
+			_scriptConsole.ProjectContext = null;
+			_scriptConsole.NotifyContextChanged(AseCore.Base.DebuggerContextChangeType.ProjectContextDetached, null);
 			SearchHelper.UnRegisterAvailableSearchProvider(SearchType.Page);
 			_treePanel.Visible = false;
 			_treePanel.Controls.Clear();
