@@ -14,7 +14,7 @@ namespace PelteMex.Atlas
 				dlg.ShowDialog(this);
 		}
 
-		/// <summary>Adds a macro file to the folder, under a name not yet used there.</summary>
+		/// <summary>Adds a macro file to the folder's macros, under a name not yet used there.</summary>
 		public bool ImportMacro(MpsFolder folder)
 		{
 			using (OpenFileDialog dlg = new OpenFileDialog() { Filter = MacroFileFilter })
@@ -27,8 +27,8 @@ namespace PelteMex.Atlas
 					MessageBox.Show(this, dlg.FileName + " holds no macro.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return false;
 				}
-				macro.Rename(folder.GenerateUniqueName(macro.Name));
-				return folder.Add(macro) != null;
+				macro.Rename(folder.MacroStore.GenerateUniqueName(macro.Name));
+				return folder.AddMacro(macro);
 			}
 		}
 
