@@ -112,7 +112,7 @@ namespace PelteMex.CoreDialogs
                     return false;
                 }
             }
-			else if (_varType == AseValueType.Number)
+			else if (_varType == AseValueType.Number && _limitValues.Checked)
 			{
                 // Both values are truncated to whole numbers before comparing, so equal limits are
                 // rejected, and a min of 2.4 against a max of 2.9 fails as 2 to 2.
