@@ -114,6 +114,7 @@ namespace PelteMex.DesignerCore.LCL
 			_progressDlg.PermitCancel = true;
 			if (_progressDlg.ShowDialog() == DialogResult.Cancel)
 				_worker.CancelAsync();
+			_progressDlg.Dispose();
 
 			_projectTree.ProjectRootTreeNode.ProjectFileChanged();
 		}
@@ -678,7 +679,7 @@ namespace PelteMex.DesignerCore.LCL
 			try
 			{
 				ReportProgress(0, "Connecting to database...");
-				if (!dbClient.OpenConnection())
+				if (dbClient == null || !dbClient.OpenConnection())
 				{
 					throw new Exception("Unable to connect database.");
 				}
@@ -717,7 +718,8 @@ namespace PelteMex.DesignerCore.LCL
 			finally
 			{
 				// Close Database
-				dbClient.CloseConnection();
+				if (dbClient != null)
+					dbClient.CloseConnection();
 			}
 		}
 
@@ -1066,8 +1068,6 @@ namespace PelteMex.DesignerCore.LCL
 			{
 				_progressDlg.DialogResult = DialogResult.OK;
 				_progressDlg.Close();
-				_progressDlg.Dispose();
-				_progressDlg = null;
 			}
 
 			if (e.Error != null)
