@@ -216,13 +216,7 @@ namespace PelteMex.Native
 		[DllImport("kernel32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
 		public static extern IntPtr GetProcAddress(IntPtr module, string procName);
 
-		/// <summary>
-		/// Writes the folder of a CSIDL value into path, which must hold 260 characters.
-		/// </summary>
-		[DllImport("shell32.dll", CharSet = CharSet.Auto)]
-		[return: MarshalAs(UnmanagedType.Bool)]
-		public static extern bool SHGetSpecialFolderPath(IntPtr hwndOwner, StringBuilder path, int folder,
-			[MarshalAs(UnmanagedType.Bool)] bool create);
+		// SHGetSpecialFolderPath: stubs/Shell32/NativeMethods.Folders.cs
 
 		/// <summary>
 		/// Splits a command line as Windows does; the result is freed with LocalFree.

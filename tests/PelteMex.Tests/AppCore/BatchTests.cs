@@ -15,8 +15,7 @@ namespace PelteMex.Tests.AppCore
 {
 	/// <summary>
 	/// The batch side of the app core: the MSBuild tasks that stuff activity data into a project, and
-	/// the headless app manager they make. Under Mono both stop where the headless app manager asks
-	/// shell32 for the shared documents folder (README, 008).
+	/// the headless app manager they make to clean it.
 	/// </summary>
 	public class BatchTests
 	{
@@ -87,18 +86,6 @@ namespace PelteMex.Tests.AppCore
 			Assert.False(new StuffXmlActivityData { BuildEngine = engine, BpfFileFullPath = bpf, XmlDataFileFullPath = bad }.Execute());
 			Assert.Equal(3, engine.Errors.Count);
 			Assert.Contains("/nowhere/x.bpf", engine.Errors[0]);
-		}
-
-		/// <summary>
-		/// Job 49 goes only this far under Mono: the headless app manager builds its strings and the
-		/// user's folders, then asks shell32 (SHGetSpecialFolderPath) for the shared documents folder,
-		/// which Mono doesn't have; the app core it would start is never reached.
-		/// </summary>
-		[Fact]
-		public void TheHeadlessAppManagerStopsAtTheSharedDocumentsFolderUnderMono()
-		{
-			Exception stop = Record.Exception(() => new FakeAppManager().Dispose());
-			Assert.True(stop is DllNotFoundException || stop is EntryPointNotFoundException, "stopped by " + stop);
 		}
 	}
 }

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Build.Framework;
+using PelteMex.AtlasCore.AppManager;
 using PelteMex.Atom;
 using PelteMex.DesignerCore.LCL;
 using PelteMex.LWData;
@@ -41,10 +42,11 @@ namespace PelteMex.Tests.Shell
 		}
 
 		/// <summary>
-		/// A project of a page whose design script adds a label, a design-only page and a folder of
-		/// design templates, run as LCL_DesignScript (or with deleteOnly, LCL_DeleteDesignScript) runs
-		/// it, but on the program's app core: its own host window can't be made under Mono (shell32).
-		/// Gives the main window with the project opened again.
+		/// A project of a page whose design script labels it with the activity data's word, a design-only
+		/// page and a folder of design templates, through the build's tasks as MSBuild runs them: the
+		/// word stuffed in (StuffXmlActivityData), then the design scripts run (RunDesignScripts) or,
+		/// with deleteOnly, deleted (DeleteDesignScripts). The tasks make their own headless app core,
+		/// so the program is closed meanwhile. Gives the main window with the project opened again.
 		/// </summary>
 		private Atlas.Atlas MakeAndRun(bool deleteOnly)
 		{
@@ -53,22 +55,35 @@ namespace PelteMex.Tests.Shell
 			Assert.True(atlas.CreateProject(file));
 			PelteMex.AppManager.AppWindow window = atlas.CurrentWindow;
 			MpsProject root = window.ProjectManager.RootProject;
-			NewPage(window, root, "Home", "NewLabel(\"title\", \"Made at build\", NewRectangle(10, 10, 100, 25))");
+			NewPage(window, root, "Home", "NewLabel(\"title\", XmlGetValue(lclData, \"Word/@Text\"), NewRectangle(10, 10, 100, 25))");
 			NewPage(window, root, "DesignModePage", "made = 1");
 			NewPage(window, root.AddRelativeProject("DesignModeTemplates"), "Card", "NewLabel(\"never\", \"run\")");
 			window.MainWindow.PageCloseAll(false, false);
 			ShellWindow.Close(atlas);
+			StartedProgram.Shutdown();
 
 			// Pages run design scripts for a power user only, whom the program knows by a file on drive C:
 			// that can't be made here; this process counts as one from now on, as it would with the file.
 			typeof(LWDataManager).GetField("_privilegeLevel", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1);
-			MpsManager project = new MpsManager();
-			Assert.True(project.Open(file, FileAccess.ReadWrite, true));
-			PageGenerator generator = new PageGenerator();
-			generator.RunEventsLCL(atlas.AppMngr, project, null, deleteOnly);
-			generator.WaitForLclScriptCompletion();
-			project.Close();
+			string data = Path.Combine(_dir, "Words.xml");
+			File.WriteAllText(data, "<Activity><Word Text=\"Made at build\" /></Activity>");
+			// MSBuild runs a task in its project's folder, where the headless app core makes its shared folder.
+			string folder = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = _dir;
+			BuildLog log = new BuildLog();
+			try
+			{
+				Assert.True(new StuffXmlActivityData { BpfFileFullPath = file, XmlDataFileFullPath = data, BuildEngine = log }.Execute());
+				Assert.True(deleteOnly ? new DeleteDesignScripts { BpfFileFullPath = file, BuildEngine = log }.Execute()
+					: new RunDesignScripts { BpfFileFullPath = file, BuildEngine = log }.Execute());
+			}
+			finally
+			{
+				Environment.CurrentDirectory = folder;
+			}
+			Assert.Empty(log.Errors);
 
+			atlas = ShellWindow.Open();
 			Assert.True(atlas.OpenProject(file));
 			Assert.Null(atlas.CurrentWindow.ProjectManager.RootProject.GetProjectRelative("DesignModeTemplates"));
 			return atlas;
