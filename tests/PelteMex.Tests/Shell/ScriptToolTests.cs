@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PelteMex.ActionMenu;
+using PelteMex.AppManager;
+using PelteMex.Atom;
+using PelteMex.CoreDialogs;
+using PelteMex.Dialogs;
+using PelteMex.Tests.Atom;
+using PelteMex.Tests.CoreDialogs;
+using PelteMex.Tests.Licensing;
+using PelteMex.WinControls;
+using ProjectSys;
+using Xunit;
+using Button = PelteMex.Atom.Button;
+
+namespace PelteMex.Tests.Shell
+{
+	/// <summary>The script tools of the main window: the script editor, macros, variables and page generation.</summary>
+	[Collection("Started program")]
+	public class ScriptToolTests
+	{
+		/// <summary>Menu > item of the main window.</summary>
+		private static void Menu(AtomApp app, string menu, string item)
+		{
+			ToolStripMenuItem top = app.Atlas.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == menu);
+			top.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+		}
+
+		/// <summary>Types a path into Mono's open-file dialog and opens it.</summary>
+		private static void OpenFile(Form dialog, string path)
+		{
+			Control nameLabel = ShellWindow.All<System.Windows.Forms.Label>(dialog).Single(l => l.Text == "File name:");
+			ShellWindow.All<System.Windows.Forms.ComboBox>(dialog).OrderBy(c => Math.Abs(c.Top - nameLabel.Top)).First().Text = path;
+			ShellWindow.All<System.Windows.Forms.Button>(dialog).Single(b => b.Text == "Open").PerformClick();
+		}
+
+		[Fact]
+		public void AScriptWrittenThroughTheEditorsActionMenuAndExpressionPickerIsSavedOnTheButton()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button star = new Button(app.Main, new Rectangle(20, 20, 120, 60), (Bitmap)null, "Star", SmartSymLayout.LabelOnlyCenter, null);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", star);
+				app.Atlas.SetMode(ApplicationMode.Design);
+				app.Window.DesignModeHandler.SelectionAdd(star, false, true);
+
+				Size menuSize = Size.Empty, shownSize = Size.Empty;
+				Modal.WhenShown<ScriptEditor>(editor =>
+				{
+					// Programming > System lists its actions; the user goes down to PerfEvent and takes it.
+					ScriptEditorCategoryControl system = ShellWindow.All<ScriptEditorCategoryControl>(editor).Single(c => c.Text == "System");
+					MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+					ShellWindow.Raise(system, "OnMouseDown", press);
+					ShellWindow.Raise(system, "OnMouseUp", press);
+					ActionPopupMenu menu = ShellWindow.Field<ActionPopupMenu>(editor, "_actionMenu");
+					menuSize = menu.Size;
+					shownSize = menu.DropMenu.Items[0].Size;
+					List<ActionMenuItem> items = (List<ActionMenuItem>)typeof(PelteMex.ActionMenu.ActionMenu).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+					int perfEvent = items.FindIndex(i => i.Name.StartsWith("PerfEvent("));
+					for (int i = 0; i <= perfEvent; i++)
+						menu.DoKeyDown(new KeyEventArgs(Keys.Down));
+					menu.DoKeyDown(new KeyEventArgs(Keys.Return));
+
+					// Its argument is typed into the expression picker, then the script saved.
+					ScriptExpressionEditorPopup picker = ShellWindow.Field<ScriptExpressionEditorPopup>(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "_editPopup");
+					ShellWindow.WaitFor(() => ShellWindow.Field<ToolStripDropDown>(picker, "_popup").Visible);
+					picker.Text = "\"<Clicked/>\"";
+					ShellWindow.Named<System.Windows.Forms.Button>(picker, "_okButton").PerformClick();
+					Modal.Click(editor, "_saveBtn");
+				});
+				// The property pane's Edit Actions, clicked on its button part.
+				DvSplitButton edit = ShellWindow.All<DvSplitButton>(app.Atlas.PropertyPane).Single(b => b.Name == "buttonEdit");
+				MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, edit.Height / 2, 0);
+				ShellWindow.Raise(edit, "OnMouseDown", click);
+				ShellWindow.Raise(edit, "OnMouseUp", click);
+
+				Assert.Equal(menuSize, shownSize);
+				Assert.Equal("PerfEvent(\"<Clicked/>\")", star.Events[ScriptEventType.Selected].Trim());
+			}
+		}
+
+		[Fact]
+		public void AMacroImportedFromAFileIsListedInTheMacrosEditor()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				string file = Path.Combine(app.Dir, "Double.xml");
+				File.WriteAllText(file, "<macro name=\"Double\" desc=\"twice\"><param name=\"n\" desc=\"a number\" /><script><![CDATA[RETURN n * 2]]></script></macro>");
+				List<string> listed = new List<string>();
+				var actions = new Dictionary<string, Action<Form>>
+				{
+					["MacrosEditor"] = editor =>
+					{
+						ShellWindow.Named<ToolStrip>(editor, "_toolStripSide").Items["_importBtn"].PerformClick();
+						listed.AddRange(ShellWindow.Named<ListView>(editor, "_macroList").Items.Cast<ListViewItem>().Select(i => i.Text));
+						editor.Close();
+					},
+					["DialogForm"] = dialog => OpenFile(dialog, file)
+				};
+				using (new DialogDriver(actions))
+					Menu(app, "&Project", "&Macros...");
+
+				Assert.Equal(new[] { "Double" }, listed);
+				Assert.Equal("RETURN n * 2", app.Window.ProjectManager.RootProject.GetMacro("Double").Script);
+			}
+		}
+
+		[Fact]
+		public void ANumberVariableWithoutLimitsIsSavedFromItsAdvancedProperties()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				var actions = new Dictionary<string, Action<Form>>
+				{
+					["VariableEditor"] = editor =>
+					{
+						ShellWindow.Named<ToolStrip>(editor, "_toolStrip").Items["_tsAddRowButton"].PerformClick();
+						DataGridView grid = ShellWindow.Named<DataGridView>(editor, "_dataGrid");
+						grid.EditingControl.Text = "lives";
+						grid.EndEdit();
+						DataGridViewRow row = grid.Rows[grid.Rows.Count - 1];
+						row.Cells["_typeColumn"].Value = PelteMex.AseCore.Ast.AseValueType.Number;
+						// More... in the row's Advanced cell, then OK there with Limit Values left off.
+						int more = grid.Columns["_advancedColumn"].Index;
+						typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+							.Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(more, row.Index, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+						Modal.Click(editor, "_doneButton");
+					},
+					["ScriptVariableEditorAdv"] = adv => Modal.Click(adv, "_okButton")
+				};
+				List<string> seen;
+				using (DialogDriver driver = new DialogDriver(actions))
+				{
+					Menu(app, "&Project", "&Variables...");
+					seen = driver.Seen;
+				}
+
+				Assert.Equal(new[] { "VariableEditor", "ScriptVariableEditorAdv" }, seen);
+				MpsVariable lives = app.Window.ProjectManager.RootProject.VariableStore.ToArray().Single(v => v.Name == "lives");
+				Assert.Equal(PelteMex.AseCore.Ast.AseValueType.Number, lives.Type);
+			}
+		}
+
+		[Fact]
+		public void PageGenerationWhoseDatabaseFailsSaysWhyAndLeavesTheWindowUsable()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				string settings = Path.Combine(app.Dir, "Generate.xml");
+				File.WriteAllText(settings, "<PageGeneratorSettings><HierarchyName>Core</HierarchyName><OutputDirectory>Generated</OutputDirectory>" +
+					"<DbProviderType>No.Such.Provider</DbProviderType><DbConnectString>Database=content</DbConnectString></PageGeneratorSettings>");
+				string said = null;
+				var actions = new Dictionary<string, Action<Form>>
+				{
+					["DialogForm"] = dialog => OpenFile(dialog, settings),
+					["ProgressDlg"] = progress => { },
+					["MessageBoxForm"] = box =>
+					{
+						said = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+						box.Close();
+					}
+				};
+				using (new DialogDriver(actions))
+				{
+					Menu(app, "&Project", "&Generate Pages...");
+					ShellWindow.WaitFor(() => said != null);
+				}
+
+				Assert.Equal("Unable to connect database.", said);
+				ShellWindow.WaitFor(() => app.Atlas.Enabled);
+			}
+		}
+	}
+}
