@@ -112,6 +112,7 @@ namespace PelteMex.Atlas
 
 			string recoveryMsg;
 			_appMngr = new AppMngr(this, product);
+			ApplySymbolUpdate();
 			_appMngr.InitApp(splash, out recoveryMsg, false);
 			if (!string.IsNullOrEmpty(recoveryMsg))
 				_appMngr.NotificationMngr.AddNotification(NotificationType.Error, Text, recoveryMsg);
@@ -297,6 +298,9 @@ namespace PelteMex.Atlas
 		partial void ProjectOpened(AppWindow appWin);
 		partial void ShowNewProject();
 		partial void ProjectClosed();
+		partial void ApplySymbolUpdate();
+		partial void CheckForUpdates();
+		partial void BuildHelpMenu();
 
 		#endregion
 
@@ -438,6 +442,7 @@ namespace PelteMex.Atlas
 			_toolsMenu.DropDownItems.Add("Symbol &Editor...", null, delegate { EditSymbolImage(null, false); });
 			_toolsMenu.DropDownItems.Add("Show &Rulers", null, delegate { ShowRulers(!_pageDesignCtrl.ShowRulers); });
 			_toolsMenu.DropDownItems.Add("Show Page &Tabs", null, delegate { ShowPageTabs(!_pageDesignCtrl.ShowTabs); });
+			BuildHelpMenu();
 		}
 
 		private void SysButtonPress(SysButton btn)
@@ -659,23 +664,44 @@ namespace PelteMex.Atlas
 		partial void ShowScriptEditor(List<IScriptEventOwner> eventOwnerList, ScriptEvent editEvent, bool isDifScripts, ref bool edited);
 
 		/// <summary>
-		/// Opens the symbol image editor on the symbol's picture (a blank one without a symbol).
-		/// Returns the edited picture as a new symbol, null when cancelled.
+		/// Opens the symbol image editor on the symbol's picture (a blank one without a symbol). Its
+		/// "Save as New Symbol" puts the picture in the open project where a project's symbol is
+		/// edited (saveToProject), else in the user's library as a new symbol; "Save and Edit
+		/// Properties" adds it to the library once its properties are set. Returns the new symbol,
+		/// null when cancelled.
 		/// </summary>
 		public SymbolReference EditSymbolImage(SymbolReference symRef, bool saveToProject = false)
 		{
-			Image image = symRef == null ? null : symRef.GetNativeImage(0);
-			int width = image == null ? 256 : image.Width;
-			int height = image == null ? 256 : image.Height;
-
-			using (global::SymbolEditor.SymbolEditor editor = image == null
-				? new global::SymbolEditor.SymbolEditor(width, height)
-				: new global::SymbolEditor.SymbolEditor(image, width, height))
+			// a blank picture is opened as a picture too, so that its first edit can be undone
+			Image image = (symRef == null ? null : symRef.GetNativeImage(0)) ?? new Bitmap(256, 256);
+			DialogResult result;
+			Bitmap picture;
+			using (global::SymbolEditor.SymbolEditor editor = new global::SymbolEditor.SymbolEditor(image, image.Width, image.Height))
 			{
-				DialogResult result = editor.ShowDialog(this);
+				result = editor.ShowDialog(this);
 				if (result != DialogResult.OK && result != DialogResult.Yes)
 					return null;
-				return new SymbolReference(editor.GetCompositeBitmap());
+				picture = editor.GetCompositeBitmap();
+			}
+
+			if (result == DialogResult.OK && saveToProject && CurrentWindow != null)
+			{
+				MpsMediaCacheManager media = CurrentWindow.ProjectManager.MediaManager;
+				return new SymbolReference(media.CreateLinkedImage(picture), 0, media);
+			}
+			// seeded as the symbol browser seeds an imported symbol
+			List<Charity.TagCore> seeds = new List<Charity.TagCore>();
+			foreach (string tag in new[] { "Cat:Imported Symbols", "Generic:Custom" })
+				if (Charity.TagBoss.Instance.GetTagCore(tag) != null)
+					seeds.Add(Charity.TagBoss.Instance.GetTagCore(tag));
+			using (Dialogs.SymbolDataEditor properties = new Dialogs.SymbolDataEditor(picture, seeds, new List<string>() { "New Symbol" }))
+			{
+				if (result == DialogResult.Yes && properties.ShowDialog(this) != DialogResult.OK)
+					return null;
+				if (result == DialogResult.OK)
+					properties.SetInfoFromControls();
+				return new SymbolReference(LWDataManager.LanguageManager.AddSymbol(properties.SymbolManager, properties.LabelList,
+					properties.GenericTagCoreList, properties.CategoryTagCoreList, properties.RawImageList, properties.POS));
 			}
 		}
 
@@ -842,17 +868,21 @@ namespace PelteMex.Atlas
 			return false;
 		}
 
-		/// <summary>Shows who is signed in to the online services.</summary>
+		/// <summary>Shows who is signed in to the online services; once signed in, the updates are looked for.</summary>
 		public void ToggleLoginText()
 		{
 			SetStatusText(_appMngr.IsUserLoggedInToSSO() ? "Signed in as " + _appMngr.GetFirstName() : "Not signed in", StatusTextType.StatusHelp);
+			CheckForUpdates();
 		}
 
+		/// <summary>"Signing in..." while a sign-in runs; after it, who is signed in.</summary>
 		public void ToggleLoginSpinner(bool bShow)
 		{
 			UseWaitCursor = bShow;
 			if (bShow)
 				SetStatusText("Signing in...", StatusTextType.StatusHelp);
+			else
+				ToggleLoginText();
 		}
 
 		#endregion
