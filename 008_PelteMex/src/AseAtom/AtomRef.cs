@@ -25,7 +25,7 @@ namespace PelteMex.AseAtom
 
 		public override string ToString()
 		{
-			return _atom == null ? "" : _atom.Name;
+			return _atom == null ? "" : _atom.Name ?? "";
 		}
 
 		#region Finding objects
