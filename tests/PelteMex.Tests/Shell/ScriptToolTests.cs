@@ -10,6 +10,7 @@ using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.CoreDialogs;
 using PelteMex.Dialogs;
+using PelteMex.LWData;
 using PelteMex.Tests.Atom;
 using PelteMex.Tests.CoreDialogs;
 using PelteMex.Tests.Licensing;
@@ -17,6 +18,7 @@ using PelteMex.WinControls;
 using ProjectSys;
 using Xunit;
 using Button = PelteMex.Atom.Button;
+using TabControl = System.Windows.Forms.TabControl;
 
 namespace PelteMex.Tests.Shell
 {
@@ -39,8 +41,16 @@ namespace PelteMex.Tests.Shell
 			ShellWindow.All<System.Windows.Forms.Button>(dialog).Single(b => b.Text == "Open").PerformClick();
 		}
 
+		/// <summary>Saves the page and clicks the named button in Run, waiting for its script.</summary>
+		private static void RunAndClick(AtomApp app, string text)
+		{
+			Menu(app, "&File", "&Save Page");
+			Menu(app, "&Edit", "&Run");
+			app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single(b => b.Text == text));
+		}
+
 		[Fact]
-		public void AScriptWrittenThroughTheEditorsActionMenuAndExpressionPickerIsSavedOnTheButton()
+		public void AScriptWrittenThroughTheEditorsActionMenuAndExpressionPickerRunsFromItsButton()
 		{
 			using (AtomApp app = new AtomApp())
 			{
@@ -69,7 +79,7 @@ namespace PelteMex.Tests.Shell
 					// Its argument is typed into the expression picker, then the script saved.
 					ScriptExpressionEditorPopup picker = ShellWindow.Field<ScriptExpressionEditorPopup>(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "_editPopup");
 					ShellWindow.WaitFor(() => ShellWindow.Field<ToolStripDropDown>(picker, "_popup").Visible);
-					picker.Text = "\"<Clicked/>\"";
+					picker.Text = "\"<StarClicked/>\"";
 					ShellWindow.Named<System.Windows.Forms.Button>(picker, "_okButton").PerformClick();
 					Modal.Click(editor, "_saveBtn");
 				});
@@ -80,15 +90,20 @@ namespace PelteMex.Tests.Shell
 				ShellWindow.Raise(edit, "OnMouseUp", click);
 
 				Assert.Equal(menuSize, shownSize);
-				Assert.Equal("PerfEvent(\"<Clicked/>\")", star.Events[ScriptEventType.Selected].Trim());
+				Assert.Equal("PerfEvent(\"<StarClicked/>\")", star.Events[ScriptEventType.Selected].Trim());
+
+				// In Run the button's script sends the event, which the performance log keeps.
+				RunAndClick(app, "Star");
+				Assert.Contains("<StarClicked ", File.ReadAllText(Path.Combine(LWDataManager.WinUserPath, "PerfEvent.log")));
 			}
 		}
 
 		[Fact]
-		public void AMacroImportedFromAFileIsListedInTheMacrosEditor()
+		public void AMacroImportedFromAFileIsListedInTheMacrosEditorAndCalledFromAScript()
 		{
 			using (AtomApp app = new AtomApp())
 			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", app.Scripted(20, 20, "Twice", "doubled = Double(21)"));
 				string file = Path.Combine(app.Dir, "Double.xml");
 				File.WriteAllText(file, "<macro name=\"Double\" desc=\"twice\"><param name=\"n\" desc=\"a number\" /><script><![CDATA[RETURN n * 2]]></script></macro>");
 				List<string> listed = new List<string>();
@@ -106,7 +121,45 @@ namespace PelteMex.Tests.Shell
 					Menu(app, "&Project", "&Macros...");
 
 				Assert.Equal(new[] { "Double" }, listed);
-				Assert.Equal("RETURN n * 2", app.Window.ProjectManager.RootProject.GetMacro("Double").Script);
+				RunAndClick(app, "Twice");
+				Assert.Equal(42.0, Convert.ToDouble(app.Var("doubled")));
+			}
+		}
+
+		[Fact]
+		public void TheScriptConsolePausesAClickedScriptStepsItAndShowsItsVariables()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", app.Scripted(20, 20, "Go", "x = 1\r\ny = x + 1"));
+				Menu(app, "&Tools", "Script &Console");
+				ScriptConsole console = Application.OpenForms.OfType<ScriptConsole>().Single();
+				ToolStrip debug = ShellWindow.Named<ToolStrip>(console, "debugToolStrip");
+				debug.Items["breakNewTaskButton"].PerformClick();
+				try
+				{
+					Menu(app, "&Edit", "&Run");
+					AtomApp.Press(app.Window, AtomApp.Middle(app.Main.CurrentPage.Children.OfType<Button>().Single()));
+					ShellWindow.WaitFor(() => debug.Items["stepOverButton"].Enabled);
+					Assert.StartsWith("Paused in event", ShellWindow.Named<StatusStrip>(console, "statusStrip1").Items["statusLabel"].Text);
+
+					// One step runs line 1; the variables tab then shows x.
+					debug.Items["stepOverButton"].PerformClick();
+					ShellWindow.WaitFor(() => app.Var("x") != null);
+					TabControl tabs = ShellWindow.Named<TabControl>(console, "inspectionTabControl");
+					tabs.SelectedTab = tabs.TabPages["variablesTabPage"];
+					DataGridView variables = ShellWindow.Named<DataGridView>(console, "variablesGridView");
+					Assert.Contains(variables.Rows.Cast<DataGridViewRow>(), r => "x".Equals(r.Cells["Name"].Value) && "1".Equals(r.Cells["Value"].FormattedValue));
+
+					debug.Items["goButton"].PerformClick();
+					ShellWindow.WaitFor(() => app.Var("y") != null);
+					Assert.Equal(2.0, Convert.ToDouble(app.Var("y")));
+				}
+				finally
+				{
+					debug.Items["breakNewTaskButton"].PerformClick();
+					console.Close();
+				}
 			}
 		}
 
