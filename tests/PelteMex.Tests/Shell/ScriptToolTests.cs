@@ -62,9 +62,19 @@ namespace PelteMex.Tests.Shell
 				Size menuSize = Size.Empty, shownSize = Size.Empty;
 				Modal.WhenShown<ScriptEditor>(editor =>
 				{
-					// Programming > System lists its actions; the user goes down to PerfEvent and takes it.
+					// Programming, pointed at and opened, then System clicked lists its actions; the user goes down to PerfEvent and takes it.
 					ScriptEditorCategoryControl system = ShellWindow.All<ScriptEditorCategoryControl>(editor).Single(c => c.Text == "System");
+					Control programming = system;
+					while (!(programming is DvControlDropper))
+						programming = programming.Parent;
+					Point onHeader = programming.PointToScreen(new Point(5, 5));
+					bool pointed = Cursor.Position == onHeader;
+					programming.MouseMove += (s, e) => pointed = true;
+					Cursor.Position = onHeader;
+					ShellWindow.WaitFor(() => pointed);
 					MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+					ShellWindow.Raise(programming, "OnMouseDown", press);
+					ShellWindow.Raise(programming, "OnMouseUp", press);
 					ShellWindow.Raise(system, "OnMouseDown", press);
 					ShellWindow.Raise(system, "OnMouseUp", press);
 					ActionPopupMenu menu = ShellWindow.Field<ActionPopupMenu>(editor, "_actionMenu");
@@ -76,11 +86,12 @@ namespace PelteMex.Tests.Shell
 						menu.DoKeyDown(new KeyEventArgs(Keys.Down));
 					menu.DoKeyDown(new KeyEventArgs(Keys.Return));
 
-					// Its argument is typed into the expression picker, then the script saved.
+					// Its argument is typed into the expression picker and Enter pressed (the pointer rests on Programming), then the script saved.
 					ScriptExpressionEditorPopup picker = ShellWindow.Field<ScriptExpressionEditorPopup>(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "_editPopup");
 					ShellWindow.WaitFor(() => ShellWindow.Field<ToolStripDropDown>(picker, "_popup").Visible);
-					picker.Text = "\"<StarClicked/>\"";
-					ShellWindow.Named<System.Windows.Forms.Button>(picker, "_okButton").PerformClick();
+					TextBoxBase typed = ShellWindow.Named<TextBoxBase>(picker, "_textBox");
+					typed.Text = "\"<StarClicked/>\"";
+					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
 					Modal.Click(editor, "_saveBtn");
 				});
 				// The property pane's Edit Actions, clicked on its button part.
