@@ -23,7 +23,8 @@ namespace PelteMex.Core
             { FileType.SampleProjectTemplate, new FileExtInfo("Sample Templates", ".bstf") },
             { FileType.MarketProject, new FileExtInfo("Store Activities", ".bpm") },
             { FileType.Gadget, new FileExtInfo("Gadgets", ".bpg") },
-            { FileType.Evnelia7_Overlay, new FileExtInfo("Overlays", ".bpo") },
+            // a page is copied from an overlay or from a one-page template, as the new page dialog hands them on
+            { FileType.Evnelia7_Overlay, new FileExtInfo("Overlays", ".bpo", ".bptf", ".bctf", ".bstf") },
             { FileType.Package, new FileExtInfo("Packages", ".zbp", ".zip", ".bm2") },
             { FileType.Image, new FileExtInfo("Images", ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".tif", ".tiff", ".wmf", ".emf", ".ico") },
             { FileType.ImageFile, new FileExtInfo("Images", ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".tif", ".tiff", ".wmf", ".emf") },

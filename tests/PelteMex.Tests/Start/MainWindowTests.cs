@@ -152,7 +152,7 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void FileNewProjectMakesAndOpensAProjectBlankOrFromATemplate()
+		public void FileNewProjectMakesAndOpensAProjectBlankOrFromATemplateAndFileNewPageAPageFromIt()
 		{
 			// a template of one page, in the user's templates folder, where the window finds it as it starts
 			string file = NewProjectFile(), templates = null;
@@ -187,6 +187,19 @@ namespace PelteMex.Tests.Start
 					made.Add(atlas.CurrentProject);
 					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
 					Assert.Equal("Home", atlas.CurrentWindow.ProjectManager.FindFirstPage(true).Name);
+
+					// File > New Page takes the one-page template too
+					using (new DialogDriver(new Dictionary<string, Action<Form>> { ["NewPage"] = form =>
+						{
+							foreach (ListViewItem kind in ((ListView)form.Controls.Find("_viewList", true)[0]).Items)
+								kind.Selected = kind.Text == "All Templates";
+							foreach (PelteMex.WinControls.DvListViewItem item in Shell.ShellWindow.All<PelteMex.CoreDialogs.WinSearchResultList>(form).Single(l => l.Visible).ListView.Items)
+								item.Selected = item.Text == templateName;
+							form.Controls.Find("_pageName", true)[0].Text = "Lesson Two";
+							DialogDriver.Click(form, "createButton");
+						} }))
+						ClickMenu(atlas, "File", "New Page...");
+					Assert.Equal("Lesson Two", atlas.CurrentWindow.MainWindow.CurrentPage.Name);
 				});
 			}
 			finally
