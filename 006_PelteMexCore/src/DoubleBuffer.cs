@@ -156,19 +156,28 @@ namespace PelteMex.Core
 
 		/// <summary>
 		/// Copies a part of the buffer into a rectangle of the target, scaling it; smooth picks
-		/// high quality scaling.
+		/// high quality scaling. The destination is in the target's device pixels, a printer's
+		/// dots for a printer's Graphics, whatever its page unit. It is drawn in inches at the
+		/// target's resolution, the whole buffer placed so that the part lands there and clipped
+		/// to it: libgdiplus takes a printer's image rectangle in points for the units Pixel and
+		/// Display, and any rectangle given with a source part in points, but the whole image's
+		/// in inches as it should.
 		/// </summary>
 		public void UpdateDisplay(Graphics target, int srcX, int srcY, int srcWidth, int srcHeight,
 			int destX, int destY, int destWidth, int destHeight, bool smooth)
 		{
 			if (_bitmap == null || target == null)
 				return;
-			InterpolationMode mode = target.InterpolationMode;
+			GraphicsState state = target.Save();
+			target.ResetTransform();
+			target.PageUnit = GraphicsUnit.Inch;
+			RectangleF dest = new RectangleF(destX / target.DpiX, destY / target.DpiY, destWidth / target.DpiX, destHeight / target.DpiY);
+			float scaleX = dest.Width / srcWidth, scaleY = dest.Height / srcHeight;
+			target.IntersectClip(dest);
 			if (smooth)
 				target.InterpolationMode = InterpolationMode.HighQualityBicubic;
-			target.DrawImage(_bitmap, new Rectangle(destX, destY, destWidth, destHeight),
-				srcX, srcY, srcWidth, srcHeight, GraphicsUnit.Pixel);
-			target.InterpolationMode = mode;
+			target.DrawImage(_bitmap, new RectangleF(dest.X - srcX * scaleX, dest.Y - srcY * scaleY, _size.Width * scaleX, _size.Height * scaleY));
+			target.Restore(state);
 		}
 
 		/// <summary>
