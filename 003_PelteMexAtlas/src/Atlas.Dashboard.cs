@@ -44,7 +44,7 @@ namespace PelteMex.Atlas
 		/// manager, and the Dashboard takes it on its online tab, at its start or, where it runs, now. The
 		/// link's numbers end with the account's id and the activity's, as in
 		/// BmoEditActivityRequest-[version]-[user id]-[activity id]; a link with the activity's alone is
-		/// for the account signed in here.
+		/// for the account signed in here, taken once signed in where nobody is yet (ToggleLoginText).
 		/// </summary>
 		partial void OnOnlineRequest(string url)
 		{

@@ -872,10 +872,16 @@ namespace PelteMex.Atlas
 			return false;
 		}
 
-		/// <summary>Shows who is signed in to the online services; once signed in, the updates are looked for.</summary>
+		/// <summary>
+		/// Shows who is signed in to the online services; once signed in, the updates are looked for,
+		/// and an online activity asked for while nobody was signed in (a link with the activity alone)
+		/// is asked for the account signed in now.
+		/// </summary>
 		public void ToggleLoginText()
 		{
 			SetStatusText(_appMngr.IsUserLoggedInToSSO() ? "Signed in as " + _appMngr.GetFirstName() : "Not signed in", StatusTextType.StatusHelp);
+			if (_appMngr.DownloadActivityID.HasValue && !_appMngr.DownloadActivityUserID.HasValue)
+				_appMngr.FireBmoEditActivityRequestEvent(_appMngr.DownloadActivityID, _appMngr.GetBmoUserID());
 			CheckForUpdates();
 		}
 

@@ -70,7 +70,8 @@ namespace PelteMex.Tests.Services
 		{
 			var store = online.Server.Store;
 			long id = store.AddActivity("Linked", store.Root.Id, new byte[] { 1 }, DateTime.Now);
-			OnlineProgram.SignIn();
+			// read while nobody is signed in: the program signs in, and the link takes that account
+			Assert.Null(OnlineProgram.App.GetBmoUserID());
 			Atlas.Atlas linked = StartedProgram.Open(new[] { "bmo://edit/" + id });
 			try
 			{
