@@ -45,13 +45,15 @@ namespace PelteMex.Core
 		Unchecked_Pressed	= Pressed,
 		UncheckedDisabled	= Disabled,
 		CheckedNormal		= Checked,
+		// a checked box is drawn pressed (Checkbox's background): the default theme's mark states
+		// are PressedChecked, DisabledChecked and their Skipped forms, the checked box's looks
+		PressedChecked		= Checked,
 		CheckedHot			= Checked | Hover,
 		CheckedRollOver		= Checked | Hover,
 		SelectHot			= Checked | Hover,
 		CheckedPressed		= Checked | Pressed,
 		CheckedDown			= Checked | Pressed,
 		Checked_Pressed		= Checked | Pressed,
-		PressedChecked		= Checked | Pressed,
 		SelectDown			= Checked | Pressed,
 		CheckedDisabled		= Checked | Disabled,
 		DisabledChecked		= Checked | Disabled,

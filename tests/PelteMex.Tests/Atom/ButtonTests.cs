@@ -43,8 +43,28 @@ namespace PelteMex.Tests.Atom
 				Assert.True(((Checkbox)page.Children[2]).Checked);
 				Assert.False(((Checkbox)page.Children[3]).Checked);
 				Assert.True(((Checkbox)page.Children[4]).Checked);
+				// with the pointer away, the checked box shows its mark and the unchecked one none
+				AtomApp.Raise(app.Window, "OnMouseMove", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 390, 290, 0));
+				Assert.True(MarkPixels(app, page.Children[2]) > 20);
+				Assert.Equal(0, MarkPixels(app, page.Children[3]));
 				app.Click(page.Children[2]);
 				Assert.False(((Checkbox)page.Children[2]).Checked);
+			}
+		}
+
+		/// <summary>The pixels of the window, as it is drawn, that differ from the page's white inside an atom.</summary>
+		private static int MarkPixels(AtomApp app, PelteMex.Atom.Atom atom)
+		{
+			app.RunScripts();
+			using (Bitmap drawn = app.Main.DC.GetBitmap())
+			{
+				Rectangle r = atom.ScreenRect;
+				int count = 0;
+				for (int x = r.X + 1; x < r.Right - 1; x++)
+					for (int y = r.Y + 1; y < r.Bottom - 1; y++)
+						if (drawn.GetPixel(x, y).ToArgb() != Color.White.ToArgb())
+							count++;
+				return count;
 			}
 		}
 	
