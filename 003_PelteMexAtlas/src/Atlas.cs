@@ -633,6 +633,8 @@ namespace PelteMex.Atlas
 
 		public void PageAdded(Page page, int projectID)
 		{
+			if (_projectTree != null)
+				_projectTree.AddPageToProject(page, projectID);
 			OnProjectChanged();
 		}
 

@@ -661,7 +661,7 @@ namespace PelteMex.CoreDialogs
 		//----------------------------------------------------------------------------
 		private void ImportPage_Click(object sender, EventArgs e) 
 		{
-			AddPageNode(_owner.ImportPage(Record as MpsProject), null);
+			_owner.ImportPage(Record as MpsProject);
 		}
 
 		//----------------------------------------------------------------------------

@@ -126,6 +126,7 @@ namespace PelteMex.Tests.Start
 			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
 			MpsProject animals = new MpsProject("Animals");
 			root.Add(animals);
+			_atlas.ProjectTree.AddSubProject(root, animals);
 			_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
 			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
 			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
@@ -151,6 +152,8 @@ namespace PelteMex.Tests.Start
 			});
 			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
 			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
+			// the tree shows the page under the activity, once
+			Assert.Equal(new[] { "Kitten" }, _atlas.ProjectTree.FindProjectNode(animals.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
 		}
 
 		[Fact]
