@@ -8,6 +8,8 @@ namespace PelteMex.Atlas
 	{
 		partial void ShowNewPage(NewPageData data, NewPageQueryType type, ref QueryResult result)
 		{
+			// the page templates on disk, those saved in this session too
+			_templateCache.Rebuild(false);
 			using (Dialogs.NewPage dlg = new Dialogs.NewPage(this, data.PageName, type == NewPageQueryType.TemplatePageSelect))
 			{
 				if (dlg.ShowDialog(this) != DialogResult.OK || dlg.Result == null)

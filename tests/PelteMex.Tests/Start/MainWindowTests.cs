@@ -154,7 +154,7 @@ namespace PelteMex.Tests.Start
 		[Fact]
 		public void FileNewProjectMakesAndOpensAProjectBlankOrFromATemplateAndFileNewPageAPageFromIt()
 		{
-			// a template of one page, in the user's templates folder, where the window finds it as it starts
+			// a template of one page, saved into the user's templates folder while the window runs
 			string file = NewProjectFile(), templates = null;
 			WithMainWindow(new[] { file }, atlas =>
 			{
@@ -164,8 +164,7 @@ namespace PelteMex.Tests.Start
 			});
 			string templateName = "Lesson" + Guid.NewGuid().ToString("N");
 			string template = Path.Combine(templates, templateName + ".bptf");
-			File.Move(file, template);
-			List<string> made = new List<string>();
+			List<string> made = new List<string>(), listed = new List<string>();
 			try
 			{
 				WithMainWindow(new string[0], atlas =>
@@ -176,14 +175,20 @@ namespace PelteMex.Tests.Start
 					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
 					Assert.Null(atlas.CurrentWindow.ProjectManager.FindFirstPage(true));
 
+					// at its next opening the dialog lists the template, and one Blank
+					File.Move(file, template);
 					NewProject(atlas, form =>
 					{
 						ListView kinds = (ListView)form.Controls.Find("_viewList", true)[0];
 						foreach (ListViewItem kind in kinds.Items)
 							kind.Selected = kind.Text == "All Templates";
 						foreach (PelteMex.WinControls.DvListViewItem item in Shell.ShellWindow.All<PelteMex.CoreDialogs.WinSearchResultList>(form).Single(l => l.Visible).ListView.Items)
+						{
+							listed.Add(item.Text);
 							item.Selected = item.Text == templateName;
+						}
 					});
+					Assert.Single(listed, "Blank");
 					made.Add(atlas.CurrentProject);
 					Assert.Equal(projects, Path.GetDirectoryName(atlas.CurrentProject));
 					Assert.Equal("Home", atlas.CurrentWindow.ProjectManager.FindFirstPage(true).Name);
