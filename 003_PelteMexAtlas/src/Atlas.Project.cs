@@ -54,6 +54,7 @@ namespace PelteMex.Atlas
 			_projectMenu.DropDownItems.Add("&Macros...", null, delegate { if (CurrentWindow != null) EditMacros(CurrentWindow.ProjectManager.RootProject); });
 			_projectMenu.DropDownItems.Add(new ToolStripSeparator());
 			_projectMenu.DropDownItems.Add("Import P&age...", null, delegate { if (CurrentWindow != null) ImportPage(CurrentWindow.ProjectManager.RootProject); });
+			_projectMenu.DropDownItems.Add("E&xport Page...", null, delegate { if (CurrentWindow != null) ExportPage(); });
 			_projectMenu.DropDownItems.Add("Import Page &Folders...", null, delegate { if (CurrentWindow != null) ImportPageFolders(CurrentWindow.ProjectManager.RootProject); });
 			_projectMenu.DropDownItems.Add("Import from Pro&ject...", null, delegate { if (_projectTree != null) ImportFromProject(RootProjectNode); });
 			_projectMenu.DropDownItems.Add("&Convert Old Boards...", null, delegate { if (_projectTree != null) ImportFromEvnelia(CurrentWindow.ProjectManager.RootProject, RootProjectNode, false, string.Empty); });
@@ -208,6 +209,19 @@ namespace PelteMex.Atlas
 				if (dlg.ShowDialog(this) != DialogResult.OK)
 					return null;
 				return CurrentWindow.MainWindow.PageImportAndOpen(dlg.FileName, Path.GetFileNameWithoutExtension(dlg.FileName), project);
+			}
+		}
+
+		/// <summary>Writes the open page, saved first, to a page file that Import Page takes into another project.</summary>
+		public void ExportPage()
+		{
+			Page page = CurrentWindow.MainWindow.CurrentPage;
+			if (page == null || !SavePage(page.PageId))
+				return;
+			using (SaveFileDialog dlg = new SaveFileDialog() { FileName = page.Name })
+			{
+				if (dlg.ShowDialog(this) == DialogResult.OK)
+					Page.ExportPage(CurrentWindow.MainWindow, page.PageId, dlg.FileName);
 			}
 		}
 

@@ -156,6 +156,34 @@ namespace PelteMex.Tests.Start
 			Assert.Equal(new[] { "Kitten" }, _atlas.ProjectTree.FindProjectNode(animals.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
 		}
 
+		/// <summary>Answers Mono's file or folder dialog: the file name typed (where one is given), then the button.</summary>
+		private static void AnswerFileDialog(Form form, string fileName, string button)
+		{
+			if (fileName != null)
+				Shell.ShellWindow.All<ComboBox>(form).First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+			Shell.ShellWindow.All<Button>(form).Single(b => b.Text == button).PerformClick();
+		}
+
+		[Fact]
+		public void APageExportedFromTheProjectMenuImportsIntoAnotherProjectWithItsObjects()
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Cat", new System.Drawing.Size(400, 300)), null)
+				.AddChild(new PelteMex.Atom.Label(window, "Whiskers", window.GetTextFormattingStyle(), PelteMex.Core.HorizontalJust.Left, PelteMex.Core.VerticalJust.Top, new System.Drawing.Rectangle(10, 10, 100, 40)));
+			window.CurrentPage.IsDirty = true;
+			string file = Path.Combine(_dir, "Cat page");
+			Click("Project", "Export Page...", new Dictionary<string, Action<Form>> { ["DialogForm"] = form => AnswerFileDialog(form, file, "Save") });
+			Assert.True(File.Exists(file));
+
+			Assert.True(_atlas.CreateProject(Path.Combine(_dir, "Other.bpf")));
+			Click("Project", "Import Page...", new Dictionary<string, Action<Form>> { ["DialogForm"] = form => AnswerFileDialog(form, file, "Open") });
+			PelteMex.Atom.Page page = _atlas.CurrentWindow.MainWindow.CurrentPage;
+			Assert.Equal("Cat page", page.Name);
+			Assert.Equal("Whiskers", page.Children.OfType<PelteMex.Atom.Label>().Single().Text);
+			Assert.NotNull(_atlas.ProjectTree.FindPageNode(page.PageRecord.RecordID));
+		}
+
 		[Fact]
 		public void APagePickedInTheOpenPageDialogOpensInTheDesigner()
 		{
