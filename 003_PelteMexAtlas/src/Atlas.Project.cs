@@ -232,7 +232,8 @@ namespace PelteMex.Atlas
 				return;
 			using (FolderBrowserDialog dlg = new FolderBrowserDialog())
 			{
-				if (dlg.ShowDialog(this) != DialogResult.OK)
+				// Mono's dialog answers OK with no folder chosen: then nothing is imported
+				if (dlg.ShowDialog(this) != DialogResult.OK || string.IsNullOrEmpty(dlg.SelectedPath))
 					return;
 				ImportPageFolder(project, dlg.SelectedPath);
 			}

@@ -185,6 +185,15 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void ImportPageFoldersWithNoFolderChosenImportsNothing()
+		{
+			OpenProject();
+			int records = _atlas.CurrentWindow.ProjectManager.RootProject.Count;
+			Click("Project", "Import Page Folders...", new Dictionary<string, Action<Form>> { ["DialogForm"] = form => AnswerFileDialog(form, null, "OK") });
+			Assert.Equal(records, _atlas.CurrentWindow.ProjectManager.RootProject.Count);
+		}
+
+		[Fact]
 		public void APagePickedInTheOpenPageDialogOpensInTheDesigner()
 		{
 			OpenProject();
