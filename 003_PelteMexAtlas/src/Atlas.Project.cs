@@ -54,6 +54,7 @@ namespace PelteMex.Atlas
 			_projectMenu.DropDownItems.Add("&Macros...", null, delegate { if (CurrentWindow != null) EditMacros(CurrentWindow.ProjectManager.RootProject); });
 			_projectMenu.DropDownItems.Add(new ToolStripSeparator());
 			_projectMenu.DropDownItems.Add("Import P&age...", null, delegate { if (CurrentWindow != null) ImportPage(CurrentWindow.ProjectManager.RootProject); });
+			_projectMenu.DropDownItems.Add("E&xport Page...", null, delegate { if (CurrentWindow != null) ExportPage(); });
 			_projectMenu.DropDownItems.Add("Import Page &Folders...", null, delegate { if (CurrentWindow != null) ImportPageFolders(CurrentWindow.ProjectManager.RootProject); });
 			_projectMenu.DropDownItems.Add("Import from Pro&ject...", null, delegate { if (_projectTree != null) ImportFromProject(RootProjectNode); });
 			_projectMenu.DropDownItems.Add("&Convert Old Boards...", null, delegate { if (_projectTree != null) ImportFromEvnelia(CurrentWindow.ProjectManager.RootProject, RootProjectNode, false, string.Empty); });
@@ -211,6 +212,19 @@ namespace PelteMex.Atlas
 			}
 		}
 
+		/// <summary>Writes the open page, saved first, to a page file that Import Page takes into another project.</summary>
+		public void ExportPage()
+		{
+			Page page = CurrentWindow.MainWindow.CurrentPage;
+			if (page == null || !SavePage(page.PageId))
+				return;
+			using (SaveFileDialog dlg = new SaveFileDialog() { FileName = page.Name })
+			{
+				if (dlg.ShowDialog(this) == DialogResult.OK)
+					Page.ExportPage(CurrentWindow.MainWindow, page.PageId, dlg.FileName);
+			}
+		}
+
 		/// <summary>Adds every page file of a folder and its sub-folders, each folder as an activity of its own.</summary>
 		public void ImportPageFolders(MpsProject project)
 		{
@@ -218,7 +232,8 @@ namespace PelteMex.Atlas
 				return;
 			using (FolderBrowserDialog dlg = new FolderBrowserDialog())
 			{
-				if (dlg.ShowDialog(this) != DialogResult.OK)
+				// Mono's dialog answers OK with no folder chosen: then nothing is imported
+				if (dlg.ShowDialog(this) != DialogResult.OK || string.IsNullOrEmpty(dlg.SelectedPath))
 					return;
 				ImportPageFolder(project, dlg.SelectedPath);
 			}
