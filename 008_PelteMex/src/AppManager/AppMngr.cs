@@ -983,6 +983,12 @@ namespace PelteMex.AppManager
             if (_designManager != null)
             {
                 _designManager.SaveUserSettings();
+                // The tools' own objects end with the program: a video's holds a media player.
+                foreach (DesignTool tool in _designManager.ToolList)
+                {
+                    if (tool.Atom != null)
+                        tool.Atom.Dispose();
+                }
                 _designManager = null;
             }
             

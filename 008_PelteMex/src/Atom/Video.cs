@@ -61,8 +61,9 @@ namespace PelteMex.Atom
 			get { return _fileId; }
 			// Setting the id also resolves the clip's filename through the media manager, so
 			// Filename always follows the last FileId assigned here. Drag and drop sets both
-			// fields directly instead.
-			set { _fileId = value; _filename = _mainWindow.MediaManager.GetEmbeddedFileName(_fileId); }
+			// fields directly instead. A window with no project (the designer's tool window) has
+			// no media manager and so no embedded clips: the id is the filename there.
+			set { _fileId = value; _filename = _mainWindow.MediaManager == null ? _fileId : _mainWindow.MediaManager.GetEmbeddedFileName(_fileId); }
 		}
 
         /// <summary>

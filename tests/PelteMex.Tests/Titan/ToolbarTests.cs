@@ -76,6 +76,29 @@ namespace PelteMex.Tests.Titan
 		}
 
 		[Fact]
+		public void AnObjectsToolPickedOnTheToolBarPlacesACopyOfItsObjectWhereThePageIsClicked()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home");
+				Click(app, Button(app, DesignToolType.Label));
+				Assert.Equal(DesignToolType.Label, app.Window.DesignModeHandler.CurrentTool);
+
+				Point at = page.ScreenRect.Location + new Size(40, 30);
+				app.Click(at);
+
+				PelteMex.Atom.Label made = Assert.IsType<PelteMex.Atom.Label>(Assert.Single(page.Children));
+				Assert.Equal("Label", made.Text);
+				// its corner at the click
+				Assert.InRange(made.ScreenRect.X, at.X - 1, at.X);
+				Assert.InRange(made.ScreenRect.Y, at.Y - 1, at.Y);
+				Assert.Same(made, app.Window.DesignModeHandler.SelectionList.Single().Atom);
+				// the tool's own object stays off the page, for the next click
+				Assert.NotSame(app.AppMngr.DesignManager.ToolList[(int)DesignToolType.Label].Atom, made);
+			}
+		}
+
+		[Fact]
 		public void ASplitButtonsItemPicksItsToolAndTheButtonFollowsTheToolChosenElsewhere()
 		{
 			using (AtomApp app = new AtomApp())
