@@ -116,9 +116,10 @@ namespace PelteMex.AppManager
                 {
                     InputType = InputMethodType.Null;
                 }
-                else if (_mode != ApplicationMode.Design && _prevAppMode == ApplicationMode.Design)
+                else
                 {
-                    // Restore input method after modify mode
+                    // Restore the input method after Design mode, and point it at the new mode's
+                    // handler after any other mode
                     InputType = _appMngr.SettingsCache.InputMethodType;
                 }
 

@@ -309,6 +309,41 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
+		public void ClicksReachTheModeThatIsOnWhicheverModeCameBefore()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button a = NewButton(app, 10, 10);
+				Button b = NewButton(app, 200, 10);
+				a.Events.Add(new ScriptEvent(ScriptEventType.Selected, "said = \"a\""));
+				foreach (Button button in new[] { a, b })
+					button.AddAndPlaceChildren(new PelteMex.Atom.Atom[] { new SmartSym(app.Main, new Rectangle(0, 0, 50, 50),
+						new PelteMex.LWData.SymbolReference(new Bitmap(8, 8)), "pear", SmartSymLayout.BottomCenter, app.AppMngr.DefaultTheme.DefaultTextFormatting) }, new[] { false }, out bool _);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
+
+				Menu(app, "Edit", "Swap");
+				app.Click(a);
+				app.Click(b);
+				Assert.Equal(200, a.BoundingBox.X);
+
+				// Swap > Run: a click runs the button's script and swaps nothing
+				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Escape));
+				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
+				app.Click(a);
+				app.Click(b);
+				Assert.Equal("a", app.Var("said"));
+				Assert.Equal(200, a.BoundingBox.X);
+
+				// Run > Swap: two clicks swap
+				Menu(app, "Edit", "Swap");
+				app.Click(a);
+				app.Click(b);
+				Assert.Equal(10, a.BoundingBox.X);
+				Assert.Equal(200, b.BoundingBox.X);
+			}
+		}
+
+		[Fact]
 		public void InRunAButtonThatMovesIsDraggedIntoATargetAndOneThatDoesntStays()
 		{
 			using (AtomApp app = new AtomApp())
