@@ -21,7 +21,6 @@ namespace PelteMex.Core
 		// other names for the plain states
 		None		= Normal,
 		Default		= Normal,
-		Enabled		= Normal,
 		Unchecked	= Normal,
 		Hot			= Hover,
 		Over		= Hover,
@@ -29,7 +28,6 @@ namespace PelteMex.Core
 		MouseOver	= Hover,
 		MouseHover	= Hover,
 		MousemoveOver = Hover,
-		Highlighted	= Hover,
 		Down		= Pressed,
 		Depressed	= Pressed,
 		On			= Checked,
@@ -52,6 +50,10 @@ namespace PelteMex.Core
 		CheckedRollOver		= Checked | Hover,
 		SelectHot			= Checked | Hover,
 		CheckedPressed		= Checked | Pressed,
+		// the Vivid theme's mark states (Enabled, Highlighted, Pressed, Checked) are the looks in
+		// which the Compass theme draws its mark (SelectDown, SelectHot, Down, Selected)
+		Highlighted			= Checked | Hover,
+		Enabled				= Checked | Pressed,
 		CheckedDown			= Checked | Pressed,
 		Checked_Pressed		= Checked | Pressed,
 		SelectDown			= Checked | Pressed,

@@ -52,6 +52,30 @@ namespace PelteMex.Tests.Atom
 			}
 		}
 
+		[Fact]
+		public void InEachThemeThePagePickerOffersACheckedBoxShowsItsMarkAndAnUncheckedOneNone()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Checkbox on = new Checkbox(app.Main, new Rectangle(10, 10, 60, 60), CheckboxType.CheckBox) { StartChecked = true };
+				Checkbox off = new Checkbox(app.Main, new Rectangle(100, 10, 60, 60), CheckboxType.CheckBox);
+				Page page = app.PlayHome(on, off);
+				List<Theme> offered = new List<Theme>();
+				foreach (Theme theme in app.AppMngr.Themes.Values)
+					if (theme.UserAccessible)
+						offered.Add(theme);
+				Assert.Contains(offered, t => t is PelteMex.AtlasTheme.VividTheme);
+				foreach (Theme theme in offered)
+				{
+					// as the page's Theme picker sets it, with the pointer away
+					page.Theme = theme;
+					AtomApp.Raise(app.Window, "OnMouseMove", new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 390, 290, 0));
+					Assert.True(MarkPixels(app, page.Children[0]) > 20, theme.FriendlyName);
+					Assert.True(MarkPixels(app, page.Children[1]) == 0, theme.FriendlyName);
+				}
+			}
+		}
+
 		/// <summary>The pixels of the window, as it is drawn, that differ from the page's white inside an atom.</summary>
 		private static int MarkPixels(AtomApp app, PelteMex.Atom.Atom atom)
 		{
