@@ -110,9 +110,10 @@ namespace PelteMex
 
 			public override void OnMouseDown(MouseEventArgs e)
 			{
-				// Focus is taken before the mouse press reaches the control, so the control
-				// already sees itself focused.
-				Focus();
+				// A focusable host takes the focus before the mouse press reaches the control, so
+				// the control already sees itself focused; one that isn't leaves the focus where it
+				// is, as the main window drops the old focus before the new atom refuses it.
+				if (HasCapability(Capability.Focusable)) Focus();
 
 				_control.OnMouseDown(e);
 			}

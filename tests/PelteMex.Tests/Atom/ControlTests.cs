@@ -159,6 +159,32 @@ namespace PelteMex.Tests.Atom
 		}
 
 		[Fact]
+		public void AVocabularyListBoxThatInsertsTextPutsAClickedWordIntoTheMessageWindow()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 90) };
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", mw);
+				Page page = app.Main.PageOpen("Home");
+				mw = page.Children.OfType<MessageWindow>().Single();
+				SearchBox box = new SearchBox(app.Main) { BoundingBox = new Rectangle(10, 110, 380, 180), VocabularyList = "ea", InsertText = true };
+				page.AddChild(box);
+				app.Window.Mode = ApplicationMode.Use;
+				app.Click(mw);
+				Assert.Same(mw, app.Main.Focus);
+
+				AtomSearchResultList list = ((AtomOpen)box.Children[0]).Children.OfType<AtomSearchResultList>().Single();
+				Rectangle r = list.ScreenRect;
+				// the first word listed, as the list shows it
+				string word = list.ListView.GetItemAt(20, 20).Text;
+				app.Click(new Point(r.X + 20, r.Y + 20));
+				// the message window starts its sentence with a capital
+				Assert.Equal(word, mw.GetText(GetTextType.Plain, false, false, false).Trim(), ignoreCase: true);
+				Assert.Same(mw, app.Main.Focus);
+			}
+		}
+
+		[Fact]
 		public void AVocabularyGridKeepsItsSourceAndTemplatesThroughThePageFile()
 		{
 			using (AtomApp app = new AtomApp())
