@@ -545,7 +545,11 @@ namespace PelteMex.Atlas
 			DvTabPage tab = FindPageTab(pgId);
 			Page page = CurrentWindow == null ? null : CurrentWindow.MainWindow.FindPageOpen(pgId);
 			if (tab != null && page != null)
+			{
+				_pageDesignCtrl.PageTabCtrl.TabPages.SuspendLayout();
 				tab.Text = page.Name;
+				_pageDesignCtrl.PageTabCtrl.TabPages.ResumeLayout();
+			}
 		}
 
 		#endregion
@@ -635,6 +639,18 @@ namespace PelteMex.Atlas
 		{
 			if (_projectTree != null)
 				_projectTree.AddPageToProject(page, projectID);
+			// Save Page As hands over a copy and disposes the open page it was made from: the
+			// designer goes on with the copy, in that page's tab, with nothing of the old one to save
+			MainWindow main = CurrentWindow == null ? null : CurrentWindow.MainWindow;
+			if (main != null && main.CurrentPage != null && main.CurrentPage != page && main.CurrentPage.PageRecord == null)
+			{
+				main.CurrentPage.IsDirty = false;
+				DvTabPage tab = _pageDesignCtrl.PageTabCtrl.SelectedTab;
+				if (tab != null)
+					tab.Tag = page.PageId;
+				main.PageOpen(page, true);
+				ResetTabText(page.PageId);
+			}
 			OnProjectChanged();
 		}
 

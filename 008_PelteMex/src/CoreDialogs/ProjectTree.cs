@@ -800,6 +800,15 @@ namespace PelteMex.CoreDialogs
 
 			if (parentFolderNode == null) return null;
 
+			// a page saved over another of its name (Save Page As, overwrite) takes the place of the
+			// record that Page.AddPage took out of the folder
+			List<MpsRecordTreeNode> removed = new List<MpsRecordTreeNode>();
+			foreach (MpsRecordTreeNode node in parentFolderNode.Children)
+				if (node is MpsPageTreeNode && !node.Record.ParentFolders.Contains((DataManager.DataFolder)parentFolderNode.Record))
+					removed.Add(node);
+			foreach (MpsRecordTreeNode node in removed)
+				node.Remove();
+
 			MpsRecordTreeNode treeNode = parentFolderNode.AddPageNode(page, null);
 		
 			// Throws if AddPageNode returns a node that is not a page node.

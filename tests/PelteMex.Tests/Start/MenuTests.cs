@@ -119,16 +119,9 @@ namespace PelteMex.Tests.Start
 			Assert.Equal(custom, _atlas.CurrentWindow.MainWindow.CurrentPage.Size);
 		}
 
-		[Fact]
-		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
+		/// <summary>File > Save Page As, into the activity found in the save dialog; yes to an overwrite.</summary>
+		private void SavePageAs(MpsProject activity, string name)
 		{
-			OpenProject();
-			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
-			MpsProject animals = new MpsProject("Animals");
-			root.Add(animals);
-			_atlas.ProjectTree.AddSubProject(root, animals);
-			_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
-			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
 			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
 			{
 				["SavePage"] = form =>
@@ -138,22 +131,47 @@ namespace PelteMex.Tests.Start
 					try
 					{
 						PageBrowser browser = Named<PageBrowser>(form, "_browserCtrl");
-						browser.OpenSearch("Animals");
+						browser.OpenSearch(activity.Name);
 						DvListViewItem found = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView.Items.First;
 						browser.OpenFolder((PelteMex.LWData.SearchResult)found.Tag);
-						DialogDriver.Type(form, "pageName", "Kitten");
+						DialogDriver.Type(form, "pageName", name);
 						DialogDriver.Click(form, "saveButton");
 					}
 					finally
 					{
 						form.Close();
 					}
-				}
+				},
+				["MessageBoxForm"] = box => Shell.ShellWindow.All<Button>(box).Single(b => b.Text.Replace("&", "") == "Yes").PerformClick()
 			});
+		}
+
+		[Fact]
+		public void APageSavedAsIntoAnActivityIsAddedThereOnceAndStaysOpenInTheDesigner()
+		{
+			OpenProject();
+			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
+			MpsProject animals = new MpsProject("Animals");
+			root.Add(animals);
+			_atlas.ProjectTree.AddSubProject(root, animals);
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			SavePageAs(animals, "Kitten");
 			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
 			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
-			// the tree shows the page under the activity, once
+			// the designer goes on with the saved copy, in the page's tab; saved as again over itself, the tree shows it once
+			Assert.Equal("Kitten", window.CurrentPage.Name);
+			Assert.Equal(new[] { "Kitten" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			SavePageAs(animals, "Kitten");
 			Assert.Equal(new[] { "Kitten" }, _atlas.ProjectTree.FindProjectNode(animals.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
+			// an edit saved with Save Page is in the page when it is opened again
+			window.CurrentPage.AddChild(new PelteMex.Atom.Label(window, "Whiskers", window.GetTextFormattingStyle(), PelteMex.Core.HorizontalJust.Left, PelteMex.Core.VerticalJust.Top, new System.Drawing.Rectangle(10, 10, 100, 40)));
+			window.CurrentPage.IsDirty = true;
+			Click("File", "Save Page");
+			Assert.True(window.PageCloseAll(false, false));
+			Assert.NotNull(window.PageOpen("Animals/Kitten"));
+			Assert.Equal("Whiskers", window.CurrentPage.Children.OfType<PelteMex.Atom.Label>().Single().Text);
 		}
 
 		/// <summary>Answers Mono's file or folder dialog: the file name typed (where one is given), then the button.</summary>
