@@ -431,8 +431,9 @@ namespace PelteMex.AppManager
             clientSpaceMatrix.Scale(printScale, printScale);
 			dc.ResetClipping();
             // Clipping is cleared before the client space is set so earlier sheets do not clip
-            // this one.
-            dc.SetClientSpace(clientSpaceMatrix, printableArea.Size);
+            // this one. Actual sizes its sheets from the origin, Center and Scale to Fit place
+            // the atom within the margins, so each clips to where it prints.
+            dc.SetClientSpace(clientSpaceMatrix, printType == PrintType.Actual ? new Rectangle(Point.Empty, printableArea.Size) : printableArea);
 
            	// Check and save off the scale and bounds of the Atom being printed.
 			if (_multiPageState == null)

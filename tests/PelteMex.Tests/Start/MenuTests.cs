@@ -267,6 +267,50 @@ namespace PelteMex.Tests.Start
 			Assert.Equal("Page 1 of 2", pages);
 		}
 
+		[Theory]
+		[InlineData("_centerRadio")]
+		[InlineData("_scaleRadio")]
+		public void APagePrintedCenteredOrScaledToFitComesOutWhole(string printSize)
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Blue", new System.Drawing.Size(600, 450)), null).PropertyColor = System.Drawing.Color.Blue;
+			Assert.True(window.PageSaveAll(false, false));
+			// the machine's default printer writes PDF files into the user's PDF folder (.ci/run)
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Click("File", "Print...", new Dictionary<string, Action<Form>>
+			{
+				["PrintSetup"] = form =>
+				{
+					Named<RadioButton>(form, "_portraitBtn").Checked = true;
+					Named<RadioButton>(form, printSize).Checked = true;
+					Named<Button>(form, "_printBtn").PerformClick();
+				}
+			});
+			string pdf = null;
+			for (int wait = 0; wait < 600 && pdf == null; wait++, System.Threading.Thread.Sleep(100))
+				pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 0) : null;
+			Assert.NotNull(pdf);
+			System.Threading.Thread.Sleep(1000);
+			string png = Path.Combine(_dir, "sheet.png");
+			System.Diagnostics.Process.Start("gs", "-q -dNOPAUSE -dBATCH -sDEVICE=png16m -r40 -sOutputFile=\"" + png + "\" \"" + pdf + "\"").WaitForExit();
+			// the blue page on the sheet keeps its sides' ratio: no part of it is cut
+			int left = int.MaxValue, right = -1, top = int.MaxValue, bottom = -1;
+			using (System.Drawing.Bitmap sheet = new System.Drawing.Bitmap(png))
+				for (int y = 0; y < sheet.Height; y++)
+					for (int x = 0; x < sheet.Width; x++)
+					{
+						System.Drawing.Color c = sheet.GetPixel(x, y);
+						if (c.B > 200 && c.R < 60 && c.G < 60)
+						{
+							left = Math.Min(left, x); right = Math.Max(right, x); top = Math.Min(top, y); bottom = Math.Max(bottom, y);
+						}
+					}
+			File.Delete(pdf);
+			Assert.InRange((right - left + 1) / (double)(bottom - top + 1), 600 / 450.0 - 0.03, 600 / 450.0 + 0.03);
+		}
+
 		[Fact]
 		public void TheMacrosEditorListsTheMacrosOfTheProject()
 		{
