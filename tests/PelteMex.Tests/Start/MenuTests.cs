@@ -119,16 +119,9 @@ namespace PelteMex.Tests.Start
 			Assert.Equal(custom, _atlas.CurrentWindow.MainWindow.CurrentPage.Size);
 		}
 
-		[Fact]
-		public void APageSavedAsIntoAnActivityFoundInTheSaveDialogIsAddedThere()
+		/// <summary>File > Save Page As, into the activity found in the save dialog; yes to an overwrite.</summary>
+		private void SavePageAs(MpsProject activity, string name)
 		{
-			OpenProject();
-			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
-			MpsProject animals = new MpsProject("Animals");
-			root.Add(animals);
-			_atlas.ProjectTree.AddSubProject(root, animals);
-			_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
-			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
 			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
 			{
 				["SavePage"] = form =>
@@ -138,22 +131,47 @@ namespace PelteMex.Tests.Start
 					try
 					{
 						PageBrowser browser = Named<PageBrowser>(form, "_browserCtrl");
-						browser.OpenSearch("Animals");
+						browser.OpenSearch(activity.Name);
 						DvListViewItem found = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView.Items.First;
 						browser.OpenFolder((PelteMex.LWData.SearchResult)found.Tag);
-						DialogDriver.Type(form, "pageName", "Kitten");
+						DialogDriver.Type(form, "pageName", name);
 						DialogDriver.Click(form, "saveButton");
 					}
 					finally
 					{
 						form.Close();
 					}
-				}
+				},
+				["MessageBoxForm"] = box => Shell.ShellWindow.All<Button>(box).Single(b => b.Text.Replace("&", "") == "Yes").PerformClick()
 			});
+		}
+
+		[Fact]
+		public void APageSavedAsIntoAnActivityIsAddedThereOnceAndStaysOpenInTheDesigner()
+		{
+			OpenProject();
+			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
+			MpsProject animals = new MpsProject("Animals");
+			root.Add(animals);
+			_atlas.ProjectTree.AddSubProject(root, animals);
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			SavePageAs(animals, "Kitten");
 			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
 			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
-			// the tree shows the page under the activity, once
+			// the designer goes on with the saved copy, in the page's tab; saved as again over itself, the tree shows it once
+			Assert.Equal("Kitten", window.CurrentPage.Name);
+			Assert.Equal(new[] { "Kitten" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			SavePageAs(animals, "Kitten");
 			Assert.Equal(new[] { "Kitten" }, _atlas.ProjectTree.FindProjectNode(animals.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
+			// an edit saved with Save Page is in the page when it is opened again
+			window.CurrentPage.AddChild(new PelteMex.Atom.Label(window, "Whiskers", window.GetTextFormattingStyle(), PelteMex.Core.HorizontalJust.Left, PelteMex.Core.VerticalJust.Top, new System.Drawing.Rectangle(10, 10, 100, 40)));
+			window.CurrentPage.IsDirty = true;
+			Click("File", "Save Page");
+			Assert.True(window.PageCloseAll(false, false));
+			Assert.NotNull(window.PageOpen("Animals/Kitten"));
+			Assert.Equal("Whiskers", window.CurrentPage.Children.OfType<PelteMex.Atom.Label>().Single().Text);
 		}
 
 		/// <summary>Answers Mono's file or folder dialog: the file name typed (where one is given), then the button.</summary>
@@ -247,6 +265,50 @@ namespace PelteMex.Tests.Start
 				}
 			});
 			Assert.Equal("Page 1 of 2", pages);
+		}
+
+		[Theory]
+		[InlineData("_centerRadio")]
+		[InlineData("_scaleRadio")]
+		public void APagePrintedCenteredOrScaledToFitComesOutWhole(string printSize)
+		{
+			OpenProject();
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Blue", new System.Drawing.Size(600, 450)), null).PropertyColor = System.Drawing.Color.Blue;
+			Assert.True(window.PageSaveAll(false, false));
+			// the machine's default printer writes PDF files into the user's PDF folder (.ci/run)
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Click("File", "Print...", new Dictionary<string, Action<Form>>
+			{
+				["PrintSetup"] = form =>
+				{
+					Named<RadioButton>(form, "_portraitBtn").Checked = true;
+					Named<RadioButton>(form, printSize).Checked = true;
+					Named<Button>(form, "_printBtn").PerformClick();
+				}
+			});
+			string pdf = null;
+			for (int wait = 0; wait < 600 && pdf == null; wait++, System.Threading.Thread.Sleep(100))
+				pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 0) : null;
+			Assert.NotNull(pdf);
+			System.Threading.Thread.Sleep(1000);
+			string png = Path.Combine(_dir, "sheet.png");
+			System.Diagnostics.Process.Start("gs", "-q -dNOPAUSE -dBATCH -sDEVICE=png16m -r40 -sOutputFile=\"" + png + "\" \"" + pdf + "\"").WaitForExit();
+			// the blue page on the sheet keeps its sides' ratio: no part of it is cut
+			int left = int.MaxValue, right = -1, top = int.MaxValue, bottom = -1;
+			using (System.Drawing.Bitmap sheet = new System.Drawing.Bitmap(png))
+				for (int y = 0; y < sheet.Height; y++)
+					for (int x = 0; x < sheet.Width; x++)
+					{
+						System.Drawing.Color c = sheet.GetPixel(x, y);
+						if (c.B > 200 && c.R < 60 && c.G < 60)
+						{
+							left = Math.Min(left, x); right = Math.Max(right, x); top = Math.Min(top, y); bottom = Math.Max(bottom, y);
+						}
+					}
+			File.Delete(pdf);
+			Assert.InRange((right - left + 1) / (double)(bottom - top + 1), 600 / 450.0 - 0.03, 600 / 450.0 + 0.03);
 		}
 
 		[Fact]
