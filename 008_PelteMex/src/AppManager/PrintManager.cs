@@ -36,10 +36,11 @@ namespace PelteMex.AppManager
             public void SetState(Atom.Atom atom)
             {
                 atom.MainWindow.DC = prevDC;
+                // Offset and scale are restored together through SetTransform.
+                // Before the parent, so the printing scale never reaches the designer's scroll bars.
+                atom.SetTransform(prevOffset, prevScale);
                 atom.Parent = prevParent;
                 atom.BoundingBox = prevBounds;
-                // Offset and scale are restored together through SetTransform.
-                atom.SetTransform(prevOffset, prevScale);
             }
         }
         /// <summary>

@@ -276,6 +276,7 @@ namespace PelteMex.Tests.Start
 			MainWindow window = _atlas.CurrentWindow.MainWindow;
 			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Blue", new System.Drawing.Size(600, 450)), null).PropertyColor = System.Drawing.Color.Blue;
 			Assert.True(window.PageSaveAll(false, false));
+			System.Drawing.Point scroll = window.Scroll;
 			// the machine's default printer writes PDF files into the user's PDF folder (.ci/run)
 			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
 			DateTime start = DateTime.Now.AddSeconds(-1);
@@ -288,6 +289,8 @@ namespace PelteMex.Tests.Start
 					Named<Button>(form, "_printBtn").PerformClick();
 				}
 			});
+			// the designer goes on where it was: the printing scale reached none of its scroll bars
+			Assert.Equal(scroll, window.Scroll);
 			string pdf = null;
 			for (int wait = 0; wait < 600 && pdf == null; wait++, System.Threading.Thread.Sleep(100))
 				pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= start && new FileInfo(f).Length > 0) : null;
