@@ -285,6 +285,7 @@ namespace PelteMex.Tests.AppCore
 			{
 				Button a = NewButton(app, 10, 10);
 				Button b = NewButton(app, 200, 10);
+				a.Events.Add(new ScriptEvent(ScriptEventType.Selected, "said = \"a\""));
 				// each holds a symbol, as the symbol panel puts one on a button: a click on it picks the button
 				foreach (Button button in new[] { a, b })
 					button.AddAndPlaceChildren(new PelteMex.Atom.Atom[] { new SmartSym(app.Main, new Rectangle(0, 0, 50, 50),
@@ -297,47 +298,21 @@ namespace PelteMex.Tests.AppCore
 				Assert.Equal(200, a.BoundingBox.X);
 				Assert.Equal(10, b.BoundingBox.X);
 
-				// Escape goes back to Run, and the button picked before it is forgotten
+				// Escape goes back to Run, where a click runs the button's script and swaps nothing, and
+				// the button picked before it is forgotten
 				app.Click(a);
-				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Escape));
-				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
-				Menu(app, "Edit", "Swap");
-				app.Click(b);
-				Assert.Equal(200, a.BoundingBox.X);
-				Assert.Equal(10, b.BoundingBox.X);
-			}
-		}
-
-		[Fact]
-		public void ClicksReachTheModeThatIsOnWhicheverModeCameBefore()
-		{
-			using (AtomApp app = new AtomApp())
-			{
-				Button a = NewButton(app, 10, 10);
-				Button b = NewButton(app, 200, 10);
-				a.Events.Add(new ScriptEvent(ScriptEventType.Selected, "said = \"a\""));
-				foreach (Button button in new[] { a, b })
-					button.AddAndPlaceChildren(new PelteMex.Atom.Atom[] { new SmartSym(app.Main, new Rectangle(0, 0, 50, 50),
-						new PelteMex.LWData.SymbolReference(new Bitmap(8, 8)), "pear", SmartSymLayout.BottomCenter, app.AppMngr.DefaultTheme.DefaultTextFormatting) }, new[] { false }, out bool _);
-				app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, b);
-
-				Menu(app, "Edit", "Swap");
-				app.Click(a);
-				app.Click(b);
-				Assert.Equal(200, a.BoundingBox.X);
-
-				// Swap > Run: a click runs the button's script and swaps nothing
 				app.Raise("OnKeyDown", new KeyEventArgs(Keys.Escape));
 				Assert.Equal(ApplicationMode.Use, app.Window.Mode);
 				app.Click(a);
 				app.Click(b);
 				Assert.Equal("a", app.Var("said"));
 				Assert.Equal(200, a.BoundingBox.X);
-
-				// Run > Swap: two clicks swap
 				Menu(app, "Edit", "Swap");
-				app.Click(a);
 				app.Click(b);
+				Assert.Equal(200, a.BoundingBox.X);
+				Assert.Equal(10, b.BoundingBox.X);
+				// Run > Swap: two clicks swap
+				app.Click(a);
 				Assert.Equal(10, a.BoundingBox.X);
 				Assert.Equal(200, b.BoundingBox.X);
 			}
