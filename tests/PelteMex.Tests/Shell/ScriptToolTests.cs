@@ -210,34 +210,92 @@ namespace PelteMex.Tests.Shell
 			}
 		}
 
+		/// <summary>
+		/// Project > Generate Pages with a settings file of the given database and culture whose pages come
+		/// from the project's page Template; gives what the message at the end of the run says.
+		/// </summary>
+		private static string GeneratePages(AtomApp app, string provider, string culture)
+		{
+			string settings = Path.Combine(app.Dir, "Generate.xml");
+			File.WriteAllText(settings, "<PageGeneratorSettings><HierarchyName>Core</HierarchyName><DbProviderType>" + provider + "</DbProviderType>" +
+				"<DbConnectString>Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Content.xml") + "</DbConnectString>" +
+				"<TargetCulture>" + culture + "</TargetCulture><TargetAgeRange>Child</TargetAgeRange><TargetZone>US</TargetZone>" +
+				"<DefaultTemplateSettings><TemplatePath>Template</TemplatePath></DefaultTemplateSettings></PageGeneratorSettings>");
+			string said = null;
+			var actions = new Dictionary<string, Action<Form>>
+			{
+				["DialogForm"] = dialog => OpenFile(dialog, settings),
+				["ProgressDlg"] = progress => { },
+				["MessageBoxForm"] = box =>
+				{
+					said = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+					box.Close();
+				}
+			};
+			using (new DialogDriver(actions))
+			{
+				Menu(app, "&Project", "&Generate Pages...");
+				ShellWindow.WaitFor(() => said != null);
+			}
+			ShellWindow.WaitFor(() => app.Atlas.Enabled);
+			return said;
+		}
+
+		private static string[] Pages(AtomApp app)
+		{
+			MpsRootProject root = app.Window.ProjectManager.RootProject;
+			return Enumerable.Range(0, root.Count).Select(i => root[i]).OfType<MpsPage>().Select(p => p.Name).OrderBy(n => n).ToArray();
+		}
+
+		[Fact]
+		public void GeneratedPagesAreNamedByTheCulturesLabelsAndADesignScriptsChildPagesGetTheirs()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				// The template's design script, which runs for a power user alone, labels each page with its node
+				// and asks for a child page of the first node.
+				FieldInfo privilege = typeof(LWDataManager).GetField("_privilegeLevel", BindingFlags.Static | BindingFlags.NonPublic);
+				object user = privilege.GetValue(null);
+				privilege.SetValue(null, 1);
+				try
+				{
+					Page template = app.NewPage(app.Window.ProjectManager.RootProject, "Template");
+					template.Events.Add(new ScriptEvent(ScriptEventType.OnPageGenerated, "NewLabel(\"node\", ToString(PageNodeID))\r\n" +
+						"IF PageNodeID = 1\r\nChildPages[1][\"PageName\"] = \"Apple\"\r\nChildPages[1][\"NodeId\"] = 4\r\nEND"));
+					Assert.True(app.Main.PageSave());
+					Assert.StartsWith("Page generation completed!\r\nA total of 4 pages", GeneratePages(app, "PelteMex.Stubs.ContentDb", "es-ES"));
+				}
+				finally
+				{
+					privilege.SetValue(null, user);
+				}
+
+				Assert.Equal(new[] { "Animales", "Apple", "Comida", "Keyboard", "Template" }, Pages(app));
+				List<string> shown = new List<string>();
+				for (DvTreeNode node = app.Atlas.ProjectTree.ProjectRootTreeNode.Children.First; node != null; node = node.Next)
+					shown.Add(node.Text);
+				Assert.Equal(Pages(app), shown.OrderBy(n => n));
+				Page apple = app.Main.PageOpen("Apple");
+				Assert.Equal("4", apple.Children.OfType<PelteMex.Atom.Label>().Single().Text);
+			}
+		}
+
+		[Fact]
+		public void AnElementWithoutATextInTheCultureGivesItsPageTheNodesName()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				app.NewPage(app.Window.ProjectManager.RootProject, "Template");
+				GeneratePages(app, "PelteMex.Stubs.ContentDb", "fr-FR");
+				Assert.Equal(new[] { "Keyboard", "Template", "Topic Animals", "Topic Food" }, Pages(app));
+			}
+		}
+
 		[Fact]
 		public void PageGenerationWhoseDatabaseFailsSaysWhyAndLeavesTheWindowUsable()
 		{
 			using (AtomApp app = new AtomApp())
-			{
-				string settings = Path.Combine(app.Dir, "Generate.xml");
-				File.WriteAllText(settings, "<PageGeneratorSettings><HierarchyName>Core</HierarchyName><OutputDirectory>Generated</OutputDirectory>" +
-					"<DbProviderType>No.Such.Provider</DbProviderType><DbConnectString>Database=content</DbConnectString></PageGeneratorSettings>");
-				string said = null;
-				var actions = new Dictionary<string, Action<Form>>
-				{
-					["DialogForm"] = dialog => OpenFile(dialog, settings),
-					["ProgressDlg"] = progress => { },
-					["MessageBoxForm"] = box =>
-					{
-						said = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
-						box.Close();
-					}
-				};
-				using (new DialogDriver(actions))
-				{
-					Menu(app, "&Project", "&Generate Pages...");
-					ShellWindow.WaitFor(() => said != null);
-				}
-
-				Assert.Equal("Unable to connect database.", said);
-				ShellWindow.WaitFor(() => app.Atlas.Enabled);
-			}
+				Assert.Equal("Unable to connect database.", GeneratePages(app, "No.Such.Provider", "en-US"));
 		}
 	}
 }

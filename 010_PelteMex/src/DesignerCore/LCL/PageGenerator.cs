@@ -93,7 +93,7 @@ namespace PelteMex.DesignerCore.LCL
 
 			_mpsManager = _projectTree.ProjectRootTreeNode.ProjectFile;
 			_context = new MpsContext(_mpsManager, _appMngr.ScriptEngine, null);
-			_mainWin = new MainWindow(_appMngr, _context, new BasicMainWndHost());
+			_mainWin = new MainWindow(_appMngr, _context, new BasicMainWndHost(ApplicationMode.Presentation));
 			_pageCount = 0;
 
 			_elementTypesById = new Dictionary<int, LanguageElementType>();
