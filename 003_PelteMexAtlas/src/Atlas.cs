@@ -639,10 +639,12 @@ namespace PelteMex.Atlas
 		{
 			if (_projectTree != null)
 				_projectTree.AddPageToProject(page, projectID);
-			// Save Page As hands over a copy and disposes the open page it was made from: the
-			// designer goes on with the copy, in that page's tab, with nothing of the old one to save
+			// Save Page As hands over a copy and disposes the open page it was made from (the top one):
+			// a pop-up closes; else the designer goes on with the copy, in that page's tab, with nothing of the old one to save
 			MainWindow main = CurrentWindow == null ? null : CurrentWindow.MainWindow;
-			if (main != null && main.CurrentPage != null && main.CurrentPage != page && main.CurrentPage.PageRecord == null)
+			if (main != null && main.TopPage != null && main.TopPage.OpenAsPopup && main.TopPage.PageRecord == null)
+				main.ClosePopup();
+			else if (main != null && main.CurrentPage != null && main.CurrentPage != page && main.CurrentPage.PageRecord == null)
 			{
 				main.CurrentPage.IsDirty = false;
 				DvTabPage tab = _pageDesignCtrl.PageTabCtrl.SelectedTab;
@@ -651,6 +653,10 @@ namespace PelteMex.Atlas
 				main.PageOpen(page, true);
 				ResetTabText(page.PageId);
 			}
+			// the tab of a page saved over (overwrite) goes, as its row in the tree
+			for (int i = _pageDesignCtrl.PageTabCtrl.TabPages.Count - 1; main != null && i >= 0; i--)
+				if (main.ProjectContext.GetPage((int)_pageDesignCtrl.PageTabCtrl.TabPages[i].Tag) == null)
+					CloseTab((int)_pageDesignCtrl.PageTabCtrl.TabPages[i].Tag, false);
 			OnProjectChanged();
 		}
 

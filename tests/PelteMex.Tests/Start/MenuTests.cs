@@ -119,6 +119,16 @@ namespace PelteMex.Tests.Start
 			Assert.Equal(custom, _atlas.CurrentWindow.MainWindow.CurrentPage.Size);
 		}
 
+		/// <summary>Opens a new project with an activity of the given name, shown in the project tree.</summary>
+		private MpsProject OpenProjectWithActivity(string name)
+		{
+			OpenProject();
+			MpsProject activity = new MpsProject(name);
+			_atlas.CurrentWindow.ProjectManager.RootProject.Add(activity);
+			_atlas.ProjectTree.AddSubProject(_atlas.CurrentWindow.ProjectManager.RootProject, activity);
+			return activity;
+		}
+
 		/// <summary>File > Save Page As, into the activity found in the save dialog; yes to an overwrite.</summary>
 		private void SavePageAs(MpsProject activity, string name)
 		{
@@ -149,22 +159,23 @@ namespace PelteMex.Tests.Start
 		[Fact]
 		public void APageSavedAsIntoAnActivityIsAddedThereOnceAndStaysOpenInTheDesigner()
 		{
-			OpenProject();
+			MpsProject animals = OpenProjectWithActivity("Animals");
 			MpsProject root = _atlas.CurrentWindow.ProjectManager.RootProject;
-			MpsProject animals = new MpsProject("Animals");
-			root.Add(animals);
-			_atlas.ProjectTree.AddSubProject(root, animals);
 			MainWindow window = _atlas.CurrentWindow.MainWindow;
 			window.PageNewAndOpen(new NewPageProps(root, "Cat", new System.Drawing.Size(400, 300)), null);
 			Assert.True(window.PageSaveAll(false, false));
 			SavePageAs(animals, "Kitten");
 			Assert.NotNull(animals.GetRecord("Kitten") as MpsPage);
 			Assert.NotNull(root.GetRecord("Cat") as MpsPage);
-			// the designer goes on with the saved copy, in the page's tab; saved as again over itself, the tree shows it once
+			// the designer goes on with the saved copy, in the page's tab; Cat saved as again over Kitten, open in
+			// another tab, the tree shows Kitten once and one tab, the copy's (the other's page is gone)
 			Assert.Equal("Kitten", window.CurrentPage.Name);
 			Assert.Equal(new[] { "Kitten" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			window.PageOpen(root.GetPage("Cat").RecordID);
+			Assert.Equal(new[] { "Kitten", "Cat" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
 			SavePageAs(animals, "Kitten");
 			Assert.Equal(new[] { "Kitten" }, _atlas.ProjectTree.FindProjectNode(animals.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
+			Assert.Equal(new[] { window.CurrentPage.PageId }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => (int)t.Tag));
 			// an edit saved with Save Page is in the page when it is opened again
 			window.CurrentPage.AddChild(new PelteMex.Atom.Label(window, "Whiskers", window.GetTextFormattingStyle(), PelteMex.Core.HorizontalJust.Left, PelteMex.Core.VerticalJust.Top, new System.Drawing.Rectangle(10, 10, 100, 40)));
 			window.CurrentPage.IsDirty = true;
@@ -172,6 +183,30 @@ namespace PelteMex.Tests.Start
 			Assert.True(window.PageCloseAll(false, false));
 			Assert.NotNull(window.PageOpen("Animals/Kitten"));
 			Assert.Equal("Whiskers", window.CurrentPage.Children.OfType<PelteMex.Atom.Label>().Single().Text);
+		}
+
+		[Fact]
+		public void APopUpSavedAsInRunClosesAndTheDesignerGoesOn()
+		{
+			MpsProject farm = OpenProjectWithActivity("Farm");
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			PelteMex.Atom.Button button = new PelteMex.Atom.Button(window, new System.Drawing.Rectangle(10, 10, 100, 60), (System.Drawing.Bitmap)null, "Cats", PelteMex.Atom.SmartSymLayout.LabelOnlyCenter, null);
+			button.Events.Add(new PelteMex.Atom.ScriptEvent(PelteMex.Atom.ScriptEventType.Selected, "OpenPopup(\"Cats\")"));
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Cats", new System.Drawing.Size(200, 150)), null);
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Home", new System.Drawing.Size(400, 300)), null).AddChild(button);
+			Assert.True(window.PageSaveAll(false, false));
+			// in Run the button's script opens the pop-up, which is saved as a copy into the activity
+			Click("Edit", "Run");
+			PelteMex.Tests.Atom.AtomApp.Press(_atlas.CurrentWindow, PelteMex.Tests.Atom.AtomApp.Middle(button));
+			PelteMex.Tests.Atom.AtomApp.RunScripts(window.ProjectContext);
+			Assert.True(window.TopPage.OpenAsPopup);
+			SavePageAs(farm, "CatsCopy");
+			Assert.NotNull(farm.GetRecord("CatsCopy") as MpsPage);
+			// the pop-up the copy was made from is closed: Design reverts the open pages, and the page goes on
+			Assert.Same(window.CurrentPage, window.TopPage);
+			Click("Edit", "Design");
+			Assert.Equal(PelteMex.Atom.ApplicationMode.Design, _atlas.CurrentWindow.Mode);
+			Assert.Equal("Home", window.CurrentPage.Name);
 		}
 
 		/// <summary>Answers Mono's file or folder dialog: the file name typed (where one is given), then the button.</summary>
@@ -248,9 +283,11 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void PrintingPreviewsEveryPageOfTheProject()
+		public void PrintingPreviewsEveryPageOfTheProjectAndTellsOfAProjectWithNone()
 		{
 			OpenProject();
+			// with no pages the dialog tells so and closes, and the program goes on
+			Assert.Contains("MessageBoxForm", Click("File", "Print..."));
 			MainWindow window = _atlas.CurrentWindow.MainWindow;
 			foreach (string name in new[] { "One", "Two" })
 				window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, name, new System.Drawing.Size(400, 300)), null);
