@@ -228,8 +228,15 @@ namespace PelteMex.Atom
 					context.IncrementScriptReferences(ev.Script, _owner.GetRefPath());
 		}
 
+		/// <summary>
+		/// The events stored, and each event the owner supports, made when it has none yet (as the
+		/// editor's event menu lists them, with or without a script).
+		/// </summary>
 		public IEnumerator<ScriptEvent> GetEnumerator()
 		{
+			for (int type = 1; _owner != null && type < (int)ScriptEventType.User; type <<= 1)
+				if ((_owner.SupportedEventTypes & (ScriptEventType)type) != 0 && GetEvent((ScriptEventType)type) == null)
+					_events.Add(new ScriptEvent((ScriptEventType)type, string.Empty));
 			return _events.GetEnumerator();
 		}
 

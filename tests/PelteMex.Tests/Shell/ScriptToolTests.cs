@@ -49,6 +49,15 @@ namespace PelteMex.Tests.Shell
 			app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single(b => b.Text == text));
 		}
 
+		/// <summary>The property pane's Edit Actions, clicked on its button part.</summary>
+		private static void EditActions(AtomApp app)
+		{
+			DvSplitButton edit = ShellWindow.All<DvSplitButton>(app.Atlas.PropertyPane).Single(b => b.Name == "buttonEdit");
+			MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, edit.Height / 2, 0);
+			ShellWindow.Raise(edit, "OnMouseDown", click);
+			ShellWindow.Raise(edit, "OnMouseUp", click);
+		}
+
 		[Fact]
 		public void AScriptWrittenThroughTheEditorsActionMenuAndExpressionPickerRunsFromItsButton()
 		{
@@ -94,11 +103,7 @@ namespace PelteMex.Tests.Shell
 					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
 					Modal.Click(editor, "_saveBtn");
 				});
-				// The property pane's Edit Actions, clicked on its button part.
-				DvSplitButton edit = ShellWindow.All<DvSplitButton>(app.Atlas.PropertyPane).Single(b => b.Name == "buttonEdit");
-				MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, edit.Height / 2, 0);
-				ShellWindow.Raise(edit, "OnMouseDown", click);
-				ShellWindow.Raise(edit, "OnMouseUp", click);
+				EditActions(app);
 
 				Assert.Equal(menuSize, shownSize);
 				Assert.Equal("PerfEvent(\"<StarClicked/>\")", star.Events[ScriptEventType.Selected].Trim());
@@ -252,16 +257,43 @@ namespace PelteMex.Tests.Shell
 		{
 			using (AtomApp app = new AtomApp())
 			{
-				// The template's design script, which runs for a power user alone, labels each page with its node
+				// The template's design script, written through the page's Edit Actions on the Design event, which
+				// the event menu lists, with no script yet, for a power user alone: it labels each page with its node
 				// and asks for a child page of the first node.
+				app.NewPage(app.Window.ProjectManager.RootProject, "Template");
+				app.Atlas.SetMode(ApplicationMode.Design);
+				List<string> events = null;
+				Action<bool> writeDesignScript = write => Modal.WhenShown<ScriptEditor>(editor =>
+				{
+					ToolStripDropDownButton menu = ShellWindow.Field<ToolStripDropDownButton>(editor, "_eventMenu");
+					menu.ShowDropDown();
+					events = menu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToList();
+					if (!write)
+					{
+						menu.HideDropDown();
+						editor.Close();
+						return;
+					}
+					Rectangle design = menu.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "System Event: " + ScriptEventType.Design).Bounds;
+					MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, design.X + 5, design.Y + design.Height / 2, 0);
+					foreach (string handler in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+						ShellWindow.Raise(menu.DropDown, handler, click);
+					Clipboard.SetText("NewLabel(\"node\", ToString(PageNodeID))\r\nIF PageNodeID = 1\r\nChildPages[1][\"PageName\"] = \"Apple\"\r\n" +
+						"ChildPages[1][\"NodeId\"] = 4\r\nEND");
+					ShellWindow.Raise(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
+					Modal.Click(editor, "_saveBtn");
+				});
+				writeDesignScript(false);
+				EditActions(app);
+				Assert.Equal(new[] { "PageClose", "PageOpen" }, events.Where(e => e.StartsWith("System Event: ")).Select(e => e.Substring(14)));
 				FieldInfo privilege = typeof(LWDataManager).GetField("_privilegeLevel", BindingFlags.Static | BindingFlags.NonPublic);
 				object user = privilege.GetValue(null);
 				privilege.SetValue(null, 1);
 				try
 				{
-					Page template = app.NewPage(app.Window.ProjectManager.RootProject, "Template");
-					template.Events.Add(new ScriptEvent(ScriptEventType.OnPageGenerated, "NewLabel(\"node\", ToString(PageNodeID))\r\n" +
-						"IF PageNodeID = 1\r\nChildPages[1][\"PageName\"] = \"Apple\"\r\nChildPages[1][\"NodeId\"] = 4\r\nEND"));
+					writeDesignScript(true);
+					EditActions(app);
+					Assert.Contains("System Event: " + ScriptEventType.Design, events);
 					Assert.True(app.Main.PageSave());
 					Assert.StartsWith("Page generation completed!\r\nA total of 4 pages", GeneratePages(app, "PelteMex.Stubs.ContentDb", "es-ES"));
 				}
