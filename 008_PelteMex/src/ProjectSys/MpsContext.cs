@@ -411,9 +411,14 @@ namespace ProjectSys
             return from.GetRecordRelative(path) as MpsFolder;
         }
 
+        /// <summary>
+        /// The page a path names, as the script editor's page browser writes it from the page the
+        /// script is on (GetRelativePathName, as "..\Cats"), else as GetFolderRelative finds it.
+        /// </summary>
         public MpsPage GetPageRelative(string path)
         {
-            return GetFolderRelative(path) as MpsPage;
+            MpsPage page = CurrentPageRecord;
+            return (page != null ? page.GetRecordRelative(path) as MpsPage : null) ?? GetFolderRelative(path) as MpsPage;
         }
 
         public MpsProject GetProjectRelative(string path)

@@ -110,6 +110,68 @@ namespace PelteMex.Tests.Shell
 		}
 
 		[Fact]
+		public void PagesPickedInTheEditorsPageBrowserOpenAsPopUpsFromTheirButtons()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MpsProject farm = app.Window.ProjectManager.RootProject.AddRelativeProject("Farm");
+				MpsProject zoo = app.Window.ProjectManager.RootProject.AddRelativeProject("Zoo");
+				foreach (MpsProject activity in new[] { farm, zoo })
+				{
+					app.Main.PageNewAndOpen(new NewPageProps(activity, activity == farm ? "Cats" : "Dogs", new Size(200, 100)), null).IsDirty = true;
+					Assert.True(app.Main.PageSave());
+				}
+				Button cats = new Button(app.Main, new Rectangle(20, 20, 100, 60), (Bitmap)null, "Cats", SmartSymLayout.LabelOnlyCenter, null);
+				Button dogs = new Button(app.Main, new Rectangle(200, 20, 100, 60), (Bitmap)null, "Dogs", SmartSymLayout.LabelOnlyCenter, null);
+				app.NewPage(farm, "Home", cats, dogs);
+				app.Atlas.SetMode(ApplicationMode.Design);
+
+				// Each button's Edit Actions: Page Popup > OpenPopup, whose browser, the page dialog, finds the page and opens it.
+				foreach (Button button in new[] { cats, dogs })
+				{
+					app.Window.DesignModeHandler.SelectionAdd(button, false, true);
+					Modal.WhenShown<ScriptEditor>(editor =>
+					{
+						bool picked = false;
+						Modal.WhenShown<OpenPage>(dialog =>
+						{
+							ShellWindow.Named<PageBrowser>(dialog, "_browserCtrl").OpenSearch(button.Text);
+							ShellWindow.All<WinSearchResultList>(dialog).Single().ListView.Items.First.Selected = true;
+							Modal.Click(dialog, "_openBtn");
+							picked = true;
+						});
+						ScriptEditorCategoryControl pagePopup = ShellWindow.All<ScriptEditorCategoryControl>(editor).Single(c => c.Text == "Page Popup");
+						MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+						ShellWindow.Raise(pagePopup, "OnMouseDown", press);
+						ShellWindow.Raise(pagePopup, "OnMouseUp", press);
+						ActionPopupMenu menu = ShellWindow.Field<ActionPopupMenu>(editor, "_actionMenu");
+						List<ActionMenuItem> items = (List<ActionMenuItem>)typeof(PelteMex.ActionMenu.ActionMenu).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
+						int openPopup = items.FindIndex(item => item.Name.StartsWith("OpenPopup("));
+						for (int i = 0; i <= openPopup; i++)
+							menu.DoKeyDown(new KeyEventArgs(Keys.Down));
+						menu.DoKeyDown(new KeyEventArgs(Keys.Return));
+						ShellWindow.WaitFor(() => picked);
+						Modal.Click(editor, "_saveBtn");
+					});
+					DvSplitButton edit = ShellWindow.All<DvSplitButton>(app.Atlas.PropertyPane).Single(b => b.Name == "buttonEdit");
+					MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, edit.Height / 2, 0);
+					ShellWindow.Raise(edit, "OnMouseDown", click);
+					ShellWindow.Raise(edit, "OnMouseUp", click);
+				}
+				// the paths from Home, one up to Farm, the other on to Zoo, read back as written
+				Assert.Equal(@"OpenPopup(""..\\Cats"")", cats.Events[ScriptEventType.Selected].Trim());
+				Assert.Equal(@"OpenPopup(""..\\..\\Zoo\\Dogs"")", dogs.Events[ScriptEventType.Selected].Trim());
+
+				// In Run each button opens its page as a pop-up, above Home.
+				RunAndClick(app, "Cats");
+				Assert.Equal("Cats", app.Main.TopPage.Name);
+				app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single(b => b.Text == "Dogs"));
+				Assert.Equal("Dogs", app.Main.TopPage.Name);
+				Assert.True(app.Main.TopPage.OpenAsPopup);
+			}
+		}
+
+		[Fact]
 		public void AMacroImportedFromAFileIsListedInTheMacrosEditorAndCalledFromAScript()
 		{
 			using (AtomApp app = new AtomApp())
