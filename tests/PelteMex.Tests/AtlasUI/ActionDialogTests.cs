@@ -38,13 +38,14 @@ namespace PelteMex.Tests.AtlasUI
 				Modal.WhenShown<KeyboardKeyEditor>(editor =>
 				{
 					shown = Find(editor, "letterTB").Text;
+					Find(editor, "letterTB").Text = "~";
 					((CheckBox)Find(editor, "shiftCB")).Checked = true;
-					Find(editor, "letterTB").Text = "A";
+					Find(editor, "letterTB").Text = "\"";
 					Modal.Click(editor, "_okBtn");
 				});
 				host.CodeWin.EditLine();
 				Assert.Equal("a", shown);
-				Assert.Equal("InsertKey(\"None:a,Shift:A\")", host.CodeWin.Items.GenCode(codeGen).Trim());
+				Assert.Equal("InsertKey(\"None:~~~~,Shift:~\"\")", host.CodeWin.Items.GenCode(codeGen).Trim());
 			}
 		}
 

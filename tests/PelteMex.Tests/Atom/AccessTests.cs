@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using PelteMex.AppManager;
@@ -62,7 +63,9 @@ namespace PelteMex.Tests.Atom
 			{
 				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 100, 380, 100) };
 				Button a = new Button(app.Main, new Rectangle(10, 10, 60, 60), (Bitmap)null, "a", SmartSymLayout.LabelOnlyCenter, null);
-				a.Events.Add(new ScriptEvent(ScriptEventType.Selected, "InsertKey(\"None:a,Shift:A\")"));
+				// the key as the key editor writes it: a tilde, with Shift a quote
+				string keys = SystemKeyboardManager.EncodeModifierKeys(new List<KeyModifierMapping> { new KeyModifierMapping(ModifierKeys.None, "~"), new KeyModifierMapping(ModifierKeys.Shift, "\"") });
+				a.Events.Add(new ScriptEvent(ScriptEventType.Selected, "InsertKey(\"" + keys + "\")"));
 				Button shift = new Button(app.Main, new Rectangle(100, 10, 60, 60), (Bitmap)null, "Shift", SmartSymLayout.LabelOnlyCenter, null);
 				shift.Events.Add(new ScriptEvent(ScriptEventType.Selected, "ToggleKeyModifier(\"Shift\")"));
 				app.NewPage(app.Window.ProjectManager.RootProject, "Keys", mw, a, shift);
@@ -76,7 +79,7 @@ namespace PelteMex.Tests.Atom
 				app.Click(page.Children[2]);
 				app.Click(page.Children[1]);
 				app.Click(page.Children[1]);
-				Assert.Equal("XaAa", mw.GetText(GetTextType.Plain, false, false, false));
+				Assert.Equal("X~\"~", mw.GetText(GetTextType.Plain, false, false, false));
 			}
 		}
 

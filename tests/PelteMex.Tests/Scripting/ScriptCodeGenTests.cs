@@ -9,7 +9,7 @@ namespace PelteMex.Tests.Scripting
 	{
 		private const string Script =
 			"' greet\r\n" +
-			"IF {\"na\" + \"me\"}[1] = \"a \\\"b\\\"\"\r\n" +
+			"IF {\"na\" + \"me\"}[1] = \"a ~\"b~\"\"\r\n" +
 			"    LOCAL n = -(1 + 2) * 3\r\n" +
 			"ELSE\r\n" +
 			"    RANDOM\r\n" +
