@@ -640,13 +640,14 @@ namespace PelteMex.Atlas
 			if (_projectTree != null)
 				_projectTree.AddPageToProject(page, projectID);
 			// Save Page As hands over a copy and disposes the open page it was made from (the top one):
-			// a pop-up closes; else the designer goes on with the copy, in that page's tab, with nothing of the old one to save
+			// a pop-up closes; else the designer goes on with the copy, in that page's tab, the old one first taken out of the
+			// open pages (in Run the page change would run the activity events on its record, which is gone)
 			MainWindow main = CurrentWindow == null ? null : CurrentWindow.MainWindow;
 			if (main != null && main.TopPage != null && main.TopPage.OpenAsPopup && main.TopPage.PageRecord == null)
 				main.ClosePopup();
 			else if (main != null && main.CurrentPage != null && main.CurrentPage != page && main.CurrentPage.PageRecord == null)
 			{
-				main.CurrentPage.IsDirty = false;
+				main.PopupRemove(main.CurrentPage);
 				DvTabPage tab = _pageDesignCtrl.PageTabCtrl.SelectedTab;
 				if (tab != null)
 					tab.Tag = page.PageId;

@@ -186,7 +186,7 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void APopUpSavedAsInRunClosesAndTheDesignerGoesOn()
+		public void APopUpOrAPageSavedAsInRunGivesWayAndRunAndTheDesignerGoOn()
 		{
 			MpsProject farm = OpenProjectWithActivity("Farm");
 			MainWindow window = _atlas.CurrentWindow.MainWindow;
@@ -200,13 +200,22 @@ namespace PelteMex.Tests.Start
 			PelteMex.Tests.Atom.AtomApp.Press(_atlas.CurrentWindow, PelteMex.Tests.Atom.AtomApp.Middle(button));
 			PelteMex.Tests.Atom.AtomApp.RunScripts(window.ProjectContext);
 			Assert.True(window.TopPage.OpenAsPopup);
-			SavePageAs(farm, "CatsCopy");
-			Assert.NotNull(farm.GetRecord("CatsCopy") as MpsPage);
+			SavePageAs(farm, "Cats");
+			Assert.NotNull(farm.GetRecord("Cats") as MpsPage);
 			// the pop-up the copy was made from is closed: Design reverts the open pages, and the page goes on
 			Assert.Same(window.CurrentPage, window.TopPage);
+			// the page saved as in Run gives way to its copy, in its tab and in the tree, twice, and Run goes on
+			SavePageAs(farm, "HomeCopy");
+			SavePageAs(farm, "HomeCopy2");
+			Assert.Equal(new[] { "Cats", "HomeCopy2" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			Assert.Equal(new[] { "Cats", "HomeCopy", "HomeCopy2" }, _atlas.ProjectTree.FindProjectNode(farm.RecordID).Children.Cast<MpsRecordTreeNode>().Select(n => n.Record.Name));
+			Assert.Equal(PelteMex.Atom.ApplicationMode.Use, _atlas.CurrentWindow.Mode);
+			PelteMex.Tests.Atom.AtomApp.Press(_atlas.CurrentWindow, PelteMex.Tests.Atom.AtomApp.Middle(window.CurrentPage.Children.OfType<PelteMex.Atom.Button>().Single()));
+			PelteMex.Tests.Atom.AtomApp.RunScripts(window.ProjectContext);
+			Assert.Same(farm.GetRecord("Cats"), window.TopPage.PageRecord);
 			Click("Edit", "Design");
 			Assert.Equal(PelteMex.Atom.ApplicationMode.Design, _atlas.CurrentWindow.Mode);
-			Assert.Equal("Home", window.CurrentPage.Name);
+			Assert.Equal("HomeCopy2", window.CurrentPage.Name);
 		}
 
 		/// <summary>Answers Mono's file or folder dialog: the file name typed (where one is given), then the button.</summary>
