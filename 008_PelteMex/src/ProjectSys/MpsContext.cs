@@ -417,7 +417,7 @@ namespace ProjectSys
         /// </summary>
         public MpsPage GetPageRelative(string path)
         {
-            MpsPage page = CurrentPageRecord;
+            MpsPage page = ActiveScope as MpsPage;
             return (page != null ? page.GetRecordRelative(path) as MpsPage : null) ?? GetFolderRelative(path) as MpsPage;
         }
 

@@ -123,17 +123,24 @@ namespace PelteMex.Tests.Shell
 				MpsProject zoo = app.Window.ProjectManager.RootProject.AddRelativeProject("Zoo");
 				foreach (MpsProject activity in new[] { farm, zoo })
 				{
-					app.Main.PageNewAndOpen(new NewPageProps(activity, activity == farm ? "Cats" : "Dogs", new Size(200, 100)), null).IsDirty = true;
+					app.Main.PageNewAndOpen(new NewPageProps(activity, activity == farm ? "Cats" : "Tiger", new Size(200, 100)), null).IsDirty = true;
 					Assert.True(app.Main.PageSave());
 				}
+				Button tiger = new Button(app.Main, new Rectangle(20, 20, 100, 60), (Bitmap)null, "Tiger", SmartSymLayout.LabelOnlyCenter, null);
 				Button cats = new Button(app.Main, new Rectangle(20, 20, 100, 60), (Bitmap)null, "Cats", SmartSymLayout.LabelOnlyCenter, null);
 				Button dogs = new Button(app.Main, new Rectangle(200, 20, 100, 60), (Bitmap)null, "Dogs", SmartSymLayout.LabelOnlyCenter, null);
-				app.NewPage(farm, "Home", cats, dogs);
+				app.NewPage(zoo, "Dogs", tiger);
 				app.Atlas.SetMode(ApplicationMode.Design);
 
-				// Each button's Edit Actions: Page Popup > OpenPopup, whose browser, the page dialog, finds the page and opens it.
-				foreach (Button button in new[] { cats, dogs })
+				// Each button's Edit Actions: Page Popup > OpenPopup (Tiger's, on the page Dogs in Zoo: OpenPage), whose browser,
+				// the page dialog, finds the page and opens it; then Cats' and Dogs' on Home in Farm.
+				foreach (Button button in new[] { tiger, cats, dogs })
 				{
+					if (button == cats)
+					{
+						Menu(app, "&File", "&Save Page"); // Dogs, with Tiger's script
+						app.NewPage(farm, "Home", cats, dogs);
+					}
 					app.Window.DesignModeHandler.SelectionAdd(button, false, true);
 					Modal.WhenShown<ScriptEditor>(editor =>
 					{
@@ -151,8 +158,8 @@ namespace PelteMex.Tests.Shell
 						ShellWindow.Raise(pagePopup, "OnMouseUp", press);
 						ActionPopupMenu menu = ShellWindow.Field<ActionPopupMenu>(editor, "_actionMenu");
 						List<ActionMenuItem> items = (List<ActionMenuItem>)typeof(PelteMex.ActionMenu.ActionMenu).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-						int openPopup = items.FindIndex(item => item.Name.StartsWith("OpenPopup("));
-						for (int i = 0; i <= openPopup; i++)
+						int action = items.FindIndex(item => item.Name.StartsWith(button == tiger ? "OpenPage(" : "OpenPopup("));
+						for (int i = 0; i <= action; i++)
 							menu.DoKeyDown(new KeyEventArgs(Keys.Down));
 						menu.DoKeyDown(new KeyEventArgs(Keys.Return));
 						ShellWindow.WaitFor(() => picked);
@@ -163,7 +170,8 @@ namespace PelteMex.Tests.Shell
 					ShellWindow.Raise(edit, "OnMouseDown", click);
 					ShellWindow.Raise(edit, "OnMouseUp", click);
 				}
-				// the paths from Home, one up to Farm, the other on to Zoo, read back as written
+				// the paths from the page the script is on, one up to Zoo, one up to Farm, the other on to Zoo, read back as written
+				Assert.Equal(@"OpenPage(""..\\Tiger"")", tiger.Events[ScriptEventType.Selected].Trim());
 				Assert.Equal(@"OpenPopup(""..\\Cats"")", cats.Events[ScriptEventType.Selected].Trim());
 				Assert.Equal(@"OpenPopup(""..\\..\\Zoo\\Dogs"")", dogs.Events[ScriptEventType.Selected].Trim());
 
@@ -173,6 +181,9 @@ namespace PelteMex.Tests.Shell
 				app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single(b => b.Text == "Dogs"));
 				Assert.Equal("Dogs", app.Main.TopPage.Name);
 				Assert.True(app.Main.TopPage.OpenAsPopup);
+				// and Tiger's on the pop-up Dogs opens Tiger, from Dogs in Zoo, as the page under it
+				app.Click(app.Main.TopPage.Children.OfType<Button>().Single(b => b.Text == "Tiger"));
+				Assert.Equal("Tiger", app.Main.CurrentPage.Name);
 			}
 		}
 
