@@ -774,6 +774,9 @@ namespace PelteMex.AseCodeEditor {
     _animator.DragPos(e.Location);
    }
    else {
+    // While the host's picker or list edits a parameter, moves leave it in place: on Windows the open
+    // drop-down's message filter eats them, Mono passes them on.
+    if(_inEdit) return;
     if(SelectionHitTest(e.X, e.Y) == SelectionEdge.None) _codeWinHost.Cursor = Cursors.Default;
     else _codeWinHost.Cursor = Cursors.HSplit;
 

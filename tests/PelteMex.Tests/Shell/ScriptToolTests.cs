@@ -95,15 +95,23 @@ namespace PelteMex.Tests.Shell
 						menu.DoKeyDown(new KeyEventArgs(Keys.Down));
 					menu.DoKeyDown(new KeyEventArgs(Keys.Return));
 
-					// Its argument is typed into the expression picker and Enter pressed (the pointer rests on Programming), then the script saved.
-					ScriptExpressionEditorPopup picker = ShellWindow.Field<ScriptExpressionEditorPopup>(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "_editPopup");
+					// The picker opens by itself; the pointer crosses the code window left of the picker, as on its way to it. Its argument is
+					// typed into the expression picker and Enter pressed, then the script saved.
+					CodeWinHost code = ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost");
+					ScriptExpressionEditorPopup picker = ShellWindow.Field<ScriptExpressionEditorPopup>(code, "_editPopup");
 					ShellWindow.WaitFor(() => ShellWindow.Field<ToolStripDropDown>(picker, "_popup").Visible);
+					bool crossed = false;
+					code.MouseMove += (s, e) => crossed = true;
+					Cursor.Position = code.PointToScreen(new Point(10, code.Height - 20));
+					ShellWindow.WaitFor(() => crossed);
 					TextBoxBase typed = ShellWindow.Named<TextBoxBase>(picker, "_textBox");
 					typed.Text = "\"<StarClicked/>\"";
 					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
 					Modal.Click(editor, "_saveBtn");
 				});
-				EditActions(app);
+				// Were a parameter left unedited, Save's question is answered Yes, so the script shows it.
+				using (new DialogDriver(new Dictionary<string, Action<Form>> { ["ScriptEditor"] = f => { }, ["MessageBoxForm"] = box => ShellWindow.All<System.Windows.Forms.Button>(box).Single(b => b.Text.Replace("&", "") == "Yes").PerformClick() }))
+					EditActions(app);
 
 				Assert.Equal(menuSize, shownSize);
 				Assert.Equal("PerfEvent(\"<StarClicked/>\")", star.Events[ScriptEventType.Selected].Trim());
