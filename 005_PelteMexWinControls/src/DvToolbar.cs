@@ -136,9 +136,11 @@ namespace PelteMex.WinControls
 			}
 		}
 
+		// The mouse comes in the toolbar's own coordinates: the project tree takes the toolbar's position
+		// off first, and a ControlHost places it at its origin.
 		private Point ToGroup(MouseEventArgs e)
 		{
-			return new Point(e.X - _boundingBox.X, e.Y - _boundingBox.Y);
+			return e.Location;
 		}
 
 		private DvToolbarItem HitItem(Point p, out int itemX, out int itemY)

@@ -277,6 +277,30 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void OpenPageOnTheToolbarOverATreeRowOpensThatRowsPage()
+		{
+			OpenProject();
+			foreach (string name in new[] { "One", "Two" })
+				_atlas.CurrentWindow.MainWindow.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, name, new System.Drawing.Size(400, 300)), null);
+			Assert.True(_atlas.CurrentWindow.MainWindow.PageSaveAll(false, false));
+			// opened again, the project shows its pages in the tree and opens One; the pointer moves down the tree until it is
+			// over Two's row, whose toolbar then shows, and clicks the toolbar's Open Page
+			Assert.True(_atlas.CloseProject());
+			Assert.True(_atlas.OpenProject(Path.Combine(_dir, "Menus.bpf")));
+			Assert.Equal("One", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+			ProjectTree tree = _atlas.ProjectTree;
+			DvTreeNode two = tree.FindPageNode(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage("Two").RecordID);
+			for (int y = 1; tree.Tree.HoverNode != two && y < tree.Height; y += 4)
+				Shell.ShellWindow.Raise(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 60, y, 0));
+			DvToolbar toolbar = Shell.ShellWindow.Field<DvToolbar>(tree.Tree, "_toolbar");
+			System.Drawing.Point p = toolbar[1].GetPos(true);   // Open Page
+			p.Offset(toolbar.BoundingBox.X + 4, toolbar.BoundingBox.Y + 4);
+			foreach (string handler in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+				Shell.ShellWindow.Raise(tree, handler, new MouseEventArgs(handler == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, p.X, p.Y, 0));
+			Assert.Equal("Two", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+		}
+
+		[Fact]
 		public void ProjectPropertiesAreSavedIntoTheProject()
 		{
 			OpenProject();
