@@ -244,6 +244,7 @@ namespace PelteMex.AppManager
 
                 // Replace any printer settings with the set printer settings that we may have
                 _printDoc.PrinterSettings = printerSettings;
+                _printDoc.DefaultPageSettings = printerSettings.DefaultPageSettings;
                 // PrintDocument.Print raises BeginPrint, QueryPageSettings, PrintPage and EndPrint
                 // synchronously.
                 try

@@ -338,13 +338,13 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Theory]
-		[InlineData("_centerRadio")]
-		[InlineData("_scaleRadio")]
-		public void APagePrintedCenteredOrScaledToFitComesOutWhole(string printSize)
+		[InlineData("_centerRadio", "_perPageRadio")]   // the dialog's defaults
+		[InlineData("_scaleRadio", "_landscapeBtn")]
+		public void APagePrintedCenteredOrScaledToFitComesOutWholeOnALandscapeSheet(string printSize, string orientation)
 		{
 			OpenProject();
 			MainWindow window = _atlas.CurrentWindow.MainWindow;
-			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Blue", new System.Drawing.Size(600, 450)), null).PropertyColor = System.Drawing.Color.Blue;
+			window.PageNewAndOpen(new NewPageProps(_atlas.CurrentWindow.ProjectManager.RootProject, "Blue", new System.Drawing.Size(1024, 768)), null).PropertyColor = System.Drawing.Color.Blue;
 			Assert.True(window.PageSaveAll(false, false));
 			System.Drawing.Point scroll = window.Scroll;
 			// the machine's default printer writes PDF files into the user's PDF folder (.ci/run)
@@ -354,7 +354,7 @@ namespace PelteMex.Tests.Start
 			{
 				["PrintSetup"] = form =>
 				{
-					Named<RadioButton>(form, "_portraitBtn").Checked = true;
+					Named<RadioButton>(form, orientation).Checked = true;
 					Named<RadioButton>(form, printSize).Checked = true;
 					Named<Button>(form, "_printBtn").PerformClick();
 				}
@@ -368,9 +368,12 @@ namespace PelteMex.Tests.Start
 			System.Threading.Thread.Sleep(1000);
 			string png = Path.Combine(_dir, "sheet.png");
 			System.Diagnostics.Process.Start("gs", "-q -dNOPAUSE -dBATCH -sDEVICE=png16m -r40 -sOutputFile=\"" + png + "\" \"" + pdf + "\"").WaitForExit();
-			// the blue page on the sheet keeps its sides' ratio: no part of it is cut
-			int left = int.MaxValue, right = -1, top = int.MaxValue, bottom = -1;
+			// the sheet is the landscape one the dialog set, and the blue page on it keeps its sides' ratio: no part of it is cut
+			int left = int.MaxValue, right = -1, top = int.MaxValue, bottom = -1, sheetWidth, sheetHeight;
 			using (System.Drawing.Bitmap sheet = new System.Drawing.Bitmap(png))
+			{
+				sheetWidth = sheet.Width;
+				sheetHeight = sheet.Height;
 				for (int y = 0; y < sheet.Height; y++)
 					for (int x = 0; x < sheet.Width; x++)
 					{
@@ -380,8 +383,10 @@ namespace PelteMex.Tests.Start
 							left = Math.Min(left, x); right = Math.Max(right, x); top = Math.Min(top, y); bottom = Math.Max(bottom, y);
 						}
 					}
+			}
 			File.Delete(pdf);
-			Assert.InRange((right - left + 1) / (double)(bottom - top + 1), 600 / 450.0 - 0.03, 600 / 450.0 + 0.03);
+			Assert.True(sheetWidth > sheetHeight, "a portrait sheet " + sheetWidth + "x" + sheetHeight);
+			Assert.InRange((right - left + 1) / (double)(bottom - top + 1), 1024 / 768.0 - 0.03, 1024 / 768.0 + 0.03);
 		}
 
 		[Fact]
