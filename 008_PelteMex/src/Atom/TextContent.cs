@@ -308,9 +308,9 @@ namespace PelteMex.Atom
 			if (label==null || label.Length==0)
 				return "";
 			
-			// Reverses brace doubling, turns newlines into spaces and escapes single quotes, so
-			// the label can sit inside a quoted markup attribute.
-			return label.Replace("{{", "{").Replace("\n", " ").Replace("'", @"\'");
+			// Reverses brace doubling, turns newlines into spaces and escapes backslashes and single
+			// quotes, so the label can sit inside a quoted markup attribute.
+			return label.Replace("{{", "{").Replace("\n", " ").Replace(@"\", @"\\").Replace("'", @"\'");
 		}
 
 		/// <summary>

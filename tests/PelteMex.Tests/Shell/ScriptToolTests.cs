@@ -64,7 +64,7 @@ namespace PelteMex.Tests.Shell
 			using (AtomApp app = new AtomApp())
 			{
 				Button star = new Button(app.Main, new Rectangle(20, 20, 120, 60), (Bitmap)null, "Star", SmartSymLayout.LabelOnlyCenter, null);
-				app.NewPage(app.Window.ProjectManager.RootProject, "Home", star);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", star, new MessageWindow(app.Main) { BoundingBox = new Rectangle(20, 100, 380, 150) });
 				app.Atlas.SetMode(ApplicationMode.Design);
 				app.Window.DesignModeHandler.SelectionAdd(star, false, true);
 
@@ -107,6 +107,24 @@ namespace PelteMex.Tests.Shell
 					TextBoxBase typed = ShellWindow.Named<TextBoxBase>(picker, "_textBox");
 					typed.Text = "\"<StarClicked/>\"";
 					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
+					// Message Window > InsertText then, whose rich text dialog opens by itself: words and a path are typed, a backslash ending a piece.
+					Modal.WhenShown<RichTextEditorDialog>(dialog =>
+					{
+						MainWndHost host = ShellWindow.All<MainWndHost>(dialog).Single();
+						ShellWindow.Raise(host, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0));
+						ShellWindow.Raise(host, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0));
+						foreach (char c in @"Saved ""a"" in C:\new\t1 ok")
+							ShellWindow.Raise(host, "OnKeyPress", new KeyPressEventArgs(c));
+						Modal.Click(dialog, "_okBtn");
+					});
+					ScriptEditorCategoryControl window = ShellWindow.All<ScriptEditorCategoryControl>(editor).Single(c => c.Text == "Message Window");
+					ShellWindow.Raise(window, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+					ShellWindow.Raise(window, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+					ActionPopupMenu actions = ShellWindow.Field<ActionPopupMenu>(editor, "_actionMenu");
+					int insertText = ((List<ActionMenuItem>)typeof(PelteMex.ActionMenu.ActionMenu).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(actions)).FindIndex(i => i.Name.StartsWith("InsertText("));
+					for (int i = 0; i <= insertText; i++)
+						actions.DoKeyDown(new KeyEventArgs(Keys.Down));
+					actions.DoKeyDown(new KeyEventArgs(Keys.Return));
 					Modal.Click(editor, "_saveBtn");
 				});
 				// Were a parameter left unedited, Save's question is answered Yes, so the script shows it.
@@ -114,11 +132,17 @@ namespace PelteMex.Tests.Shell
 					EditActions(app);
 
 				Assert.Equal(menuSize, shownSize);
-				Assert.Equal("PerfEvent(\"<StarClicked/>\")", star.Events[ScriptEventType.Selected].Trim());
+				Assert.StartsWith("PerfEvent(\"<StarClicked/>\")", star.Events[ScriptEventType.Selected].Trim());
 
-				// In Run the button's script sends the event, which the performance log keeps.
-				RunAndClick(app, "Star");
+				// In Run, a click in the message window, then the button, whose script sends the event, which the performance log keeps,
+				// and inserts the whole text.
+				Menu(app, "&File", "&Save Page");
+				Menu(app, "&Edit", "&Run");
+				MessageWindow notes = app.Main.CurrentPage.Children.OfType<MessageWindow>().Single();
+				app.Click(notes);
+				app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single());
 				Assert.Contains("<StarClicked ", File.ReadAllText(Path.Combine(LWDataManager.WinUserPath, "PerfEvent.log")));
+				Assert.Equal(@"Saved ""a"" in C:\new\t1 ok", notes.GetText(GetTextType.Plain, false, false, false).Trim());
 			}
 		}
 

@@ -99,16 +99,16 @@ namespace PelteMex.Tests.Start
 
 				CoreDialogs.Modal.WhenShown<RichTextEditorDialog>(dialog =>
 				{
-					// a click in the dialog's text window, then the keys
+					// a click in the dialog's text window, then the keys: words and pieces of a path, a backslash ending a piece
 					PelteMex.AppManager.MainWndHost host = Editors<PelteMex.AppManager.MainWndHost>(dialog).Single();
 					Mouse(host, "OnMouseDown", new Point(20, 20));
 					Mouse(host, "OnMouseUp", new Point(20, 20));
-					foreach (char c in "cat")
+					foreach (char c in @"cat ""a"" in C:\new\t1 ok")
 						typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, new object[] { new KeyPressEventArgs(c) });
 					CoreDialogs.Modal.Click(dialog, "_okBtn");
 				});
 				Mouse(Editors<TextBoxEx>(Editors<RichTextPropertyEditor>(app.Atlas.PropertyPane).Single()).Single(), "OnMouseDown", new Point(5, 5));
-				Assert.Equal("cat", button.Text, ignoreCase: true);
+				Assert.Equal(@"cat ""a"" in C:\new\t1 ok", button.Text, ignoreCase: true);
 			}
 		}
 
