@@ -544,10 +544,12 @@ namespace PelteMex.Atlas
 		{
 			DvTabPage tab = FindPageTab(pgId);
 			Page page = CurrentWindow == null ? null : CurrentWindow.MainWindow.FindPageOpen(pgId);
-			if (tab != null && page != null)
+			// a page open in a tab but not the current one isn't found open: its record holds the name
+			MpsPage record = CurrentWindow == null ? null : CurrentWindow.MainWindow.ProjectContext.GetPage(pgId);
+			if (tab != null && (page != null || record != null))
 			{
 				_pageDesignCtrl.PageTabCtrl.TabPages.SuspendLayout();
-				tab.Text = page.Name;
+				tab.Text = record != null ? record.Name : page.Name;
 				_pageDesignCtrl.PageTabCtrl.TabPages.ResumeLayout();
 			}
 		}

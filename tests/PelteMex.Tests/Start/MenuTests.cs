@@ -277,7 +277,7 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
-		public void OpenPageOnTheToolbarOverATreeRowOpensThatRowsPage()
+		public void OpenPageAndRenameOnTheToolbarOverATreeRowOpenAndRenameThatRowsPage()
 		{
 			OpenProject();
 			foreach (string name in new[] { "One", "Two" })
@@ -289,15 +289,27 @@ namespace PelteMex.Tests.Start
 			Assert.True(_atlas.OpenProject(Path.Combine(_dir, "Menus.bpf")));
 			Assert.Equal("One", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
 			ProjectTree tree = _atlas.ProjectTree;
-			DvTreeNode two = tree.FindPageNode(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage("Two").RecordID);
-			for (int y = 1; tree.Tree.HoverNode != two && y < tree.Height; y += 4)
-				Shell.ShellWindow.Raise(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 60, y, 0));
 			DvToolbar toolbar = Shell.ShellWindow.Field<DvToolbar>(tree.Tree, "_toolbar");
-			System.Drawing.Point p = toolbar[1].GetPos(true);   // Open Page
-			p.Offset(toolbar.BoundingBox.X + 4, toolbar.BoundingBox.Y + 4);
-			foreach (string handler in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
-				Shell.ShellWindow.Raise(tree, handler, new MouseEventArgs(handler == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, p.X, p.Y, 0));
+			Action<string, int> clickOnRow = (page, button) =>
+			{
+				DvTreeNode row = tree.FindPageNode(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage(page).RecordID);
+				for (int y = 1; tree.Tree.HoverNode != row && y < tree.Height; y += 4)
+					Shell.ShellWindow.Raise(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 60, y, 0));
+				System.Drawing.Point p = toolbar[button].GetPos(true);
+				p.Offset(toolbar.BoundingBox.X + 4, toolbar.BoundingBox.Y + 4);
+				foreach (string handler in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+					Shell.ShellWindow.Raise(tree, handler, new MouseEventArgs(handler == "OnMouseMove" ? MouseButtons.None : MouseButtons.Left, 1, p.X, p.Y, 0));
+			};
+			clickOnRow("Two", 1);   // Open Page
 			Assert.Equal("Two", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
+			// One, open in the tab behind Two, renamed Uno with Tools > Rename... on its row: its tab takes the new name
+			clickOnRow("One", 0);   // Tools
+			ContextMenuStrip menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))
+				.Select(w => w.Target).OfType<ContextMenuStrip>().Last(m => m.Visible);
+			using (new DialogDriver(new Dictionary<string, Action<Form>> { ["StringRequest"] = form => { DialogDriver.Type(form, "_textBox", "Uno"); form.AcceptButton.PerformClick(); } }))
+				menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Rename...").PerformClick();
+			Assert.NotNull(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage("Uno"));
+			Assert.Equal(new[] { "Uno", "Two" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
 		}
 
 		[Fact]
