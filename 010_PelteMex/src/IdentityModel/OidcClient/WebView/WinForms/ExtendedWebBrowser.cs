@@ -3,6 +3,7 @@ namespace IdentityModel.OidcClient.WebView.WinForms
     using System;
     using System.IO;
     using System.Net;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
 
     /// <summary>
@@ -51,6 +52,11 @@ namespace IdentityModel.OidcClient.WebView.WinForms
                     {
                         return;
                     }
+                    // The rest of each hop comes through the window's message loop, as a browser
+                    // control's own events do, so a sign-in can't end before its window is shown.
+                    var shown = new TaskCompletionSource<bool>();
+                    BeginInvoke(new Action(() => shown.SetResult(true)));
+                    await shown.Task;
                     int statusCode = (int)response.StatusCode;
                     if (statusCode >= 400)
                     {
