@@ -108,6 +108,7 @@ namespace PelteMex.Tests.Shell
 					typed.Text = "\"<StarClicked/>\"";
 					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
 					// Message Window > InsertText then, whose rich text dialog opens by itself: words and a path are typed, a backslash ending a piece.
+					bool typedIn = false;
 					Modal.WhenShown<RichTextEditorDialog>(dialog =>
 					{
 						MainWndHost host = ShellWindow.All<MainWndHost>(dialog).Single();
@@ -116,6 +117,7 @@ namespace PelteMex.Tests.Shell
 						foreach (char c in @"Saved ""a"" in C:\new\t1 ok")
 							ShellWindow.Raise(host, "OnKeyPress", new KeyPressEventArgs(c));
 						Modal.Click(dialog, "_okBtn");
+						typedIn = true;
 					});
 					ScriptEditorCategoryControl window = ShellWindow.All<ScriptEditorCategoryControl>(editor).Single(c => c.Text == "Message Window");
 					ShellWindow.Raise(window, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
@@ -125,10 +127,11 @@ namespace PelteMex.Tests.Shell
 					for (int i = 0; i <= insertText; i++)
 						actions.DoKeyDown(new KeyEventArgs(Keys.Down));
 					actions.DoKeyDown(new KeyEventArgs(Keys.Return));
+					ShellWindow.WaitFor(() => typedIn);
 					Modal.Click(editor, "_saveBtn");
 				});
-				// Were a parameter left unedited, Save's question is answered Yes, so the script shows it.
-				using (new DialogDriver(new Dictionary<string, Action<Form>> { ["ScriptEditor"] = f => { }, ["MessageBoxForm"] = box => ShellWindow.All<System.Windows.Forms.Button>(box).Single(b => b.Text.Replace("&", "") == "Yes").PerformClick() }))
+				// The rich text dialog is left to the typing above, which Save waits for; were a parameter left unedited, Save's question is answered Yes.
+				using (new DialogDriver(new Dictionary<string, Action<Form>> { ["ScriptEditor"] = f => { }, ["RichTextEditorDialog"] = f => { }, ["MainWndHost"] = f => { }, ["MessageBoxForm"] = box => ShellWindow.All<System.Windows.Forms.Button>(box).Single(b => b.Text.Replace("&", "") == "Yes").PerformClick() }))
 					EditActions(app);
 
 				Assert.Equal(menuSize, shownSize);
