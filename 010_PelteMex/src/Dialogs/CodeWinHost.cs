@@ -509,7 +509,7 @@ namespace PelteMex.Dialogs
                     if (dlg.ShowDialog() == DialogResult.OK)
                     {
                         res = CodeWinHostResult.Done;
-                        string result = EscapeQuotes(dlg.ContentText.Replace(@"\", @"\\"));
+                        string result = EscapeQuotes(dlg.ContentText.Replace(@"\", @"\\").Replace("~", "~~"));
                         return "\"" + result + "\"";
                     }
                 }

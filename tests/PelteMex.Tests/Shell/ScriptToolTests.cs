@@ -107,14 +107,14 @@ namespace PelteMex.Tests.Shell
 					TextBoxBase typed = ShellWindow.Named<TextBoxBase>(picker, "_textBox");
 					typed.Text = "\"<StarClicked/>\"";
 					ShellWindow.Raise(typed, "OnKeyDown", new KeyEventArgs(Keys.Return));
-					// Message Window > InsertText then, whose rich text dialog opens by itself: words and a path are typed, a backslash ending a piece.
+					// Message Window > InsertText then, whose rich text dialog opens by itself: words and a path are typed, a backslash ending a piece, and tildes, one before a quote.
 					bool typedIn = false;
 					Modal.WhenShown<RichTextEditorDialog>(dialog =>
 					{
 						MainWndHost host = ShellWindow.All<MainWndHost>(dialog).Single();
 						ShellWindow.Raise(host, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0));
 						ShellWindow.Raise(host, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 20, 20, 0));
-						foreach (char c in @"Saved ""a"" in C:\new\t1 ok")
+						foreach (char c in @"Saved ""a"" in C:\new\t1 ok say ~""hi"" a~~b")
 							ShellWindow.Raise(host, "OnKeyPress", new KeyPressEventArgs(c));
 						Modal.Click(dialog, "_okBtn");
 						typedIn = true;
@@ -145,7 +145,7 @@ namespace PelteMex.Tests.Shell
 				app.Click(notes);
 				app.Click(app.Main.CurrentPage.Children.OfType<Button>().Single());
 				Assert.Contains("<StarClicked ", File.ReadAllText(Path.Combine(LWDataManager.WinUserPath, "PerfEvent.log")));
-				Assert.Equal(@"Saved ""a"" in C:\new\t1 ok", notes.GetText(GetTextType.Plain, false, false, false).Trim());
+				Assert.Equal(@"Saved ""a"" in C:\new\t1 ok say ~""hi"" a~~b", notes.GetText(GetTextType.Plain, false, false, false).Trim());
 			}
 		}
 
