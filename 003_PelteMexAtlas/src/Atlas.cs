@@ -552,6 +552,8 @@ namespace PelteMex.Atlas
 				tab.Text = record != null ? record.Name : page.Name;
 				_pageDesignCtrl.PageTabCtrl.TabPages.ResumeLayout();
 			}
+			// the title names the current page: a rename of it shows there too
+			OnProjectChanged();
 		}
 
 		#endregion

@@ -302,14 +302,24 @@ namespace PelteMex.Tests.Start
 			};
 			clickOnRow("Two", 1);   // Open Page
 			Assert.Equal("Two", _atlas.CurrentWindow.MainWindow.CurrentPage.Name);
-			// One, open in the tab behind Two, renamed Uno with Tools > Rename... on its row: its tab takes the new name
-			clickOnRow("One", 0);   // Tools
-			ContextMenuStrip menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))
-				.Select(w => w.Target).OfType<ContextMenuStrip>().Last(m => m.Visible);
-			using (new DialogDriver(new Dictionary<string, Action<Form>> { ["StringRequest"] = form => { DialogDriver.Type(form, "_textBox", "Uno"); form.AcceptButton.PerformClick(); } }))
-				menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Rename...").PerformClick();
-			Assert.NotNull(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage("Uno"));
+			Action<string, string> renameOnRow = (page, name) =>
+			{
+				clickOnRow(page, 0);   // Tools
+				ContextMenuStrip menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null))
+					.Select(w => w.Target).OfType<ContextMenuStrip>().Last(m => m.Visible);
+				using (new DialogDriver(new Dictionary<string, Action<Form>> { ["StringRequest"] = form => { DialogDriver.Type(form, "_textBox", name); form.AcceptButton.PerformClick(); } }))
+					menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Rename...").PerformClick();
+				Assert.NotNull(_atlas.CurrentWindow.ProjectManager.RootProject.GetPage(name));
+			};
+			// One, open in the tab behind Two, renamed Uno with Tools > Rename... on its row: its tab takes the new name, and
+			// the title keeps naming the current page, Two
+			renameOnRow("One", "Uno");
 			Assert.Equal(new[] { "Uno", "Two" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			Assert.EndsWith("Menus.bpf - Two", _atlas.Text);
+			// Two, the current page, renamed Dos: its tab and the title take the new name
+			renameOnRow("Two", "Dos");
+			Assert.Equal(new[] { "Uno", "Dos" }, _atlas.PageDesigner.PageTabCtrl.TabPages.Cast<DvTabPage>().Select(t => t.Text));
+			Assert.EndsWith("Menus.bpf - Dos", _atlas.Text);
 		}
 
 		[Fact]
