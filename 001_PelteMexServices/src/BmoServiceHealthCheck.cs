@@ -126,8 +126,25 @@ namespace PelteMex.Services
                 {
                     // The waiting callers are released with the same result before the slot is
                     // cleared for the next check.
-                    _inFlightCheckServiceTaskCompletionSource.SetResult(t.Result);
-                    _inFlightCheckServiceTaskCompletionSource = null;
+                    try
+                    {
+                        if (t.IsFaulted)
+                        {
+                            _inFlightCheckServiceTaskCompletionSource.SetException(t.Exception.InnerExceptions);
+                        }
+                        else if (t.IsCanceled)
+                        {
+                            _inFlightCheckServiceTaskCompletionSource.SetCanceled();
+                        }
+                        else
+                        {
+                            _inFlightCheckServiceTaskCompletionSource.SetResult(t.Result);
+                        }
+                    }
+                    finally
+                    {
+                        _inFlightCheckServiceTaskCompletionSource = null;
+                    }
                 });
                 return checkServicesTask;
             }         
