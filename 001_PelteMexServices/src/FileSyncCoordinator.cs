@@ -140,8 +140,9 @@ namespace PelteMex.Services
                 uploadManagers.TryAdd(uploadManager, uploadManager);
             }
 
-            // The handler is attached on every call, including when the manager is reused, so each
-            // repeat call for the same file adds another completion notification.
+            // The handler is detached and attached again on every call, so a reused manager keeps
+            // a single completion notification.
+            uploadManager.FileSyncCoordinatorTransferCompleted -= new AsyncCompletedEventHandler(UploadCompleted);
             uploadManager.FileSyncCoordinatorTransferCompleted += new AsyncCompletedEventHandler(UploadCompleted);
             return uploadManager;
         }
