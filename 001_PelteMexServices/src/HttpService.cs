@@ -174,10 +174,22 @@ namespace PelteMex.Services
                     // Because of this, the default HttpCompletionOption is neither explicitly passed nor set to ResponseContentRead here. This seems to fix all issues
                     // with the HttpService. If SendAsync is limited to returning type HttpResponseMessage for this use, remote desktops will still have issues with deserialization, so
                     // we still explicitly read the content as a string in HandleResponse, and still call DeserializeJSON inside HandleResponse
+                    byte[] sentBody = req.Content == null ? null : await req.Content.ReadAsByteArrayAsync();
+                    var sentHeaders = req.Content == null ? null : new List<KeyValuePair<string, IEnumerable<string>>>(req.Content.Headers);
                     HttpResponseMessage response = await SendAsync(req, combinedCts.Token);
                     if (response.IsSuccessStatusCode)
                     {
                         return await HandleResponse<T>(response);
+                    }
+                    // The client may have disposed the sent content, so a retry of this request,
+                    // after a refresh or after the sign-in below, sends a copy of its bytes.
+                    if (sentBody != null)
+                    {
+                        req.Content = new ByteArrayContent(sentBody);
+                        foreach (var header in sentHeaders)
+                        {
+                            req.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
                     }
                     // The retry passes refreshToken false, so a second 401 or 403 is not refreshed
                     // again and cannot loop.
