@@ -79,9 +79,9 @@ namespace PelteMex.Services
 
         protected override Boolean TryComputeLength(out long length)
         {
-            // Always claims a length, which is 0 when the inner content has none.
+            // Claims a length only when the inner content has one; otherwise length is 0.
             length = content.Headers.ContentLength.GetValueOrDefault();
-            return true;
+            return content.Headers.ContentLength.HasValue;
         }
 
         protected override void Dispose(bool disposing)
