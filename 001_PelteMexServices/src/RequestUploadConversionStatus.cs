@@ -17,16 +17,16 @@ namespace PelteMex.Services
         /// <summary>
         /// Returns the status of a particular upload / conversion.
         /// </summary>
-        public Task<ActivityUploadConversionResponse> GetStatusAsync(string fileID)
+        public async Task<ActivityUploadConversionResponse> GetStatusAsync(string fileID)
         {
             try
             {
-                return httpService.Get<ActivityUploadConversionResponse>(string.Format(ServiceSettings.InstanceEndpointUrlFactory(InstanceEndpointUrlType.BmoUploadConversionStatusUrl), fileID), _appMngr);
+                return await httpService.Get<ActivityUploadConversionResponse>(string.Format(ServiceSettings.InstanceEndpointUrlFactory(InstanceEndpointUrlType.BmoUploadConversionStatusUrl), fileID), _appMngr);
             }
             catch (HttpServiceRetryException)
             {
                 // Requests again with the same file ID through recursion.
-                return GetStatusAsync(fileID);
+                return await GetStatusAsync(fileID);
             }
         }
 
