@@ -327,14 +327,15 @@ namespace PelteMex.Services.SymbolUpdateService
                     {
                         byte[] buff = new byte[64];
 
-                        while (zipFileStream.Length < response.ContentLength)
+                        while (true)
                         {
                             int packetSize = responseStream.Read(buff, 0, 64);
                             if (packetSize <= 0 || bCancel)
                                 break;
                             
                             zipFileStream.Write(buff, 0, packetSize);
-                            ReportProgress((int)(zipFileStream.Length * 100d / response.ContentLength), false, true);
+                            if (response.ContentLength > 0)
+                                ReportProgress(Math.Min(100, (int)(zipFileStream.Length * 100d / response.ContentLength)), false, true);
                         }
                     }
                 });
