@@ -80,12 +80,15 @@ namespace PelteMex.Services
                 File.Move(Path.Combine(this.inProcessPath, string.Format("{0}.{1}", this.fileName, "uploading")), Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", this.fileName, fileID, "converting")));
             else
             {
-                using (var _ = File.Open(Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", this.fileName, fileID, "uploading")), FileMode.OpenOrCreate, FileAccess.Write)) { }
+                using (var _ = File.Open(Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", this.fileName, fileID, "converting")), FileMode.OpenOrCreate, FileAccess.Write)) { }
             }
         }
 
         public void RenameConversionTrackingFile(string fileID, string newFileName)
         {
+            if (!Init())
+                return;
+
             if (ConversionTrackingFileExists())
                 File.Move(
                     Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", this.fileName, fileID, "converting")),
@@ -93,7 +96,7 @@ namespace PelteMex.Services
                     );
             else
             {
-                using (var _ = File.Open(Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", newFileName, fileID, "uploading")), FileMode.OpenOrCreate, FileAccess.Write)) { }
+                using (var _ = File.Open(Path.Combine(this.inProcessPath, string.Format("{0}.{1}.{2}", newFileName, fileID, "converting")), FileMode.OpenOrCreate, FileAccess.Write)) { }
             }
             // Later marker lookups use the new name.
             this.fileName = newFileName;
@@ -171,8 +174,8 @@ namespace PelteMex.Services
 
         private bool ConversionTrackingFileExists()
         {
-            // Matches any marker file that starts with this file name, whatever its suffix.
-            return Directory.GetFiles(inProcessPath).Where(f => Path.GetFileName(f).StartsWith(fileName)).Any();
+            // Matches any marker file that starts with this file name and ends with the converting suffix.
+            return Directory.GetFiles(inProcessPath).Where(f => Path.GetFileName(f).StartsWith(fileName) && Path.GetFileName(f).EndsWith(".converting")).Any();
         }
     }
 }
