@@ -194,7 +194,7 @@ namespace PelteMex.Services
                 Failed = true;
                 LastFailedDate = DateTime.Now;
             }
-            else
+            else if (!e.Cancelled)
             {
                 Status = UploadFileProcessStatus.Complete;
                 ConversionCompleted?.Invoke(sender, e);
