@@ -25,11 +25,15 @@ namespace PelteMex.Services
         {
             UserInfoResult userInfoResponse = await oidcClient.GetUserInfoAsync(appMngr.GetAccessToken());
 
-            // Only an "Unauthorized" error stops here; other errors fall through with whatever
-            // claims came back.
+            // An "Unauthorized" error stops here with a 401; any other error also stops here.
             if (userInfoResponse.Error == "Unauthorized")
             {
                 throw new HttpException(401, userInfoResponse.Error);
+            }
+
+            if (!string.IsNullOrEmpty(userInfoResponse.Error))
+            {
+                throw new InvalidOperationException(userInfoResponse.Error);
             }
 
             UserSSOAuthInfo userSSOAuthInfo = new UserSSOAuthInfo();
@@ -103,8 +107,8 @@ namespace PelteMex.Services
             }
             catch(HttpServiceRetryException)
             {
-                // Retries with no limit for as long as the service keeps asking for a retry.
-                return await GetUserInfo(appMngr);
+                // Retries once; a further retry request is passed on to the caller.
+                return await httpService.Get<UserInfo>(ServiceSettings.InstanceEndpointUrlFactory(InstanceEndpointUrlType.BmoUserInfoUrl), appMngr);
             }
         }
 
