@@ -305,10 +305,19 @@ namespace SymbolEditor
 
             BitmapData srcS = src.LockBits(new Rectangle(srcX, srcY, srcW, srcH),
                 ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            // The dest lock rectangle is offset by destX + srcX and destY + srcY, not by destX and
-            // destY alone. Dest must be large enough for that offset, or LockBits throws.
-            BitmapData desS = dest.LockBits(new Rectangle(destX + srcX, destY + srcY, srcW, srcH),
-                ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            // The dest lock rectangle starts at destX and destY, which were clipped against dest
+            // above.
+            BitmapData desS;
+            try
+            {
+                desS = dest.LockBits(new Rectangle(destX, destY, srcW, srcH),
+                    ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            }
+            catch
+            {
+                src.UnlockBits(srcS);
+                throw;
+            }
 
             uint* srcPtr = (uint*)srcS.Scan0;
             uint* destPtr = (uint*)desS.Scan0;
