@@ -98,8 +98,9 @@ namespace SymbolEditor
 			// Every exit after this point must go through Return so the bits get unlocked.
 			_bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
-			// There is no bounds check on the seed before this read. Callers must pass a point
-			// inside the bitmap.
+			// A seed outside the bitmap returns before this read.
+			if ((x < 0) || (y < 0) || (x >= bmp.Width) || (y >= bmp.Height))
+				return Return(bmp, false);
 			uint targetClr = GetPixel(x, y);
 			byte targetAlpha = (byte)((targetClr & 0xFF000000) >> 24);
 			if (erase)
@@ -132,9 +133,10 @@ namespace SymbolEditor
 				else
 				{
 					_blend		= true;
-					// For a partial alpha, the fill colour is premixed with the target colour, so
-					// the region ends up with a single uniform colour.
-					_fillClr	= BlendColor(_fillClr, targetClr, fillAlpha);
+					// When not erasing, for a partial alpha the fill colour is premixed with the
+					// target colour, so the region ends up with a single uniform colour.
+					if (!_erase)
+						_fillClr	= BlendColor(_fillClr, targetClr, fillAlpha);
 				}
 			}
 
@@ -226,7 +228,7 @@ namespace SymbolEditor
 					continue;
 
 				if (x1 < _minX)		_minX = x1;
-				else if (x2 > _maxX)	_maxX = x2;
+				if (x2 > _maxX)	_maxX = x2;
 				if (y < _minY)		_minY = y;
 				else if (y > _maxY)	_maxY = y;
 
@@ -349,6 +351,8 @@ namespace SymbolEditor
 		private unsafe void DrawHorizontalLine(int x1, int x2, int y)
 		{
 			uint* ptr = (uint *) _bmpData.Scan0 + y * _bmpData.Width + x1;
+			if (x1 < _minX)	_minX = x1;
+			if (x2 > _maxX)	_maxX = x2;
 			if (_blend)
 			{
 				// The lookup table is indexed by the existing alpha in the high byte and the
