@@ -259,10 +259,7 @@ namespace SymbolEditor {
         return;
       // float.MaxValue means no upper limit, so a small page is scaled up to fill the view.
       FitPage(float.MaxValue, HorizontalJust.Center, VerticalJust.Center);
-      UpdateCursorPos(Control.MousePosition, false, true);
-      // This overwrites the image coordinate stored by UpdateCursorPos with the raw screen
-      // position.
-      _cursorPos = Control.MousePosition;
+      UpdateCursorPos(PointToClient(Control.MousePosition), false, true);
     }
 
     public void ScalePage(float scale) {
