@@ -125,7 +125,7 @@ namespace SymbolEditor
                 GraphicsPath path = new GraphicsPath();
                 path.AddEllipse(0, 0, m_size.Width, m_size.Height);
                 PathGradientBrush falloff_brush = new PathGradientBrush(path);
-                falloff_brush.CenterPoint = new PointF(radius, radius);
+                falloff_brush.CenterPoint = new PointF(radius, m_size.Height / 2.0f);
                 falloff_brush.WrapMode = WrapMode.Tile;
                 falloff_brush.CenterColor = Color.White;
                 falloff_brush.SurroundColors = new Color[] { Color.FromArgb(0, Color.White) };
