@@ -302,14 +302,14 @@ namespace SymbolEditor
 
         public void DrawRoundRect(int x, int y, int width, int height, int radius, Color color)
         {
-            // Unlike the other shapes, these calls do not add m_ofs, so they are in bitmap
-            // coordinates.
-            Util.DrawRoundRect(m_graphics, x, y, width, height, radius, color);
+            // Like the other shapes, these calls add m_ofs to map logical coordinates into the
+            // bitmap.
+            Util.DrawRoundRect(m_graphics, x + m_ofs.X, y + m_ofs.Y, width, height, radius, color);
         }
 
         public void DrawRoundRect(int x, int y, int width, int height, int radius, Pen pen)
         {
-            Util.DrawRoundRect(m_graphics, x, y, width, height, radius, pen);
+            Util.DrawRoundRect(m_graphics, x + m_ofs.X, y + m_ofs.Y, width, height, radius, pen);
         }
 
         public void DrawEllipse(int x, int y, int width, int height, Color color)
@@ -349,7 +349,7 @@ namespace SymbolEditor
 
         public void PaintRoundRect(int x, int y, int width, int height, int radius, Color color)
         {
-            Util.FillRoundRect(m_graphics, x, y, width, height, radius, color);
+            Util.FillRoundRect(m_graphics, x + m_ofs.X, y + m_ofs.Y, width, height, radius, color);
         }
 
         public void PaintEllipse(int x, int y, int width, int height, Color color)
