@@ -225,6 +225,7 @@ namespace SymbolEditor
 				ResetMarquee();
 				// Cancelling drops any floating bitmap without pasting it.
 				_bitmap = null;
+				_cutActive = false;
 				_owner.OnToolStatusChanged(Type);
 			}
 			else if (e.KeyCode == Keys.Delete)
