@@ -1019,12 +1019,12 @@ namespace SymbolEditor
 
 			if ((Control.ModifierKeys & Keys.Shift) > 0)
 			{
-				// Shift makes a square using whichever delta has the smaller magnitude, with its
-				// sign, on both axes. For example, dx=10 and dy=-4 give dd=-4, so the corner moves
-				// to (start.X-4, start.Y-4).
-				int dd = Math.Abs(dx) < Math.Abs(dy) ? dx : dy;
-				p.X = _startPos.X + dd;
-				p.Y = _startPos.Y + dd;
+				// Shift makes a square using the smaller delta magnitude on both axes, keeping each
+				// axis's own sign. For example, dx=10 and dy=-4 give dd=4, so the corner moves
+				// to (start.X+4, start.Y-4).
+				int dd = Math.Min(Math.Abs(dx), Math.Abs(dy));
+				p.X = _startPos.X + (dx < 0 ? -dd : dd);
+				p.Y = _startPos.Y + (dy < 0 ? -dd : dd);
 			}
 
 			int x1 = Math.Min(p.X, _startPos.X);
@@ -1084,14 +1084,15 @@ namespace SymbolEditor
 		{
 			if (rect.IsEmpty)
 			{
-				return Rectangle.FromLTRB(p.X, p.Y, 0, 0);
+				return Rectangle.FromLTRB(Math.Min(p.X, _startPos.X), Math.Min(p.Y, _startPos.Y),
+				                          Math.Max(p.X, _startPos.X) + 2, Math.Max(p.Y, _startPos.Y) + 2);
 			}
 
 			int x1 = Math.Min(p.X, rect.X);
 			int y1 = Math.Min(p.Y, rect.Y);
-			// The far edges carry a two-pixel pad beyond the old rectangle.
-			int x2 = Math.Max(p.X, rect.X + rect.Width + 2);
-			int y2 = Math.Max(p.Y, rect.Y + rect.Height + 2);
+			// The far edges carry a two-pixel pad beyond the farthest point.
+			int x2 = Math.Max(p.X + 2, rect.X + rect.Width);
+			int y2 = Math.Max(p.Y + 2, rect.Y + rect.Height);
 
 			Rectangle newRect = Rectangle.FromLTRB(x1, y1, x2, y2);
 			_lastPos = p;
