@@ -54,7 +54,7 @@ namespace SymbolEditor
 			if (bmp == null)
 				return;
 
-			BitmapData bd = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			BitmapData bd = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			int colorInt = color.ToArgb();
 			unsafe {
 				int t;
