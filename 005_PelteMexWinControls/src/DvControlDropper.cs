@@ -64,7 +64,8 @@ namespace PelteMex.WinControls
             /// </summary>
             void SetupStyles()
             {
-                if (Application.RenderWithVisualStyles)
+                if (Application.RenderWithVisualStyles &&
+                    VisualStyleRenderer.IsElementDefined(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal))
                 {
                     _renderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupBackground.Normal);
                 }
@@ -443,7 +444,7 @@ namespace PelteMex.WinControls
 
         void SetupStyles()
         {
-            if (Application.RenderWithVisualStyles)
+            if (VisualStylesAvailable)
             {
                 _renderer = new VisualStyleRenderer(VisualStyleElement.ExplorerBar.NormalGroupHead.Normal);
                 // Themed mode uses the theme's header text color for both normal and active
