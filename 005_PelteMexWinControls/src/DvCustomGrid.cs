@@ -67,11 +67,15 @@ namespace PelteMex.WinControls
 		{
 			if (rowIndex < 0 || rowIndex >= this.RowCount || targetIndex < 0 || targetIndex > this.RowCount)
 				return false;
+			if (rowIndex == this.NewRowIndex)
+				return false;
 			// Commits any pending cell edit before the row is removed.
 			this.EndEdit();
 			DataGridViewRow row = this.Rows[rowIndex];
 			// Removing the row first shifts later rows up by one, so a forward target drops by
 			// one. Example: moving row 1 before 4 ends with the row at index 3.
+			if (this.NewRowIndex >= 0 && targetIndex > this.NewRowIndex)
+				targetIndex = this.NewRowIndex;
 			if (rowIndex < targetIndex)
 				targetIndex--;
 			this.Rows.RemoveAt(rowIndex);
@@ -270,8 +274,7 @@ namespace PelteMex.WinControls
 		}
 		/// <summary>
 		/// Rebuilds the column at its new position: cell values are saved per row, the column is
-		/// removed, and a new column from the same cell template is inserted with the old header
-		/// cell.
+		/// removed, and the same column is inserted again at the new position.
 		/// </summary>
 		public void MoveColumn(int sourceColIdx, int insertColIdx)
 		{
@@ -283,13 +286,14 @@ namespace PelteMex.WinControls
 			for (int row = 0; row < this.RowCount; row++)
 				rowData[row] = this.Rows[row].Cells[sourceColIdx].Value;
 			this.Columns.RemoveAt(sourceColIdx);
-			this.Columns.Insert(insertColIdx, new DataGridViewColumn(column.CellTemplate));
+			this.Columns.Insert(insertColIdx, column);
 			this.Columns[insertColIdx].HeaderCell = column.HeaderCell;
 			for (int row = 0; row < this.RowCount; row++)
 				this.Rows[row].Cells[insertColIdx].Value = rowData[row];
 			this.Columns[insertColIdx].Selected = true;
 			// Needs at least one row; with no rows this[insertColIdx, 0] has nothing to index.
-			this.CurrentCell = this[insertColIdx, 0];
+			if (this.RowCount > 0)
+				this.CurrentCell = this[insertColIdx, 0];
 			this.OnColumnMoved(insertColIdx);
 		}
 	}
