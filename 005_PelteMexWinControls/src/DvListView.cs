@@ -605,7 +605,7 @@ namespace PelteMex.WinControls
 					return true;
 			}
 			else if (_View == View.List) {
-				int firstCol = _HScrollX / _ItemColWidth * _ItemRows;
+				int firstCol = _HScrollX * _ItemRows;
 				int colsVisible = _ContentRect.Width / _ItemColWidth;
 
 				if (_ContentRect.Width % _ItemColWidth > 0)
@@ -1186,7 +1186,7 @@ namespace PelteMex.WinControls
 					}
 
 					Rectangle scaledRect = WinControl.GetScaledRect(new Rectangle(rc.X, y, rc.Width, nHeight), scale);
-					g.FillRectangle(stripeBrush, rc.X, y, rc.Width, nHeight);
+					g.FillRectangle(stripeBrush, scaledRect);
 					rc.Y += _ItemHeight * 2;
 				}
 			}
@@ -2437,7 +2437,7 @@ namespace PelteMex.WinControls
 			}
 			else if (_View == View.List) {
 				// Calc visible items
-				int firstCol = _VScrollY / _ItemHeight * _ItemColumns;
+				int firstCol = _HScrollX * _ItemRows;
 
 				int rowsVisible = _ContentRect.Height / _ItemHeight;
 				int colsVisible = _ContentRect.Width / _ItemColWidth;
