@@ -390,8 +390,8 @@ namespace PelteMex.WinControls
 			}
 
 			int menuPgSz = Height / _itemHeight;
-			// Can point past the last item when the list is shorter than a page.
-			int botItemIdx = _topItemIdx + (menuPgSz - 1);
+			// Clamped to the last item when the list is shorter than a page.
+			int botItemIdx = Math.Min(_topItemIdx + (menuPgSz - 1), _items.Count - 1);
 			if (_curHilightIdx != botItemIdx)
 			{
 				SetCurItem(botItemIdx);
@@ -585,7 +585,7 @@ namespace PelteMex.WinControls
 				// The scrollbar widens the control rather than narrowing the items, unless that
 				// would pass MaximumSize.
 				width += _scrollWidth;
-				if (width > MaximumSize.Width)
+				if (MaximumSize.Width > 0 && width > MaximumSize.Width)
 				{
 					width = MaximumSize.Width;
 					_itemWidth = width - _scrollWidth;
