@@ -108,9 +108,15 @@ namespace PelteMex.WinControls
                 // change the total size.
                 if (w > this.Width - this._padding.Horizontal)
                     this._width = w + this._padding.Horizontal;
-                this._height += h;
+                int sumH = this._padding.Vertical;
+                foreach (DvToolbarItem sub in this._items)
+                    sumH += sub.Height + sub.Margin.Vertical;
+                this._height = sumH;
             } else {
-                this._width += w;
+                int sumW = this._padding.Horizontal;
+                foreach (DvToolbarItem sub in this._items)
+                    sumW += sub.Width + sub.Margin.Horizontal;
+                this._width = sumW;
                 if (h > this.Height - this._padding.Vertical)
                     this._height = h + this._padding.Vertical;
             }
@@ -252,15 +258,15 @@ namespace PelteMex.WinControls
                     int w = item.Width;
                     int h = item.Height;
                     // Items with no width or height, such as a splitter across the row, are
-                    // skipped and take up no space. GetItemPos and HitTest still move past their
-                    // margins, so positions can differ when such items have margins.
+                    // not drawn, but the walk still moves past their margins, as GetItemPos and
+                    // HitTest do.
                     if (w > 0 && h > 0) {
                         item.Draw(g, new Rectangle(x, y, w, h));
-                        if (isVert) {
-                            ypos = y + h + item.Margin.Bottom;
-                        } else {
-                            xpos = x + w + item.Margin.Right;
-                        }
+                    }
+                    if (isVert) {
+                        ypos = y + h + item.Margin.Bottom;
+                    } else {
+                        xpos = x + w + item.Margin.Right;
                     }
                 }
             }
