@@ -432,16 +432,19 @@ namespace PelteMex.WinControls
 					continue;
 				}
 
-				// ".." changes currentChildren to the owner's own Children list. Paths like
-				// "a\b\.." therefore return the node reached before "..", not its parent.
+				// ".." changes currentChildren to the Children list of the owner's parent. Paths
+				// like "a\b\.." therefore return the parent of the node reached before "..".
 				if (string.Equals(name, ".."))
 				{
-					var parent = currentChildren.Owner;
+					var owner = currentChildren.Owner;
+					if (owner == null)
+						return null;
+					var parent = owner.Parent;
 					if (parent == null)
 						return null;
 					currentChildren = parent.Children;
 					if (isLast)
-						return currentChildren.Owner;
+						return parent;
 					continue;
 				}
 
