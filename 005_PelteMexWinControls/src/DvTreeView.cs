@@ -404,7 +404,7 @@ namespace PelteMex.WinControls
 
         public bool NextItem()
         {
-            if (CheckNoSelection())
+            if (CheckNoSelection() || _curNode == null)
                 return false;
 
             DvTreeNode newNode = _curNode.NextVisible();
@@ -418,7 +418,7 @@ namespace PelteMex.WinControls
 
         public bool PrevItem()
         {
-            if (CheckNoSelection())
+            if (CheckNoSelection() || _curNode == null)
                 return false;
 
             DvTreeNode newNode = _curNode.PrevVisible();
@@ -732,6 +732,8 @@ namespace PelteMex.WinControls
             int itemX, itemY, itemHitX, itemHitY;
             SelectionEdge edge;
             DvTreeNode node = HitTest(clientPoint.X, clientPoint.Y, out itemX, out itemY, out itemHitX, out itemHitY, out edge);
+            DvTreeViewDragDataContainer dragData = e.Data.GetData(typeof(DvTreeViewDragDataContainer)) as DvTreeViewDragDataContainer;
+            DvTreeNode dragNode = _dragNode != null ? _dragNode : (dragData != null ? dragData.Node : null);
             bool acceptableDrop = false;
             // The acceptance test runs only when the hovered node or edge changes, since the
             // effect from the last change still applies otherwise.
@@ -749,7 +751,7 @@ namespace PelteMex.WinControls
                             acceptableDrop = false;
 
                         if (!acceptableDrop)
-                            acceptableDrop = node.CanAcceptDrop(_dragNode, node, edge) && _dragNode.CanDrop(node, edge) && CanDropNode(_dragNode, node, edge);
+                            acceptableDrop = node.CanAcceptDrop(dragNode, node, edge) && dragNode.CanDrop(node, edge) && CanDropNode(dragNode, node, edge);
 
                         if (!acceptableDrop)
                         {
@@ -770,7 +772,7 @@ namespace PelteMex.WinControls
                 }
                 if (acceptableDrop)
                     e.Effect = e.AllowedEffect;
-                else if (node == null || (acceptNode != null && (!acceptNode.CanAcceptDrop(_dragNode, node, edge) || !_dragNode.CanDrop(node, edge) || !CanDropNode(_dragNode, node, edge))))
+                else if (node == null || (acceptNode != null && (!acceptNode.CanAcceptDrop(dragNode, node, edge) || !dragNode.CanDrop(node, edge) || !CanDropNode(dragNode, node, edge))))
                 {
                     e.Effect = DragDropEffects.None;
                     edge = SelectionEdge.None;
@@ -841,10 +843,10 @@ namespace PelteMex.WinControls
             {
                 bool doDrop = true;
                 DvTreeNode nodeToDrop = dataContainer.Node;
-                // A node dropped onto its own parent is ignored. OnAcceptDrop can refuse the drop
+                // A node dropped inside its own parent is ignored. OnAcceptDrop can refuse the drop
                 // or, through doDrop, ask that the tree not move the node while OnDrop is still
                 // called.
-                if (nodeToDrop != null && nodeToDrop.Parent != _hoverNode && _hoverNode.OnAcceptDrop(nodeToDrop, out doDrop))
+                if (nodeToDrop != null && (_hoverEdge != SelectionEdge.Inside || nodeToDrop.Parent != _hoverNode) && _hoverNode.OnAcceptDrop(nodeToDrop, out doDrop))
                 {
                     if (doDrop)
                     {
