@@ -430,7 +430,12 @@ namespace PelteMex.WinControls.ListEditor
             }
             else
             {
-                item = OnEditItem(item);
+                var edited = OnEditItem(item);
+
+                if (edited != null && edited != item)
+                    _itemList.Items[itemIdx] = edited;
+
+                item = edited;
             }
 
             if (item != null)
@@ -561,6 +566,7 @@ namespace PelteMex.WinControls.ListEditor
             // The source position is read before the items are removed, since Remove resets the
             // index.
             int firstItemIndex = dragContainer.Items[0].Index;
+            int targetIndex = hit.Item.Index;
 
             foreach (var item in dragContainer.Items)
             {
@@ -572,7 +578,7 @@ namespace PelteMex.WinControls.ListEditor
             // When dragging downwards the target row shifts up once the dragged rows are removed,
             // so insert one past it. Example: moving row 1 onto row 4 puts it after the row that
             // was at 4.
-            if (itemIndex > firstItemIndex)
+            if (targetIndex > firstItemIndex)
             {
                 ++itemIndex;
             }
