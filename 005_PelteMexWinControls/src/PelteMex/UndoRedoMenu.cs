@@ -24,9 +24,9 @@ namespace PelteMex
 		}
 
 		/// <summary>
-		/// This returns the row under the cursor, counting from the first displayed item, with
-		/// every row taken to be as tall as that item plus its margins. For example, with 20-pixel
-		/// rows and no margins, a cursor at y = 45 gives row 2. A result of -2 means the cursor is
+		/// This returns the Items index of the row under the cursor, with every row taken to be as
+		/// tall as the first displayed item plus its margins. For example, with 20-pixel rows, no
+		/// margins and no scrolling, a cursor at y = 45 gives row 2. A result of -2 means the cursor is
 		/// below the last row, in the footer.
 		/// </summary>
 		private int CurIdx()
@@ -38,7 +38,7 @@ namespace PelteMex
 			int result = p.Y / itemSpacing;
 			if( result >= this.DisplayedItems.Count )
 				result = -2;
-			return result;
+			return result < 0 ? result : result + baseIndex;
 		}
 
 		protected override void WndProc(ref Message m)
@@ -70,8 +70,8 @@ namespace PelteMex
 						else if( mouseIdx >= 0 )
 						{
 							itemClicked = true;
-							// The index is used directly in Items, so this assumes the displayed
-							// rows start at item 0.
+							// The index is used directly in Items, as CurIdx already counts from
+							// item 0.
 							this.OnItemClicked( new ToolStripItemClickedEventArgs( this.Items[mouseIdx] ) );
 						}
 					}
