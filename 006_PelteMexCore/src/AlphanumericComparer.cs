@@ -119,9 +119,16 @@ namespace PelteMex.Core
 				}
 				else 
 				{
-					// Convert the strings representing the numbers integers.
-					firstNumber = Convert.ToInt32 (firstStringBuilder.ToString());
-					secondNumber = Convert.ToInt32 (secondStringBuilder.ToString());
+					// Compare the digit runs by significant length first, then digit by digit.
+					string firstDigits = firstStringBuilder.ToString().TrimStart('0');
+					string secondDigits = secondStringBuilder.ToString().TrimStart('0');
+					firstNumber = firstDigits.Length;
+					secondNumber = secondDigits.Length;
+					if (firstNumber == secondNumber)
+					{
+						firstNumber = String.CompareOrdinal (firstDigits, secondDigits);
+						secondNumber = 0;
+					}
 
 					// Do the numerical comparison.
 					if (firstNumber < secondNumber) 
