@@ -304,8 +304,8 @@ namespace PelteMex.Core
 				{
 					//In this case we are at the end of the first stage of spring animation
 					//Set the initial velocity
-					_velocity.X = _goal.X - _start.X / (_totalTics * 1000);
-					_velocity.Y = _goal.Y - _start.Y / (_totalTics * 1000);
+					_velocity.X = (_goal.X - _start.X) / (_totalTics / 1000.0f);
+					_velocity.Y = (_goal.Y - _start.Y) / (_totalTics / 1000.0f);
 					_startTic = Environment.TickCount;  // Need to make this right to start spring.
 					// 1,000,000 ms is about 16.7 minutes.
 					_endTic = (curTic + 1000000);       // Effectively forever.
