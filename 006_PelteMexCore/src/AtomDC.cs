@@ -72,11 +72,11 @@ namespace PelteMex.Core
 				return;
 			}
 
-			// Uses the state's own Region and Matrix objects without cloning them. It then
+			// Uses copies of the state's Region and Matrix objects. It then
 			// reapplies the transform before the clip.
-			_clipRegion = pState.ClipRegion;
-			_parentClip = pState.ParentClip;
-			_mtx = pState.Matrix;
+			_clipRegion = pState.ClipRegion.Clone();
+			_parentClip = pState.ParentClip.Clone();
+			_mtx = pState.Matrix.Clone();
 
 			SetTransform(_mtx);
 			SetClipping(_parentClip);
@@ -97,7 +97,7 @@ namespace PelteMex.Core
 			newClipRegion.Intersect(_clipRegion);
 
 			// Check for no visible portion
-			if (newClipRegion.IsEmpty(_graphics))
+			if (_graphics != null && newClipRegion.IsEmpty(_graphics))
 			{
 				return false;
 			}
