@@ -347,7 +347,7 @@ namespace PelteMex.Core
 			_startTic = tickCount;
 
 			// A speed that would change sign is set to 0, as is a disabled axis.
-			if (!_xEnabled || (_velocity.X > 0 && _velocity.X + deltaXVel < 0) || (_velocity.X < 0 && _velocity.X + deltaXVel > 0))
+			if (!_xEnabled || _velocity.X == 0 || (_velocity.X > 0 && _velocity.X + deltaXVel < 0) || (_velocity.X < 0 && _velocity.X + deltaXVel > 0))
 			{
 				_velocity.X = 0;
 			}
@@ -356,7 +356,7 @@ namespace PelteMex.Core
 				_velocity.X += deltaXVel;
 			}
 
-			if (!_yEnabled || (_velocity.Y > 0 && _velocity.Y + deltaYVel < 0) || (_velocity.Y < 0 && _velocity.Y + deltaYVel > 0))
+			if (!_yEnabled || _velocity.Y == 0 || (_velocity.Y > 0 && _velocity.Y + deltaYVel < 0) || (_velocity.Y < 0 && _velocity.Y + deltaYVel > 0))
 			{
 				_velocity.Y = 0;
 			}
