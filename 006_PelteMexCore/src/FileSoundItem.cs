@@ -88,6 +88,7 @@ namespace PelteMex.Core
                 _player.Dispose();
                 _player = null;
 
+                _haltSeen = false;
                 _playingAsyc = false;
             }
         }
@@ -123,10 +124,20 @@ namespace PelteMex.Core
 
         public override void Dispose()
         {
-            if (_player != null)
-                _player.Dispose();
+            lock (this)
+            {
+                // An async play in progress ends its wait loop and releases the player itself.
+                if (_playingAsyc)
+                {
+                    _haltSeen = true;
+                    return;
+                }
 
-            _player = null;
+                if (_player != null)
+                    _player.Dispose();
+
+                _player = null;
+            }
         }
     }
 
