@@ -318,8 +318,9 @@ namespace PelteMex.Core
         public override void Halt()
         {
             _paused = false;
-            // Only a flag. The stop happens in the AfterSpeaking loop, so a halt issued during
-            // async speech takes effect on no running read.
+            // Stop any running read now, so async speech is halted too. The flag also lets the
+            // AfterSpeaking loop stop synchronous speech.
+            ttsStop(_hReader);
             _pendingHalt = true;
             // AfterSpeaking will see pending halt is true, and do "ttsStop", and set pendingHalt false
         }
@@ -478,7 +479,7 @@ namespace PelteMex.Core
                 // Send blocks this engine thread until the main thread has run the callback, so
                 // bookmark order is kept. _syncContext is whatever was current when the engine was
                 // built; if that was null, this line throws.
-                _syncContext.Send(delegate { _bookmarkInfo.Callback(type, bookmark, info); }, null);
+                _syncContext.Send(delegate { info.Callback(type, bookmark, info); }, null);
             }
         } // end bookmarkCallback
 
@@ -531,9 +532,9 @@ namespace PelteMex.Core
                 // into a ttsStop.
                 while (!_gotSpeakingEnded)
                 {
-                    // Halt only raises the flag, so the stop is issued from this thread. Clearing
-                    // the flag right away makes later passes of the loop keep polling instead of
-                    // calling ttsStop again.
+                    // Halt stops the read and raises the flag, and the stop is issued again from
+                    // this thread. Clearing the flag right away makes later passes of the loop keep
+                    // polling instead of calling ttsStop again.
                     if (_pendingHalt)
                     {
                         ttsStop(_hReader);
@@ -651,8 +652,7 @@ namespace PelteMex.Core
                         break;
                     case MyPromptItemType.EndVoice:
                         // The End items restore the engine-level voice and volume recorded here.
-                        // Speed and pitch ends emit the bare tag with no value and no trailing
-                        // space.
+                        // Speed and pitch ends emit the bare tag with no value.
                         ret += "\\voice=" + _currentVoice + " ";
                         break;
                     case MyPromptItemType.Volume:
@@ -665,13 +665,13 @@ namespace PelteMex.Core
                         ret += "\\speed=" + ConvertSpeedValue(item.IntValue) + " ";
                         break;
                     case MyPromptItemType.EndSpeed:
-                        ret += "\\speed";
+                        ret += "\\speed ";
                         break;
                     case MyPromptItemType.Pitch:
                         ret += "\\pitch=" + ConvertPitchValue(item.IntValue) + " ";
                         break;
                     case MyPromptItemType.EndPitch:
-                        ret += "\\pitch";
+                        ret += "\\pitch ";
                         break;
                     case MyPromptItemType.Emphasis:
                         doEmphasis = true;
