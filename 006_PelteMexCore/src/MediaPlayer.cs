@@ -493,7 +493,7 @@ namespace PelteMex.Core
             int width = 0;
             int height = 0;
             _mediaPlayer.get_video_rect(ref Top, ref Left, ref width, ref height);
-            return new Rectangle(Top, Left, width, height);
+            return new Rectangle(Left, Top, width, height);
         }
 
         /// <summary>
@@ -853,8 +853,9 @@ namespace PelteMex.Core
                 if (File.Exists(newFileName))
                     return newFileName;
 
-                var sourceStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                var outStream = File.Open(newFileName, FileMode.CreateNew, FileAccess.Write);
+                using (var sourceStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var outStream = File.Open(newFileName, FileMode.CreateNew, FileAccess.Write))
+                {
 
                 // Extract the video data without the video header
                 sourceStream.Seek(offset, SeekOrigin.Begin);
@@ -872,6 +873,7 @@ namespace PelteMex.Core
                 outStream.Flush();
                 outStream.Close();
                 sourceStream.Close();
+                }
 
                 return newFileName;
             }
