@@ -35,7 +35,7 @@ namespace PelteMex.Core
         /// </summary>
         public static void SaveMemoryStream(MemoryStream ms, String fileName)
         {
-            var file = File.OpenWrite(fileName);
+            var file = File.Create(fileName);
             ms.WriteTo(file);
             file.Flush();
             file.Close();
