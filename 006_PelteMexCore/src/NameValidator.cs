@@ -271,7 +271,7 @@ namespace PelteMex.Core
 		private static Regex _pathNamingRegEx = new Regex(@"^(([a-zA-Z]\:)|(\\))(\\{1}|((\\{1})[^\\]([^/:*?<>""|]*))+)$", RegexOptions.IgnoreCase | RegexOptions.Compiled); //Matches any valid path
 		/// <summary>On a host whose paths are rooted at "/" (Mono on Unix), such a path, for example "/home/dir/file".</summary>
 		private static Regex _hostPathNamingRegEx = new Regex(@"^/[^*?<>""|]*$", RegexOptions.Compiled);
-        private static Regex _categoryPathNamingRegEx = new Regex(@"^(\s*\w*\s*\\*)*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static Regex _categoryPathNamingRegEx = new Regex(@"^[\s\w\\]*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         private static Regex _tagCoreNamingRegEx = new Regex(@"^[^\\:]*$", RegexOptions.Compiled);
     }
 }
