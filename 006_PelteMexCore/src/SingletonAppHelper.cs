@@ -214,7 +214,12 @@ namespace PelteMex.Core
 					tokUser =
 						(NativeMethods.TOKEN_USER)Marshal.PtrToStructure(tu,
 																		 typeof (NativeMethods.TOKEN_USER));
-					SID = tokUser.User.Sid;
+					// Copy the SID out of the token buffer, which is freed below; the caller frees the copy.
+					int sidLen = 8 + 4 * Marshal.ReadByte(tokUser.User.Sid, 1);
+					byte[] sidBytes = new byte[sidLen];
+					Marshal.Copy(tokUser.User.Sid, sidBytes, 0, sidLen);
+					SID = Marshal.AllocHGlobal(sidLen);
+					Marshal.Copy(sidBytes, 0, SID, sidLen);
 				}
 				return ok;
 			}
@@ -264,6 +269,7 @@ namespace PelteMex.Core
 				if (DumpUserInfo(process.Handle, out SID))
 				{
 					NativeMethods.ConvertSidToStringSid(SID, ref sidStringBuff);
+					Marshal.FreeHGlobal(SID);
 				}
 				return sidStringBuff;
 			}
