@@ -122,8 +122,14 @@ namespace PelteMex.Core
                 else if (_promptBuilder != null)
                 {
                     BypassVolumeHandling();
-                    TextToSpeech.Instance.Speak(_promptBuilder, false, _bookmarkInfo);
-                    RestoreVolumeHandling();
+                    try
+                    {
+                        TextToSpeech.Instance.Speak(_promptBuilder, false, _bookmarkInfo);
+                    }
+                    finally
+                    {
+                        RestoreVolumeHandling();
+                    }
                 }
             }
             catch
@@ -154,8 +160,8 @@ namespace PelteMex.Core
         }
 
         /// <summary>
-        /// Restores the saved external level and handlers; skipped when none were captured. An
-        /// exception during Speak skips this restore.
+        /// Restores the saved external level and handlers; skipped when none were captured. It
+        /// also runs when Speak throws.
         /// </summary>
         void RestoreVolumeHandling()
         {
