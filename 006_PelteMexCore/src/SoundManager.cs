@@ -51,6 +51,7 @@ namespace PelteMex.Core
 				if (IsPlayingAudioCue())
 				{
 					Halt();
+					_currentItem = null; // needed or we'll dequeue an audio cue
 				}
 
                 if (IsPaused())
@@ -376,8 +377,8 @@ namespace PelteMex.Core
                         Monitor.Exit(this);		// make sure we don't hold lock during sound playing...
                         item.Play();
                         Monitor.Enter(this);
-                        // After abort, _currentItem is left set and the loop exits without
-                        // signalling the empty event.
+                        // After abort, _currentItem is left set and the loop exits; the empty
+                        // event is signalled once the loop has ended.
                         if (_doAbort)
                         {
                             break;	// lock will get released...
@@ -390,6 +391,7 @@ namespace PelteMex.Core
             {
                 Monitor.Exit(this);
             }
+			_queueEmptyEvent.Set();
 			_doAbort = false;
 		}
 
