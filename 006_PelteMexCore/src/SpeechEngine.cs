@@ -238,11 +238,11 @@ namespace PelteMex.Core
                         break;
                     }
                 }
-            }
 
-            // For async calls this runs right after queuing, so Mark and End events raised later
-            // find no callback.
-            _bookmarkInfo = null;
+                // For sync calls speech has finished or been purged here, so the callback is
+                // released; async calls keep it for the Mark and End events raised later.
+                _bookmarkInfo = null;
+            }
         }
 
         public override void SpeakAudioCue(string acue)
