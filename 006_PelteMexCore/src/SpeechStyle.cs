@@ -253,7 +253,18 @@ namespace PelteMex.Core
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (HasContextType ? (int)ContextType + 1 : 0);
+                hash = hash * 31 + (HasEmphasis ? 1 : 0);
+                hash = hash * 31 + (HasPitch ? Pitch + 1 : 0);
+                hash = hash * 31 + (HasSpeed ? Speed + 1 : 0);
+                hash = hash * 31 + (HasSpell ? 1 : 0);
+                hash = hash * 31 + (HasVoice ? (Voice == null ? 0 : Voice.GetHashCode()) + 1 : 0);
+                hash = hash * 31 + (HasVolume ? Volume + 1 : 0);
+                return hash;
+            }
         }
 
         #endregion Equality
