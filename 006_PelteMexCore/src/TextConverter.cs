@@ -170,7 +170,7 @@ namespace PelteMex.Core
             else if (t == T_Int) { return ((int)val).ToString(); }
             else if (t == T_Float) { return ((float)val).ToString(); }
             else if (t == T_Double) { return ((double)val).ToString(); }
-            else if (t == T_Enum || t.IsSubclassOf(T_Enum)) { return System.Enum.GetName(t, val); }
+            else if (t == T_Enum || t.IsSubclassOf(T_Enum)) { return System.Enum.GetName(t, val) ?? val.ToString(); }
 
             else if (t == T_PageSize) { return TextConverter.ToString((PageSize)val); }
             else if (t == T_Unit) { return TextConverter.ToString((Unit)val); }
@@ -404,7 +404,7 @@ namespace PelteMex.Core
             if (String.IsNullOrEmpty(val)) 
                 return defaultValue;
 
-            string[] values = val.Split(new Char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] values = val.Split(new Char[] { ';' }, 6);
             if (values.Length == 6)
             {
                 try
@@ -486,7 +486,7 @@ namespace PelteMex.Core
             string[] values = val.Split(new Char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             if (values != null)
             {
-                if (values.Length > 0) size = Int(values[0], size);
+                if (values.Length > 0) size = (int)Float(values[0], size);
                 if (values.Length > 1) family = (values[1]);
                 if (values.Length > 2) style = (FontStyle)TextConverter.Enum(typeof(FontStyle), values[2], style);
             }
