@@ -151,7 +151,7 @@ namespace PelteMex.Core
                 // These are the UTF-8 byte order mark followed by "<?xml"
                 byte[] uncompressedType = { 0xef, 0xbb, 0xbf, 0x3c, 0x3f, 0x78, 0x6D, 0x6C};
 
-                FileStream fstream = new FileStream(fileName, FileMode.Open);
+                FileStream fstream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Files no longer than the 8-byte header are closed and give null.
                 if (fstream.Length > uncompressedType.Length)
                 {
