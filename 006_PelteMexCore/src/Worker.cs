@@ -62,7 +62,9 @@ namespace PelteMex.Core
            {
               _SyncContext.Post(new System.Threading.SendOrPostCallback(delegate(object state)
               {
-                  WorkFinished();
+                  WorkDoneHandler handler = WorkFinished;
+                  if (handler != null)
+                      handler();
               }), null);
            }
         }
@@ -73,7 +75,9 @@ namespace PelteMex.Core
             {
                 _SyncContext.Post(new System.Threading.SendOrPostCallback(delegate(object state)
                 {
-                    WorkUpdate(status, percentage);
+                    WorkUpdateHandler handler = WorkUpdate;
+                    if (handler != null)
+                        handler(status, percentage);
                 }), null);
             }
         }

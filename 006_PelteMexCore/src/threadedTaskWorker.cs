@@ -38,7 +38,9 @@ namespace PelteMex.Core
                 {
                     SyncContext.Post(new System.Threading.SendOrPostCallback( delegate(object state)
                         {
-                            TaskFinished((Task)state);
+                            TaskFinishedHandler handler = TaskFinished;
+                            if (handler != null)
+                                handler((Task)state);
                         }), _taskList[i]);
 
                     if (_sleepTime != 0)
