@@ -32,7 +32,7 @@ namespace PelteMex.WinControls
 			get { return _curHilightIdx; }
 			// Setting this selects the item and raises ItemSelected, not just a highlight change.
 			// Out-of-range values are clamped to the first or last item.
-			set { SelectItem(value); }
+			set { SetCurItem(ValidateItemIdx(value)); SelectItem(value); }
 		}
 
 		public int ItemHeight
@@ -178,9 +178,8 @@ namespace PelteMex.WinControls
 
 		public int HitTest(int x, int y)
 		{
-			// Bounds is in parent coordinates while the y used below is treated as
-			// client-relative, so callers pass the same point for both.
-			if (!Bounds.Contains(x, y))
+			// x and y are client coordinates and are checked against the client area.
+			if (!ClientRectangle.Contains(x, y))
 			{
 				return -1; // Not in Control
 			}

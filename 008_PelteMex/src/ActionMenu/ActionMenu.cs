@@ -60,7 +60,7 @@ namespace PelteMex.ActionMenu
         public int CurrentItemIdx
         {
             get { return _curHilightIdx; }
-            set { SelectItem(value); }
+            set { SetCurItem(ValidateItemIdx(value)); SelectItem(value); }
         }
 
         /// <summary>
@@ -244,12 +244,11 @@ namespace PelteMex.ActionMenu
         }
 
         /// <summary>
-        /// Bounds is in parent coordinates while x and y are client coordinates, so the check only
-        /// matches when the control sits near its parent's origin.
+        /// x and y are client coordinates and are checked against the client area.
         /// </summary>
         public int HitTest(int x, int y)
         {
-            if (!Bounds.Contains(x, y))
+            if (!ClientRectangle.Contains(x, y))
             {
                 return -1;
             }
@@ -461,8 +460,8 @@ namespace PelteMex.ActionMenu
             }
 
             int pageSize = Height / _itemHeight;
-            // Bottom visible row; with fewer items than a page this index is past the list end.
-            int itemIdx = _topItemIdx + (pageSize - 1);
+            // Bottom visible row, limited to the last item when fewer items than a page remain.
+            int itemIdx = ValidateItemIdx(_topItemIdx + (pageSize - 1));
 
             if (_curHilightIdx != itemIdx)
             {
@@ -573,7 +572,7 @@ namespace PelteMex.ActionMenu
                 // The scroll bar adds width; if that passes the maximum, the rows shrink to make
                 // room.
                 width += _scrollWidth;
-                if (width > MaximumSize.Width)
+                if (MaximumSize.Width > 0 && width > MaximumSize.Width)
                 {
                     width = MaximumSize.Width;
                     _itemWidth = width - _scrollWidth;
