@@ -177,7 +177,7 @@ namespace PelteMex.AppManager
             }
             else if (scroll.X < bounds.Width) // check that we aren't left of bounds
             {
-                scroll.X = bounds.Width;
+                scroll.X = Math.Min(bounds.Width, 0);
             }
 
             if (contentSize.Height == 0 || scroll.Y > 0)
@@ -187,7 +187,7 @@ namespace PelteMex.AppManager
             }
             else if (scroll.Y < bounds.Height) // check that we aren't above bounds
             {
-                scroll.Y = bounds.Height;
+                scroll.Y = Math.Min(bounds.Height, 0);
             }
 		}
 
@@ -677,7 +677,7 @@ namespace PelteMex.AppManager
 					Page testPage = test.PageOf();
 					if (testPage == waPage && test.ZOrder <= wa.ZOrder)
 						return false;
-					if (testPage.ZOrder <= waPage.ZOrder)
+					if (testPage != waPage && testPage.ZOrder <= waPage.ZOrder)
 						return false;
 
 					// For supporting atoms create an image of the screen when an occlusion is found
