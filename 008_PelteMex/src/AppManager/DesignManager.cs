@@ -488,9 +488,12 @@ namespace PelteMex.AppManager
 				}
 				else if (string.Equals(childName, keyDateCreated, StringComparison.OrdinalIgnoreCase))
 				{
-					// DateTime.Parse throws on an empty or malformed value, and nothing in this
-					// method catches it.
-					legacyComp.DateCreated = DateTime.Parse(child.GetAttribute(keyValue, string.Empty));
+					// An empty or malformed value leaves DateCreated at its default.
+					DateTime created;
+					if (DateTime.TryParse(child.GetAttribute(keyValue, string.Empty), out created))
+					{
+						legacyComp.DateCreated = created;
+					}
 				}
 				else if (string.Equals(childName, "componentType", StringComparison.OrdinalIgnoreCase))
 				{
