@@ -296,7 +296,7 @@ namespace PelteMex.AppManager
                 return;
 
             Op newOp = null;
-            HandleOpResult(_currentUiOp.OnMouseDoubleClick(e, ref newOp), newOp);
+            HandleOpResult(_currentUiOp.OnMouseDoubleClick(ScreenToPage(e), ref newOp), newOp);
         }
 
         public override void OnMouseWheel(System.Windows.Forms.MouseEventArgs e)
