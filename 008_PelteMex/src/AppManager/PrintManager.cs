@@ -288,9 +288,9 @@ namespace PelteMex.AppManager
                 {
                     PrintAtom(atom, _printType, e);
 
-                    // Pages loaded from the project are disposed after each sheet; open window
+                    // Pages loaded from the project are disposed after their last sheet; open window
                     // pages are not.
-                    if (itemToPrint.ShouldDisposeAtom)
+                    if (itemToPrint.ShouldDisposeAtom && !e.HasMorePages)
                         atom.Dispose();
                 }
             }
@@ -668,7 +668,7 @@ namespace PelteMex.AppManager
 
         /// <summary>
         /// Loads its page from the record on first request and caches it; the printer disposes it
-        /// after each sheet.
+        /// after its last sheet.
         /// </summary>
         private class ProjectPagePrintItem : IPrintItem
         {
