@@ -185,6 +185,7 @@ namespace PelteMex.AppManager
 				// Process a right click.
 				//
 				ObjectMenu (e);
+				return OpResult.Continue;
 			}
 
 			//
