@@ -227,7 +227,8 @@ public class UiArrayOp : UiSelectionOp
         // Just go back for now
         if (_items.Count <= 0) {
             // Releasing with no copies computed, such as a click without a drag, ends the op and
-            // adds nothing.
+            // adds nothing; a circular original already moved goes back.
+            Cancel(OpCancelReason.ObjectInvalid);
             return OpResult.Cancel;
         }
 
@@ -309,9 +310,9 @@ public class UiArrayOp : UiSelectionOp
 
     override public void Cancel(OpCancelReason reason)
     {
-        // When no items were computed, the circular original was never moved, so there is nothing
-        // to restore.
-        if (_items.Count <= 0) {
+        // When no items were computed and no circular drag began, the original was never moved,
+        // so there is nothing to restore.
+        if (_items.Count <= 0 && !(_type == Type.Circular && _dragging)) {
             return;
         }
         
