@@ -53,7 +53,7 @@ namespace PelteMex.AppManager
             _resizing = true;
 
             // Check for a no-movement condition
-            bool isOnFirstPoint = (e.Y == _startPoint.Y || e.X == _startPoint.X);
+            bool isOnFirstPoint = (e.Y == _startPoint.Y || e.X == _startPoint.X) || _owner.DesignMngr.GridSnap;
 
             DoResize(e.Location, isOnFirstPoint);
 
