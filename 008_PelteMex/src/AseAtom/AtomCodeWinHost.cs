@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using PelteMex.Atom;
 using PelteMex.AtlasCore;
@@ -362,7 +363,7 @@ namespace PelteMex.AseAtom {
 				ActionParam attr = paramInfo.Attribute;
 
 				double dval;
-				if(!Double.TryParse(param.Node.NodeString, out dval))
+				if(!Double.TryParse(param.Node.NodeString, NumberStyles.Float, CultureInfo.InvariantCulture, out dval))
 					dval = 0;
 
 				// Pause sliders work in milliseconds, so a stored 1.5 seconds opens the slider at
@@ -382,7 +383,7 @@ namespace PelteMex.AseAtom {
 
 					// The slider integer is turned back into script units, e.g. 2500 for a pause
 					// gives "2.5".
-					return ConvertSliderOut(attr.NumSliderType, dialog.IntResult).ToString();
+					return ConvertSliderOut(attr.NumSliderType, dialog.IntResult).ToString(CultureInfo.InvariantCulture);
 				} // end if
 			} // end if
 			else if(paramType == ActionParamType.RichText)

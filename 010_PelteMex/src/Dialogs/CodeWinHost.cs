@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
@@ -464,7 +465,7 @@ namespace PelteMex.Dialogs
                 ActionParam attr = paramInfo.Attribute;
                 double dval;
                 // Unparsable or empty text starts the slider at zero instead of failing.
-                if (!double.TryParse(param.Node.NodeString, out dval))
+                if (!double.TryParse(param.Node.NodeString, NumberStyles.Float, CultureInfo.InvariantCulture, out dval))
                     dval = 0;
                 int val = ConvertSliderValueIn(attr.NumSliderType, dval);
 
@@ -494,7 +495,7 @@ namespace PelteMex.Dialogs
                     // midpoints away from zero.
                     double res2 = ConvertSliderOut(attr.NumSliderType, dlg.CurrentValue);
                     res2 = Math.Round(res2, 1, MidpointRounding.AwayFromZero);
-                    return res2.ToString();
+                    return res2.ToString(CultureInfo.InvariantCulture);
                 }
             }
             else if (paramType == ActionParamType.RichTextParser)
