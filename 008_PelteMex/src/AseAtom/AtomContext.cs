@@ -54,7 +54,7 @@ namespace PelteMex.AseAtom
                     desc = "";
                     // Get atom
                     Atom.Atom atom = null;
-                    for (int i = 0; i < settings.Length; ++i)
+                    for (int i = 0; settings != null && i < settings.Length; ++i)
                     {
                         if (settings[i].Type == EventObjectType.ThisObject)
                         {
@@ -76,7 +76,8 @@ namespace PelteMex.AseAtom
 
                         desc += atom.Name + ".";
                     }
-                    desc += se.Name;
+                    if (se != null)
+                        desc += se.Name;
                 }
 
                 return desc;
@@ -360,11 +361,19 @@ namespace PelteMex.AseAtom
         {
             EventQueueItem qi = _queueItems[_curQueueItem];
             ScriptEvent se = qi.Event;
-            // An event that is missing or fails to compile ends the queue with Error, and the
-            // screen is not resumed here.
+            // An event that is missing or fails to compile ends the queue with Error; a screen
+            // suspended by an earlier item is resumed here.
             AstNode curNode = se == null ? null : se.Compile(_evaluator);
             if (curNode == null)
+            {
+                if (_curQueueItem > 0)
+                {
+                    _queueItems = null;
+                    if (ParentContext == null)
+                        ResumeScreen();
+                }
                 return AseUpdateResult.Error;
+            }
 
             // Only the first item suspends the screen, so the whole queue draws once at the end.
             PreExec(qi.Settings, _curQueueItem == 0);
