@@ -39,7 +39,7 @@ namespace PelteMex.AseAtom
 			// Formats as name, size, style, for example "Arial, 12, Bold, Italic".
 			return _descr.Name + ", " + _descr.PtSize.ToString() + ", " + _descr.Style.ToString();
 		}
-		public override AseType Clone() { return new AseFont(_descr); }
+		public override AseType Clone() { return new AseFont(_descr == null ? null : new FontDescr(_descr.Name, _descr.PtSize, _descr.Style)); }
 		public override bool Load(XPathNavigator node, String valStr)
 		{
 			// Always reports success, so the caller cannot tell from the return value whether the
