@@ -856,7 +856,8 @@ namespace PelteMex.AseCore.Engine
 			List<AseVariable> noResultList = new List<AseVariable>();
 
 			//get the sorted dictionary, with the invariant culture comparer
-			var sortedList = new SortedDictionary<string, AseVariable>(StringComparer.InvariantCulture);
+			var sortedList = new SortedDictionary<string, List<AseVariable>>(StringComparer.InvariantCulture);
+			int sortedItemCount = 0;
 			//now iterate all the list items adding them to the sorted list
 			foreach (AseVariable var in nodeList.EnumItems())
 			{
@@ -874,13 +875,20 @@ namespace PelteMex.AseCore.Engine
 					// The sort key is the XPath result string compared with the invariant culture,
 					// so "10" sorts before "9". Items that are not AseXmlNode values are dropped
 					// from the rebuilt list.
-					sortedList.Add(nodeValue, var);
+					List<AseVariable> sameValueItems;
+					if (!sortedList.TryGetValue(nodeValue, out sameValueItems))
+					{
+						sameValueItems = new List<AseVariable>();
+						sortedList.Add(nodeValue, sameValueItems);
+					}
+					sameValueItems.Add(var);
+					sortedItemCount++;
 				}
 			}
 
 			// The result size depends on the mode. For example, with 5 sorted items and 2 without
 			// a result, Delete gives 5 and PlaceAtFront or PlaceAtEnd gives 7.
-			int sortedListCount = sortedList.Count;
+			int sortedListCount = sortedItemCount;
 			if (noResultBehavior != XmlSortNoResultBehavior.Delete)
 			{
 				sortedListCount += noResultList.Count;
@@ -901,9 +909,12 @@ namespace PelteMex.AseCore.Engine
 			}
 
 			//now enumerate the sorted list adding it to the array
-			foreach (KeyValuePair<string, AseVariable> valPair in sortedList)
+			foreach (KeyValuePair<string, List<AseVariable>> valPair in sortedList)
 			{
-				retArray[indx++] = valPair.Value;
+				foreach (AseVariable item in valPair.Value)
+				{
+					retArray[indx++] = item;
+				}
 			}
 
 			//now copy our no result to the end of the list
