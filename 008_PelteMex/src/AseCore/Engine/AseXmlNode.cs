@@ -1516,6 +1516,9 @@ namespace PelteMex.AseCore.Engine
 			}
 			catch (Exception e)
 			{
+				WebException webEx = e as WebException;
+				if (webEx != null && webEx.Response != null)
+					webEx.Response.Close();
 				EngineFuncs.DbPrint(context, string.Format("NewXmlNodeFromLCL failed Error: {0}\r\nRequest was:\r\n{1}", e.Message, activityDataTemplate));
 				return null;
 			}

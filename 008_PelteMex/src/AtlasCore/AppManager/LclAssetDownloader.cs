@@ -113,6 +113,9 @@ namespace PelteMex.AtlasCore.AppManager
                     }
                 }
 
+                if (ex.Response != null)
+                    ex.Response.Close();
+
                 string msg = string.Format("LclAssetDownloader.GetAssetFromWebService failed URL: '{0}' Headers:\r\n{1}\r\nResponse:{2}\r\nError: {3}", url, headers, responseStr, ex.Message);
                 if (context != null)
                     EngineFuncs.DbPrint(context, msg);
@@ -365,6 +368,9 @@ namespace PelteMex.AtlasCore.AppManager
                         }
                     }
                 }
+
+                if (ex.Response != null)
+                    ex.Response.Close();
 
                 string msg = string.Format("LclAssetDownloader.GetActivityXmlNodeFromWebService failed URL: '{0}' Headers:\r\n{1}\r\nResponse:{2}\r\nError: {3}", url, headers, responseStr, ex.Message);
                 if (context != null)
