@@ -91,7 +91,7 @@ namespace PelteMex.AtlasTheme
 			}
 
 			/// <summary>
-			/// Frames are always drawn. A mark is drawn only in the four checked states listed
+			/// Frames are always drawn. A mark is drawn only in the five checked states listed
 			/// here, and in any other state both outputs come back null so callers return early.
 			/// Both the brush and the pen are new GDI objects on each call.
 			/// </summary>
@@ -99,6 +99,7 @@ namespace PelteMex.AtlasTheme
 				Rectangle rect, out Brush bgBrush, out Pen borderPen )
 			{
 				if( isFrame == false && state != ControlState.PressedChecked &&
+					state != ControlState.CheckedHot &&
 					state != ControlState.DisabledChecked &&
 					state != ControlState.SkippedChecked &&
 					state != ControlState.SkippedDisabledChecked )
