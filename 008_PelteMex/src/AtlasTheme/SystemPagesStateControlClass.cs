@@ -142,8 +142,8 @@ namespace PelteMex.AtlasTheme
 			}
 
 			/// <summary>
-			/// Draws the checkmark glyph. It draws it for both checked and unchecked states, plain
-			/// or pressed.
+			/// Draws the checkmark glyph. It draws it only for the checked states, plain or
+			/// pressed.
 			/// </summary>
 			protected class MyCheckCheckPart : ThemePart
 			{
@@ -159,9 +159,7 @@ namespace PelteMex.AtlasTheme
 				{
 					// Any other state, such as hover, draws no checkmark at all.
 					if (state != ControlState.Checked &&
-						state != ControlState.Unchecked &&
-						state != ControlState.Checked_Pressed &&
-						state != ControlState.Unchecked_Pressed)
+						state != ControlState.Checked_Pressed)
 						return;
 
 					// The inset is a sixth of the width and an eighth of the height on each side.
@@ -261,9 +259,10 @@ namespace PelteMex.AtlasTheme
 			{
 				ThemeProp borderProps;
 
-				// Only the hover state uses the darker "on" fill, and every other state, checked
-				// included, draws the light gradient.
-				if (state == ControlState.MousemoveOver)
+				// The hover and pressed states use the darker "on" fill, and every other state
+				// draws the light gradient. A checked segment comes here pressed, as Checkbox
+				// draws a checked control's background.
+				if (state == ControlState.MousemoveOver || state == ControlState.Pressed)
 				{
 					borderProps = ToggleSetOnProps;
 				}
