@@ -198,10 +198,9 @@ namespace PelteMex.AtlasTheme
                     ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, titleRect, ThemeHelper.RoundRectLocation.Top, itsCornersDiameter, titleAreaBrush, titlePenBorder);
 
                     Rectangle area = bgRect;
-                    // The body starts at the title height measured from the top of the drawing
-                    // surface, not from bgRect.Y, so any top offset from the shadow adjustment is
-                    // not carried into the body's start.
-                    area.Y = itsTitleHeight;
+                    // The body starts at the title height measured from bgRect.Y, so any top
+                    // offset from the shadow adjustment is carried into the body's start.
+                    area.Y = bgRect.Y + itsTitleHeight;
                     // The body takes the rest of the height so title and body together fill
                     // bgRect.
                     area.Height -= itsTitleHeight;
