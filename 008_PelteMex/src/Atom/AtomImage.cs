@@ -210,9 +210,10 @@ namespace PelteMex.Atom
             // is present.
             for (int i = 0; i < 3; i++)
             {
-                // Slots are cleared directly without touching _isValid, so a stale valid flag can
-                // survive a reload.
+                // Slots are cleared and their cached bitmaps invalidated, so a reload draws fresh
+                // images.
                 _symRef[i] = null;
+                _isValid[i] = false;
             }
 
             XPathNodeIterator iter = node.SelectChildren(XPathNodeType.Element);
