@@ -157,10 +157,11 @@ namespace PelteMex.Atom
         /// </summary>            
         override public void Resize(float wd, float hgt)
         {
-            // Rounds to the nearest pixel, e.g. 12.5 becomes 13; the cached bitmap is rebuilt only
-            // when validity or scale changes, not on this resize.
+            // Rounds to the nearest pixel, e.g. 12.5 becomes 13; the cached bitmap is rebuilt at
+            // the new size on the next draw.
             _drawWd = (int) (wd +.5f);
             _drawHgt = (int) (hgt +.5f);
+            _imageValid = false;
         }
 
         /// <summary>
