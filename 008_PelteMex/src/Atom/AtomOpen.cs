@@ -295,11 +295,11 @@ namespace PelteMex.Atom
             }
             if (IsAutoArrange())
             {
-                // In auto-arrange, x is used directly as a z-order index into _children, while
-                // GetActionInsertPos returns ZOrder + 1.
-                if (x < 0 || x >= _children.Count)
+                // In auto-arrange, x is a 1-based z-order position, matching GetActionInsertPos,
+                // which returns ZOrder + 1.
+                if (x < 1 || x > _children.Count)
                     return null;
-                return _children[x];
+                return _children[x - 1];
             }
             if (this.LayoutType == AtomLayoutType.Grid)
             {
@@ -687,10 +687,14 @@ namespace PelteMex.Atom
 
 			_childRemoveInProcess = true;
 
-			// If OnBeforeRemoveChild returns false, _childRemoveInProcess and LayoutEnabled stay
-			// at the values set above.
+			// If OnBeforeRemoveChild returns false, _childRemoveInProcess and LayoutEnabled are
+			// restored before returning.
 			if (!this.OnBeforeRemoveChild(childToRemove))
+			{
+				_childRemoveInProcess = false;
+				LayoutEnabled = bOldLayout;
 				return false;
+			}
 
 			//
 			// remove the child from our children list and dispose the child atom
@@ -1106,8 +1110,8 @@ namespace PelteMex.Atom
 
 			if (_gridInsertType == AtomGridInsertType.Replace)
 			{
-				// Replace only detaches the old occupant from this parent; it is neither disposed
-				// nor removed from _children here.
+				// Clearing Parent removes the old occupant from this parent's children; it is not
+				// disposed here.
 				oldChild.Parent = null;
 			}
 			else if (_gridInsertType == AtomGridInsertType.Swap)
@@ -1590,6 +1594,7 @@ namespace PelteMex.Atom
 					++childCount;
 				}
 			}
+			int skipCount = _children.Count - childCount;
 			// Adjust the number of atoms based on the given fill atom. If the number
 			// to be filled is the same or greater than our current count, everything
 			// is fine as is.  However, filling in adjacent atoms could mean squeezing
@@ -1647,7 +1652,7 @@ namespace PelteMex.Atom
 			// between children; in that mode atoms are only measured, never moved or added.
 			if (modelList != null)
 				currAng += portion / 2;
-			for (int i = 0 ; i < childCount ; ++i)
+			for (int i = 0 ; i < childCount + skipCount ; ++i)
 			{
 				Atom atom;
 				// Indexes at or beyond the real children count are fill clones; they are added as
@@ -1739,10 +1744,10 @@ namespace PelteMex.Atom
 				}
 				else
 				{
-					if (childPos.X > totalCols)
-						totalCols = childPos.X;
-					if (childPos.Y > totalRows)
-						totalRows = childPos.Y;
+					if (childPos.X + 1 > totalCols)
+						totalCols = childPos.X + 1;
+					if (childPos.Y + 1 > totalRows)
+						totalRows = childPos.Y + 1;
 				}
 			}
 
@@ -1770,8 +1775,8 @@ namespace PelteMex.Atom
 				}
 			}
 
-			// The grid only grows to cover the highest indexes found; it never shrinks here. For a
-			// valid grid the highest zero-based index is compared, not the count.
+			// The grid only grows to cover the highest indexes found; it never shrinks here. Both
+			// branches compare counts of rows and columns.
 			if (totalRows > _gridRows)
 				_gridRows = totalRows;
 			if (totalCols > _gridCols)
