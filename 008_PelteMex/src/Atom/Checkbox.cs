@@ -58,10 +58,10 @@ namespace PelteMex.Atom
 
 			set
 			{
-				// Each state gets its own SymbolReference built from the same identifier. Because
-				// the getter compares references, it will then return null after this setter runs.
+				// Both states share one SymbolReference built from the identifier, so the getter's
+				// reference comparison sees them as the same symbol.
 				_checkedSymbolRef = value != null ? new SymbolReference(value) : null;
-				_uncheckedSymbolRef = value != null ? new SymbolReference(value) : null;
+				_uncheckedSymbolRef = _checkedSymbolRef;
 			}
 		}
 
@@ -251,9 +251,9 @@ namespace PelteMex.Atom
 			{
 				_initialCheckState = value;
 
-				//! call DoCheckChange
-				// pass false for the fireEvent parameter
-				DoCheckChange(false);
+				//! set Checked to the start state
+				// no Selected event is fired
+				Checked = value;
 			}
 		}
 
@@ -911,8 +911,7 @@ namespace PelteMex.Atom
 					Checked = !_isChecked;
 				}
 			}
-			// The Selected script event fires only at run time. StartChecked passes false, so
-			// setting the start state in design never runs scripts.
+			// The Selected script event fires only at run time.
 			if( fireEvent && Mode == ApplicationMode.Use )
 				HandleEvent( ScriptEventType.Selected );
 		}//eof (DoCheckChange() Overloaded)
