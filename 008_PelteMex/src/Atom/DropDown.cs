@@ -310,7 +310,7 @@ namespace PelteMex.Atom
                             nUpperSpace = listSize.Height;
                         }
                         // if it does, set it above
-                        listRect = new Rectangle(dropRect.X, -nUpperSpace, listSize.Width, nUpperSpace);
+                        listRect = new Rectangle(dropRect.X, dropRect.Y - nUpperSpace, listSize.Width, nUpperSpace);
                     }
                     else
                     {
