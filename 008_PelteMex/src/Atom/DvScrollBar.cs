@@ -371,7 +371,7 @@ namespace PelteMex.Atom
 
 			// Recomputes thumb size and position for the new rects without redrawing or raising
 			// ValueChanged.
-			SetValue(null, MouseEvent.None, _curVal - 1, true, false, false);
+			SetValue(null, MouseEvent.None, _curVal, true, false, false);
 		}
 
 		//--------------------------------------------------------------------------
@@ -545,7 +545,7 @@ namespace PelteMex.Atom
 			{
 				// A null dc marks a call that can come from the timer thread, so the invalidate is
 				// sent to the captured context. The Spin style never repaints here.
-				if (dc == null)
+				if (dc == null && _SyncContext != null)
 					_SyncContext.Send((state) => Invalidate(), null);
 				else
 					Invalidate();
@@ -640,8 +640,9 @@ namespace PelteMex.Atom
 			else if (_mousePart == ScrollPart.PageMinus)
 				PageMinus();
 
-			// If OnMouseUp stops the timer while a step is running, this restart starts it again.
-			_btnTimer.Start();
+			// Repeating continues only while the press is still active.
+			if (_mouseDown && _mousePart != ScrollPart.None)
+				_btnTimer.Start();
 		}
 
 		#region Inherited Methods
@@ -986,7 +987,7 @@ namespace PelteMex.Atom
 				{
 					// A click before the thumb pages down, and anywhere else on the track pages
 					// up.
-					if ((HasStyle(ScrollStyle.Horizontal) && e.X < _thumbRect.X) || (HasStyle(ScrollStyle.Vertical) && e.Y < _thumbRect.Y))
+					if ((HasStyle(ScrollStyle.Horizontal) && e.X < _thumbRect.X) || (!HasStyle(ScrollStyle.Horizontal) && e.Y < _thumbRect.Y))
 					{
 						_mousePart = ScrollPart.PageMinus;
 						PageMinus();
