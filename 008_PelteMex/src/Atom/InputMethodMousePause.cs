@@ -147,7 +147,10 @@ namespace PelteMex.Atom
 		{
 			// Coordinates come from the last mouse move.
 			if (eBtn == SysButton.ScanSelect1 && _selType == MousePauseSelectType.ExternalSwitch)
-				DoSelection(_curItem, new MouseEventArgs(MouseButtons.Left, 0, _mouseArgs.X, _mouseArgs.Y, 0));
+			{
+				if (_mouseArgs != null)
+					DoSelection(_curItem, new MouseEventArgs(MouseButtons.Left, 0, _mouseArgs.X, _mouseArgs.Y, 0));
+			}
 			else
 				base.OnSysButtonDown(eBtn);
 		}
