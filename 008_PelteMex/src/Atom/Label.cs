@@ -1223,32 +1223,35 @@ namespace PelteMex.Atom
 
 			Rectangle rect = LocalRect;
 
-			// IsBlank reads _textContent, so the null case is tested first; the placeholder branch
-			// still reads the content's justification.
+			// IsBlank reads _textContent, so the null case is tested first; without content the
+			// placeholder takes the theme's font and is centred.
 			if (_textContent == null || IsBlank())
 			{
 				if (Mode != ApplicationMode.Use)
 				{
-					System.Drawing.Font font = SystemFontManager.GetFont(Font.Name, Font.Size);
+					System.Drawing.Font baseFont = _textContent != null ? Font : _mainWindow.Theme.DefaultTextFormatting.FontDescr.GetFont();
+					System.Drawing.Font font = SystemFontManager.GetFont(baseFont.Name, baseFont.Size);
+					HorizontalJust placeHJust = _textContent != null ? _textContent.HorzJust : HorizontalJust.Center;
+					VerticalJust placeVJust = _textContent != null ? _textContent.VJust : VerticalJust.Center;
 
 					// In design mode an empty label draws the word "Label" so that it can be seen
 					// and clicked; runtime draws nothing.
 					Color color = Enabled ? Color.FromArgb(1, 1, 1) : System.Drawing.Color.LightGray;
 
 					StringFormat sf = new StringFormat();
-					if (_textContent.HorzJust == HorizontalJust.Center)
+					if (placeHJust == HorizontalJust.Center)
 					{
 						sf.Alignment = StringAlignment.Center;
 					}
-					else if (_textContent.HorzJust == HorizontalJust.Right)
+					else if (placeHJust == HorizontalJust.Right)
 					{
 						sf.Alignment = StringAlignment.Far;
 					}
-					if (_textContent.VJust == VerticalJust.Center)
+					if (placeVJust == VerticalJust.Center)
 					{
 						sf.LineAlignment = StringAlignment.Center;
 					}
-					else if (_textContent.VJust == VerticalJust.Bottom)
+					else if (placeVJust == VerticalJust.Bottom)
 					{
 						sf.LineAlignment = StringAlignment.Far;
 					}
@@ -1850,11 +1853,16 @@ namespace PelteMex.Atom
 
 				if (_globalSymbolateSetting)
 				{
-					DoSymbolateAll();
+					int leading = SymbolateLeading;
+					_textContent.SetLineLeading(null, null, leading);
+					_textContent.SetParaLeading(null, null, leading);
+					SymbolateAll();
 				}
 				else
 				{
-					DoDesymbolateAll();
+					_textContent.SetLineLeading(null, null, 1);
+					_textContent.SetParaLeading(null, null, 1);
+					DesymbolateAll();
 				}
 			}
 		}

@@ -336,10 +336,11 @@ namespace PelteMex.Atom
             && _textContent != null)
          {
             _textContent.AlwaysSymbolate = _globalSymbolateSetting;
+            SelectAll();
             if (_globalSymbolateSetting)
-               DoSymbolateAll();
+               SymbolateSelection();
             else
-               DoDesymbolateAll();
+               DesymbolateSelection();
          }
       }
 
