@@ -164,9 +164,9 @@ namespace PelteMex.Atom
 			if (p2.X - p1.X == 0.0f) // vertical line
 				return -1;
 
-			// A horizontal line returns 0 here, not its own Y.
+			// A horizontal line returns its own Y here.
 			if (p2.Y - p1.Y == 0.0f)
-				return 0;
+				return p1.Y;
 
 			// The cast to float keeps the slope from being cut to an integer, e.g. 3/4 gives 0.75
 			// rather than 0.
