@@ -1127,7 +1127,7 @@ namespace PelteMex.Atom
 						page = Page.SaveAsPage(this, page, data.PageName, data.ProjectID, data.OverWrite);
 						success = (null != page);
 					}
-					if (null != page)
+					if (success)
 						page.IsDirty = false;
 					if (success)
 					{
