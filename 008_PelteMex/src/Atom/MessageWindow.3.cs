@@ -995,8 +995,10 @@ namespace PelteMex.Atom
                 return;
             }
 
-            _textContent.NextPosition(p.EndPositionOf());
-            Select(p.StartPositionOf(), p.EndPositionOf());
+            TextPosition endPos = _textContent.NextPosition(p.EndPositionOf());
+            if (endPos == null)
+                endPos = p.EndPositionOf();
+            Select(p.StartPositionOf(), endPos);
             DeleteSelection();
         }
 
