@@ -221,11 +221,12 @@ namespace PelteMex.Atom
             {
                 // Copies the given answers into the existing collection, which stays owned by this
                 // control.
+                bool allVisible = (_numVisible == _answers.Count);
                 _answers.Copy(value);
 
                 // If every answer was shown before, the count goes back to -1 so it follows the
                 // new number of answers in SetChildren.
-                if (_numVisible == _answers.Count)
+                if (allVisible)
                 {
                     _numVisible = -1;
                 }
