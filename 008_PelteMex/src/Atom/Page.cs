@@ -473,7 +473,7 @@ namespace PelteMex.Atom
                             }
                         }
                     }
-                    return false;
+                    return true;
                 case PageLocation.File:
                     return Save(FileName, false);
             }
