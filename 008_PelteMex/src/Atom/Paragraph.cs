@@ -667,9 +667,10 @@ namespace PelteMex.Atom
 			// Format and style are read before splitting, so the end-of-paragraph chunk added to
 			// the old line matches the text at the split point.
 			TextFormatting textFormat = TextFormatAt(pos);
+			PelteMex.Core.SpeechStyle speechStyle = SpeechStyleAt(pos);
 
 			TextLine newLine = line.SplitAt(pos);
-			line.AppendEndOfPara(textFormat, SpeechStyleAt(pos));
+			line.AppendEndOfPara(textFormat, speechStyle);
 			Paragraph newPara = new Paragraph(this, newLine);
 
 			// All lines after the split line move to the new paragraph, in order, and are
