@@ -57,8 +57,8 @@ namespace PelteMex.Atom {
 		}
 
 		/// <summary>
-		/// Unlike EncodeMarkup, this writes the label, slot and filler as they stand without
-		/// EmbeddableLabel and emits no height attribute, so the two outputs can differ for the
+		/// Like EncodeMarkup, this passes the label, slot and filler through EmbeddableLabel, but
+		/// it emits no height attribute, so the two outputs can differ for the
 		/// same button.
 		/// </summary>
 		public override string GetMarkedUpText(TextFormatting prevFormat, bool includeFormatting, int pos1, int pos2) {
@@ -70,7 +70,7 @@ namespace PelteMex.Atom {
 			}
 
 			_markedUpTextBuilder.Append("{:slotButton label='");
-			_markedUpTextBuilder.Append(_text);
+			_markedUpTextBuilder.Append(TextContent.EmbeddableLabel(_text));
 			_markedUpTextBuilder.Append("' symbol='");
 
 			if (_symbolRef != null) {
@@ -87,9 +87,9 @@ namespace PelteMex.Atom {
 			}
 
 			_markedUpTextBuilder.Append(" slot='");
-			_markedUpTextBuilder.Append(_slot);
+			_markedUpTextBuilder.Append(TextContent.EmbeddableLabel(_slot));
 			_markedUpTextBuilder.Append("' value='");
-			_markedUpTextBuilder.Append(_filler);
+			_markedUpTextBuilder.Append(TextContent.EmbeddableLabel(_filler));
 			_markedUpTextBuilder.Append("'}");
 
 			return _markedUpTextBuilder.ToString();
