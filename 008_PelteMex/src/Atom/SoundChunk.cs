@@ -95,8 +95,8 @@ namespace PelteMex.Atom {
 			Font font = MakeFont();
 			DrawHighlights(HighlightDrawTime.BeforeContent, dc, highlights, x, y);
 			DrawString(dc, _text, font, GetAdjustedColor(_format.TheColor), x, y);
-			// Passes the rounded pixel position where the slot chunk passes 0 and -1.
-			DrawHighlights(HighlightDrawTime.AfterContent, dc, highlights, x, y, _text, (int)(x + 0.5f), (int)(y + 0.5f), font);
+			// Passes 0 and -1 as the character range, as the slot chunk does.
+			DrawHighlights(HighlightDrawTime.AfterContent, dc, highlights, x, y, _text, 0, -1, font);
 		}
 
 		protected override void Dispose(bool disposing) {
