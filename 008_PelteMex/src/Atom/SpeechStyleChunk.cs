@@ -153,7 +153,7 @@ namespace PelteMex.Atom {
 		}
 
 		public override ContentChunk DeepCopyOf() {
-			return new SpeechStyleChunk(_parentTextLine, new TextFormatting(_format), _speechStyle);
+			return new SpeechStyleChunk(_parentTextLine, new TextFormatting(_format), SpeechStyle.Copy(_speechStyle));
 		}
 
 		public override float GetWidth() {
