@@ -183,7 +183,7 @@ namespace PelteMex.Atom
 
 		private string GetKeyboardValue(Page kbPop, bool includeFormatting, bool includeMarkup)
 		{
-			MessageWindow mw = kbPop.FindMessageWindow();
+			MessageWindow mw = (kbPop != null) ? kbPop.FindMessageWindow() : null;
 			if (mw == null)
 				return "";
 
@@ -243,7 +243,7 @@ namespace PelteMex.Atom
 				return;
 			}
 			
-			MessageWindow mw = _currentSysKeyboard.FindMessageWindow();
+			MessageWindow mw = (_currentSysKeyboard != null) ? _currentSysKeyboard.FindMessageWindow() : null;
 			_kbOutput = GetKeyboardValue(_currentSysKeyboard, _includeFormatting, false);
 
 			if (_currentSysKeyboard != null)
