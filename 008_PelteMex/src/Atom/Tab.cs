@@ -310,6 +310,7 @@ namespace PelteMex.Atom
 				_smartSymbol = (TabSmartSym)pSource._smartSymbol.Clone(fullCopy);
 			}
 
+			_smartSymbol._owner = this;
 			_tabRect = pSource._tabRect;
 			_tabVisible = pSource._tabVisible;
 
