@@ -60,11 +60,13 @@ namespace PelteMex.Atom
 
 			public void Insert(Tab tab, int nIdx)
 			{
+				bool makeActive = tab.Visible || (_owner.GetActiveTab() == null);
+				tab.Visible = false;
 				_owner.AddChild(tab, nIdx);
 				// A visible tab that is inserted takes over as the active tab, so the earlier
 				// active tab is hidden. A hidden tab becomes active only when no tab is active
 				// yet.
-				if (tab.Visible || (_owner.GetActiveTab() == null))
+				if (makeActive)
 				{
 					_owner.SetActiveTab(tab);
 				}
@@ -108,10 +110,8 @@ namespace PelteMex.Atom
 				Tab tab = _owner.GetTab(index);
 				if (tab != null)
 				{
-					// Dispose runs here and then again inside Remove. When only one tab remains,
-					// Remove returns early, but this tab has already been disposed while it is
-					// still a child.
-					tab.Dispose();
+					// Remove detaches and disposes the tab. When only one tab remains, Remove
+					// returns early and the tab is kept.
 					Remove(tab);
 				}
 			}
