@@ -228,9 +228,10 @@ namespace PelteMex.Atom
 			char c = e.KeyChar;
 
 			// If the text box has an alphabet of permitted characters, make sure the character
-			// is within that alphabet
+			// is within that alphabet; Enter, Escape and Tab always pass to raise OnSpecialKey
 			if (PermittedCharacters != null && PermittedCharacters.Length > 0
-				&& PermittedCharacters.IndexOf(c) < 0)
+				&& PermittedCharacters.IndexOf(c) < 0
+				&& c != '\r' && c != (char) Keys.Escape && (c != '\t' || _iIsDown))
 			{
 				return;
 			} 
