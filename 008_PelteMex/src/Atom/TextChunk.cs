@@ -66,7 +66,7 @@ namespace PelteMex.Atom
 		#region PROPERTIES
 		public string Text {
 			get { return _text; }
-			set { _text = value; }
+			set { _text = value; InvalidateSizeCache(); }
 		}
 		public override TextFormatting TextFormat {
 			get {
@@ -653,7 +653,7 @@ namespace PelteMex.Atom
 			{
 				// Example: deleting 2..4 moves a marker at 6 to 3; a marker inside the deleted
 				// range moves to pos1.
-				if(MarkerIndex >= pos2)
+				if(MarkerIndex > pos2)
 					MarkerIndex -= (pos2 + 1 - pos1);
 				else if(MarkerIndex >= pos1)
 					MarkerIndex = pos1;
