@@ -884,6 +884,8 @@ namespace PelteMex.Atom
 		{
 			// A page break always falls on a paragraph boundary. A paragraph that is not at its
 			// start is split first.
+			if (pos == null)
+				pos = EndPositionOf();
 			Paragraph para = ParagraphFromPosition(pos);
 			if (pos != para.StartPositionOf())
 			{
