@@ -100,12 +100,18 @@ namespace PelteMex.Atom
         }
 
         /// <summary>
-        /// Reference-based hash while Equals compares indices, so two equal positions can hash
-        /// differently; hashed collections will not find them as equal keys.
+        /// Hash built from the same indices that Equals compares, so equal positions hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int h = this._paraIdx;
+                h = h * 31 + this._lineIdx;
+                h = h * 31 + this._chunkIdx;
+                h = h * 31 + this._inChunkIdx;
+                return h;
+            }
         }
 
         public TextPosition(TextContent cntnt, int paraIdx, int lineIdx, int chunkIdx, int inChunkIdx)
