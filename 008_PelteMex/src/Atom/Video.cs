@@ -1043,6 +1043,8 @@ namespace PelteMex.Atom
 			base.CopyOrClone(sourceAtom, isCopy, fullCopy);
 			_fileId = video._fileId;
 			_filename = video._filename;
+			PreviewFrameId = video._previewFrameId;
+			_bShowControls = video._bShowControls;
 
 			_touchControl = video._touchControl;
 			RepeatVideo = video.RepeatVideo;
