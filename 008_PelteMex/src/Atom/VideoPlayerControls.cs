@@ -463,9 +463,11 @@ namespace PelteMex.Atom
 
 			if(_timeLine != null)
 			{
-				// This write also fires _timeLine_ValueChanged, which seeks to the truncated
-				// percentage just read back.
+				// _timeLine_ValueChanged is detached around this write so updating the display
+				// does not seek the player.
+				_timeLine.ValueChanged -= new EventHandler(_timeLine_ValueChanged);
 				_timeLine.Set((int)pct, true);
+				_timeLine.ValueChanged += new EventHandler(_timeLine_ValueChanged);
 			}
 		}
 		#endregion
