@@ -553,7 +553,7 @@ namespace PelteMex.Atom
       }
       // Any index past the end falls back to appending. An index equal to Length - 1 goes through
       // the normal copy below.
-      if (Length == 0 || index > Length) {
+      if (Length == 0 || index >= Length) {
         Add(point, type);
         return;
       }
@@ -645,7 +645,9 @@ namespace PelteMex.Atom
     {
       // The path is rebuilt from the current arrays on every change. CloseAllFigures joins the
       // last vertex back to the first, so every outline is closed.
-      _graphicsPath = new System.Drawing.Drawing2D.GraphicsPath(_verticies, _pathPointTypes);
+      // GDI+ refuses to build a path from no points, so an empty array gives an empty path.
+      _graphicsPath = (Length == 0) ? new System.Drawing.Drawing2D.GraphicsPath() :
+        new System.Drawing.Drawing2D.GraphicsPath(_verticies, _pathPointTypes);
       _graphicsPath.CloseAllFigures();
     }
 
@@ -655,10 +657,14 @@ namespace PelteMex.Atom
     }
 
     /// <summary>
-    /// Needs at least one vertex, because it seeds the min and max values from element 0.
+    /// With no vertices the box is empty; otherwise it seeds the min and max values from element 0.
     /// </summary>
     private void CalculateBoundingRect()
     {
+      if (Length == 0) {
+        _boundingBox = RectangleF.Empty;
+        return;
+      }
       float minX, maxX;
       minX = maxX = _verticies[0].X;
       float minY, maxY;
