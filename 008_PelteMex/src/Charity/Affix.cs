@@ -396,6 +396,12 @@ namespace Charity
                             if (ch == 'R' && (chNext == 'V' || chNext == 'W' || chNext == '^'))
                                 break;
 
+                            if ((ch == 'C' || ch == 'S') && chNext == 'D')
+                                break;
+
+                            if ((ch == 'V' || ch == 'W' || ch == '^') && chNext == 'R')
+                                break;
+
                             j++;
                         }
 
