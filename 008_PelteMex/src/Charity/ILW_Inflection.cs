@@ -428,17 +428,17 @@ namespace Charity
 								if (verifyInflection(rule))
 								{
 									list.Add(rule);
-									// This break leaves the irregular block, so a verified rule
-									// can later be added a second time by the affix loop below.
-									break;
+									// A verified rule is added once and the search moves on
+									// to the next rule.
+									continue;
 								}
 							}
 							else
 							{ 
 								// There will be no further processing so just add it to the
-								// list now and break.
+								// list now and move on to the next rule.
 							  list.Add(rule);
-							  break;
+							  continue;
 							}
 						}
 						/* Otherwise continue to follow up the normal affix handling */
