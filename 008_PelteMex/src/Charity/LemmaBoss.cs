@@ -864,8 +864,9 @@ namespace Charity
 		{
 			var returnList = new List<string>();
 
-			// Inflector is used without a null check, so this throws for a language with no
-			// inflector file.
+			// A language with no inflector file has no inflected neighbours.
+			if (Inflector == null) return returnList;
+
 			var inflectionList = Inflector.GetMatchingInflectionList
 					(word, VerifyInflectionRoot, GetIrregularRoot);
 
@@ -1232,8 +1233,10 @@ namespace Charity
 				}
 			}
 
-			// This runs whenever the word is not found directly, and Inflector is used without a
-			// null check.
+			// This runs whenever the word is not found directly; without an inflector the word
+			// is unknown.
+			if (Inflector == null) return false;
+
 			var inflectionList = Inflector.GetMatchingInflectionList
 					(word, VerifyInflectionRoot, GetIrregularRoot);
 
