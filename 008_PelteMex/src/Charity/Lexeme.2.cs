@@ -234,8 +234,13 @@ namespace Charity {
 							break;
 
 						case "Sense": {
-              // Sense IDs with no matching sense are skipped.
-              Sense sense = Token.LocalSenseBoss.GetSense(Convert.ToInt32(xr.Value));
+              // Sense IDs with no matching sense are skipped. Without a sense store a placeholder is kept.
+              Sense sense;
+              if (Token.LocalSenseBoss == null) {
+                sense = new Sense(Convert.ToInt32(xr.Value));
+                sense.IsPlaceholder = true;
+              } else
+                sense = Token.LocalSenseBoss.GetSense(Convert.ToInt32(xr.Value));
               if (sense != null)
                 senseList.Add(sense);
             } break;
@@ -244,7 +249,12 @@ namespace Charity {
 							string[] senseIDArray = xr.Value.Split(new char[] { ',' });
 							for (int senseIndex = 0; senseIndex < senseIDArray.Length; senseIndex++) {
 								string senseID = senseIDArray[senseIndex];
-                Sense sense = Token.LocalSenseBoss.GetSense(Convert.ToInt32(senseID));
+                Sense sense;
+                if (Token.LocalSenseBoss == null) {
+                  sense = new Sense(Convert.ToInt32(senseID));
+                  sense.IsPlaceholder = true;
+                } else
+                  sense = Token.LocalSenseBoss.GetSense(Convert.ToInt32(senseID));
                 if (sense != null)
                   senseList.Add(sense);
               }
@@ -341,11 +351,15 @@ namespace Charity {
             Senses[senseIndex] = new Sense(senseID);
 						Senses[senseIndex].IsPlaceholder = true;
 					} else {
-						// Here an unknown ID leaves a null entry in Senses, unlike the XML path,
-						// which skips it.
+						// Here an unknown ID leaves a null entry in Senses, which is removed after
+						// the loop, as the XML path skips it.
 						Senses[senseIndex] = Token.LocalSenseBoss.GetSense(senseID);
 					}
 				}
+
+				Senses = Array.FindAll(Senses, sense => sense != null);
+				if (Senses.Length == 0)
+					Senses = null;
 			}
 
 			Tags = TagBoss.Instance.LoadTagsFromBinary(br, version);
@@ -366,7 +380,7 @@ namespace Charity {
 		/// <summary>
 		/// Sorts higher frequency first, then by default symbol ID, then default sense ID, then
 		/// lexeme ID. Entries with a missing sense or symbol go after those that have one. Equal
-		/// keys never return 0, so the result depends on argument order.
+		/// keys return 0.
 		/// </summary>
 		public static int CompareByFrequencyThenSymbolIDThenSenseID(Lexeme lexeme1, Lexeme lexeme2) {
 			if (lexeme1.Frequency > lexeme2.Frequency) return -1;
@@ -393,12 +407,13 @@ namespace Charity {
 				}
 
 				if (sense1.ID < sense2.ID) return -1;
-				// Symbols are equal or both missing here, so the sense ID decides.
-				return 1;
+				// Symbols are equal or both missing here, so the sense ID decides next.
+				if (sense1.ID > sense2.ID) return 1;
 			}
 
 			if (lexeme1.ID < lexeme2.ID) return -1;
-			return 1;
+			if (lexeme1.ID > lexeme2.ID) return 1;
+			return 0;
 		}
 	}
 }
