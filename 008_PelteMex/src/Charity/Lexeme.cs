@@ -99,11 +99,13 @@ namespace Charity
 		{
 			int i, newIndex;
 
-			// With exactly one sense, the array is cleared without checking its ID and without
-			// calling RemoveLexeme on the sense.
-			if (SenseCount == 1)
+			// With exactly one sense whose ID matches, the array is cleared and the sense is told
+			// to drop this lexeme.
+			if (SenseCount == 1 && _senses[0].ID == sense.ID)
 			{
 				_senses = null;
+
+				sense.RemoveLexeme(this);
 
 				return;
 			}
