@@ -96,6 +96,7 @@ namespace Charity {
 			LowSymbolID = HighSymbolID = 0;
 			LowPartemeID = HighPartemeID = 0;
 			LowLexemeID = HighLexemeID = 0;
+			SenseIDList = SymbolIDList = PartemeIDList = LexemeIDList = null;
 
 			// Clearing everything passes all tokens again.
 			PassAllSymbols = PassAllSenses = PassAllPartemes = PassAllLexemes = true;
@@ -215,8 +216,8 @@ namespace Charity {
 
 		public Filter AddTag(string compositeName, FilterTypeEnum filterType, FilterGrabEnum filterGrab, TokenTypeEnum tokenType, bool isNegated, bool isInclusive) {
 			TagCore tagCore = TagBoss.Instance.GetTagCore(compositeName);
-			// An unknown composite name adds nothing and returns null. Callers that then touch
-			// MostRecentFilterRule act on the previous rule.
+			// An unknown composite name adds nothing and returns null, and MostRecentFilterRule
+			// still holds the previous rule.
 			if (tagCore != null)
 				return AddTag(tagCore, filterType, filterGrab, tokenType, isNegated, isInclusive);
 			return null;
@@ -251,13 +252,15 @@ namespace Charity {
 			Filter filter = AddTag(compositeName, FilterTypeEnum.MembershipTag, FilterGrabEnum.RecentTagClass, TokenTypeEnum.Unknown);
 			// This sets the threshold on the rule just added, so it depends on AddTag recording
 			// MostRecentFilterRule.
-			MostRecentFilterRule.MembershipThreshold = membershipThreshold;
+			if (filter != null)
+				MostRecentFilterRule.MembershipThreshold = membershipThreshold;
 			return filter;
 		}
 
 		public Filter AddValueTag(string compositeName, string value) {
 			Filter filter = AddTag(compositeName, FilterTypeEnum.ValueTag, FilterGrabEnum.RecentTagClass, TokenTypeEnum.Unknown);
-			MostRecentFilterRule.Value = value;
+			if (filter != null)
+				MostRecentFilterRule.Value = value;
 			return filter;
 		}
 
