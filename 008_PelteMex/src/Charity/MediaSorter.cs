@@ -1162,7 +1162,8 @@ namespace Charity
                                     else
                                     {
                                         tag1 = this.GetBestMatchingTag(locSym1.Tags, (TagClass)sortRule.TagCore);
-                                        tag2 = this.GetBestMatchingTag(locSym2.Tags, (TagClass)sortRule.TagCore);
+                                        if(locSym2 != null)
+                                            tag2 = this.GetBestMatchingTag(locSym2.Tags, (TagClass)sortRule.TagCore);
                                     }
 
                                     int i = CompareTagsByIndex(tag1, tag2);
