@@ -497,13 +497,17 @@ namespace Charity
             int senseCount = br.ReadInt16();
             if (senseCount > 0)
             {
-                Senses = new Sense[senseCount];
+                List<Sense> senseList = new List<Sense>();
                 for (int i = 0; i < senseCount; i++)
                 {
                     int senseId = br.ReadInt32();
-                    // An unknown ID leaves a null in the Senses array.
-                    Senses[i] = Token.LocalSenseBoss.GetSense(senseId);
+                    // An unknown ID is dropped, as when loading from XML.
+                    Sense s = Token.LocalSenseBoss.GetSense(senseId);
+                    if (s != null)
+                        senseList.Add(s);
                 }
+                if (senseList.Count > 0)
+                    Senses = senseList.ToArray();
             }
 
             this.Tags = TagBoss.Instance.LoadTagsFromBinary(br, version);

@@ -352,10 +352,13 @@ namespace Charity
 					else
 					{
 						// An ID the sense manager does not know leaves a null slot in Senses here,
-						// unlike XML loading, which drops such IDs.
+						// which is removed after the loop, as XML loading drops such IDs.
 						Senses[senseIndex] = LocalSenseBoss.GetSense(senseID);
 					}
 				}
+				Senses = Array.FindAll(Senses, sense => sense != null);
+				if (Senses.Length == 0)
+					Senses = null;
 			}
 			// Files older than version 5 hold two tag blocks, library tags and then generic tags,
 			// and they are merged with generic tags first. Version 5 and later hold a single
