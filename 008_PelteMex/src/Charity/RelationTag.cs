@@ -51,6 +51,7 @@ namespace Charity
                     case TagRelationEnum.None:
                     case TagRelationEnum.Unknown:
                     case TagRelationEnum.KindOf:
+                    case TagRelationEnum.SymbolOf:
                     case TagRelationEnum.PartOf:
                     case TagRelationEnum.InstanceOf:
                     case TagRelationEnum.MemberOf:
@@ -199,8 +200,7 @@ namespace Charity
                 case TagRelationEnum.HasInstance:
                     return TagRelationEnum.InstanceOf;
 
-                // SymbolOf has a reciprocal here but is absent from the Categorical list, while
-                // HasSymbol is in it.
+                // SymbolOf and its reciprocal HasSymbol are both in the Categorical list.
                 case TagRelationEnum.SymbolOf:
                     return TagRelationEnum.HasSymbol;
 
