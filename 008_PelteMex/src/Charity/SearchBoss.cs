@@ -671,15 +671,15 @@ public bool SearchPartemeForSymbols(Parteme parteme,bool useLower) {
 	// Iterate through lexeme set to return results--with symbols for sense filter //
 	foreach(Lexeme lexeme in parteme.Lexemes) {
 		if (lexeme.SenseCount==0) {continue;}
-		// The first lexeme that is not searchable or fails a filter ends the whole parteme and
-		// returns false, so the lexemes after it are not visited.
-		if (!lexeme.IsSearchable) {return false;}
+		// A lexeme that is not searchable or fails a filter is skipped, and the lexemes after it
+		// are still visited.
+		if (!lexeme.IsSearchable) {continue;}
 		if (!dynamicMediaFilter.PassesLexemeFilter(lexeme)) {
-			return false;
+			continue;
 		}
 		if (secondaryMediaFilter!=null) {
 			if (!secondaryMediaFilter.PassesLexemeFilter(lexeme)) {
-				return false;
+				continue;
 			}
 		}
 
