@@ -349,7 +349,8 @@ namespace Charity
         }
 
       // at <Symbol> and <Lexeme> XML subelement level
-      bool done = false;
+      xr.MoveToElement();
+      bool done = xr.IsEmptyElement;
       // The first EndElement ends the loop, so this assumes each child element (Tags excepted,
       // which LoadTagsFromXML consumes) is empty. A child with its own end tag would stop the loop
       // early.

@@ -217,7 +217,8 @@ namespace Charity
 					}
 				}
 
-				bool nodeComplete = false;
+				xr.MoveToElement();
+				bool nodeComplete = xr.IsEmptyElement;
 				Tag[] libraryTags = null;
 
 				// Child elements are not tracked by depth, so the first EndElement met, at any
