@@ -209,7 +209,14 @@ namespace Charity
 							{
 								// IDs in the Senses attribute are resolved straight away, and any
 								// ID the sense manager does not know is dropped silently.
-								Sense sense = LocalSenseBoss.GetSense(Convert.ToInt32(senseID));
+								Sense sense;
+								if (LocalSenseBoss == null)
+								{
+									sense = new Sense(Convert.ToInt32(senseID));
+									sense.IsPlaceholder = true;
+								}
+								else
+									sense = LocalSenseBoss.GetSense(Convert.ToInt32(senseID));
 								if (sense != null)
 									senses.Add(sense);
 							}
@@ -370,7 +377,7 @@ namespace Charity
 				Tags = TagBoss.Instance.LoadTagsFromBinary(br, version);
 				if (Tags == null)
 					Tags = libraryTags;
-				else
+				else if (libraryTags != null)
 				{
 					List<Tag> tempTagList = new List<Tag>(Tags);
 					tempTagList.AddRange(libraryTags);
