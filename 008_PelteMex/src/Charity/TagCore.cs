@@ -213,11 +213,11 @@ namespace Charity
 		{
 			get
 			{
-				// A single child still counts as a leaf, so IsLeaf and IsBranch can both be true
-				// for a tag with exactly one real child.
+				// A tag is a leaf exactly when it is not a branch, so a lone undefined child
+				// still leaves it a leaf.
 				if (ChildList == null)
 					return true;
-				if (ChildList.Count > 1)
+				if (IsBranch)
 					return false;
 				return true;
 			}
