@@ -758,7 +758,7 @@ namespace Charity
 			}
 
 			// Try to find an existing reciprocal tag on the token
-			linkTag = new LinkTag(TagBoss.Instance.LinkTagCore, token1.ID, tagRelation);
+			linkTag = new LinkTag(TagBoss.Instance.LinkTagCore, token1.ID, RelationTag.GetReciprocalTagRelation(tagRelation));
 			if (token2.GetTagFromExactTag(linkTag) != null)
 			{
 				return true;
