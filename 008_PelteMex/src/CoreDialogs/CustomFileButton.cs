@@ -37,7 +37,8 @@ namespace PelteMex.CoreDialogs
 			{
 				// A disabled button always draws the normal image greyed, never the hot one, and
 				// returns without further drawing.
-				ControlPaint.DrawImageDisabled(g, _image, rect.X + (rect.Width - _imageW) / 2, rect.Y + (rect.Height - _imageH) / 2, Color.Transparent);
+				if (_image != null)
+					ControlPaint.DrawImageDisabled(g, _image, rect.X + (rect.Width - _imageW) / 2, rect.Y + (rect.Height - _imageH) / 2, Color.Transparent);
 				return;
 			}
 			else if (_hotState && _hotImage != null)
