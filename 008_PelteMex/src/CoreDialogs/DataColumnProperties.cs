@@ -49,7 +49,9 @@ namespace PelteMex.CoreDialogs
 		#region UI Methods
 		private void _okButton_Click(object sender, EventArgs e)
 		{
-			// Without an edit the column is left untouched and the dialog reports Cancel.
+			// OK always applies the dialog's values: description, constraint and pasted-name
+			// changes are not tracked as edits, so pressing OK counts as one.
+			_didEdit = true;
 			if (!_didEdit)
 			{
 				DialogResult = DialogResult.Cancel;
