@@ -317,9 +317,9 @@ namespace PelteMex.CoreDialogs
 			else
 				_project.SetOrderOf(newRec, afterNode.Record);
 			Children.Insert(node, afterNode);
-			// Builds the child branch from the source record, so a pasted folder shows its
+			// Builds the child branch from the new record, so a pasted folder shows its
 			// contents at once. Non-folders pass null.
-			node.BuildTree(rec as DataFolder);
+			node.BuildTree(newRec as DataFolder);
 			node.Selected = true;
 		}
 
@@ -413,6 +413,8 @@ namespace PelteMex.CoreDialogs
 				}
 
 				mngr.Close();
+				if (newRecordRoot == null)
+					return;
 				// Imported activities already hold pages, so their subtree must be built. A new
 				// blank activity has no children to build.
 				bBuildCopy = true;
