@@ -116,7 +116,7 @@ namespace PelteMex.CoreDialogs
 			Rectangle r = GetDockBtnRect();
 			// A press on the dock button never reaches the base handler, so it does not also press
 			// the button.
-			if (r.Contains(x, y))
+			if (_dockable && r.Contains(x, y))
 			{
 				_dockBtnHot = false;
 				if (DockBtnClick != null)
