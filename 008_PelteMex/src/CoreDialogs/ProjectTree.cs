@@ -724,7 +724,10 @@ namespace PelteMex.CoreDialogs
 			{
 				// found root
 				if (folder == _projectRootTreeNode.Record)
+				{
 					prevNode = _projectRootTreeNode;
+					continue;
+				}
 				
 				// add folders between root record and pageId
 				// in sequential order
