@@ -147,7 +147,7 @@ namespace PelteMex.CoreDialogs
                 constraint.MinValue = (int)_minValue.Value;
                 constraint.MaxValue = (int)_maxValue.Value;
 
-                // When Limit Values is unchecked the constraint type is left as it was, though the
+                // When Limit Values is unchecked the constraint type is cleared to None, though the
                 // min and max above are always written.
                 if (_limitValues.Checked)
                 {
@@ -155,6 +155,10 @@ namespace PelteMex.CoreDialogs
                         constraint.Type = AseVarConstraintType.NumericList;
                     else
                         constraint.Type = AseVarConstraintType.Numeric;
+                }
+                else
+                {
+                    constraint.Type = AseVarConstraintType.None;
                 }
             }
             else
