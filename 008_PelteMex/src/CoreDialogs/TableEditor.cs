@@ -219,6 +219,9 @@ namespace PelteMex.CoreDialogs
 					{
 						_dataGrid.Rows.Clear();
 						_list.Clear();
+						_dataGrid.Columns.Clear();
+						_list.ValueType = editor.Type;
+						AddColumns(_list, _listConstraint);
 					}
 
 					_list.ValueType = editor.Type;
@@ -514,10 +517,10 @@ namespace PelteMex.CoreDialogs
 					bool found = false;
 					foreach (AseTableColumn column in cols)
 					{
-						// Columns are matched to the edited list by DisplayIndex, the same value
-						// GetColumnList stored. If a grid column matches no entry, its index is
+						// Columns are matched to the edited list by grid index, the value
+						// GetColumnList stored in DisplayIndex. If a grid column matches no entry, its index is
 						// queued for removal.
-						if (column.DisplayIndex == col.DisplayIndex)
+						if (column.DisplayIndex == i)
 						{
 							// reset the column headers
 							found = true;
@@ -540,7 +543,7 @@ namespace PelteMex.CoreDialogs
 					// Each earlier RemoveAt shifts later grid indexes down by one, so the i-th
 					// removal subtracts i. colMap holds ascending indexes, which keeps this offset
 					// exact.
-					int removedDisplayIndex = _dataGrid.Columns[colMap[i] - i].DisplayIndex;
+					int removedDisplayIndex = colMap[i] - i;
 					_dataGrid.Columns.RemoveAt(colMap[i] - i);
 					// fix up display indexes
 					foreach (AseTableColumn col in cols)
