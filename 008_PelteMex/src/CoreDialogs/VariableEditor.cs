@@ -97,6 +97,8 @@ namespace PelteMex.CoreDialogs
             if (_setupOnly)
             {
                _curFolder = FindFirstFolderWithSetupVar(_rootProject);
+               if (_curFolder != null)
+                  _startFolder = _curFolder;
             }
             else
             {
@@ -450,6 +452,7 @@ namespace PelteMex.CoreDialogs
 			if (form.ShowDialog(this) == DialogResult.OK)
 			{
 			    _rootProject.AddEnum(enumRec);
+			    _didEditEnums = true;
 			    SetDidEdit(true);
 				data.Constraint.EnumName = enumRec.Name;
 			}
@@ -1037,7 +1040,7 @@ namespace PelteMex.CoreDialogs
 					new Point(e.X, e.Y)), node, DvTreeView.SelectionEdge.None);
 
 				// Drops on the selected folder, which is the folder being shown, are refused.
-				if (node.Selected)
+				if (node == null || node.Selected)
 				{
 					e.Effect = DragDropEffects.None;
 					return;
