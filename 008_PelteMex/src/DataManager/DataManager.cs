@@ -88,7 +88,7 @@ namespace DataManager {
 
 		/// <summary>	Opens the read only. </summary>
 		public bool OpenReadOnly(string fileName) {
-			return Open(fileName, FileAccess.ReadWrite, true);
+			return Open(fileName, FileAccess.Read, true);
 		}
 
 		/// <summary>	Open. </summary>
@@ -683,11 +683,11 @@ namespace DataManager {
 
 				if (reqSize < curSize) {
 					highIdx = curIdx - 1;
-					doInsert = false;
+					doInsert = true;
 				}
 				else if (reqSize > curSize) {
 					lowIdx = curIdx + 1;
-					doInsert = true;
+					doInsert = false;
 				}
 				else {
 					doInsert = true;
@@ -775,7 +775,12 @@ namespace DataManager {
 						_memStream.SetLength(uncompressedDataLen);
 						if (vfatRec.IsCompressedUsingDotNet) {
 							DeflateStream zipper = new DeflateStream(_fileStream, CompressionMode.Decompress, true);
-                            bytesRead = zipper.Read(_memStream.GetBuffer(), 0, uncompressedDataLen);
+                            bytesRead = 0;
+                            int chunkRead;
+                            while (bytesRead < uncompressedDataLen &&
+                                   (chunkRead = zipper.Read(_memStream.GetBuffer(), bytesRead, uncompressedDataLen - bytesRead)) > 0) {
+                                bytesRead += chunkRead;
+                            }
 							zipper.Close();
 						}
 						else if (vfatRec.IsCompressedUsingZipLib) {
@@ -967,7 +972,7 @@ namespace DataManager {
 			if (vfatRec == null || toManager == null || vfatNew == null || recNew == null || toManager._fileAccess == FileAccess.Read) return false;
 
 			int headerLen = 50;
-			int fullRecLen = vfatRec._recordSize;
+			int fullRecLen = headerLen + vfatRec._dataSize;
 			
 			// Make new record
 
