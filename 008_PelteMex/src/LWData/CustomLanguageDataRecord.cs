@@ -204,7 +204,8 @@ namespace PelteMex.LWData
         TagBoss.UseKeysForBinary = false;
         SenseBoss oldSense = Token.LocalSenseBoss;
         Token.LocalSenseBoss = null;
-        // This is switched off and not restored after loading.
+        // This is switched off while loading and restored afterwards.
+        bool oldRigorous = TagBoss.UseRigorousTagChecks;
         TagBoss.UseRigorousTagChecks = false;
 
 
@@ -338,6 +339,7 @@ namespace PelteMex.LWData
 
         TagBoss.UseKeysForBinary = oldVal;
         Token.LocalSenseBoss = oldSense;
+        TagBoss.UseRigorousTagChecks = oldRigorous;
         return (true);
       }, null);
 
@@ -360,7 +362,7 @@ namespace PelteMex.LWData
       }
 
       // all done
-      return (new List<Symbol>());
+      return (symbolList);
     }
   }
 }
