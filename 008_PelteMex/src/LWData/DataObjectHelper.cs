@@ -207,7 +207,7 @@ namespace PelteMex.LWData
         if (obj != null)
             return obj as Bitmap;
         obj = _data.GetData(DataFormats.MetafilePict);
-        if (obj != null)
+        if (obj is Metafile)
             return obj as Metafile;
         obj = _data.GetData(DataFormats.EnhancedMetafile);
         if (obj != null)
