@@ -111,10 +111,10 @@ namespace PelteMex.LWData
 			while ((line = f.ReadLine()) != null) 
 			{
 				string[] t = line.Split('\t');
-				// Reading stops at the first line that does not have exactly one tab, and every
-				// line after it is ignored. Flush then rewrites the file without those lines.
+				// A line that does not have exactly one tab is skipped, and reading goes on with
+				// the next line. Flush then rewrites the file without the skipped lines.
 				if (t == null || t.Length != 2) 
-					break;
+					continue;
 				
 				// Surrounding spaces are trimmed, so keys with padding are treated as the same
 				// word.

@@ -64,10 +64,10 @@ namespace PelteMex.LWData {
         while ((line=st.ReadLine()) != null)
           {
           string[] toks = line.Split('\t');
-          // Reading stops at the first line that is not exactly "abbr<TAB>expansion"; entries
-          // after it are not loaded.
+          // A line that is not exactly "abbr<TAB>expansion" is skipped, and reading goes on
+          // with the next line.
           if (toks == null || toks.Length != 2)
-            break;
+            continue;
 
           string abbr = toks[0].Trim();
           string expn = toks[1].Trim();

@@ -38,8 +38,8 @@ namespace PelteMex.LWData
 		}
  
 		/// <summary>
-		/// Each line is "word|id,id,...". Reading stops at the first line not split into exactly
-		/// two parts by '|', so later lines are lost.
+		/// Each line is "word|id,id,...". A line not split into exactly two parts by '|' is
+		/// skipped, and reading goes on with the next line.
 		/// </summary>
 		private void LoadSymbolPreferences(string filename)
 		{
@@ -52,7 +52,7 @@ namespace PelteMex.LWData
 				{
 					string[] pair = lineText.Split('|');
 					if (pair == null || pair.Length != 2)
-						break;
+						continue;
 					string word = pair[0].Trim();
 					string[] symbolIDs = pair[1].Split(',');
 					List<string> symbolList = new List<string>();
