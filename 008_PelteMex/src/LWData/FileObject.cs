@@ -364,14 +364,12 @@ namespace PelteMex.LWData
             catch (IOException)
             {
                 CloseAll();
-                System.IO.File.Delete(filename);
-                return Open(filename, tagMgr, categMgr);
+                return false;
             }
             catch (UnauthorizedAccessException)
             {
                 CloseAll();
-                System.IO.File.Delete(filename);
-                return Open(filename, tagMgr, categMgr);
+                return false;
             }
         }
         
@@ -408,6 +406,12 @@ namespace PelteMex.LWData
                 }
                 byte recordType = br.ReadByte();
                 int recordSize = br.ReadInt32();
+                if (recordSize < RecordOverhead)
+                {
+                    ShowErrorPrompt("Error in data file record size", pos);
+                    pos = RecoverFromError(pos);
+                    continue;
+                }
                 // A free record is only added to the list here; its contents are not read.
                 if (recordType == RecordFree)
                     AddFreeRecord(pos, recordSize);
@@ -738,12 +742,12 @@ namespace PelteMex.LWData
                 if (sz < rsz)
                 {
                     max = middle - 1;
-                    found = false;
+                    found = true;
                 }
                 else if (sz > rsz)
                 {
                     min = middle + 1;
-                    found = true;
+                    found = false;
                 }
                 else
                 {
@@ -751,7 +755,7 @@ namespace PelteMex.LWData
                     break;
                 }
             }
-            // found is false when the last step moved left. The bump shifts middle by one before
+            // found is false when the last step moved right. The bump shifts middle by one before
             // the insert.
             if (!found)
                 middle++;
