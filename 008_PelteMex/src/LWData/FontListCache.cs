@@ -6,7 +6,7 @@ namespace PelteMex.LWData
 	/// </summary>
 	public class FontListCache
 	{
-		private System.Collections.Generic.List<string>	_fontNames;
+		private volatile System.Collections.Generic.List<string>	_fontNames;
 		private float[]										_fontSizes = new float[] {8f, 9f, 10f, 11f, 12f, 14f, 16f, 18f, 20f, 22f, 24f, 26f, 28f, 36f, 48f, 60f, 72f, 84f, 96f};
 
 		private delegate void					PopulateFontListHandler();
@@ -35,10 +35,12 @@ namespace PelteMex.LWData
 
 		private void PopulateFontList()
 		{
+			System.Collections.Generic.List<string> fontNames = new System.Collections.Generic.List<string>();
 			foreach (string fontName in PelteMex.Core.SystemFontManager.FamilyNames)
 			{
-				_fontNames.Add(fontName);
+				fontNames.Add(fontName);
 			}
+			_fontNames = fontNames;
 		}
 	}
 }
