@@ -428,7 +428,7 @@ namespace PelteMex.LWData
 			// Only '*' switches on regex mode; '?' is turned into a single-character wildcard only
 			// when a '*' is also present. The pattern is anchored at both ends, so "ca*" matches
 			// "cat" but not "scat". The regex is built from the lowered term without IgnoreCase,
-			// so text with capitals does not match.
+			// so the match checks lower the text first.
 			if( _searchTerm.Contains( "*" ) )
 			{
 				_searchRegex = new System.Text.RegularExpressions.Regex( "^" +
@@ -793,7 +793,7 @@ namespace PelteMex.LWData
 			}
 			else
 			{
-				LWDataManager.LanguageManager.GetDirectories( resultList, tagCores[0], true, false, CompareResults );
+				searchInfo.Manager.GetDirectories( resultList, tagCores[0], true, false, CompareResults );
 			}
 			
 			if (resultList.Count > MaxResultCount)
@@ -896,14 +896,14 @@ namespace PelteMex.LWData
 			if (search == LWDataManager.LanguageManager)
 			{
 				//add symbol and/or parteme search results
-				if( _searchType == PelteMex.Interfaces.SearchType.Symbol )
+				if( _localSearchType == PelteMex.Interfaces.SearchType.Symbol )
 				{
 					search.GetMatches(resultList, searchEntry, IsSearchMatch, ScoreText, CompareResults);
 					// Language manager searches return early, so they never add the tag matches
 					// below.
 					return;
 				}
-				else if( _searchType == PelteMex.Interfaces.SearchType.Vocabulary )
+				else if( _localSearchType == PelteMex.Interfaces.SearchType.Vocabulary )
 				{
 					LWDataManager.LanguageManager.GetPartemeMatches(resultList, searchEntry);
 					return;
@@ -984,7 +984,7 @@ namespace PelteMex.LWData
 		#region Searching Algorithm
 		public static bool CheckMatch( string text, SearchEntry searchEntry )
 		{
-			if( searchEntry.IsRegex ) return searchEntry.SearchRegex.IsMatch( text );
+			if( searchEntry.IsRegex ) return searchEntry.SearchRegex.IsMatch( text.ToLower() );
 		    // SearchTerm is already lowercased by the SearchEntry constructor, so only the text
 		    // needs lowering; a null text throws.
 		    return text.ToLower().Contains( searchEntry.SearchTerm );
@@ -992,7 +992,7 @@ namespace PelteMex.LWData
 
 		public static bool CheckMultiword( string text, SearchEntry searchEntry)
 		{
-			if (searchEntry.IsRegex) return searchEntry.SearchRegex.IsMatch(text);
+			if (searchEntry.IsRegex) return searchEntry.SearchRegex.IsMatch(text.ToLower());
 
 			// Every space-separated word must appear somewhere in the text, in any order; a regex
 			// entry skips this and matches the whole text instead.
