@@ -102,10 +102,9 @@ namespace PelteMex.LWData
 
             byte partemeCount = br.ReadByte();
 
+            PartemeList = new List<HeritageParteme>(partemeCount);
             if (partemeCount > 0)
             {
-                PartemeList = new List<HeritageParteme>(partemeCount);
-
                 for (byte i = 0; i < partemeCount; ++i)
                 {
                     HeritageParteme parteme = new HeritageParteme();
@@ -172,7 +171,7 @@ namespace PelteMex.LWData
                 //Display only the specified target in the lemma
                 if (targetParteme != null)
                     buffer.Append(GetFormattedParteme(targetParteme));
-                else
+                else if (lemma.PartemeList != null)
                 {
                     //Display each linked parteme in the lemma
                     foreach (HeritageParteme parteme in lemma.PartemeList)
@@ -196,7 +195,7 @@ namespace PelteMex.LWData
             //Display only the specified target in the lemma
             if (targetParteme != null)
                 buffer.Append(GetFormattedParteme(targetParteme));
-            else
+            else if (lemma.PartemeList != null)
             {
                 //Display each linked parteme in the lemma
                 foreach (HeritageParteme parteme in lemma.PartemeList)
