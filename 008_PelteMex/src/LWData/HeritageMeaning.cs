@@ -316,8 +316,8 @@ namespace PelteMex.LWData
                 meaning = meaning.MeaningList[0];
             }
 
-            // RootParteme can be null for meanings built in code without links, and the
-            // abbreviation and label lookups below would then throw.
+            // RootParteme can be null for meanings built in code without links, so the
+            // abbreviation and label lookups below check for it.
             HeritageParteme parentParteme = meaning.RootParteme;
 
             string definition = meaning.Text;
@@ -345,7 +345,7 @@ namespace PelteMex.LWData
                     abbrev = meaning.Abbreviation;
                 else if (parentMeaning != null && parentMeaning.HasAbbreviation)
                     abbrev = parentMeaning.Abbreviation;
-                else if (parentParteme.HasAbbreviation)
+                else if (parentParteme != null && parentParteme.HasAbbreviation)
                     abbrev = parentParteme.Abbreviation;
 
                 if (abbrev == null)
@@ -355,7 +355,7 @@ namespace PelteMex.LWData
             string meaningLabel = null;
             if (useMeaningLabel)
             {
-                if (parentParteme.HasLabel)
+                if (parentParteme != null && parentParteme.HasLabel)
                     meaningLabel = parentParteme.Label;
 
                 //Do not choose between the three for purposes of reading
