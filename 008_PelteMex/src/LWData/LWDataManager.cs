@@ -936,10 +936,13 @@ System.Console.WriteLine("_windUserPath was null...");
             if (File.Exists(backupFileName))
                 File.Delete(backupFileName);
             string badFile = Path.Combine(path, fileName);
-            File.Copy(badFile, backupFileName);
+            if (File.Exists(badFile))
+            {
+                File.Copy(badFile, backupFileName);
 
-            //delete existing file...
-            File.Delete(badFile);
+                //delete existing file...
+                File.Delete(badFile);
+            }
 
             //copy default file...
             string goodFile = Path.Combine(_defaultUserDirectory.FullName, fileName);
@@ -1528,14 +1531,15 @@ System.Console.WriteLine("_windUserPath was null...");
 
             // Only the file name part is stripped of bad characters; the directory part keeps its
             // separators. "C:\dir\a?b.txt" becomes "C:\dir\a_b.txt".
-            string tmpFile = Path.GetFileName(filename);
-            string tmpPath = Path.GetDirectoryName(filename);
+            int sepIndex = filename.LastIndexOfAny(new char[] { '\\', '/', ':' });
+            string tmpFile = filename.Substring(sepIndex + 1);
+            string tmpPath = filename.Substring(0, sepIndex + 1);
             string string2 = tmpFile;
             for (int i = 0; i < _badFileChars.Length; i++)
                 string2 = string2.Replace(_badFileChars[i], '_');
 
 
-            filename = Path.Combine(tmpPath, string2);
+            filename = tmpPath + string2;
 
             return filename;
         }
