@@ -2279,7 +2279,8 @@ namespace PelteMex.LWData
                     }
 
                     // The call goes through the shared LanguageManager rather than this instance,
-                    // and the import's category tags are built but not passed in.
+                    // and the import's category tags are passed in with the generic tags.
+                    genericTagCoreList.AddRange(categoryTagCoreList);
                     Symbol newSymbol = LWDataManager.LanguageManager.AddSymbol(symbolManager, colorImage, labelList, genericTagCoreList, PartOfSpeech.Noun);
                     colorImage.Dispose();
                     if (colorStream != null)
