@@ -129,7 +129,7 @@ namespace PelteMex.LWData
         /// </summary>
         public static void MaybeSaveSymbol( BinaryWriter bw, LegacySymbol sym )
         {
-            if ( sym == null )
+            if ( sym == null || sym.SetName == "" )
                 bw.Write( "" );
             else
                 sym.Save( bw );
@@ -140,7 +140,7 @@ namespace PelteMex.LWData
         /// </summary>
         public static int MaybeGetSize( LegacySymbol sym )
         {
-            if ( sym == null )
+            if ( sym == null || sym.SetName == "" )
                 return FileObject.GetStringSize( "" );
             return sym.GetSize( );
         }
