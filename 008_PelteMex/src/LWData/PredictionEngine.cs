@@ -76,7 +76,8 @@ namespace PelteMex.LWData
 		{
 			try
 			{
-				FileStream fs = new FileStream(filename, FileMode.Create, FileAccess.Write);
+				string tmpName = filename + ".tmp";
+				FileStream fs = new FileStream(tmpName, FileMode.Create, FileAccess.Write);
 				BinaryWriter bw = new BinaryWriter(fs);
 				bw.Write(q1);
 				bw.Write(q2);
@@ -86,9 +87,12 @@ namespace PelteMex.LWData
 				trigrams.Save(bw);
 				bw.Close();
 				fs.Close();
+				File.Copy(tmpName, filename, true);
+				File.Delete(tmpName);
 			}
 			catch (IOException)
 			{
+				throw;
 			}
 		}
 
