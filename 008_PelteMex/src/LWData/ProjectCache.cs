@@ -446,6 +446,9 @@ namespace PelteMex.LWData
 		/// </summary>
 		public void AddRecentProjects(RecentFileList recentTemplates)
 		{
+			WaitForLoad();
+			if (_recentProjectsFolder == null)
+				_recentProjectsFolder = new DataManager.DataFolder("Recent");
 			foreach (string recent in recentTemplates)
 			{
 				// do MPS-specific version of caching
