@@ -171,8 +171,9 @@ namespace PelteMex.LWData
 		/// </summary>
 		private void LoadMisspellings()
 		{
-			// The dictionary is not cleared here, so after UpdateLanguage entries from the earlier
-			// language stay unless the new file replaces them.
+			// The dictionary is started afresh here, so after UpdateLanguage only entries from the
+			// current language's file remain.
+			_misspellingDictionary = new Dictionary<string, string>(100);
 			string misspellingsPath = CultureBoss.GetSpellingPath(null);
 			if (File.Exists(misspellingsPath))
 			{
