@@ -20,7 +20,7 @@ namespace PelteMex.LWData
     /// <summary>
     /// version... 2 added support for mono symbols
     /// </summary>
-    const byte _currentVersion = 2;
+    const byte _currentVersion = 3;
 
     /// <summary>
     /// the symbol record identifiers the old UI is STILL using this type of id! it prevents the
@@ -175,8 +175,8 @@ namespace PelteMex.LWData
       bw.Write((byte)SymbolType);
       bw.Write(Width);
       bw.Write(Height);
-      // The current version is written as 2 but the count is written as a full byte, which the
-      // version 2 reader consumes as a bool.
+      // The current version is written as 3 and the count is written as a full byte, which the
+      // version 3 reader consumes as a byte.
       bw.Write(MonoFrameCount);
 
       // all done
