@@ -908,13 +908,15 @@ namespace PelteMex.LWData
                 }
             }
             Bitmap bmp = null;
-            // With no flags and no brush, the native bitmap is returned as-is only when it already
-            // has the requested size and is the current image; in every other case it is resized.
+            // With no flags and no brush, a plain copy of the native bitmap is returned only when it
+            // already has the requested size and is the current image; in every other case it is resized.
             if (flags == ImgSizeFlags.None && bkgBrush == null)
             {
                 bmp = _nativeImages[imgIdx] as Bitmap;
                 if (bmp == null || imgIdx != _curImgIdx || width != bmp.Width || height != bmp.Height)
                     bmp = null;
+                else
+                    bmp = new Bitmap(bmp);
             }
             if (bmp == null)
                 bmp = Common.ResizeImage(image, width, height, flags, bkgBrush);
