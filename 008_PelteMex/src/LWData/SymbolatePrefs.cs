@@ -125,11 +125,10 @@ namespace PelteMex.LWData
 			{		
 				string path = Path.GetDirectoryName(filename);
 				
-                if ( ! Directory.Exists (path) )
+                if ( ! String.IsNullOrEmpty (path) && ! Directory.Exists (path) )
                 {
-                    // A file name with no directory gives an empty path here, and CreateDirectory
-                    // throws an ArgumentException for that, which the IOException catch does not
-                    // handle.
+                    // A file name with no directory gives an empty path here, and no directory
+                    // is created for it.
                     Directory.CreateDirectory (path);
                 }
 
@@ -161,6 +160,8 @@ namespace PelteMex.LWData
 
 					writer.WriteLine(keyValuePair.Key + "|" + symbolIDString);
 				}
+				writer.Close();
+				_isDirty = false;
 				return true;
 			}
 			catch (IOException)
@@ -174,9 +175,7 @@ namespace PelteMex.LWData
 					writer.Close();
 				}
 
-				// The dirty flag is cleared even when the write failed, so the next Flush will not
-				// retry.
-				_isDirty = false;
+				// The dirty flag stays set when the write failed, so the next Flush will retry.
             }
 		}
 
