@@ -1107,7 +1107,7 @@ namespace PelteMex.LWData {
         }
 
         public string PathFromTag(TagRecord tag) {
-            if (tag == null) {
+            if (tag == null || Root == null) {
                 return(null);
             }
             return (PathFromBottomTagToTopTag(tag, GetTagRecord(_rootGuid), true));            
@@ -1152,8 +1152,8 @@ namespace PelteMex.LWData {
             }
 
             // labelList holds labels from the bottom tag upward, so it is walked backwards to
-            // build the path from top to bottom. Index 0 is left out when includeTopTag is false.
-            for (int i = labelList.Count - 1; i >= (includeTopTag ? 0 : 1); i--) {
+            // build the path from top to bottom. The last index is left out when includeTopTag is false.
+            for (int i = labelList.Count - (includeTopTag ? 1 : 2); i >= 0; i--) {
                 path.Append(labelList[i]);
                 path.Append('\\');
             }
