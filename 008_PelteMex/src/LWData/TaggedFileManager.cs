@@ -66,8 +66,8 @@ namespace PelteMex.LWData
             tfo.Location = (int)br.BaseStream.Position;
             if (!tfo.Load(br))
                 return false;
-            // Dictionary.Add throws if the file name is already present, whether the duplicate is
-            // a stored record or a repeated add.
+            // Dictionary.Add throws if the file name is already present in an earlier stored
+            // record.
             files.Add(tfo.Filename, tfo);
             if (tfo.Tags != null)
             {
@@ -87,6 +87,8 @@ namespace PelteMex.LWData
         /// <returns></returns>
         public bool AddTaggedFile(string filename, string[] tags)
         {
+            if (files.ContainsKey(filename))
+                return false;
             TaggedFileObject    tfo = new TaggedFileObject(filename, tags);
 
             // Space is reserved at the serialized size, and a negative location means the
