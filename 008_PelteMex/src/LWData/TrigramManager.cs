@@ -96,6 +96,8 @@ namespace PelteMex.LWData {
                 oldTriGram.Count += 1;
             }
             isModified = true;
+            if (word1 != EmptyWord)
+                unigramTotal += 1;
 
             if (word2 == null) {
                 if (moreWords) {
