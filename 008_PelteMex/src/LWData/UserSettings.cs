@@ -208,9 +208,9 @@ namespace PelteMex.LWData
 			{
 				if( it.Current.Name.Equals("value", StringComparison.OrdinalIgnoreCase ) )
 				{
-					// Convert.ToInt16 throws for anything outside -32768..32767, so a larger int
-					// written by Save cannot be read back from XML.
-					_settingValue = Convert.ToInt16(it.Current.Value);
+					// Convert.ToInt32 covers the full int range, so any value
+					// written by Save can be read back from XML.
+					_settingValue = Convert.ToInt32(it.Current.Value);
 				}
 				else if( it.Current.Name.Equals(UserSetting.XmlElementName, StringComparison.OrdinalIgnoreCase ) )
 				{
