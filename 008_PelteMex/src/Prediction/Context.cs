@@ -317,7 +317,9 @@ namespace PelteMex.Prediction
             int[] context1 = new int[depth];
             for (int i = 0; i < depth; i++)
             {
-                // Null entries for unrecognized words are not checked here and would throw.
+                // Null entries for unrecognized words leave no usable index context.
+                if (this.WordContext[this.WordCount - depth + i] == null)
+                    return null;
                 context1[i] = this.WordContext[this.WordCount - depth + i].ID; ;
             }
             return context1;
@@ -416,7 +418,7 @@ namespace PelteMex.Prediction
                     // sentence.
                     if ( i < WordCount-1 )
                     {
-                        if ( WordContext[WordCount-i-2].IsTerminator )
+                        if ( WordContext[WordCount-i-2] != null && WordContext[WordCount-i-2].IsTerminator )
                             isTerminatingContext = true;
                     }
                     if (!morph.ClassifyWord(literal, item, isTerminatingContext ))
