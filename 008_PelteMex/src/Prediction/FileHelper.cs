@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Collections.Generic;
 using System.Text;
 
 namespace PelteMex.Prediction
@@ -46,7 +47,7 @@ namespace PelteMex.Prediction
 			// byte is written again.
 			byte[] buffer = new byte[2];
 			FileStream input = File.OpenRead(inputPath);
-			FileStream output = File.OpenWrite(outputPath);
+			FileStream output = File.Create(outputPath);
 			if (byteOffset > 0) input.Seek(byteOffset, SeekOrigin.Begin);
 			for (int i = 0; i < byteLimit; i++) { input.Read(buffer, 0, 1); output.Write(buffer, 0, 1); }
 			input.Close(); 
@@ -86,8 +87,7 @@ namespace PelteMex.Prediction
 		//===========================================================
 		public static void RandomizeLines(string inputPath, string outputPath, int seed, int sentenceLimit)
 			{
-			// Zero means no limit, but the array below is sized to sentenceLimit, so a very large
-			// limit allocates that many slots.
+			// Zero means no limit; the list below grows only as lines are read.
 			if (sentenceLimit == 0) sentenceLimit = 2000000000;
 			string text;
 			StreamReader reader = new StreamReader(inputPath, Encoding.UTF8);
@@ -99,13 +99,13 @@ namespace PelteMex.Prediction
 				outputPath = inputPath.Replace(".xtk", ".rnd");
 				}
 			StreamWriter writer = new StreamWriter(outputPath);
-			byte[][] sentenceArray = new byte[sentenceLimit][];
+			List<byte[]> sentenceArray = new List<byte[]>();
 			int sentenceCount = 0;
 			while (sentenceCount < sentenceLimit && (text = reader.ReadLine()) != null)
 				{
 				// Lines are held gzip-compressed to cut memory, and each is round-tripped at once
 				// so a bad encoding fails early.
-				sentenceArray[sentenceCount] = CompressString(text);
+				sentenceArray.Add(CompressString(text));
 				string text2 = DecompressToString(sentenceArray[sentenceCount]);
 				if (String.Compare(text, text2) != 0) throw new Exception("Trouble with " + text);
 				sentenceCount++;
