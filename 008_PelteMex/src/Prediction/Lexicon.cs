@@ -1540,9 +1540,9 @@ namespace PelteMex.Prediction
 				}
 			}
 
-			// Both bounds must be negative to request a range from the prefix. The default 0,0
-			// from GetHitCount scans nothing past the prestored lookup.
-			if (minIndex < 0 && maxIndex < 0)
+			// Both bounds zero or negative request a range from the prefix, so the default 0,0
+			// from GetHitCount scans the prefix range past the prestored lookup.
+			if (minIndex <= 0 && maxIndex <= 0)
 			{
 				GetExtremes(prefix, out minIndex, out maxIndex);
 			}
