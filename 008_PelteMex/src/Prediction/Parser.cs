@@ -229,6 +229,10 @@ namespace PelteMex.Prediction
         /// </summary>
         public void ParseEntry(List<string> entryList, string text, bool isTerminalEntry, bool isUnfinishedEntry, bool splitContractions)
         {
+            if (text.Length == 0)
+            {
+                return;
+            }
             // One character is always its own token. This also stops the recursion, since every
             // recursive call strips at least one character.
             if (text.Length == 1)
@@ -1267,15 +1271,20 @@ namespace PelteMex.Prediction
         }
 
         /// <summary>
-        /// Unlike the other tables, the built-in letters are always added, even after a file has
-        /// been loaded. Add throws on a duplicate key, so a loaded file must not contain any of
-        /// these letters.
+        /// Unlike the other tables, the built-in letters are always added to a new table, even after
+        /// a file has been loaded into it. Add throws on a duplicate key, so a loaded file must not
+        /// contain any of these letters.
         /// </summary>
         public void PrepareLetterDictionary(string path, bool replaceExistingDictionary)
         {
             if (this.LetterDictionary == null || replaceExistingDictionary || path == null)
             {
                 this.LetterDictionary = new Dictionary<string, string>();
+            }
+            else
+            {
+                LoadDictionary(path, this.LetterDictionary);
+                return;
             }
             if (path != null)
             {
