@@ -58,7 +58,7 @@ namespace PelteMex.Prediction
 				{
 					FinalBest.SetFocusID(directItem.ID);
 					isDirectQuery = false;
-					gotBackoff = false;
+					gotBackoff = true;
 				}
 
 				InitialBest.SetConversionID(LocalContext.CharacterCount);
