@@ -105,6 +105,39 @@ namespace PelteMex.Tests.SymbolEditor
 		}
 
 		[Fact]
+		public void AHalfStrengthFillEraseFadesAFrameEvenly()
+		{
+			Bitmap frame = new Bitmap(100, 60);
+			using (Graphics g = Graphics.FromImage(frame))
+			{
+				g.Clear(Color.Black);
+				g.FillRectangle(Brushes.White, 10, 10, 80, 40);
+			}
+			using (EditorDriver d = new EditorDriver(new global::SymbolEditor.SymbolEditor(frame, 100, 60)))
+			{
+				d.Type('F');
+				((FillEraseTool)d.Win.GetTool(ToolType.FillErase)).Strength = 128;
+				d.Click(new Point(50, 5));
+				Assert.Equal(127, d.Pixel(50, 55).A);
+				Assert.Equal(127, d.Pixel(5, 30).A);
+				Assert.Equal(White, d.Pixel(50, 30).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void TheEraserAtTheLeftEdgeClearsTheEdge()
+		{
+			using (EditorDriver d = EditorDriver.OnWhite(100, 60))
+			{
+				d.Type('e');
+				((EraseTool)d.Win.GetTool(ToolType.Erase)).BrushType = BrushMngr.Type.Square_10;
+				d.Click(new Point(1, 30));
+				Assert.Equal(0, d.Pixel(0, 30).A);
+				Assert.Equal(White, d.Pixel(8, 30).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void ShapesAreFilledInTheirOutline()
 		{
 			using (EditorDriver d = EditorDriver.OnWhite(120, 80))
