@@ -58,6 +58,31 @@ namespace PelteMex.Tests.Services
 		}
 
 		[Fact]
+		public void AnUploadRefusedForAnExpiredTokenIsSentAgainAfterTheRefresh()
+		{
+			AppMngr app = OnlineProgram.SignIn();
+			try
+			{
+				string file = DashboardHelper.GenerateUniqueFileName(ServiceSettings.BmoRootOnlineDirectory, "Kite", ".bpf");
+				var content = new byte[3000];
+				new Random(5).NextBytes(content);
+				File.WriteAllBytes(file, content);
+				FileSyncCoordinator.AddAppMngr(app);
+				var manager = OnlineProgram.Await(FileSyncCoordinator.AddUploadManager(Path.GetFileName(file), ServiceSettings.BmoRootOnlineDirectory));
+				app.SetAccessToken("expired");
+				OnlineProgram.Await(FileSyncCoordinator.StartUpload(manager));
+
+				Assert.False(manager.Failed);
+				long id = online.Server.Store.Records.Activities.Single(a => a.Name == "Kite").Id;
+				Assert.Equal(content, File.ReadAllBytes(online.Server.Store.ActivityFile(id)));
+			}
+			finally
+			{
+				OnlineProgram.SignOut();
+			}
+		}
+
+		[Fact]
 		public void AnUploadTheServicesRefuseFailsAndIsKeptForTheSyncLoopToRetry()
 		{
 			AppMngr app = OnlineProgram.SignIn();
