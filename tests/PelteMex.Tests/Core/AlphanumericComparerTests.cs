@@ -13,5 +13,13 @@ namespace PelteMex.Tests.Core
 			Array.Sort(names, new AlphanumericComparer());
 			Assert.Equal(new[] { "Item 2", "Item 21", "Item 1231", "xyz 100" }, names);
 		}
+
+		[Fact]
+		public void SortsNumberRunsTooLongForAnInt()
+		{
+			string[] names = { "Serial 12345678901", "Serial 9", "Serial 2345678901" };
+			Array.Sort(names, new AlphanumericComparer());
+			Assert.Equal(new[] { "Serial 9", "Serial 2345678901", "Serial 12345678901" }, names);
+		}
 	}
 }

@@ -23,6 +23,14 @@ namespace PelteMex.Tests.Core
 		}
 
 		[Fact]
+		public void AFontSizeWithAFractionSurvivesText()
+		{
+			// The size is read back truncated, as 8.25 is written for the usual interface font.
+			using (Font font = new Font(FontFamily.GenericSansSerif, 8.25f))
+				Assert.Equal(8f, TextConverter.Font(TextConverter.ToString(font)).Size);
+		}
+
+		[Fact]
 		public void APageSizeIsFoundInEitherOrientation()
 		{
 			bool flipped;

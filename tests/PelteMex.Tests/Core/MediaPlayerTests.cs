@@ -48,6 +48,13 @@ namespace PelteMex.Tests.Core
 		}
 
 		[Fact]
+		public void TheVideoRectangleReadsBackAsItWasSet()
+		{
+			using (MediaPlayer player = new MediaPlayer(IntPtr.Zero, new Rectangle(10, 20, 300, 200)))
+				Assert.Equal(new Rectangle(10, 20, 300, 200), player.GetVideoPosition());
+		}
+
+		[Fact]
 		public void OpensAFileEmbeddedInAnotherByItsRange()
 		{
 			string file = Path.GetTempFileName();
