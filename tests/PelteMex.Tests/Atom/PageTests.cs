@@ -88,6 +88,27 @@ namespace PelteMex.Tests.Atom
 		}
 
 		[Fact]
+		public void APageOpenScriptThatDoesNotParseLeavesThePageDrawing()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button button = new Button(app.Main, new Rectangle(20, 20, 120, 60), (Bitmap)null, "Hello", SmartSymLayout.LabelOnlyCenter, null);
+				button.Events.Add(new ScriptEvent(ScriptEventType.PageOpen, "opened = 1"));
+				Page home = app.NewPage(app.Window.ProjectManager.RootProject, "Home", button);
+				home.Events.Add(new ScriptEvent(ScriptEventType.PageOpen, "opened = (1 +"));
+				home.IsDirty = true;
+				app.Main.PageSave();
+				Assert.True(app.Main.PageCloseAll(false, false));
+
+				app.Window.Mode = ApplicationMode.Use;
+				app.Main.PageOpen("Home");
+				app.RunScripts();
+				Assert.Equal(1.0, app.Var("opened"));
+				Assert.False(app.Main.IsDrawingSuspended());
+			}
+		}
+
+		[Fact]
 		public void BackFromAPageAClickOpenedReturnsToThePageOpenWhenRunStarted()
 		{
 			using (AtomApp app = new AtomApp())

@@ -33,6 +33,25 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
+		public void EndOnAMenuTallerThanItsActionsGoesToTheLastAction()
+		{
+			Bitmap icon = new Bitmap(8, 8);
+			using (ActionPopupMenu menu = new ActionPopupMenu(null, icon, icon, icon, false) { MinimumSize = new Size(200, 400) })
+			{
+				menu.Add("Say(text)", "Speaks", "say", false, false, false);
+				menu.Add("System", "System actions", "system", false, true, true);
+				List<string> opened = new List<string>();
+				menu.IconClicked += (item, idx, type) => opened.Add((string)item.Tag);
+				menu.Show(10, 10);
+				menu.DoKeyDown(new KeyEventArgs(Keys.Down));
+				menu.DoKeyDown(new KeyEventArgs(Keys.End));
+				Assert.Equal(1, menu.CurrentItemIdx);
+				menu.DoKeyDown(new KeyEventArgs(Keys.Right));
+				Assert.Equal(new List<string> { "system" }, opened);
+			}
+		}
+
+		[Fact]
 		public void AnActionChosenInASubmenuClosesBothMenusAndLeftClosesOnlyTheSubmenu()
 		{
 			Bitmap icon = new Bitmap(8, 8);

@@ -172,6 +172,17 @@ namespace PelteMex.Tests.Scripting
 		}
 
 		[Fact]
+		public void SortingKeepsNodesThatShareAValue()
+		{
+			object result = _engine.Run(
+				"doc = XmlNodeFromString(\"<words><w n='2'>dog</w><w n='1'>cat</w><w n='2'>emu</w></words>\")\r\n" +
+				"list = XmlGetNodes(doc, \"w\")\r\n" +
+				"XmlSortNodeList(list, \"Delete\", \"@n\")\r\n" +
+				"RETURN XmlGetValue(list[1]) + \",\" + XmlGetValue(list[2]) + \",\" + XmlGetValue(list[3])");
+			Assert.Equal("cat,dog,emu", result);
+		}
+
+		[Fact]
 		public void ABadXPathIsPrintedAndGivesNothing()
 		{
 			Assert.Null(_engine.Run("doc = XmlNodeFromString(\"<a/>\")\r\nRETURN XmlGetNode(doc, \"[[\")"));
