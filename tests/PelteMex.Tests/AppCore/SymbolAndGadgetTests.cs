@@ -158,5 +158,30 @@ namespace PelteMex.Tests.AppCore
 				File.Delete(gadget);
 			}
 		}
+
+		[Fact]
+		public void ALegacyComponentWithNoDateStillBecomesAGadget()
+		{
+			string templates = StartedProgram.Atlas.AppStrings[(int)AppString.UserTemplatesDir];
+			string name = "Hello" + Guid.NewGuid().ToString("N");
+			string dvc = Path.Combine(templates, name + ".dvc");
+			using (FileStream file = File.Create(dvc))
+			using (GZipStream zip = new GZipStream(file, CompressionMode.Compress))
+			using (StreamWriter writer = new StreamWriter(zip))
+				writer.Write("<Component><name value=\"Hello\" /><dateCreated value=\"\" /><componentType class=\"PelteMex.Atom.Button\" key=\"button\">"
+					+ "<button name=\"Hello\"><atomOpen><atom name=\"Hello\"><boundingBox X=\"0\" Y=\"0\" Width=\"120\" Height=\"60\" /></atom></atomOpen></button>"
+					+ "</componentType></Component>");
+
+			try
+			{
+				StartedProgram.Close(StartedProgram.Open(new string[0]));
+				Assert.True(File.Exists(Path.Combine(templates, name + ".bpg")));
+			}
+			finally
+			{
+				File.Delete(dvc);
+				File.Delete(Path.Combine(templates, name + ".bpg"));
+			}
+		}
 	}
 }
