@@ -40,6 +40,50 @@ namespace PelteMex.Tests.Atom
 		}
 	
 		[Fact]
+		public void ASlotButtonWithAQuoteInItsLabelComesBackWholeFromThePageFile()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label label = new Label(app.Main, "", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 100));
+				label.SetMarkupText("I want {:slotButton label='Bob\\'s cat' symbol='' slot='pet' value='cat'}", SymbolateType.Never);
+				app.NewPage(app.Window.ProjectManager.RootProject, "Home", label);
+				app.Main.PageCloseAll(false, false);
+
+				Label loaded = Assert.IsType<Label>(app.Main.PageOpen("Home").Children[0]);
+				Assert.Equal("I want Bob's cat", loaded.GetText(GetTextType.Plain, false, false, false));
+			}
+		}
+
+		[Fact]
+		public void ALabelThatDefersToTheSymbolsSettingFollowsItOnAndOffAgain()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				PelteMex.LWData.UserSettings settings = PelteMex.LWData.LWDataManager.Settings;
+				bool was = settings.GetBoolean("MsgWndUseSymbols", false);
+				settings.SetBoolean("MsgWndUseSymbols", false);
+				try
+				{
+					Label label = new Label(app.Main, "cat", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 100)) { SymbolMode = SymbolMode.Defer };
+					Page page = app.PlayHome(label,
+						app.Scripted(10, 150, "Symbols", "SetBooleanSetting(\"MsgWndUseSymbols\", yes)"),
+						app.Scripted(120, 150, "Words", "SetBooleanSetting(\"MsgWndUseSymbols\", no)"));
+					label = Assert.IsType<Label>(page.Children[0]);
+
+					app.Click(page.Children[1]);
+					Assert.Contains("{:button label='cat'", label.GetText(GetTextType.TextMarkup, false, false, false));
+					app.Click(page.Children[2]);
+					Assert.Equal("cat", label.GetText(GetTextType.TextMarkup, false, false, false));
+					Assert.Equal(SymbolMode.Defer, label.SymbolMode);
+				}
+				finally
+				{
+					settings.SetBoolean("MsgWndUseSymbols", was);
+				}
+			}
+		}
+
+		[Fact]
 		public void ASentenceOfCommonWordsSpellChecksCleanAndAMisspellingGetsSuggestions()
 		{
 			using (AtomApp app = new AtomApp())
@@ -151,6 +195,21 @@ namespace PelteMex.Tests.Atom
 				timer.Start();
 				Assert.True(mw.SaveFileAs());
 				Assert.Contains("I see a dog", System.IO.File.ReadAllText(saved));
+			}
+		}
+
+		[Fact]
+		public void DeleteParagraphTakesTheParagraphWithItsBreak()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = Assert.IsType<MessageWindow>(app.PlayHome(new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 380, 150) }).Children[0]);
+				app.Click(mw);
+				foreach (char c in "One cat\rTwo dogs")
+					app.Raise("OnKeyPress", new KeyPressEventArgs(c));
+				mw.CurrentPosition = mw.TextContent.StartPositionOf();
+				mw.DeleteParagraph();
+				Assert.Equal("Two dogs", mw.GetText(GetTextType.Plain, false, false, false));
 			}
 		}
 
