@@ -64,17 +64,23 @@ namespace PelteMex.Tests.Atom
 				settings.SetBoolean("MsgWndUseSymbols", false);
 				try
 				{
-					Label label = new Label(app.Main, "cat", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 100)) { SymbolMode = SymbolMode.Defer };
+					Label label = new Label(app.Main, "cat", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 60)) { SymbolMode = SymbolMode.Defer };
 					Page page = app.PlayHome(label,
+						new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 80, 300, 60), SymbolMode = SymbolMode.Defer },
 						app.Scripted(10, 150, "Symbols", "SetBooleanSetting(\"MsgWndUseSymbols\", yes)"),
 						app.Scripted(120, 150, "Words", "SetBooleanSetting(\"MsgWndUseSymbols\", no)"));
 					label = Assert.IsType<Label>(page.Children[0]);
+					MessageWindow mw = Assert.IsType<MessageWindow>(page.Children[1]);
+					mw.InsertText("dog");
 
-					app.Click(page.Children[1]);
-					Assert.Contains("{:button label='cat'", label.GetText(GetTextType.TextMarkup, false, false, false));
 					app.Click(page.Children[2]);
+					Assert.Contains("{:button label='cat'", label.GetText(GetTextType.TextMarkup, false, false, false));
+					Assert.Contains("{:button label='", mw.GetText(GetTextType.TextMarkup, false, false, false));
+					app.Click(page.Children[3]);
 					Assert.Equal("cat", label.GetText(GetTextType.TextMarkup, false, false, false));
+					Assert.DoesNotContain("{:button", mw.GetText(GetTextType.TextMarkup, false, false, false));
 					Assert.Equal(SymbolMode.Defer, label.SymbolMode);
+					Assert.Equal(SymbolMode.Defer, mw.SymbolMode);
 				}
 				finally
 				{
