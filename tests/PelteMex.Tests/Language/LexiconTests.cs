@@ -65,6 +65,24 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
+		public void SpellCheckingALanguageWithNoInflectorSuggestsItsWords()
+		{
+			var lemmas = new LemmaBoss("es-ES");
+			lemmas.AddLexeme("gato", PartOfSpeech.Noun);
+			List<string> suggestions;
+			Assert.False(new SpellChecker().CheckWordAndSuggest(lemmas, "gado", out suggestions));
+			Assert.Contains("gato", suggestions);
+		}
+
+		[Fact]
+		public void ARuleUndoingADoubledConsonantFindsTheRoot()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			lemmas.Inflector.InflectionList.Find(i => i.SourcePOS == "VBG" && i.TargetPOS == "VB").AddAffix(new Affix("VDDing", "VC"));
+			Assert.Contains(lemmas.Inflector.GetMatchingInflectionList("running", null, null), i => i.MorphedWord == "run");
+		}
+
+		[Fact]
 		public void LemmasSurviveSavingToXmlAndBinary()
 		{
 			LemmaBoss lemmas = MakeLemmas();
