@@ -84,6 +84,21 @@ namespace PelteMex.Tests.Atom
 		}
 
 		[Fact]
+		public void TheKeyboardsOkKeyPressedWithNoKeyboardOpenLetsTheScriptGoOn()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Button ok = new Button(app.Main, new Rectangle(10, 10, 100, 60), (Bitmap)null, "OK", SmartSymLayout.LabelOnlyCenter, null);
+				ok.Events.Add(new ScriptEvent(ScriptEventType.Selected, "OKAndCloseSystemKeyboard(false)\r\npicked = \"ok\""));
+				app.NewPage(app.Window.ProjectManager.RootProject, "Keys", ok);
+				app.Main.PageCloseAll(false, false);
+				app.Window.Mode = ApplicationMode.Use;
+				app.Click(app.Main.PageOpen("Keys").Children[0]);
+				Assert.Equal("ok", app.Var("picked"));
+			}
+		}
+
+		[Fact]
 		public void AutoscanMovesOnByItselfAndTheSwitchKeyPicks()
 		{
 			using (AtomApp app = new AtomApp())
