@@ -42,5 +42,28 @@ namespace PelteMex.Tests.CoreDialogs
 			Assert.Equal("Bo", table.GetElement(2, "Name").ToString());
 			Assert.Equal(7.0, table.GetElement(2, "Age"));
 		}
+
+		[Fact]
+		public void AListGivenItsTypeInTheListSetupTakesValuesOfThatType()
+		{
+			AseListVar list = new AseListVar();
+			using (TableEditor editor = new TableEditor(null, null, null, list, new AseVarConstraint(), MpsVarFlags.None, false, null))
+			{
+				editor.Show();
+				// a list of no type yet is offered Text first
+				Modal.WhenShown<ListTypeEditor>(setup => Modal.Click(setup, "_okButton"));
+				ToolStrip tools = ShellWindow.Named<ToolStrip>(editor, "_toolStrip");
+				tools.Items["_tsPropertiesButton"].PerformClick();
+				tools.Items["_tsAddRowButton"].PerformClick();
+				DataGridView grid = ShellWindow.Named<DataGridView>(editor, "_dataGrid");
+				grid.BeginEdit(false);
+				grid.EditingControl.Text = "cow";
+				grid.EndEdit();
+				Modal.Click(editor, "_saveButton");
+			}
+
+			Assert.Equal(AseValueType.Text, list.ValueType);
+			Assert.Equal("cow", list.GetElement(1).ToString());
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Charity;
 using PelteMex.LWData;
 using Xunit;
@@ -102,6 +103,30 @@ namespace PelteMex.Tests.Language
 				Assert.Null(loaded.GetExactParteme("paris", PartOfSpeech.ProperNoun));
 				Assert.Equal("babies", loaded.InflectRoot("baby", "NN", "NNS"));
 			}
+		}
+
+		[Fact]
+		public void SensesAndSymbolsWithoutTagsSurviveSavingToXml()
+		{
+			string folder = LanguageData.Folder;
+			var senses = new SenseBoss();
+			senses.AddSense();
+			senses.AddSense();
+			var symbols = new SymbolBoss();
+			symbols.AddSymbol(new Symbol(1) { SafetyLabel = "cat" });
+			symbols.AddSymbol(new Symbol(2) { SafetyLabel = "dog" });
+			// without tags each is written as an empty element
+			string senseXml = Path.Combine(folder, "senses.xml");
+			string symbolXml = Path.Combine(folder, "symbols.xml");
+			senses.SaveSensesToXML(senseXml);
+			symbols.SaveSymbolsToXML(symbolXml, 1);
+
+			var loadedSenses = new SenseBoss();
+			loadedSenses.LoadSensesFromXML(senseXml);
+			Assert.Equal(new[] { 1, 2 }, loadedSenses.SenseList.Select(s => s.ID));
+			var loadedSymbols = new SymbolBoss();
+			loadedSymbols.LoadSymbolsFromXML(symbolXml);
+			Assert.Equal(new[] { "cat", "dog" }, loadedSymbols.SymbolList.Select(s => s.SafetyLabel));
 		}
 	}
 }
