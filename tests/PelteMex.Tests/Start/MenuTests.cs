@@ -186,6 +186,21 @@ namespace PelteMex.Tests.Start
 		}
 
 		[Fact]
+		public void AnActivityCopiedAndPastedInTheTreeShowsThePagesOfTheCopy()
+		{
+			MpsProject farm = OpenProjectWithActivity("Farm");
+			MainWindow window = _atlas.CurrentWindow.MainWindow;
+			window.PageNewAndOpen(new NewPageProps(farm, "Cow", new System.Drawing.Size(400, 300)), null);
+			Assert.True(window.PageSaveAll(false, false));
+			// Copy on the activity's row, Paste on the project's row
+			_atlas.ProjectTree.FindProjectNode(farm.RecordID).OnTask(ProjectTask.Copy);
+			_atlas.ProjectTree.ProjectRootTreeNode.OnTask(ProjectTask.Paste);
+			MpsProject copy = (MpsProject)_atlas.CurrentWindow.ProjectManager.RootProject.GetRecord("Farm Copy");
+			MpsRecordTreeNode cow = (MpsRecordTreeNode)_atlas.ProjectTree.FindProjectNode(copy.RecordID).Children.First;
+			Assert.Same(copy.GetRecord("Cow"), cow.Record);
+		}
+
+		[Fact]
 		public void APopUpOrAPageSavedAsInRunGivesWayAndRunAndTheDesignerGoOn()
 		{
 			MpsProject farm = OpenProjectWithActivity("Farm");
