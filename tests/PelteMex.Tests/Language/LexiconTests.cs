@@ -106,6 +106,21 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
+		public void LemmasNamingASenseTheStoreLacksLoadAndSaveToBinaryAgain()
+		{
+			LemmaBoss lemmas = MakeLemmas();
+			lemmas.GetExactParteme("cat", PartOfSpeech.Noun).Senses = new[] { new Sense(int.MaxValue) };
+			string binary = Path.Combine(LanguageData.Folder, "lemmas.bin");
+			lemmas.SaveLemmasToBinary(binary, 1);
+
+			var loaded = new LemmaBoss("en-US");
+			Token.LocalLemmaBoss = loaded;
+			loaded.LoadLemmas(binary);
+			loaded.SaveLemmasToBinary(binary, 1);
+			Assert.Equal(0, loaded.GetExactParteme("cat", PartOfSpeech.Noun).SenseCount);
+		}
+
+		[Fact]
 		public void SensesAndSymbolsWithoutTagsSurviveSavingToXml()
 		{
 			string folder = LanguageData.Folder;
