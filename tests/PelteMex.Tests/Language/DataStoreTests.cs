@@ -92,6 +92,7 @@ namespace PelteMex.Tests.Language
 				parteme.AddMeaning(new HeritageMeaning { Text = source + " meaning of dog" });
 				lemma.AddParteme(parteme);
 				cluster.AddLemma(lemma);
+				cluster.AddLemma(new HeritageLemma("dogs"));
 				Assert.True(record.SaveLemmaCluster(cluster));
 			}
 			writer.Close();
@@ -119,6 +120,8 @@ namespace PelteMex.Tests.Language
 			dictionary.UpdateDefaultHeritageSource(HeritageSourceEnum.Student);
 			Assert.Contains("Student meaning of dog", dictionary.GetBestDefinition(" dog ", HeritageSourceEnum.Default, HeritagePOSEnum.Any));
 			Assert.True(dictionary.HasDefinition("dog", HeritageSourceEnum.Child, HeritagePOSEnum.Any));
+			// the cluster's lemma without partemes is passed over
+			Assert.Contains("Child meaning of dog", dictionary.GetFormattedDefinitions("dog", HeritageSourceEnum.Child, HeritagePOSEnum.Any));
 			dictionary.Close();
 		}
 	}

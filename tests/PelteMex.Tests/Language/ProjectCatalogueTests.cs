@@ -43,6 +43,16 @@ namespace PelteMex.Tests.Language
 				SearchHelper.CheckMatch, SearchHelper.ScoreText, SearchHelper.CompareResults);
 			Assert.Contains(results, r => r.BestString == "Fruit Quiz");
 			Assert.DoesNotContain(results, r => r.BestString == "Story");
+
+			// a wildcard search matches a description written with capitals
+			var pets = new MpsManager();
+			Assert.True(pets.Open(Path.Combine(user, "Pets" + FileExtensionManager.GetDefaultExtension(FileType.Template))));
+			pets.RootProject.Properties[ContentPropertyList.Type.Description] = "Dogs and Cats";
+			pets.RootProject.Save();
+			pets.Close();
+			templates.Rebuild(false);
+			Assert.Contains(new SearchHelper(PelteMex.Interfaces.SearchType.ProjectTemplate).DoSearch(new SearchEntry("dog*"),
+				SearchHelper.CheckMatch, SearchHelper.ScoreText, SearchHelper.CompareResults), r => r.BestString == "Pets");
 		}
 	}
 }
