@@ -199,8 +199,8 @@ namespace PelteMex.Prediction
         }
         else
         {
-          SetPermutation( simpleBest.EntryList[permutationIndex].ID );
-          probability = simpleBest.EntryList[permutationIndex].Probability;
+          SetPermutation( _tagBest.EntryList[permutationIndex].ID );
+          probability = _tagBest.EntryList[permutationIndex].Probability;
         }
 
         // Tiny probabilities can't have generated words. Stop now instead of waste time.
@@ -341,7 +341,7 @@ namespace PelteMex.Prediction
           // A zero match count gives a zero ratio instead of dividing by zero.
           if( _matchCounts[ classNode.ID ] > 0 )
           {
-            biasProbability = (double) pile.TotalHitCount / (double) _matchCounts[ classNode.ID ];
+            biasProbability = (double) classNode.HitCount / (double) _matchCounts[ classNode.ID ];
           }
           else
           {
@@ -476,8 +476,8 @@ namespace PelteMex.Prediction
 
       remainingMass = 1.0;
       _probabilityTotal = 0.0;
-      effectivelyComplete = true;
-      // As written, effectivelyComplete is already true here, so this loop does not run.
+      effectivelyComplete = false;
+      // The loop stops once effectivelyComplete is set.
       for ( int n = 0; n < classBest.EntryCount && !effectivelyComplete; n++ )
       {
         BestEntry entry = classBest.EntryList[n];
@@ -570,11 +570,6 @@ namespace PelteMex.Prediction
 
             if ( tempItem.Data == 0 )
             {
-              if ( tempIndex == tempPile.NodeCount )
-              {
-                throw new Exception( "This is bad." );
-              }
-
               _probabilityTotal += caseProb;
 
               if ( wordBest != null && wordBest.IsViable( caseProb ) )
@@ -835,9 +830,11 @@ namespace PelteMex.Prediction
       {
         _fullDepth = 0;
         int permutationIndex = GetViterbiIndex();
-        // Viterbi yields one path, stored with certainty 1.0. The return is not checked for -1
-        // here.
-        _tagBest.InsertID( permutationIndex, 1.0 );
+        // Viterbi yields one path, stored with certainty 1.0. A return of -1 stores nothing.
+        if ( permutationIndex >= 0 )
+        {
+          _tagBest.InsertID( permutationIndex, 1.0 );
+        }
       }
       else
       {
@@ -917,15 +914,15 @@ namespace PelteMex.Prediction
 
           for ( int i = 0; i < _fullDepth; i++ )
           {
-            // The loop below runs to _classCounts[i], but row i holds _runningCounts[i] cells. The
-            // two match only for i = 0.
+            // The loop below runs over all _runningCounts[i] cells of row i.
             probabilitySum = 1.0 / _fullProbabilitySums[i];
 
             // Normalize.
-            for( int j = 0; j < _classCounts[i]; j++)
+            for( int j = 0; j < _runningCounts[i]; j++)
             {
               _fullProbabilities[i][j] *= probabilitySum;
             }
+            _fullProbabilitySums[i] = 1.0;
           }
         }
 
