@@ -166,9 +166,9 @@ namespace PelteMex.Prediction
       if (RepeatLimit > 0 && RepeatExclusionDictionary != null)
         {
         int count = 0;
-        // TryGetValue leaves count at 0 when the word is absent. The lookup uses item.Text exactly
-        // as given, while AddRepeatExclusion stores lower-case keys.
-        RepeatExclusionDictionary.TryGetValue(item.Text, out count);
+        // TryGetValue leaves count at 0 when the word is absent. The lookup lower-cases item.Text
+        // to match the lower-case keys stored by AddRepeatExclusion.
+        RepeatExclusionDictionary.TryGetValue(item.Text.ToLower(), out count);
         // With RepeatLimit 2, a word used twice has count 2 and is excluded, or down-weighted when
         // exclusions are not strict.
         if (count >= RepeatLimit)
@@ -188,7 +188,7 @@ namespace PelteMex.Prediction
         {
         // This reads the dictionary without a null check, so UseBoardExclusion must only be true
         // when BoardExclusionDictionary is set. ResetBoardExclusions keeps that pairing.
-        if (BoardExclusionDictionary.ContainsKey(item.Text))
+        if (BoardExclusionDictionary.ContainsKey(item.Text.ToLower()))
           {
           if (UseStrictExclusions)
             return false;
@@ -206,7 +206,7 @@ namespace PelteMex.Prediction
         {
         // Explicit exclusion always rejects, whatever UseStrictExclusions says. The dictionary
         // must be non-null whenever the flag is set.
-        if (ExplicitExclusionDictionary.ContainsKey(item.Text))
+        if (ExplicitExclusionDictionary.ContainsKey(item.Text.ToLower()))
           return false;
         }
 
@@ -327,8 +327,8 @@ namespace PelteMex.Prediction
         {
         foreach (string str in ClassList)
           {
-          // A class-prefix match anywhere in the pile makes the item fail, since the method
-          // returns !b. The break leaves only the inner loop, so scanning continues over the
+          // A class-prefix match anywhere in the pile makes the item pass, since the method
+          // returns b. The break leaves only the inner loop, so scanning continues over the
           // remaining nodes. ClassList must be non-null once a pile exists.
           if (node.Item.Text.StartsWith(str))
             {
@@ -338,7 +338,7 @@ namespace PelteMex.Prediction
           }
         }
 
-      return !b;
+      return b;
       }
 
     public bool IsPileValid(Pile pile)
@@ -471,7 +471,7 @@ namespace PelteMex.Prediction
 
       foreach (string str in boardExclusionList)
         {
-        // Keys are stored in lower case, but IsValid looks them up by the item's unchanged text.
+        // Keys are stored in lower case, and IsValid looks them up by the item's lower-cased text.
         BoardExclusionDictionary[str.ToLower()] = 0;
         }
       }
