@@ -342,9 +342,8 @@ namespace ProjectSys {
                 }
 
                 var newProject = new MpsProject(GenerateUniqueName(string.IsNullOrEmpty(preferredName) ? Path.GetFileNameWithoutExtension(importProject.Name) : preferredName));
-                // The events are cloned with this project, not the new sub-project, given as
-                // owner.
-                newProject._events = importProject._events.Clone(this);
+                // The events are cloned with the new sub-project given as owner.
+                newProject._events = importProject._events.Clone(newProject);
 
                 Add(newProject);
                 newRec = newProject;
