@@ -145,6 +145,9 @@ namespace ProjectSys
             if (_refIdList == null)
                 _refIdList = new List<MediaRef>();
 
+            if (FindReference(refId, true) >= 0)
+                return true;
+
             int existingIndex = FindReference(refId, false);
 
             if (existingIndex >= 0)
