@@ -43,8 +43,7 @@ namespace ProjectSys {
 				this._macro = macro;
 			}
 			/// <summary>
-			/// The copy keeps the same owning macro; CopyOrClone relies on this only for
-			/// description and params, since Name still reads from the source macro.
+			/// The copy keeps the same owning macro, so its Name still reads from the source macro.
 			/// </summary>
 			public MpsFunctionInfo(MpsMacro.MpsFunctionInfo info) : base(info) {
 				this._macro = info._macro;
@@ -249,9 +248,11 @@ namespace ProjectSys {
 				return false;
 			}
 			this._script = mpsMacro._script;
-			// Function info is cloned so edits to this copy's description or params do not change
-			// the source.
-			this._functionInfo = mpsMacro._functionInfo.Clone();
+			// Function info is rebuilt for this record so its name follows this record and edits
+			// to this copy's description or params do not change the source.
+			this._functionInfo = new MpsMacro.MpsFunctionInfo(this);
+			this._functionInfo.Description = mpsMacro._functionInfo.Description;
+			this._functionInfo.Params = mpsMacro._functionInfo.Params;
 			// The copied script has not been compiled for this record yet.
 			this._didCompile = false;
 			this._execNode = null;
