@@ -167,7 +167,7 @@ namespace ProjectSys
 
             // Records will find their own space here...
 
-            _mediaUids = new Dictionary<string, MediaDataRecord>(srcFolder._mediaUids, srcFolder._mediaUids.Comparer);
+            _mediaUids = new Dictionary<string, MediaDataRecord>(srcFolder._mediaUids.Comparer);
 
             return true;
         }
