@@ -165,14 +165,13 @@ namespace PelteMex.Themes
 
 			foreach (StyleSet styleSet in _styleSetList)
 			{
-				bool bCreateSubClass = false;
-
 				for (int propGroupId = 0; propGroupId < styleSet.PropertyGroups.Count; propGroupId++)
 				{
+					bool bCreateSubClass = false;
 					PropertyGroup propGrp = styleSet.PropertyGroups[propGroupId];
 
 					// Once a missing group or property is found, every later property of that
-					// style set is added as well.
+					// group is added as well.
 					if (!bCreateSubClass && !grp.SubGroups.Exists(propGroupId))
 						bCreateSubClass = true;
 					else
@@ -344,8 +343,8 @@ namespace PelteMex.Themes
 					// so slot order decides between matches.
 					foreach (ThemeClass themeClass in _owner._classArray)
 					{
-						if (themeClass.ObjectType == type ||
-							themeClass.ObjectType.IsSubclassOf(type))
+						if (themeClass != null && (themeClass.ObjectType == type ||
+							themeClass.ObjectType.IsSubclassOf(type)))
 							return themeClass;
 
 					}
