@@ -341,9 +341,9 @@ namespace PelteMex.Themes {
 
 			Pen pen = new Pen(Color.Black);
 			int height = rect.Height;
-			// k starts at rect.X but is bounded by width + height with no X added, so the hatch
-			// range depends on X. Each line slants left by the rect height.
-			for (int k = rect.X;k < rect.Width + height ;k += hashSpace) {
+			// k runs from rect.X to rect.X + width + height, so the hatch range does not depend
+			// on X. Each line slants left by the rect height.
+			for (int k = rect.X;k < rect.X + rect.Width + height ;k += hashSpace) {
 				g.DrawLine(pen, new Point(k, rect.Y), new Point(k - height, rect.Bottom));
 				// bFlip is never set, so the cross-hatch lines are not drawn.
 				if (bFlip) g.DrawLine(pen, new Point(k, rect.Bottom), new Point(k - height, rect.Y));
