@@ -261,8 +261,7 @@ namespace PelteMex.Themes
       PropValChanged();
     }
     /// <summary>
-    /// Only shape, background, border and font style are reset. Font colour, background colour,
-    /// size and family keep their values.
+    /// Shape, background, border and all font values are reset.
     /// </summary>
     public void Reset()
     {
@@ -273,6 +272,10 @@ namespace PelteMex.Themes
       _BorderColor.Reset();
       _BorderWidth.Reset();
       _BorderStyle.Reset();
+      _fontColor.Reset();
+      _fontBgColor.Reset();
+      _fontSize.Reset();
+      _fontFamily.Reset();
       _fontStyle.Reset();
     }
 
