@@ -116,9 +116,9 @@ namespace PelteMex.Themes
 		{
 			if (rect.Width > rect.Height)
 			{
-				// Forces a 20-pixel tall bar centred on the old height; e.g. height 40 gives Y =
-				// 10. The original Y is dropped, not offset.
-				rect.Y = (rect.Height - 20) / 2;
+				// Forces a 20-pixel tall bar centred on the old height; e.g. height 40 moves Y
+				// down by 10. The original Y is kept and offset.
+				rect.Y += (rect.Height - 20) / 2;
 				rect.Height = 20;
 
 				// Arrows are square, sized to the bar's thickness.
@@ -138,8 +138,8 @@ namespace PelteMex.Themes
 			else
 			{
 				// Same layout turned vertical: a 20-pixel wide bar centred on the old width, with
-				// X reset rather than offset.
-				rect.X = (rect.Width - 20) / 2;
+				// X offset from the original X.
+				rect.X += (rect.Width - 20) / 2;
 				rect.Width = 20;
 
 				int arrowHeight = rect.Width;
