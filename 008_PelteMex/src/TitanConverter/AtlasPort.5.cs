@@ -847,19 +847,19 @@ namespace PelteMex.TitanConverter
                 case TitanActionEnum.RetractLeftWord:
                     returnValue.Add("BeginSelection()");
                     returnValue.Add("MoveCursor(\"SelectionStart\")");
-                    returnValue.Add("MoveCursor(\"WordBackward\")");
+                    returnValue.Add("MoveCursor(\"WordForward\")");
                     returnValue.Add("EndSelection()");
                     break;
                 case TitanActionEnum.RetractLeftSentence:
                     returnValue.Add("BeginSelection()");
                     returnValue.Add("MoveCursor(\"SelectionStart\")");
-                    returnValue.Add("MoveCursor(\"SentenceBackward\")");
+                    returnValue.Add("MoveCursor(\"SentenceForward\")");
                     returnValue.Add("EndSelection()");
                     break;
                 case TitanActionEnum.RetractLeftReturn:
                     returnValue.Add("BeginSelection()");
                     returnValue.Add("MoveCursor(\"SelectionStart\")");
-                    returnValue.Add("MoveCursor(\"ParagraphBackward\")");
+                    returnValue.Add("MoveCursor(\"ParagraphForward\")");
                     returnValue.Add("EndSelection()");
                     break;
                 case TitanActionEnum.RetractRightChar:
