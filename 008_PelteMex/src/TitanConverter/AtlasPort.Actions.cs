@@ -238,7 +238,7 @@ namespace PelteMex.TitanConverter
                         objectName = ConvertEmbeddedToAction(objectName, titanButton, titanBoard);
                     }
                     // Only the first character picks the picture source. Index 0 throws on an
-                    // empty pictureData, and the 'b', 'i', 's' and 'd' branches expect a second
+                    // empty pictureData, and the 'b', 'i' and 's' branches expect a second
                     // character followed by the payload from index 2 on.
                     switch (pictureData[0])
                     {
@@ -292,9 +292,9 @@ namespace PelteMex.TitanConverter
                             //      di - Image in BMP format.
                             //      dm - Image in Metafile format.
                             bool isMetafile = false;
-                            // In this branch, index 2 holds the format letter. 'm' means a
+                            // In this branch, index 1 holds the format letter. 'm' means a
                             // metafile, and any other letter is treated as BMP symbol data.
-                            if (pictureData[2] == 'm')
+                            if (pictureData[1] == 'm')
                             {
                                 isMetafile = true;
                             }
