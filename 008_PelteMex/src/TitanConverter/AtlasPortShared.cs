@@ -636,7 +636,7 @@ namespace PelteMex.TitanConverter
       if (!useRecursion)
         return outputList;
 
-      foreach (TitanButton b in outputList)
+      foreach (TitanButton b in outputList.ToList())
       {
         if (b.ChildButton != null)
         {
@@ -645,6 +645,7 @@ namespace PelteMex.TitanConverter
           {
             foreach (TitanButton added in supplementalList)
             {
+              outputList.Add(added);
             }
           }
         }
@@ -677,12 +678,12 @@ namespace PelteMex.TitanConverter
           if (b.ButtonType == TitanButtonType.Message)
           {
             b.Name = "message_window";
-            nameTable.Add(b.Name.ToLower(), b);
+            nameTable[b.Name.ToLower()] = b;
           }
           else if (b.ButtonType == TitanButtonType.Preview)
           {
             b.Name = "preview_button";
-            nameTable.Add(b.Name.ToLower(), b);
+            nameTable[b.Name.ToLower()] = b;
           }
           else
           {
