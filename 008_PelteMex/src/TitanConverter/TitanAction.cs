@@ -361,6 +361,10 @@ namespace PelteMex.TitanConverter
 		private void GetTwoStringsFromDataBuffer(byte[] data, out string string1, out string string2)
 		{
 			Encoding enc = Encoding.GetEncoding(1252);
+			if (data == null)
+			{
+				data = new byte[0];
+			}
 			// With no zero byte the whole buffer is taken as the first string and the second is
 			// empty.
 			int terminatorIndex = Array.IndexOf(data, (byte)(0));
