@@ -59,7 +59,7 @@ namespace PelteMex.TitanConverter
 
 			if(!System.IO.Directory.Exists(sTitanBoards))
 			{
-				return null;
+				sTitanBoards = "";
 			}
 
 			// set dialog info
