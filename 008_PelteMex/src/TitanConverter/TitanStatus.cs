@@ -97,6 +97,7 @@ namespace PelteMex.TitanConverter
 		{
 			this.font = new TitanFont();
 			this.horizontalAlign = StringAlignment.Near;
+			this.symbolateInfo = new TitanSymbolateInfo();
 		}
 		/// <summary>
 		/// Reads the status object from a datafile.
@@ -169,8 +170,8 @@ namespace PelteMex.TitanConverter
 			}
 			else if (currentButton.ButtonType == TitanButtonType.Symbolate)
 			{
-				// SymbolateInfo is set only when a Symbolate status was read, so writing a
-				// Symbolate status built any other way needs it assigned first.
+				// SymbolateInfo starts with default settings and is replaced when a Symbolate
+				// status is read.
 				this.SymbolateInfo.Write(bw, version);
 			}
 		}
