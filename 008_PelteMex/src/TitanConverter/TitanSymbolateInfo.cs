@@ -187,8 +187,8 @@ namespace PelteMex.TitanConverter
 		/// <param name="version">The version of the datafile</param>
 		public void Read(BinaryReader br, short version)
 		{
-			// Before version 110 nothing is read, yet Write always emits every field, so writing
-			// an older version produces bytes that Read for that version will not consume.
+			// Before version 110 nothing is read, and Write likewise emits nothing for those
+			// versions.
 			if (version >= 110) 
 			{
 				this.UseFixedWidth = br.ReadByte() != 0;
@@ -236,6 +236,10 @@ namespace PelteMex.TitanConverter
 		/// <param name="version">The version of the datafile</param>
 		public void Write(BinaryWriter bw, short version)
 		{
+			if (version < 110)
+			{
+				return;
+			}
 			TitanHelper.WriteBoolean(bw, this.UseFixedWidth);
 			TitanHelper.WriteBoolean(bw, this.TextOnBottom);
 			if (this.HorizontalAlign == StringAlignment.Near)
