@@ -134,12 +134,11 @@ namespace Peltemex.Evnelia.Licensing.ControlLibrary.Common
                     }
                     break;
                 case HeaderType.BasicText:
-                    // Basic text mode draws the fixed Welcome label in gray and does not use
-                    // BasicHeaderText.
+                    // Basic text mode draws BasicHeaderText in gray.
                     SolidBrush fontBrush = new SolidBrush(Color.FromArgb(102, 102, 102));
                     using (Font font = new Font("Arial", 9))
                     {
-                        e.Graphics.DrawString("1. Welcome ", font, fontBrush, new Point(27, 16));
+                        e.Graphics.DrawString(_basicHeaderText, font, fontBrush, new Point(27, 16));
                     }
                     break;
                 default:
