@@ -226,7 +226,10 @@ namespace PelteMex.AppManager
 				return;
 
 			if (results[0].ResultType == SearchResultType.SymbolSet)
+			{
+				this.DialogResult = DialogResult.OK;
 				saveButton_Click(this, new EventArgs());
+			}
 		}
 
 		/// <summary>
