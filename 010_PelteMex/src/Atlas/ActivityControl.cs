@@ -647,6 +647,7 @@ namespace PelteMex.Atlas
                     // closed when these using blocks end.
                     MemoryStream ms = new MemoryStream();
                     await stream.CopyToAsync(ms);
+                    ms.Position = 0;
 
                     if (this.IsDisposed)
                         throw new TaskCanceledException();
