@@ -288,12 +288,12 @@ namespace PelteMex.Atlas
                 return false;
             }
 
-            // If the tag is not a SearchResult, result is null and the next line throws.
+            // If the tag is not a SearchResult, result is null and nothing is done.
             SearchResult result = _searchResultList.ListView.SelectedItems[0].
                 Tag as SearchResult;
 
             // Navigate to folders
-            if (result.ResultType == SearchResultType.Folder)
+            if ((result != null) && (result.ResultType == SearchResultType.Folder))
             {
                 OpenFolder(result);
                 return true;

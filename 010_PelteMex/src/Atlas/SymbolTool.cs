@@ -337,9 +337,10 @@ namespace PelteMex.Atlas
 			if( _searchResultList.ListView.SelectedItems.Count != 1 )
 				return false;
 
-			// This assumes every list item's Tag is a SearchResult. An item without one would make
-			// result null here.
+			// If the tag is not a SearchResult, result is null and nothing is done.
 			SearchResult result = _searchResultList.ListView.SelectedItems[0].Tag as SearchResult;
+			if( result == null )
+				return false;
 			if( ( result.ResultType == SearchResultType.Category ) ||
 				( result.ResultType == SearchResultType.Tag ) )
 			{
