@@ -77,6 +77,7 @@ namespace PelteMex.DesignerCore.Dashboard
             this.downloadManager.ConversionCompleted += Conversion_ConversionProcessCompleted;
             this.downloadManager.TransferProgressChanged += Transfer_TransferProgressChanged;
             this.downloadManager.TransferCompleted += Transfer_TransferCompleted;
+            this.FormClosed += DownloadModal_FormClosed;
 
             ((Progress<DownloadModalProgress>)this.progressReproter).ProgressChanged += this.ProgressReproter_ProgressChanged;
             ((Progress<ErrorProgressArgs>)this.errorProgress).ProgressChanged += ErrorProgressReproter_ProgressChanged;
@@ -164,11 +165,10 @@ namespace PelteMex.DesignerCore.Dashboard
             if (this.downloadManager.DownloadingFile || this.downloadManager.InProcess)
             {
                 // While a file is downloading, conversion must already be done, so the conversion
-                // bar is filled. Passing completed as true here also switches the dialog to its
-                // finished state.
+                // bar is filled. The finished state follows from the transfer completion event.
                 if (this.downloadManager.DownloadingFile)
                 {
-                    this.UpdateProgress(this.conversionProgressBar, this.conversionInfoLabel, 100, 100, ModifyProgressBar.PBS_NORMAL, true);
+                    this.UpdateProgress(this.conversionProgressBar, this.conversionInfoLabel, 100, 100, ModifyProgressBar.PBS_NORMAL);
                 }
 
                 return;
@@ -235,7 +235,7 @@ namespace PelteMex.DesignerCore.Dashboard
             {
                 DirectoryInfo bmRootFolderInfo = new DirectoryInfo(Path.Combine(ServiceSettings.BmoRootOnlineDirectory, this.CurrentActivity.ParentFolderName));
 
-                if (bmRootFolderInfo.Exists && bmRootFolderInfo.GetFiles().Count() == 0)
+                if (bmRootFolderInfo.Exists && bmRootFolderInfo.GetFileSystemInfos().Count() == 0)
                 {
                     Directory.Delete(Path.Combine(ServiceSettings.BmoRootOnlineDirectory, this.CurrentActivity.ParentFolderName));
                 }
@@ -340,8 +340,8 @@ namespace PelteMex.DesignerCore.Dashboard
             e.meterInfo.Invalidate();
             e.meterInfo.Update();
 
-            // completed is passed as true only by a finished transfer or by StartProcess finding a
-            // transfer already running. Those are the only places that set ActivityDownloaded.
+            // completed is passed as true only by a finished transfer. That is the only place that
+            // sets ActivityDownloaded.
             if (e.completed)
             {
                 this.titleLabel.Text = "Conversion and download complete";
@@ -366,6 +366,7 @@ namespace PelteMex.DesignerCore.Dashboard
 
         private async void tryAgainButton_Click(object sender, EventArgs e)
         {
+            this.cancellationTokenSource = new CancellationTokenSource();
             await this.StartProcess();
         }
 
@@ -379,8 +380,7 @@ namespace PelteMex.DesignerCore.Dashboard
             }
             else
             {
-                // The token source is never recreated, so a Try Again after a cancel starts with a
-                // token that is already cancelled.
+                // Try Again creates a new token source, so it never starts with a cancelled token.
                 this.cancellationTokenSource.Cancel();
             }
         }
@@ -400,6 +400,14 @@ namespace PelteMex.DesignerCore.Dashboard
         private async void DownloadModal_Load(object sender, EventArgs e)
         {
             await this.StartProcess();
+        }
+
+        private void DownloadModal_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            this.downloadManager.ConversionStatusChecked -= Conversion_ConversionStatusChecked;
+            this.downloadManager.ConversionCompleted -= Conversion_ConversionProcessCompleted;
+            this.downloadManager.TransferProgressChanged -= Transfer_TransferProgressChanged;
+            this.downloadManager.TransferCompleted -= Transfer_TransferCompleted;
         }
         #endregion
 
