@@ -34,7 +34,7 @@ namespace PelteMex.DesignerCore.Dashboard
         public void AppendLine(string text)
         {
             _builder.Append(text);
-            _builder.Append(@"\line");
+            _builder.Append(@"\line "); // the space is required!
         }
 
         /// <summary>Returns the final RTF string.</summary>
