@@ -200,6 +200,11 @@ namespace PelteMex.DesignerCore.Dialogs
             if (_mediaPlayer == null)
                 return;
 
+            _playTimer.Stop();
+            _playTimer.Dispose();
+            _scrollTimer.Stop();
+            _scrollTimer.Dispose();
+
             MediaPlayer.PlayListItem mf = _mediaPlayer.Current;
             if (mf != null)
                 mf.Stop();
