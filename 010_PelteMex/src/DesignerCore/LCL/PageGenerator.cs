@@ -167,7 +167,7 @@ namespace PelteMex.DesignerCore.LCL
 
         private void _workerLcl_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			_appMngr.AppUI.SetStatusText("Scripts (if any) have been processed.");
+			_appMngr.AppUI.SetStatusText(e.Error != null ? "Script processing failed: " + e.Error.Message : "Scripts (if any) have been processed.");
 			
 			// Since _projectTree is null when run from command line, we can test for it to determine
 			// whether to do these two things which don't happen when running from the command line,
@@ -176,7 +176,7 @@ namespace PelteMex.DesignerCore.LCL
 			{
 				_appMngr.AppUI.SetStatusText("Cleaning/Compacting project.");
 				_mpsManager.CleanProjectFile(_appMngr, true, true, true, null);
-				_appMngr.AppUI.SetStatusText("Done.");
+				_appMngr.AppUI.SetStatusText(e.Error != null ? "Script processing failed: " + e.Error.Message : "Done.");
                 if (LclWorkerCompletedEvent != null)
                     LclWorkerCompletedEvent(this);
 
@@ -215,7 +215,7 @@ namespace PelteMex.DesignerCore.LCL
 
 			_projectTree.ProjectRootTreeNode.ProjectFileChanged();
 			
-			_appMngr.AppUI.SetStatusText("Done.");
+			_appMngr.AppUI.SetStatusText(e.Error != null ? "Script processing failed: " + e.Error.Message : "Done.");
             if (LclWorkerCompletedEvent != null)
                 LclWorkerCompletedEvent(this);
 
@@ -800,7 +800,7 @@ namespace PelteMex.DesignerCore.LCL
 				NodeId = GetNullableInt(childPagesTable.GetElement(i + 1, "NodeId")),
 				LanguageElementId = GetNullableInt(childPagesTable.GetElement(i + 1, "LanguageElementId")),
 				LanguageElementTypeId = GetNullableInt(childPagesTable.GetElement(i + 1, "LanguageElementTypeId")),
-				Name = childPagesTable.GetElement(i + 1, "PageName").ToString()
+				Name = Convert.ToString(childPagesTable.GetElement(i + 1, "PageName"), CultureInfo.InvariantCulture)
 			};
 			return childNode;
 		}
@@ -863,13 +863,13 @@ namespace PelteMex.DesignerCore.LCL
 				ScriptEvent scriptEvent = atomPage.Events.GetValidEvent(_scriptEventToRun);
 				if (scriptEvent == null)
 				{
-					_appMngr.AppUI.SetStatusText(string.Format(CultureInfo.InvariantCulture,
+					ThreadSafeSetStatusText(string.Format(CultureInfo.InvariantCulture,
 						"No script found on page {0}\\{1}", folderPath, atomPage.Name));
 					return null;
 				}
 				else
 				{
-					_appMngr.AppUI.SetStatusText(string.Format(CultureInfo.InvariantCulture,
+					ThreadSafeSetStatusText(string.Format(CultureInfo.InvariantCulture,
 						"Running script on page {0}\\{1}", folderPath, atomPage.Name));
 					// These settings are exposed as script variables for the duration of one
 					// script and mostly cleared after it.
