@@ -93,6 +93,7 @@ namespace PelteMex.Dialogs
             }
 
             // Go through the list of contexts.  For each context find its record.  Mark it as seen...
+            if (contexts != null)
             foreach (AseContext ctx in contexts)
             {
                 // Records are matched by reference, so a context rebuilt as a new object shows up
