@@ -84,8 +84,8 @@ namespace PelteMex.Dialogs
             Bitmap altBmp = new Bitmap(drawWidth, rowHeight);
             Graphics altGraph = Graphics.FromImage(altBmp);
             altGraph.DrawRectangle(gridLinePen, rowRectangle);
-            altGraph.FillRectangle(new SolidBrush(DefaultCellStyle.BackColor), rowBgRectangle);
-            altGraph.FillRectangle(new SolidBrush(RowHeadersDefaultCellStyle.BackColor), headerRectangle);
+            using (SolidBrush cellBrush = new SolidBrush(DefaultCellStyle.BackColor)) altGraph.FillRectangle(cellBrush, rowBgRectangle);
+            using (SolidBrush headerBrush = new SolidBrush(RowHeadersDefaultCellStyle.BackColor)) altGraph.FillRectangle(headerBrush, headerRectangle);
 
             // needs fill of alternate rows. combine with above
             Bitmap bmp = altBmp.Clone() as Bitmap;
@@ -93,7 +93,7 @@ namespace PelteMex.Dialogs
             // The alternating colour starts after the row header so the header colour stays
             // visible.
             rowBgRectangle.X += rowHeaderWidth - 1;
-            graph.FillRectangle(new SolidBrush(AlternatingRowsDefaultCellStyle.BackColor), rowBgRectangle);
+            using (SolidBrush altBrush = new SolidBrush(AlternatingRowsDefaultCellStyle.BackColor)) graph.FillRectangle(altBrush, rowBgRectangle);
 
             // draw columns
             int xDivide = RowHeadersVisible ? RowHeadersWidth - 1 : 0;
@@ -122,6 +122,11 @@ namespace PelteMex.Dialogs
                     e.Graphics.DrawImage(bmp, new Point(1, completedHeight + i * rowHeight));
                 }
             }
+            gridLinePen.Dispose();
+            altGraph.Dispose();
+            graph.Dispose();
+            altBmp.Dispose();
+            bmp.Dispose();
 
         }
     }
