@@ -371,7 +371,7 @@ namespace PelteMex.Dialogs
 					if (dialog.ShowDialog() != DialogResult.OK)
 						return;
 
-				StreamWriter writer = new StreamWriter(dialog.FileName,false/*Append*/,Encoding.UTF8);
+				StreamWriter writer = new StreamWriter(dialog.FileName,false/*Append*/,new UTF8Encoding(false));
 				Stream.Load((DataManager.DataReaderDelegate)delegate(BinaryReader reader,object tag)
 															{
 																// Copies from the reader's current position to the
