@@ -235,6 +235,10 @@ namespace PelteMex.Dialogs
 				{
 					MessageBox.Show("An error was encountered saving the word list.", "Error");
 				}
+				catch (UnauthorizedAccessException)
+				{
+					MessageBox.Show("An error was encountered saving the word list.", "Error");
+				}
 				finally
 				{
 					if (fileWriter != null)
