@@ -132,10 +132,11 @@ namespace PelteMex.Dialogs
 
 		private void _treeView_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
 		{
-			// The type comes from the clicked node, but the menu handlers act on
-			// _treeView.SelectedNode.
+			// The type comes from the clicked node, and the menu handlers act on
+			// _treeView.SelectedNode, so a right click selects the clicked node first.
 			FileType fileType = GetFolderType( e.Node );
 			if ( e.Button == MouseButtons.Right ) {
+				_treeView.SelectedNode = e.Node;
 				ContextMenuStrip menu = new ContextMenuStrip();
 				menu.Items.Add( "Export Folder...", null, new EventHandler(ExportFolder_Click) );
 				// WMF folders can be exported and copied but not synced.
@@ -609,7 +610,8 @@ namespace PelteMex.Dialogs
 				}
 			}
 
-			Clipboard.SetText( sb.ToString(), TextDataFormat.Text );
+			if ( sb.Length > 0 )
+				Clipboard.SetText( sb.ToString(), TextDataFormat.Text );
 
 			this.Cursor = Cursors.Default;
 		}
