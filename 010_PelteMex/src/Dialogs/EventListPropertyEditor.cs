@@ -160,11 +160,11 @@ namespace PelteMex.Dialogs
 
             if (_appMngr.EditActionScript(_eventOwnerList))
             {
-                this.PopulatePreview();
-                this.OnPropertyValueChanged();
-
                 // get again because it points to a copy of some sort
                 _editEvent = _appMngr.GetDefaultActionScriptEvent(_eventOwnerList);
+
+                this.PopulatePreview();
+                this.OnPropertyValueChanged();
             }
         }
 
@@ -189,7 +189,8 @@ namespace PelteMex.Dialogs
             {
                 // Save the expanded height before shrinking to the button so that expanding later
                 // restores it.
-                _cachedHeight = this.Height;
+                if (this.Height > this.buttonEdit.Height)
+                    _cachedHeight = this.Height;
                 this.Height = this.buttonEdit.Height;
 
                 this.actionPreview.Visible = false;
