@@ -54,9 +54,12 @@ namespace PelteMex.Dialogs {
 			_evaluator = new AseEvaluator();
 
 			// Without a project data manager the tree is never built and the method returns early,
-			// so the dialog opens with an empty folder pane and no folder selected.
+			// so the dialog opens with an empty folder pane, no folder selected, and Add, Import and
+			// Show All off.
 			MpsManager mgr = startFolder == null ? null : startFolder.DataManager as MpsManager;
 			if (mgr == null) {
+				OnFolderChange(null);
+				_showAllCheck.Enabled = false;
 				return;
 			}
 
@@ -215,7 +218,9 @@ namespace PelteMex.Dialogs {
 		}
 
 		private void MacrosEditor_Shown(object sender, EventArgs e) {
-			_projTree.Focus();
+			if (_projTree != null) {
+				_projTree.Focus();
+			}
 		}
 
 		private void _macroList_MouseUp(object sender, MouseEventArgs e) {
