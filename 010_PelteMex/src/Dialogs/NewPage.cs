@@ -928,7 +928,7 @@ namespace PelteMex.Dialogs
 
                     // Default sizes are treated as landscape and flipped when the stored default
                     // is Portrait.
-                    if (_atlas.AppMngr.SettingsCache.PageOrientationDefault.Equals("Portrait"))
+                    if (size != _customSize && _atlas.AppMngr.SettingsCache.PageOrientationDefault.Equals("Portrait"))
                     {
                         size = size.FlipOrientation();
                     }
@@ -1127,6 +1127,7 @@ namespace PelteMex.Dialogs
                 ListViewItem item = list.Items.Add(_pageTemplateCache.AllProjectsFolder.Name);
                 item.Tag = _pageTemplateCache.AllProjectsFolder;
                 item.Group = AllActivitiesGroup;
+                select = item;
 
                 return select; 
             }
