@@ -314,8 +314,15 @@ namespace PelteMex.Dialogs
             _suppressUnitEvent = false;
 
             // Reapplying the selected page size refills both spins from its stored size, converted
-            // to the new unit, so values are never converted from the old spin text.
+            // to the new unit, so values are never converted from the old spin text. The shown
+            // orientation is then restored if the stored size has the other one.
+            bool landscape = _landscapeBtn.Checked;
             _pageSizeCombo_SelectedIndexChanged(this, new EventArgs());
+            if ( _landscapeBtn.Checked != landscape )
+            {
+                SwapWidthHeight();
+                TrySwapPortraitLandscape();
+            }
         }
 
         private void SetExtents(UnitType unit)
