@@ -1040,7 +1040,7 @@ namespace PelteMex.Dialogs
 						HorizontalJust.Left,
 						VerticalJust.Top);
 
-					sourceRect = new Rectangle(0, 0, _previewBitmap.Width, _previewBitmap.Height);
+					sourceRect = _previewBitmap == null ? Rectangle.Empty : new Rectangle(0, 0, _previewBitmap.Width, _previewBitmap.Height);
 				}
 				else if (_centerRadio.Checked)
 				{
@@ -1054,7 +1054,7 @@ namespace PelteMex.Dialogs
 					int			ypos = bmpRect.Y + (bmpRect.Height - ysize) / 2;
 
 					destRect = new Rectangle(xpos, ypos, xsize, ysize);
-					sourceRect = new Rectangle(0, 0, _previewBitmap.Width, _previewBitmap.Height);
+					sourceRect = _previewBitmap == null ? Rectangle.Empty : new Rectangle(0, 0, _previewBitmap.Width, _previewBitmap.Height);
 				}
 				else
 				{
@@ -1077,9 +1077,9 @@ namespace PelteMex.Dialogs
 
 				// Uses the grayscale preview for a non-colour printer, and falls back to colour if
 				// no grayscale copy exists.
-				if (_color || _previewBitmapGrayScale == null)
+				if (_previewBitmap != null && (_color || _previewBitmapGrayScale == null))
                     g.DrawImage(_previewBitmap, destRect, sourceRect, GraphicsUnit.Pixel);
-                else
+                else if (_previewBitmapGrayScale != null)
                     g.DrawImage(_previewBitmapGrayScale, destRect, sourceRect, GraphicsUnit.Pixel);
  
 				g.Dispose();
