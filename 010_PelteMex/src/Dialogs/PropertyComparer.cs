@@ -53,8 +53,13 @@ public class PropertyComparer<T> : IComparer<T>
     {
         int result;
 
+        // Null values sort before any non-null value
+        if (xValue == null || yValue == null)
+        {
+            result = (xValue == null ? 0 : 1) - (yValue == null ? 0 : 1);
+        }
         // If values implement IComparable
-        if (xValue is IComparable)
+        else if (xValue is IComparable)
         {
             result = ((IComparable)xValue).CompareTo(yValue);
         }
