@@ -153,8 +153,8 @@ namespace PelteMex.Dialogs {
 				if (availableWidth > 300) availableWidth = 300;
 				_textBox.Width = availableWidth - BtnSize.Width * numbtns;
 				_richTxtBtn.Location = new Point(_textBox.Right, _textBox.Top);
-				_symSearchBtn.Location = new Point(_richTxtBtn.Right, _textBox.Top);
-				_symEditorBtn.Location = new Point(_symSearchBtn.Right, _textBox.Top);
+				_symSearchBtn.Location = new Point(_showRichTextBtn ? _richTxtBtn.Right : _textBox.Right, _textBox.Top);
+				_symEditorBtn.Location = new Point(_showSymSearchBtn ? _symSearchBtn.Right : _symSearchBtn.Left, _textBox.Top);
 				size.Width = _textBox.Width + BtnSize.Width * numbtns;
 				size.Height = Math.Max(TextBoxHeight, BtnSize.Height);
 			}
