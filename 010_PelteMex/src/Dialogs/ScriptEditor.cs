@@ -1362,9 +1362,12 @@ namespace PelteMex.Dialogs
             }
             else if (e.KeyCode == Keys.E && e.Control)
             {
-                // _eventMenu exists only when editing an event, so Ctrl+E here relies on that
-                // mode.
-                _eventMenu.ShowDropDown();
+                // _eventMenu exists only when editing an event, so Ctrl+E does nothing in other
+                // modes.
+                if (_eventMenu != null)
+                {
+                    _eventMenu.ShowDropDown();
+                }
             }
             else if (e.KeyCode == Keys.M && e.Control)
             {
