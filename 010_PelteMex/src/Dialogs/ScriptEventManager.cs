@@ -160,9 +160,11 @@ namespace PelteMex.Dialogs
 			ed.Text = "Event Properties";
 			if (ed.ShowDialog() == DialogResult.OK)
 			{
-				// An unchanged name skips the check, which would otherwise find the event itself.
+				// The dialog already wrote the new name into the event, so the check leaves it out.
+				List<ScriptEvent> otherEvents = new List<ScriptEvent>(_eventList);
+				otherEvents.Remove(theEvent);
 				if (theEvent.Name != oldName &&
-					EventExists(theEvent.Name, _eventList))
+					EventExists(theEvent.Name, otherEvents))
 				{
 					MessageBox.Show("An event by that name already exists.", "Error");
 					theEvent.Name = oldName;
