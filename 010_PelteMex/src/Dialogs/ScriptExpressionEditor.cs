@@ -186,9 +186,10 @@ namespace PelteMex.Dialogs {
 				if (numFunctions > 0)
 					_functionCategoryList.Items.Add(pair.Key);
 			}
-			// Throws if no category has any function that returns a value, because index 0 then
-			// does not exist.
-			_functionCategoryList.SelectedIndex = 0;
+			// Nothing is selected if no category has any function that returns a value, because
+			// index 0 then does not exist.
+			if (_functionCategoryList.Items.Count > 0)
+				_functionCategoryList.SelectedIndex = 0;
 		}
 		// =================================================================================
 		private void AddOperator(string name, string desc, bool isBracket) {
