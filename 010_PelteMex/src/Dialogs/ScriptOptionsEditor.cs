@@ -63,10 +63,14 @@ namespace PelteMex.Dialogs
         {
             if (_codeWin == null)
                 return;
-            // The casts assume both lists have a selection; with none, the float unboxing cast
-            // throws.
+            // The size comes from the selected item, else from the typed text; if neither gives a
+            // usable size, the current size is kept.
             _fontFace = (string)_fontFaceList.SelectedItem;
-            _fontSize = (float)_fontSizeList.SelectedItem;
+            float typedSize;
+            if (_fontSizeList.SelectedItem != null)
+                _fontSize = (float)_fontSizeList.SelectedItem;
+            else if (float.TryParse(_fontSizeList.Text, out typedSize) && typedSize > 0)
+                _fontSize = typedSize;
             _codeWin.SimpleMode = _simpleMode.Checked;
             _codeWin.AutoEditParam = _autoEditParam.Checked;
             _codeWin.HasLineNumbers = _showLineNumbers.Checked;
