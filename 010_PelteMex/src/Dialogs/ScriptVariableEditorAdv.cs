@@ -132,11 +132,10 @@ namespace PelteMex.Dialogs
 
             _constraintEditor.GetConstraint(_varData.Constraint);
 
-            // These masks keep only the bits inside SetupMask, SaveMask and ConstraintMask in
-            // turn; the setup and save bits are then set again only when chosen.
-            _varData.Flags &= MpsVarFlags.SetupMask;
-            _varData.Flags &= MpsVarFlags.SaveMask;
-            _varData.Flags &= MpsVarFlags.ConstraintMask;
+            // These clear only the bits inside SetupMask and SaveMask, keeping all other flags;
+            // the setup and save bits are then set again only when chosen.
+            _varData.Flags &= ~MpsVarFlags.SetupMask;
+            _varData.Flags &= ~MpsVarFlags.SaveMask;
             if (_allowAddRemove.Checked)
                 _varData.Flags |= MpsVarFlags.AllowAddRemove;
             else
