@@ -45,7 +45,7 @@ namespace PelteMex.Dialogs
             // Clamped because TrackBar.Value throws when set outside Minimum..Maximum.
             if (value < _valueSlider.Minimum) value = _valueSlider.Minimum;
             if (value > _valueSlider.Maximum) value = _valueSlider.Maximum;
-            _valueSlider.Value = value;
+            _valueSlider.Value = CurrentValue = value;
             ResetValueLabel();
         }
 		/// <param name="title">The title for the dialog</param>
