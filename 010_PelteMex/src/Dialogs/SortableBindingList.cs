@@ -29,7 +29,6 @@ namespace PelteMex.Dialogs
         public void TriggerItemAdded(int index)
         {
             this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
-            this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
         }
 
         /// <summary>
@@ -91,6 +90,7 @@ namespace PelteMex.Dialogs
                 _Sorted = true;
                 _sortProperty = prop;
                 _sortDirection = direction;
+                this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
             }
             else
             {

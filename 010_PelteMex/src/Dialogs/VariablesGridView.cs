@@ -128,7 +128,6 @@ namespace PelteMex.Dialogs
                     varRec.VarRef = varRef;
                     varRec.WasSeenDuringUpdate = true;
                     _variablesSource.Add(varRec);
-                    _variablesSource.TriggerItemAdded(_variablesSource.IndexOf(varRec));
 
                     // Scroll with the rows as they are added, to keep the list filled with the newest data.
                     if (this.RowCount - 1 >= 0)
@@ -166,11 +165,7 @@ namespace PelteMex.Dialogs
 
             foreach (var varRec in toDelete)
             {
-                // The index is read before Remove because the deleted notification needs the
-                // position the item had.
-                var oldIndex = _variablesSource.IndexOf(varRec);
                 _variablesSource.Remove(varRec);
-                _variablesSource.TriggerItemDeleted(oldIndex);
             }
         }
 
