@@ -86,7 +86,8 @@ namespace PelteMex.Dialogs
 					_voiceCombo.AddItem(voice, voice);
 			}
 
-			_voiceCombo.SelectedIndex = 0;
+			if (_voiceCombo.Items.Count > 0)
+				_voiceCombo.SelectedIndex = 0;
 		}
 
 		private void InitContextCombo()
@@ -127,7 +128,8 @@ namespace PelteMex.Dialogs
 						}
 					}
 				}
-				_voiceCombo.SelectedIndex = selectedIndex;
+				if (_voiceCombo.Items.Count > 0)
+					_voiceCombo.SelectedIndex = selectedIndex;
 			}
 			
 			// Context
