@@ -140,7 +140,7 @@ namespace PelteMex.Dialogs
 			{
 				foreach (string suggestion in suggestions)
 				{
-					int imageIndex = 0;
+					int imageIndex = -1;
 					SymbolReference symRef = LWDataManager.GetBestSymbolRef(suggestion, _mainWindow.MediaManager);
 					Image bitmap = null;
 					if (symRef != null)
