@@ -182,17 +182,17 @@ namespace PelteMex.Dialogs
 		
 		private void _list_Selected(ListItem item)
 		{
-			if (Selected == null || item == null)
+			if (item == null)
 				return;
 
-			// The drop-down closes before the callbacks run, so they see it closed; without a
-			// Selected handler even Clicked is skipped.
+			// The drop-down closes before the callbacks run, so they see it closed.
 			Close();
 
 			if(item.Clicked != null)
 				item.Clicked(this, new EventArgs());
 
-			Selected(item.Text, item.Tag);
+			if (Selected != null)
+				Selected(item.Text, item.Tag);
 		}
 	}
 }
