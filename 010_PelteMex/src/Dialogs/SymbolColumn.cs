@@ -198,10 +198,12 @@ namespace PelteMex.Dialogs
         protected override void Paint(Graphics g, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
         {
             // Paint background manually
-            SolidBrush backgroundBrush = new SolidBrush(
+            using (SolidBrush backgroundBrush = new SolidBrush(
                 (cellState & DataGridViewElementStates.Selected) != 0 ?
-                cellStyle.SelectionBackColor : cellStyle.BackColor );
-            g.FillRectangle(backgroundBrush, cellBounds);
+                cellStyle.SelectionBackColor : cellStyle.BackColor ))
+            {
+                g.FillRectangle(backgroundBrush, cellBounds);
+            }
             
             // The grid can hand Paint a newer value than the cell holds; adopting it goes through
             // SetValue, which clears the cached image before it is rebuilt below.
