@@ -2180,7 +2180,8 @@ namespace PelteMex.LWData
                         {
                             filename = filename.Substring(0, filename.Length - extension.Length + 3);
                         }
-                        Image image = Common.SafeOpenImageFile(filename);
+                        // The file itself, as SafeOpenImageFile keeps only the first frame.
+                        Image image = Image.FromFile(filename);
                         FrameDimension dimension = Utilities.GetFrameDimension(image);
                         int frameCount = image.GetFrameCount(dimension);
                         image.SelectActiveFrame(dimension, frame);

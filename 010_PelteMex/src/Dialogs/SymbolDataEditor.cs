@@ -875,7 +875,7 @@ namespace PelteMex.Dialogs
                 return;
             }
 
-            if (IsItemReadOnly(_categoryListView.SelectedItems[0]))
+            if (IsAnySelectedItemReadOnly(_categoryListView))
             {
                 MessageBox.Show("You cannot remove the default categories associated with " +
                     "a symbol from a commercial library.", "Read-Only Category", MessageBoxButtons.OK);
@@ -954,6 +954,19 @@ namespace PelteMex.Dialogs
             return false;
         }
 
+        private bool IsAnySelectedItemReadOnly(ListView listView)
+        {
+            foreach (ListViewItem item in listView.SelectedItems)
+            {
+                if (IsItemReadOnly(item))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
         private void _removeTagButton_Click(object sender, EventArgs e)
         {
             int iIndexCount = _tagListView.SelectedItems.Count;
@@ -963,7 +976,7 @@ namespace PelteMex.Dialogs
                 return;
             }
 
-            if (IsItemReadOnly(_tagListView.SelectedItems[0]))
+            if (IsAnySelectedItemReadOnly(_tagListView))
             {
                 MessageBox.Show("You cannot remove the default tags associated with " +
                            "a symbol from a commercial library.", "Read-Only Tag", MessageBoxButtons.OK);
@@ -1025,7 +1038,7 @@ namespace PelteMex.Dialogs
                 return;
             }
 
-            if (IsItemReadOnly(_labelListView.SelectedItems[0]))
+            if (IsAnySelectedItemReadOnly(_labelListView))
             {
                 MessageBox.Show("You cannot remove the default labels associated with " +
                     "a symbol from a commercial library.", "Read-Only Label", MessageBoxButtons.OK);
@@ -1104,16 +1117,19 @@ namespace PelteMex.Dialogs
                     // Copied into a Bitmap so temp can be disposed at the end of the using block
                     // while the copy is used.
                     Bitmap original = new Bitmap(temp);
-                    FrameDimension dimension = Utilities.GetFrameDimension(original);
-                    int iFrameCount = original.GetFrameCount(dimension);
+                    // Frames are read from the file itself, as SafeOpenImageFile keeps only the
+                    // first one.
+                    Image frames = Image.FromFile(info.FullName);
+                    FrameDimension dimension = Utilities.GetFrameDimension(frames);
+                    int iFrameCount = frames.GetFrameCount(dimension);
 
                     //Is the file a Bitmap with multiple frames?
                     if (iFrameCount > 1)
                     {
                         for (int i = 0; i < iFrameCount; i++)
                         {
-                            original.SelectActiveFrame(dimension, i);
-                            newimage = Common.ResizeImage(original, 120, 120, ImgSizeFlags.ShrinkOnly |
+                            frames.SelectActiveFrame(dimension, i);
+                            newimage = Common.ResizeImage(frames, 120, 120, ImgSizeFlags.ShrinkOnly |
                                 ImgSizeFlags.PreservePixelDimensions, Brushes.White);
 
                             _symbolImageList.Images.Add(newimage);
@@ -1126,6 +1142,7 @@ namespace PelteMex.Dialogs
                         }
 
                         original.Dispose();
+                        frames.Dispose();
 
                         return;
                     }
@@ -1135,6 +1152,7 @@ namespace PelteMex.Dialogs
                             ImgSizeFlags.PreservePixelDimensions, Brushes.White);
 
                         original.Dispose();
+                        frames.Dispose();
                     }
                 }
             }
