@@ -65,6 +65,13 @@ namespace PelteMex.Dialogs
 			
 			// current fidelity level
 			fidelityComboBox.SelectedIndex = 2;
+			for (int i = 0; i < fidelityComboBox.Items.Count; i++)
+			{
+				if (((ControlItem) fidelityComboBox.Items[i]).Value == _porter.FidelityLevel)
+				{
+					fidelityComboBox.SelectedIndex = i;
+				}
+			}
 			
 			// current symbolate fidelity level
 			if (_porter.SymbolateFidelityLevel > 50)
