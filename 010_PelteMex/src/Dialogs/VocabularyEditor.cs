@@ -274,7 +274,7 @@ namespace PelteMex.Dialogs
       _variantComboBox.BeginUpdate();
       _variantComboBox.Items.Clear();
 
-      // Multi-word entries get no word forms, so _variantList keeps its previous value or null.
+      // Multi-word entries get no word forms, so _variantList is set to null.
       if (CultureBoss.IsPartOfSpeechInflectable(pos) && _wordTextBox.Text.Contains(" ") == false)
       {
         _variantComboBox.Enabled = true;
@@ -315,6 +315,7 @@ namespace PelteMex.Dialogs
       }
       else
       {
+        _variantList = null;
         _variantComboBox.Enabled = false;
         _wordFormTextBox.Enabled = false;
         _wordFormTextBox.Text = "";
