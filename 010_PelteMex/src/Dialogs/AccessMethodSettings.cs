@@ -220,7 +220,7 @@ namespace PelteMex.Dialogs
 					_voiceCombo.Items.Add(voice);
 					if (voice == savedVoice)
 					{
-						selected = i;
+						selected = _voiceCombo.Items.IndexOf(voice);
 					}
 				}
 			}

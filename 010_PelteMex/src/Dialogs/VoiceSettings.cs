@@ -23,7 +23,7 @@ namespace PelteMex.Dialogs {
 				if ( voice != null ) {
 					_voiceCombo.Items.Add( voice );
 					if ( voice == selectedVoice ) {
-						nSelectedIndex = i;
+						nSelectedIndex = _voiceCombo.Items.IndexOf( voice );
 					}
 				}
 			}
