@@ -78,7 +78,7 @@ namespace PelteMex
 		private Pen _foreHighlightColorPen;
 		private SolidBrush _foreHighlightColorBrush;
 		Border3DStyle _i3DBorderStyle = Border3DStyle.Etched;
-		Color _backGradientColor;
+		Color _backGradientColor = Color.White;
 		Color _mouseTrackColor;
 		Pen _mouseTrackColorPen;
 
@@ -95,7 +95,7 @@ namespace PelteMex
 			RecalcScaleAndSpacing ();
 
 			base.BackColor = Color.White;
-			base.ForeColor = Color.Black;
+			this.ForeColor = Color.Black;
 			this.ForeHightlightColor = SystemColors.ControlLight;
 			this.MouseTrackColor = SystemColors.ControlDark;
 
@@ -509,7 +509,7 @@ namespace PelteMex
 			float ConvertScale = 1;
 			switch (_ScaleMode) {
 				case UnitType.Points:
-					ConvertScale = _Dpi/100F;
+					ConvertScale = _Dpi/72F;
 					break;
 				case UnitType.Pixels:
 					ConvertScale = 1;
