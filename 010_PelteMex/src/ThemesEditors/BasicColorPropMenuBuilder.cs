@@ -68,6 +68,11 @@ namespace PelteMex.ThemesEditors
                 menu.Items.Add(new ToolStripSeparator());
             }
 
+            if ((_options & Options.DefaultColor) != 0)
+            {
+                menu.Items.Add("Default Color", null, OnDefaultColor);
+            }
+
             if ((_options & Options.NoColor) != 0)
             {
                 menu.Items.Add("No Color", null, OnNoColor);
