@@ -634,9 +634,9 @@ namespace PelteMex.Dialogs
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     res = CodeWinHostResult.Done;
-                    // The file dialog path goes into the literal unchanged, without the backslash
-                    // doubling used for executable and video files.
-                    return "\"" + dlg.FileName + "\"";
+                    // The file dialog path goes into the literal with the backslash doubling used
+                    // for executable and video files.
+                    return "\"" + dlg.FileName.Replace(@"\", @"\\") + "\"";
                 }
                 else
                 {
