@@ -92,6 +92,10 @@ namespace PelteMex.Tests.AppCore
 			Assert.True(root.HasMacros);
 			Assert.Equal("RETURN x * 2", root.GetMacro("twice").Script);
 			Assert.Single(page.GetMacros(true, true));
+			// a copy, as an import or paste makes it, takes its new name into its prototype
+			MpsMacro copy = (MpsMacro)root.GetMacro("twice").CopyTo(root.MacroStore);
+			copy.Rename("Thrice");
+			Assert.Equal("Thrice(x)", copy.GetPrototypeString(false));
 			Assert.Equal(3.0, root.VariableStore.GetVariable("score").Var.Value);
 			Assert.NotNull(page.GetEnum("colours"));
 
