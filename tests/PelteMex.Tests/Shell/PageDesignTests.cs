@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using PelteMex.Atlas;
@@ -34,6 +35,14 @@ namespace PelteMex.Tests.Shell
 			Assert.All(rulers, r => Assert.Equal(UnitType.Centimeters, r.ScaleMode));
 			settings.UnitType = UnitType.Inches;
 			Assert.All(rulers, r => Assert.Equal(UnitType.Inches, r.ScaleMode));
+
+			// A point is 1/72 inch: at 96 dpi the major tick of 50 points stands 67 pixels in.
+			designer.AppWindow.MainWindow.PageNewAndOpen(new PelteMex.Atom.NewPageProps(designer.AppWindow.ProjectManager.RootProject, "Wide", new Size(600, 400)), null);
+			settings.UnitType = UnitType.Points;
+			Ruler ruler = rulers.Single(r => r.Orientation == RulerOrientation.Horizontal);
+			Bitmap drawn = new Bitmap(ruler.Width, ruler.Height);
+			ruler.DrawToBitmap(drawn, new Rectangle(Point.Empty, ruler.Size));
+			Assert.Equal(Color.Black.ToArgb(), drawn.GetPixel(67, 10).ToArgb());
 			ShellWindow.Close(atlas);
 		}
 	}
