@@ -146,11 +146,12 @@ namespace PelteMex.Tests.Themes
 			Assert.Equal(theme.Colors[4].Color, child.BgColor.CurVal);
 
 			child.BorderWidth = 2;
+			child.FontColor = Color.Red;
 			Assert.Equal(2, child.GetBorderWidth(null));
 			Assert.Equal(2, parent.GetBorderWidth(child));
 			child.Reset();
 			Assert.Equal(5, parent.GetBorderWidth(child));
-			// Neither sets a font colour: the theme's default text colour applies.
+			// After the reset neither sets a font colour: the theme's default text colour applies.
 			Assert.Equal(theme.FontColor, parent.GetFontColor(child));
 		}
 
