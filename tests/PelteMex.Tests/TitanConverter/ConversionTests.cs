@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using PelteMex.Atom;
@@ -33,9 +35,22 @@ namespace PelteMex.Tests.TitanConverter
 			TitanButton hello = BoardFiles.Button("hello", -1, new Rectangle(100000, 100000, 200000, 100000), new TitanAction(TitanActionEnum.Speak, "Hello there"));
 			hello.ItemList.Add(BoardFiles.Text("Hello", 200000, 120000));
 			TitanButton go = BoardFiles.Button("go", -1, new Rectangle(100000, 300000, 200000, 100000), new TitanAction(TitanActionEnum.ChangeBoard, "Second"));
+			// a picture set from a bitmap kept in the action ("di"), and a selection made smaller
+			MemoryStream bmp = new MemoryStream();
+			new Bitmap(2, 2).Save(bmp, ImageFormat.Bmp);
+			TitanAction picture = new TitanAction(TitanActionEnum.SetPicture) { Data = Encoding.ASCII.GetBytes("@\0di\0").Concat(bmp.ToArray().Skip(14)).ToArray() };
+			TitanButton pic = BoardFiles.Button("pic", -1, new Rectangle(400000, 100000, 100000, 100000), picture, new TitanAction(TitanActionEnum.RetractLeftWord));
+			// two message windows left unnamed
+			TitanButton[] windows = { BoardFiles.Button("", -1, new Rectangle(0, 450000, 400000, 100000)), BoardFiles.Button("", -1, new Rectangle(400000, 450000, 400000, 100000)) };
+			foreach (TitanButton window in windows)
+			{
+				window.ButtonType = TitanButtonType.Message;
+				window.Status = new TitanStatus();
+				window.Status.Font.Size = 12;
+			}
 			return new[]
 			{
-				BoardFiles.Save(BoardFiles.Board(hello, go), Path.Combine(dir, "First.bm2")),
+				BoardFiles.Save(BoardFiles.Board(hello, go, pic, windows[0], windows[1]), Path.Combine(dir, "First.bm2")),
 				BoardFiles.Save(BoardFiles.Board(BoardFiles.Button("back", -1, new Rectangle(0, 0, 100000, 100000), new TitanAction(TitanActionEnum.Return))), Path.Combine(dir, "Second.bm2")),
 			};
 		}
@@ -56,6 +71,9 @@ namespace PelteMex.Tests.TitanConverter
 			Assert.Equal(new Rectangle(96, 96, 192, 96), Button(first, "hello").BoundingBox);
 			Assert.Equal("SpeakText(\"Hello there\")", Selected(first, "hello").Trim());
 			Assert.Contains("OpenPage(\"Second\")", Selected(first, "go"));
+			Assert.StartsWith("SetSymbol(thisObject, \"", Selected(first, "pic").Trim());
+			Assert.Contains("MoveCursor(\"WordForward\")", Selected(first, "pic"));
+			Assert.Equal(2, first.Children.OfType<MessageWindow>().Count(w => w.Name == "message_window"));
 			Page second = Page.OpenPage(porter.LocalMainWindow, folder.GetPage("Second"));
 			Assert.Contains("BackPage()", Selected(second, "back"));
 		}
