@@ -367,7 +367,7 @@ namespace PelteMex.Tests.Shell
 			{
 				// The template's design script, written through the page's Edit Actions on the Design event, which
 				// the event menu lists, with no script yet, for a power user alone: it labels each page with its node
-				// and asks for a child page of the first node.
+				// and asks for two child pages of the first node, the second without a name (it gets the default one).
 				app.NewPage(app.Window.ProjectManager.RootProject, "Template");
 				app.Atlas.SetMode(ApplicationMode.Design);
 				List<string> events = null;
@@ -387,7 +387,7 @@ namespace PelteMex.Tests.Shell
 					foreach (string handler in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
 						ShellWindow.Raise(menu.DropDown, handler, click);
 					Clipboard.SetText("NewLabel(\"node\", ToString(PageNodeID))\r\nIF PageNodeID = 1\r\nChildPages[1][\"PageName\"] = \"Apple\"\r\n" +
-						"ChildPages[1][\"NodeId\"] = 4\r\nEND");
+						"ChildPages[1][\"NodeId\"] = 4\r\nChildPages[2][\"NodeId\"] = 5\r\nEND");
 					ShellWindow.Raise(ShellWindow.Field<CodeWinHost>(editor, "_codeWinHost"), "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.V));
 					Modal.Click(editor, "_saveBtn");
 				});
@@ -403,14 +403,14 @@ namespace PelteMex.Tests.Shell
 					EditActions(app);
 					Assert.Contains("System Event: " + ScriptEventType.Design, events);
 					Assert.True(app.Main.PageSave());
-					Assert.StartsWith("Page generation completed!\r\nA total of 4 pages", GeneratePages(app, "PelteMex.Stubs.ContentDb", "es-ES"));
+					Assert.StartsWith("Page generation completed!\r\nA total of 5 pages", GeneratePages(app, "PelteMex.Stubs.ContentDb", "es-ES"));
 				}
 				finally
 				{
 					privilege.SetValue(null, user);
 				}
 
-				Assert.Equal(new[] { "Animales", "Apple", "Comida", "Keyboard", "Template" }, Pages(app));
+				Assert.Equal(new[] { "Animales", "Apple", "Comida", "Keyboard", "Template", "UnnamedPage_3" }, Pages(app));
 				List<string> shown = new List<string>();
 				for (DvTreeNode node = app.Atlas.ProjectTree.ProjectRootTreeNode.Children.First; node != null; node = node.Next)
 					shown.Add(node.Text);

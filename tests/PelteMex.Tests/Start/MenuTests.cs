@@ -129,8 +129,11 @@ namespace PelteMex.Tests.Start
 			return activity;
 		}
 
-		/// <summary>File > Save Page As, into the activity found in the save dialog; yes to an overwrite.</summary>
-		private void SavePageAs(MpsProject activity, string name)
+		/// <summary>
+		/// File > Save Page As, into the activity found in the save dialog; yes to an overwrite. With pick, the user
+		/// double-clicks the activity's page of that name instead of typing the name and clicking Save.
+		/// </summary>
+		private void SavePageAs(MpsProject activity, string name, bool pick = false)
 		{
 			Click("File", "Save Page As...", new Dictionary<string, Action<Form>>
 			{
@@ -144,6 +147,13 @@ namespace PelteMex.Tests.Start
 						browser.OpenSearch(activity.Name);
 						DvListViewItem found = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView.Items.First;
 						browser.OpenFolder((PelteMex.LWData.SearchResult)found.Tag);
+						if (pick)
+						{
+							DvListView list = Shell.ShellWindow.All<WinSearchResultList>(browser).Single().ListView;
+							Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i]).Single(i => i.Text == name).Selected = true;
+							list.OnMouseDoubleClick(new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+							return;
+						}
 						DialogDriver.Type(form, "pageName", name);
 						DialogDriver.Click(form, "saveButton");
 					}
@@ -183,6 +193,11 @@ namespace PelteMex.Tests.Start
 			Assert.True(window.PageCloseAll(false, false));
 			Assert.NotNull(window.PageOpen("Animals/Kitten"));
 			Assert.Equal("Whiskers", window.CurrentPage.Children.OfType<PelteMex.Atom.Label>().Single().Text);
+			// Cat saved as over Kitten by a double-click on Kitten in the dialog
+			window.PageOpen(root.GetPage("Cat").RecordID);
+			SavePageAs(animals, "Kitten", true);
+			Assert.Equal("Kitten", window.CurrentPage.Name);
+			Assert.Empty(window.CurrentPage.Children.OfType<PelteMex.Atom.Label>());
 		}
 
 		[Fact]
