@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MainWindow = PelteMex.Atom.MainWindow;
 using NewPageProps = PelteMex.Atom.NewPageProps;
@@ -124,9 +125,18 @@ namespace PelteMex.Tests.Dialogs
 						shown.Add(Text(form, "_properyText"));
 						shown.Add(Text(form, "_propertyContents"));
 					}
+					// the stream, saved to a file from its menu, is its bytes alone
+					ContextMenuStrip menu = new ContextMenuStrip();
+					tree.Selected.GetType().GetMethod("BuildContextMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree.Selected, new object[] { menu });
+					menu.Items[0].PerformClick();
 					tree.Selected = tree.Children[0];   // the project file
 					shown.Add(Text(form, "_propertyContents"));
 					form.Close();
+				},
+				["DialogForm"] = form =>
+				{
+					ShellWindow.All<ComboBox>(form).First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(_dir, "stream");
+					ShellWindow.All<Button>(form).Single(b => b.Text == "Save").PerformClick();
 				}
 			};
 			Assert.Contains("DataRecordViewer", ClickOnProject(new[] { "Home" }, "&Project", "&Records...", actions));
@@ -134,6 +144,7 @@ namespace PelteMex.Tests.Dialogs
 			Assert.Contains("Streams: 2", shown[0]);
 			Assert.StartsWith("Stream: ", shown[2]);
 			Assert.StartsWith("00000000   ", shown[3]);   // the stream's bytes, address first
+			Assert.Equal('>', (char)File.ReadAllBytes(Path.Combine(_dir, "stream")).Last());   // the page's XML to its end, nothing after it
 			Assert.Contains("NumPages: 1", shown[4]);
 		}
 
