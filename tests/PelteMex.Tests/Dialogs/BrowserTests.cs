@@ -68,14 +68,20 @@ namespace PelteMex.Tests.Dialogs
 			}
 		}
 
-		[Fact]
-		public void ImportingAnImageFromTheSymbolTasksAddsASymbolTheLibraryFinds()
+		[Theory]
+		[InlineData("okapi", null, 1)]
+		// an animated GIF of three frames: each frame is an image of the symbol
+		[InlineData("zebra", "R0lGODlhAgACAPAAAP8AAAAAACH5BAAUAAAAIf8LTkVUU0NBUEUyLjADAQAAACwAAAAAAgACAAACAoRRACH5BAAUAAAALAAAAAACAAIAgAAA/wAAAAIChFEAIfkEABQAAAAsAAAAAAIAAgCAAP8AAAAAAgKEUQA7", 3)]
+		public void ImportingAnImageFromTheSymbolTasksAddsASymbolTheLibraryFinds(string name, string gif, int images)
 		{
 			SettingsTests.OpenData();
-			string image = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"))).FullName, "okapi.png");
-			using (Bitmap bitmap = new Bitmap(32, 32))
-				bitmap.Save(image, ImageFormat.Png);
-			Assert.Null(LWDataManager.LanguageManager.GetExactSymbolRefList("okapi"));
+			string image = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"))).FullName, name + (gif == null ? ".png" : ".gif"));
+			if (gif != null)
+				File.WriteAllBytes(image, Convert.FromBase64String(gif));
+			else
+				using (Bitmap bitmap = new Bitmap(32, 32))
+					bitmap.Save(image, ImageFormat.Png);
+			Assert.Null(LWDataManager.LanguageManager.GetExactSymbolRefList(name));
 			using (Browser symbols = new Browser(SearchType.Symbol, StartedProgram.AppMngr))
 			{
 				symbols.Show();
@@ -93,7 +99,9 @@ namespace PelteMex.Tests.Dialogs
 					Assert.Equal(new[] { "DialogForm" }, driver.Seen);
 				}
 			}
-			Assert.Single(LWDataManager.LanguageManager.GetExactSymbolRefList("okapi"));
+			SymbolReference found = Assert.Single(LWDataManager.LanguageManager.GetExactSymbolRefList(name));
+			Assert.NotNull(found.GetNativeImage(0));
+			Assert.Equal(images, found.NumImages);
 		}
 	}
 }

@@ -58,6 +58,9 @@ namespace PelteMex.Tests.Dialogs
 				Shell.ShellWindow.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Right));
 				Shell.ShellWindow.Raise(bar, "OnKeyDown", new KeyEventArgs(Keys.Right));
 				Assert.Equal(6, slider.IntResult);
+				// A notch of the wheel over the dialog pages up, here to the top.
+				Shell.ShellWindow.Raise(slider, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
+				Assert.Equal(10, slider.IntResult);
 			}
 		}
 	}

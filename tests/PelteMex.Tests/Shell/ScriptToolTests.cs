@@ -267,13 +267,15 @@ namespace PelteMex.Tests.Shell
 					ShellWindow.WaitFor(() => debug.Items["stepOverButton"].Enabled);
 					Assert.StartsWith("Paused in event", ShellWindow.Named<StatusStrip>(console, "statusStrip1").Items["statusLabel"].Text);
 
-					// One step runs line 1; the variables tab then shows x.
-					debug.Items["stepOverButton"].PerformClick();
-					ShellWindow.WaitFor(() => app.Var("x") != null);
+					// One step runs line 1; the variables tab, open, then shows x.
 					TabControl tabs = ShellWindow.Named<TabControl>(console, "inspectionTabControl");
 					tabs.SelectedTab = tabs.TabPages["variablesTabPage"];
+					debug.Items["stepOverButton"].PerformClick();
+					ShellWindow.WaitFor(() => app.Var("x") != null);
 					DataGridView variables = ShellWindow.Named<DataGridView>(console, "variablesGridView");
 					Assert.Contains(variables.Rows.Cast<DataGridViewRow>(), r => "x".Equals(r.Cells["Name"].Value) && "1".Equals(r.Cells["Value"].FormattedValue));
+					// Each variable is one row: no blank row comes with an added one.
+					Assert.DoesNotContain(variables.Rows.Cast<DataGridViewRow>(), r => string.IsNullOrEmpty(r.Cells["Name"].FormattedValue as string));
 
 					debug.Items["goButton"].PerformClick();
 					ShellWindow.WaitFor(() => app.Var("y") != null);
