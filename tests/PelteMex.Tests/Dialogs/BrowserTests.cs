@@ -68,6 +68,23 @@ namespace PelteMex.Tests.Dialogs
 			}
 		}
 
+		[Fact]
+		public void AWordSwitchedToAPartOfSpeechWithoutFormsIsSavedWithoutTheFormsOfTheFirst()
+		{
+			SettingsTests.OpenData();
+			using (VocabularyEditor editor = new VocabularyEditor(new List<Charity.TagCore>()))
+			{
+				editor.Show();
+				ShellWindow.All<TextBox>(editor).Single(t => t.Name == "_wordTextBox").Text = "goose";
+				ComboBox pos = ShellWindow.All<ComboBox>(editor).Single(c => c.Name == "_posComboBox");
+				pos.SelectedIndex = pos.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.Noun));
+				pos.SelectedIndex = pos.FindStringExact(CultureBoss.GetReadablePartOfSpeech(PartOfSpeech.Interjection));
+				DialogDriver.Click(editor, "_okButton");
+				Assert.Equal(PartOfSpeech.Interjection, editor.ModelParteme.POS);
+				Assert.Null(editor.ModelParteme.Irregulars);
+			}
+		}
+
 		[Theory]
 		[InlineData("okapi", null, 1)]
 		// an animated GIF of three frames: each frame is an image of the symbol
