@@ -294,6 +294,8 @@ namespace PelteMex.Tests.Shell
 		{
 			using (AtomApp app = new AtomApp())
 			{
+				// a variable the project file made read-only stays so through OK in its advanced properties
+				app.Window.ProjectManager.RootProject.VariableStore.AddVariable(new MpsVariable("score", new PelteMex.AseCore.Ast.AseSingleVar(3.0), MpsVarFlags.ReadOnly));
 				var actions = new Dictionary<string, Action<Form>>
 				{
 					["VariableEditor"] = editor =>
@@ -306,8 +308,9 @@ namespace PelteMex.Tests.Shell
 						row.Cells["_typeColumn"].Value = PelteMex.AseCore.Ast.AseValueType.Number;
 						// More... in the row's Advanced cell, then OK there with Limit Values left off.
 						int more = grid.Columns["_advancedColumn"].Index;
-						typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-							.Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(more, row.Index, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+						foreach (DataGridViewRow each in grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).ToList())
+							typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+								.Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(more, each.Index, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
 						Modal.Click(editor, "_doneButton");
 					},
 					["ScriptVariableEditorAdv"] = adv => Modal.Click(adv, "_okButton")
@@ -319,9 +322,10 @@ namespace PelteMex.Tests.Shell
 					seen = driver.Seen;
 				}
 
-				Assert.Equal(new[] { "VariableEditor", "ScriptVariableEditorAdv" }, seen);
+				Assert.Equal(new[] { "VariableEditor", "ScriptVariableEditorAdv", "ScriptVariableEditorAdv" }, seen);
 				MpsVariable lives = app.Window.ProjectManager.RootProject.VariableStore.ToArray().Single(v => v.Name == "lives");
 				Assert.Equal(PelteMex.AseCore.Ast.AseValueType.Number, lives.Type);
+				Assert.Equal(MpsVarFlags.ReadOnly, app.Window.ProjectManager.RootProject.VariableStore.ToArray().Single(v => v.Name == "score").Flags);
 			}
 		}
 
