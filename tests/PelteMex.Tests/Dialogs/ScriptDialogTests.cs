@@ -1,9 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using PelteMex.Dialogs;
+using PelteMex.Tests.Licensing;
 using ProjectSys;
 using Xunit;
 using static PelteMex.Tests.Dialogs.SettingsTests;
+using ScriptEvent = PelteMex.Atom.ScriptEvent;
 
 namespace PelteMex.Tests.Dialogs
 {
@@ -43,6 +47,35 @@ namespace PelteMex.Tests.Dialogs
 			Assert.Equal("Welcome", macro.Name);
 			Assert.Equal("greets a visitor", macro.Description);
 			Assert.Equal(new[] { "who", "when" }, macro.Params.Select(p => p.Name));
+		}
+
+		[Fact]
+		public void TheEventManagerRenamesAnEventToAFreeNameAndRefusesATakenOne()
+		{
+			List<ScriptEvent> events = new List<ScriptEvent> { new ScriptEvent("Alpha", ""), new ScriptEvent("Beta", "") };
+			string name = null;
+			var actions = new Dictionary<string, Action<Form>>
+			{
+				["ScriptEventManager"] = manager =>
+				{
+					foreach (string rename in new[] { "Gamma", "Beta" })
+					{
+						name = rename;
+						Child<ListView>(manager, "_itemList").Items[0].Selected = true;
+						Child<Button>(manager, "_editButton").PerformClick();
+					}
+					manager.Close();
+				},
+				["ScriptEventProperties"] = properties => { Child<TextBox>(properties, "_name").Text = name; Child<Button>(properties, "_okButton").PerformClick(); }
+			};
+			using (DialogDriver driver = new DialogDriver(actions))
+			using (ScriptEventManager manager = new ScriptEventManager(null, new List<PelteMex.Atom.IScriptEventOwner>(), events))
+			{
+				manager.ShowDialog();
+				// Only the taken name brings the error message.
+				Assert.Equal(new[] { "ScriptEventManager", "ScriptEventProperties", "ScriptEventProperties", "MessageBoxForm" }, driver.Seen);
+			}
+			Assert.Equal(new[] { "Gamma", "Beta" }, events.Select(e => e.Name));
 		}
 	}
 }

@@ -251,6 +251,58 @@ namespace PelteMex.Tests.Shell
 		}
 
 		[Fact]
+		public void AMacrosScriptEditorIgnoresCtrlEAndTakesATypedFontSize()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				float size = 0;
+				Form scriptEditor = null;
+				var actions = new Dictionary<string, Action<Form>>
+				{
+					["MacrosEditor"] = editor =>
+					{
+						ShellWindow.Named<ToolStrip>(editor, "_toolStripSide").Items["_addMacroBtn"].PerformClick();
+						editor.Close();
+					},
+					["MacroProperties"] = properties =>
+					{
+						ShellWindow.Named<System.Windows.Forms.TextBox>(properties, "_name").Text = "Twice";
+						Modal.Click(properties, "_okButton");
+					},
+					["ScriptEditor"] = editor =>
+					{
+						// A macro has no events: Ctrl+E does nothing there.
+						scriptEditor = editor;
+						PelteMex.AseCodeEditor.ICodeEditor code = ShellWindow.Field<PelteMex.AseCodeEditor.ICodeEditor>(editor, "_codeWinHost");
+						try
+						{
+							ShellWindow.Raise(code.WinControl, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.E));
+							ShellWindow.Named<ToolStrip>(editor, "_toolStrip").Items["_optionsButton"].PerformClick();
+							size = code.Font.Size;
+						}
+						finally
+						{
+							editor.Close();
+						}
+					},
+					["ScriptOptionsEditor"] = options =>
+					{
+						// The user types a size the list doesn't offer, which leaves no item chosen.
+						System.Windows.Forms.ComboBox sizes = ShellWindow.Named<System.Windows.Forms.ComboBox>(options, "_fontSizeList");
+						sizes.SelectedIndex = -1;
+						sizes.Text = "13";
+						Modal.Click(options, "_okBtn");
+					}
+				};
+				using (new DialogDriver(actions))
+					Menu(app, "&Project", "&Macros...");
+				// The macros editor leaves its script editor undisposed; under Mono its finalizer throws at exit.
+				scriptEditor?.Dispose();
+				Assert.Equal(13f, size);
+			}
+		}
+
+		[Fact]
 		public void TheScriptConsolePausesAClickedScriptStepsItAndShowsItsVariables()
 		{
 			using (AtomApp app = new AtomApp())
