@@ -124,18 +124,25 @@ namespace PelteMex.Tests.AppCore
 			string dvc = Path.Combine(templates, name + ".dvc");
 			string gadget = Path.Combine(templates, name + ".bpg");
 			// a legacy component file is gzipped XML
-			using (FileStream file = File.Create(dvc))
-			using (GZipStream zip = new GZipStream(file, CompressionMode.Compress))
-			using (StreamWriter writer = new StreamWriter(zip))
-				writer.Write("<Component><name value=\"Hello\" /><description value=\"A greeting\" /><author value=\"Ann\" />"
-					+ "<dateCreated value=\"2010-05-01\" /><componentType class=\"PelteMex.Atom.Button\" key=\"button\">"
-					+ "<button name=\"Hello\"><atomOpen><atom name=\"Hello\"><boundingBox X=\"0\" Y=\"0\" Width=\"120\" Height=\"60\" /></atom></atomOpen></button>"
-					+ "</componentType></Component>");
+			void Write(string path, string fields)
+			{
+				using (FileStream file = File.Create(path))
+				using (GZipStream zip = new GZipStream(file, CompressionMode.Compress))
+				using (StreamWriter writer = new StreamWriter(zip))
+					writer.Write("<Component><name value=\"Hello\" />" + fields + "<componentType class=\"PelteMex.Atom.Button\" key=\"button\">"
+						+ "<button name=\"Hello\"><atomOpen><atom name=\"Hello\"><boundingBox X=\"0\" Y=\"0\" Width=\"120\" Height=\"60\" /></atom></atomOpen></button>"
+						+ "</componentType></Component>");
+			}
+			Write(dvc, "<description value=\"A greeting\" /><author value=\"Ann\" /><dateCreated value=\"2010-05-01\" />");
+			// one with an empty date becomes a gadget too
+			string undated = Path.Combine(templates, name + "Undated.dvc");
+			Write(undated, "<dateCreated value=\"\" />");
 
 			PelteMex.Atlas.Atlas atlas = StartedProgram.Open(new string[0]);
 			try
 			{
 				Assert.False(File.Exists(dvc));
+				Assert.True(File.Exists(Path.Combine(templates, name + "Undated.bpg")));
 				MpsManager gadgetFile = new MpsManager();
 				Assert.True(gadgetFile.Open(gadget));
 				try
@@ -156,31 +163,8 @@ namespace PelteMex.Tests.AppCore
 			{
 				StartedProgram.Close(atlas);
 				File.Delete(gadget);
-			}
-		}
-
-		[Fact]
-		public void ALegacyComponentWithNoDateStillBecomesAGadget()
-		{
-			string templates = StartedProgram.Atlas.AppStrings[(int)AppString.UserTemplatesDir];
-			string name = "Hello" + Guid.NewGuid().ToString("N");
-			string dvc = Path.Combine(templates, name + ".dvc");
-			using (FileStream file = File.Create(dvc))
-			using (GZipStream zip = new GZipStream(file, CompressionMode.Compress))
-			using (StreamWriter writer = new StreamWriter(zip))
-				writer.Write("<Component><name value=\"Hello\" /><dateCreated value=\"\" /><componentType class=\"PelteMex.Atom.Button\" key=\"button\">"
-					+ "<button name=\"Hello\"><atomOpen><atom name=\"Hello\"><boundingBox X=\"0\" Y=\"0\" Width=\"120\" Height=\"60\" /></atom></atomOpen></button>"
-					+ "</componentType></Component>");
-
-			try
-			{
-				StartedProgram.Close(StartedProgram.Open(new string[0]));
-				Assert.True(File.Exists(Path.Combine(templates, name + ".bpg")));
-			}
-			finally
-			{
-				File.Delete(dvc);
-				File.Delete(Path.Combine(templates, name + ".bpg"));
+				File.Delete(undated);
+				File.Delete(Path.Combine(templates, name + "Undated.bpg"));
 			}
 		}
 	}

@@ -26,12 +26,12 @@ namespace PelteMex.Tests.Atom
 			using (AtomApp app = new AtomApp())
 			{
 				Label label = new Label(app.Main, "", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 100));
-				label.SetMarkupText("I like {:b}red{:b-} {{and} {:button label='kiwis' symbol=''}", SymbolateType.Never);
+				label.SetMarkupText("I like {:b}red{:b-} {{and} {:button label='kiwis' symbol=''} {:slotButton label='Bob\\'s cat' symbol='' slot='pet' value='cat'}", SymbolateType.Never);
 				app.NewPage(app.Window.ProjectManager.RootProject, "Home", label);
 				app.Main.PageCloseAll(false, false);
 
 				Label loaded = Assert.IsType<Label>(app.Main.PageOpen("Home").Children[0]);
-				Assert.Equal("I like red {and} kiwis", loaded.GetText(GetTextType.Plain, false, false, false));
+				Assert.Equal("I like red {and} kiwis Bob's cat", loaded.GetText(GetTextType.Plain, false, false, false));
 				string markup = loaded.GetText(GetTextType.TextMarkup, true, false, false);
 				Assert.Contains("{:b}red{:b-}", markup);
 				Assert.Contains("{:button label='kiwis' symbol=''}", markup);
@@ -39,21 +39,6 @@ namespace PelteMex.Tests.Atom
 			}
 		}
 	
-		[Fact]
-		public void ASlotButtonWithAQuoteInItsLabelComesBackWholeFromThePageFile()
-		{
-			using (AtomApp app = new AtomApp())
-			{
-				Label label = new Label(app.Main, "", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 100));
-				label.SetMarkupText("I want {:slotButton label='Bob\\'s cat' symbol='' slot='pet' value='cat'}", SymbolateType.Never);
-				app.NewPage(app.Window.ProjectManager.RootProject, "Home", label);
-				app.Main.PageCloseAll(false, false);
-
-				Label loaded = Assert.IsType<Label>(app.Main.PageOpen("Home").Children[0]);
-				Assert.Equal("I want Bob's cat", loaded.GetText(GetTextType.Plain, false, false, false));
-			}
-		}
-
 		[Fact]
 		public void ALabelThatDefersToTheSymbolsSettingFollowsItOnAndOffAgain()
 		{
