@@ -19,7 +19,7 @@ namespace PelteMex.WinControls
 		/// </summary>
 		public const int MIN_SIZE = 30;
 
-		private DorlaZo _owner;
+		private DvSlidePanel _owner;
 		public Control _control;
 		public string _name;
 		public int _size;
@@ -32,7 +32,7 @@ namespace PelteMex.WinControls
 		private bool _pinHot;
 		private bool _showFocused;
 
-		public DorlaZoControl( DorlaZo owner, Control control, string name, int size, bool pinned )
+		public DorlaZoControl( DvSlidePanel owner, Control control, string name, int size, bool pinned )
 		{
 			_owner = owner;
 			_control = control;

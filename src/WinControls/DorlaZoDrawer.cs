@@ -22,7 +22,7 @@ namespace PelteMex.WinControls
 
         #region Constructor
 
-        public DorlaZoDrawer(DorlaZo owner)
+        public DorlaZoDrawer(DvSlidePanel owner)
         {
             _owner = owner;
 
@@ -48,7 +48,7 @@ namespace PelteMex.WinControls
         /// its drag edge. altHitRect is in screen coordinates and also counts as inside, so the
         /// pointer can cross it without starting the close timer.
         /// </summary>
-        public void Show(DorlaZoControl control, Rectangle bounds, Rectangle altHitRect, DorlaZo.Orientation orientation)
+        public void Show(DorlaZoControl control, Rectangle bounds, Rectangle altHitRect, DvSlidePanel.Orientation orientation)
         {
             _control = control;
             _altHitRect = altHitRect;
@@ -57,7 +57,7 @@ namespace PelteMex.WinControls
             Controls.Add(_control);
             _control.Visible = true;
 
-            if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+            if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
             {
                 // Example: a bounds height of 200 gives a drawer 206 high, with the top 6 pixels
                 // as the drag strip.
@@ -109,7 +109,7 @@ namespace PelteMex.WinControls
 
         #region Private 
 
-        DorlaZo.Orientation _orientation;
+        DvSlidePanel.Orientation _orientation;
 
         #region Closing
 
@@ -170,7 +170,7 @@ namespace PelteMex.WinControls
 
         #region Parent control
 
-        private DorlaZo _owner;
+        private DvSlidePanel _owner;
         private DorlaZoControl _control;
         private MouseFilter _mouseFilter;
 
@@ -185,7 +185,7 @@ namespace PelteMex.WinControls
         /// </summary>
         protected override void OnLayout(LayoutEventArgs e)
         {
-            if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+            if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
             {
                 _control._size = Height - DRAG_EDGE_SZ;
                 _control.Bounds = new Rectangle(0, DRAG_EDGE_SZ, Width, Height - DRAG_EDGE_SZ);
@@ -194,7 +194,7 @@ namespace PelteMex.WinControls
             {
                 _control._size = Width - DRAG_EDGE_SZ;
 
-                if (_orientation == DorlaZo.Orientation.VerticalLeft)
+                if (_orientation == DvSlidePanel.Orientation.VerticalLeft)
                 {
                     _control.Bounds = new Rectangle(0, 0, Width - DRAG_EDGE_SZ, Height);
                 }
@@ -231,14 +231,14 @@ namespace PelteMex.WinControls
                 int yOfs = 0;
                 Size size;
 
-                if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+                if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
                 {
                     // The top edge follows the pointer. Example: Height 206, _mouseOfs 2 and
                     // pointer Y -20 give a height of 206 - (-22) = 228.
                     size = new Size(Width, Height - (mea.Y - _mouseOfs));
                     yOfs = DRAG_EDGE_SZ - _mouseOfs;
                 }
-                else if (_orientation == DorlaZo.Orientation.VerticalLeft)
+                else if (_orientation == DvSlidePanel.Orientation.VerticalLeft)
                 {
                     size = new Size(mea.X + (DRAG_EDGE_SZ - _mouseOfs), Height);
                     xOfs = _mouseOfs;
@@ -254,13 +254,13 @@ namespace PelteMex.WinControls
                 if (size.Width < _control.MinimumSize.Width + xOfs) { size.Width = _control.MinimumSize.Width + xOfs; }
                 if (size.Height < _control.MinimumSize.Height + yOfs) { size.Height = _control.MinimumSize.Height + yOfs; }
 
-                if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+                if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
                 {
                     // Positioned from Bottom (Right below) so the far edge stays fixed and the
                     // drawer grows toward the pointer.
                     Bounds = new Rectangle(Bounds.X, Bounds.Bottom - size.Height, Width, size.Height);
                 }
-                else if (_orientation == DorlaZo.Orientation.VerticalLeft)
+                else if (_orientation == DvSlidePanel.Orientation.VerticalLeft)
                 {
                     Size = size;
                 }
@@ -276,7 +276,7 @@ namespace PelteMex.WinControls
                 int ofs;
                 if (InDragRect(mea.Location, out ofs))
                 {
-                    if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+                    if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
                     {
                         Cursor = Cursors.HSplit;
                     }
@@ -312,11 +312,11 @@ namespace PelteMex.WinControls
             bool retVal = true;
             mouseOfs = 0;
 
-            if (_orientation == DorlaZo.Orientation.HorizontalBottom)
+            if (_orientation == DvSlidePanel.Orientation.HorizontalBottom)
             {
                 mouseOfs = p.Y;
             }
-            else if (_orientation == DorlaZo.Orientation.VerticalLeft)
+            else if (_orientation == DvSlidePanel.Orientation.VerticalLeft)
             {
                 mouseOfs = p.X - (Width - DRAG_EDGE_SZ);
             }

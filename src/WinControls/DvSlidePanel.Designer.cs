@@ -1,6 +1,6 @@
 namespace PelteMex.WinControls
 {
-    partial class DorlaZo
+    partial class DvSlidePanel
     {
         /// <summary> 
         /// Required designer variable.

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace PelteMex.WinControls
 {
-	public partial class DorlaZo : UserControl
+	public partial class DvSlidePanel : UserControl
 	{
 		/// <summary>
 		/// Side the tab strip sits on; pinned panels stack inward from it and HostedControl fills
@@ -59,12 +59,12 @@ namespace PelteMex.WinControls
 			}
 		}
 
-		public DorlaZo()
-			: this( DorlaZo.Orientation.VerticalLeft )
+		public DvSlidePanel()
+			: this( DvSlidePanel.Orientation.VerticalLeft )
 		{
 		}
 
-		public DorlaZo( Orientation orientation )
+		public DvSlidePanel( Orientation orientation )
 		{
 			_orientation = orientation;
 			_controls = new List<DorlaZoControl>();
@@ -77,7 +77,7 @@ namespace PelteMex.WinControls
 			_tabFont = SystemFonts.DialogFont;
 
 			StringFormatFlags formatFlags = StringFormatFlags.NoWrap;
-			if ( _orientation != DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation != DvSlidePanel.Orientation.HorizontalBottom )
 				formatFlags |= StringFormatFlags.DirectionVertical;
 
 			_tabFormat = new StringFormat( formatFlags );
@@ -119,9 +119,9 @@ namespace PelteMex.WinControls
 			Rectangle rect;
 			// The drawer opens right next to the tab strip and spans the whole panel along the
 			// other axis.
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				rect = new Rectangle( 0, _tabRect.Top - control._size, this.Width, control._size );
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				rect = new Rectangle( _tabRect.Right, 0, control._size, this.Height );
 			else
 				rect = new Rectangle( _tabRect.Left - control._size, 0, control._size, this.Height );
@@ -230,14 +230,14 @@ namespace PelteMex.WinControls
 				int curx = 0;
 				int cury = 0;
 
-				if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+				if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				{
 					// Bottom layout: the new height is the distance from the pointer's bar top to
 					// the panel's bottom edge.
 					size = new Size( _dragControl.Width, _dragControl.Bottom - (e.Y - _mouseOfs + SEPERATOR_SZ) );
 					cury = SEPERATOR_SZ - _mouseOfs;
 				}
-				else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+				else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				{
 					int width = e.X - _mouseOfs;
 					size = new Size( width - _dragControl.Bounds.X, _dragControl.Height );
@@ -256,7 +256,7 @@ namespace PelteMex.WinControls
 				if ( size.Height < _dragControl.MinimumSize.Height + cury )
 					size.Height = _dragControl.MinimumSize.Height + cury;
 
-				if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+				if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 					_dragControl._size = size.Height;
 				else
 					_dragControl._size = size.Width;
@@ -268,7 +268,7 @@ namespace PelteMex.WinControls
 				DorlaZoControl control = HitTestSeparator( e.X, e.Y, out mouseofs );
 				if ( control != null )
 				{
-					if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 						this.Cursor = Cursors.HSplit;
 					else
 						this.Cursor = Cursors.VSplit;
@@ -313,9 +313,9 @@ namespace PelteMex.WinControls
 
 		protected override void OnPaint( PaintEventArgs e )
 		{
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				e.Graphics.DrawLine( SystemPens.ControlDarkDark, _tabRect.Left, _tabRect.Top, _tabRect.Right, _tabRect.Top );
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				e.Graphics.DrawLine( SystemPens.ControlDarkDark, _tabRect.Right-1, _tabRect.Top, _tabRect.Right-1, _tabRect.Bottom );
 			else
 				e.Graphics.DrawLine( SystemPens.ControlDarkDark, _tabRect.Left, _tabRect.Top, _tabRect.Left, _tabRect.Bottom );
@@ -323,9 +323,9 @@ namespace PelteMex.WinControls
 			int curx = 0;
 			int cury = 0;
 
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				cury = _tabRect.Top;
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				curx = _tabRect.Right;
 			else
 				curx = _tabRect.Left;
@@ -336,14 +336,14 @@ namespace PelteMex.WinControls
 			{
 				if ( control._pinned )
 				{
-					if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 					{
 						cury -= (control._size + SEPERATOR_SZ);
 						e.Graphics.DrawLine( SystemPens.ControlDarkDark, _tabRect.Left, cury, _tabRect.Right, cury );
 						cury += SEPERATOR_SZ;
 						e.Graphics.DrawLine( SystemPens.ControlDarkDark, _tabRect.Left, cury, _tabRect.Right, cury );
 					}
-					else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+					else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 					{
 						curx += control._size;
 						e.Graphics.DrawLine( SystemPens.ControlDarkDark, curx-1, _tabRect.Top, curx-1, _tabRect.Bottom );
@@ -412,9 +412,9 @@ namespace PelteMex.WinControls
 			int curx = 0;
 			int cury = 0;
 
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				cury = _tabRect.Top;
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				curx = _tabRect.Right;
 			else
 				curx = _tabRect.Left;
@@ -423,7 +423,7 @@ namespace PelteMex.WinControls
 			{
 				if ( control._pinned )
 				{
-					if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 					{
 						// Bottom and right layouts stack from the tab strip toward the origin, so
 						// the bar lies before the panel; the left layout puts the bar after it.
@@ -434,7 +434,7 @@ namespace PelteMex.WinControls
 							return control;
 						}
 					}
-					else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+					else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 					{
 						curx += control._size;
 						if ( px >= curx && px < curx + SEPERATOR_SZ )
@@ -468,7 +468,7 @@ namespace PelteMex.WinControls
 			int posx = 0;
 			int posy = 0;
 
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 			{
 				// With no unpinned controls the strip collapses to zero size and pinned panels
 				// start at the very edge.
@@ -482,7 +482,7 @@ namespace PelteMex.WinControls
 				// then because no unpinned controls exist.
 				posy = this.Height - TAB_SIZE + TAB_MARGIN;
 			}
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 			{
 				_tabRect = new Rectangle( 0, 0, _tabVisible ? TAB_SIZE : 0, this.Height );
 
@@ -507,12 +507,12 @@ namespace PelteMex.WinControls
 			{
 				if ( control._pinned )
 				{
-					if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 					{
 						cury -= (control._size + SEPERATOR_SZ);
 						control.Bounds = new Rectangle( 0, cury+SEPERATOR_SZ, this.Width, control._size );
 					}
-					else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+					else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 					{
 						control.Bounds = new Rectangle( curx, 0, control._size, this.Height );
 						curx += control._size + SEPERATOR_SZ;
@@ -528,7 +528,7 @@ namespace PelteMex.WinControls
 					// Measured with a width limit of 1000; the tab is 12 pixels longer than the
 					// text, e.g. 50-pixel text gives a 62-pixel tab.
 					SizeF textSize = g.MeasureString( control._name, _tabFont, 1000, _tabFormat );
-					if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 					{
 						int width = (int)textSize.Width + 12;
 						control._tabRect = new Rectangle( posx, posy, width, _tabRect.Height-TAB_MARGIN );
@@ -545,9 +545,9 @@ namespace PelteMex.WinControls
 
 			// The hosted area is what the strip and pinned panels leave; it can go to zero or
 			// below when pinned sizes exceed the panel.
-			if ( _orientation == DorlaZo.Orientation.HorizontalBottom )
+			if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
 				_hostRect = new Rectangle( 0, 0, this.Width, cury );
-			else if ( _orientation == DorlaZo.Orientation.VerticalLeft )
+			else if ( _orientation == DvSlidePanel.Orientation.VerticalLeft )
 				_hostRect = new Rectangle( curx, 0, this.Width-curx, this.Height );
 			else
 				_hostRect = new Rectangle( 0, 0, curx, this.Height );
