@@ -6,7 +6,7 @@ using System.Drawing;
 namespace PelteMex.WinControls
 {
     /// <summary>
-    /// Hosts one DorlaZoControl over its owner, plus a DRAG_EDGE_SZ-pixel strip on one side that
+    /// Hosts one DvSlidePanelControl over its owner, plus a DRAG_EDGE_SZ-pixel strip on one side that
     /// acts as the resize handle. It closes on a click outside it, or when the close timer fires
     /// after the pointer has left.
     /// </summary>
@@ -18,7 +18,7 @@ namespace PelteMex.WinControls
 
         public event ClosedEventHandler Closed;
 
-        public DorlaZoControl Control { get { return _control; } }
+        public DvSlidePanelControl Control { get { return _control; } }
 
         #region Constructor
 
@@ -48,7 +48,7 @@ namespace PelteMex.WinControls
         /// its drag edge. altHitRect is in screen coordinates and also counts as inside, so the
         /// pointer can cross it without starting the close timer.
         /// </summary>
-        public void Show(DorlaZoControl control, Rectangle bounds, Rectangle altHitRect, DvSlidePanel.Orientation orientation)
+        public void Show(DvSlidePanelControl control, Rectangle bounds, Rectangle altHitRect, DvSlidePanel.Orientation orientation)
         {
             _control = control;
             _altHitRect = altHitRect;
@@ -171,7 +171,7 @@ namespace PelteMex.WinControls
         #region Parent control
 
         private DvSlidePanel _owner;
-        private DorlaZoControl _control;
+        private DvSlidePanelControl _control;
         private MouseFilter _mouseFilter;
 
         #endregion

@@ -27,7 +27,7 @@ namespace PelteMex.WinControls
 		private const int TAB_MARGIN = 3;
 
 		private Control _hostedControl;
-		private List<DorlaZoControl> _controls;
+		private List<DvSlidePanelControl> _controls;
 		private Orientation _orientation;
 		private Rectangle _tabRect;
 		private Timer _timer = null;
@@ -35,8 +35,8 @@ namespace PelteMex.WinControls
 		private bool _tabVisible;
 		private Font _tabFont;
 		private StringFormat _tabFormat;
-		private DorlaZoControl _dragControl;
-		private DorlaZoControl _curTab;
+		private DvSlidePanelControl _dragControl;
+		private DvSlidePanelControl _curTab;
 		private DorlaZoDrawer _drawer;
 		private int _mouseOfs;
 
@@ -67,7 +67,7 @@ namespace PelteMex.WinControls
 		public DvSlidePanel( Orientation orientation )
 		{
 			_orientation = orientation;
-			_controls = new List<DorlaZoControl>();
+			_controls = new List<DvSlidePanelControl>();
 
 			_dragControl = null;
 			_curTab = null;
@@ -95,7 +95,7 @@ namespace PelteMex.WinControls
 
 		public bool AddControl( Control control, string name, int size, bool pinned )
 		{
-			_controls.Add( new DorlaZoControl( this, control, name, size, pinned ) );
+			_controls.Add( new DvSlidePanelControl( this, control, name, size, pinned ) );
 			if ( pinned )
 				PinControl( _controls[_controls.Count-1], true );
 
@@ -104,7 +104,7 @@ namespace PelteMex.WinControls
 			return true;
 		}
 
-		public void ShowControl( DorlaZoControl control )
+		public void ShowControl( DvSlidePanelControl control )
 		{
 			_timer.Stop();
 
@@ -129,7 +129,7 @@ namespace PelteMex.WinControls
 			_drawer.Show( control, rect, this.RectangleToScreen( control._tabRect ), _orientation );
 		}
 
-		public void PinControl( DorlaZoControl control, bool pin )
+		public void PinControl( DvSlidePanelControl control, bool pin )
 		{
 			control._pinned = pin;
 			if ( pin )
@@ -153,9 +153,9 @@ namespace PelteMex.WinControls
 			this.PerformLayout(); 
 		}
 
-		public DorlaZoControl FindSlidePanelControl( Control control )
+		public DvSlidePanelControl FindSlidePanelControl( Control control )
 		{
-			foreach ( DorlaZoControl slideControl in _controls )
+			foreach ( DvSlidePanelControl slideControl in _controls )
 			{
 				if ( slideControl._control == control )
 					return slideControl;
@@ -201,7 +201,7 @@ namespace PelteMex.WinControls
 			base.OnMouseDown( e );
 			if ( _tabRect.Contains( e.Location ) )
 			{
-				DorlaZoControl control = HitTestTab( e.X, e.Y );
+				DvSlidePanelControl control = HitTestTab( e.X, e.Y );
 				if ( control != null )
 				{
 					ShowControl( control );
@@ -211,7 +211,7 @@ namespace PelteMex.WinControls
 			{
 				// _mouseOfs stores where the press landed inside the 6-pixel bar so the drag keeps
 				// that offset.
-				DorlaZoControl control = HitTestSeparator( e.X, e.Y, out _mouseOfs );
+				DvSlidePanelControl control = HitTestSeparator( e.X, e.Y, out _mouseOfs );
 				if ( control != null )
 				{
 					_timer.Stop();
@@ -265,7 +265,7 @@ namespace PelteMex.WinControls
 			else
 			{
 				int mouseofs;
-				DorlaZoControl control = HitTestSeparator( e.X, e.Y, out mouseofs );
+				DvSlidePanelControl control = HitTestSeparator( e.X, e.Y, out mouseofs );
 				if ( control != null )
 				{
 					if ( _orientation == DvSlidePanel.Orientation.HorizontalBottom )
@@ -332,7 +332,7 @@ namespace PelteMex.WinControls
 
 			// Walks pinned panels in the same order and with the same steps as CalcRects and
 			// HitTestSeparator, so the drawn bars line up with the hit areas.
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( control._pinned )
 				{
@@ -372,7 +372,7 @@ namespace PelteMex.WinControls
 			if ( _hostedControl != null )
 				_hostedControl.SuspendLayout();
 
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( control._pinned )
 					control.SuspendLayout();
@@ -380,7 +380,7 @@ namespace PelteMex.WinControls
 
 			CalcRects();
 
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( control._pinned )
 					control.ResumeLayout();
@@ -392,9 +392,9 @@ namespace PelteMex.WinControls
 			this.Invalidate();
 		}
 
-		private DorlaZoControl HitTestTab( int px, int py )
+		private DvSlidePanelControl HitTestTab( int px, int py )
 		{
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( !control._pinned )
 				{
@@ -407,7 +407,7 @@ namespace PelteMex.WinControls
 			return null;
 		}
 
-		private DorlaZoControl HitTestSeparator( int px, int py, out int mouseOfs )
+		private DvSlidePanelControl HitTestSeparator( int px, int py, out int mouseOfs )
 		{
 			int curx = 0;
 			int cury = 0;
@@ -419,7 +419,7 @@ namespace PelteMex.WinControls
 			else
 				curx = _tabRect.Left;
 
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( control._pinned )
 				{
@@ -503,7 +503,7 @@ namespace PelteMex.WinControls
 
 			Graphics g = this.CreateGraphics();
 
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( control._pinned )
 				{
@@ -558,7 +558,7 @@ namespace PelteMex.WinControls
 			g.Dispose();
 		}
 
-		private void DrawTab( Graphics g, DorlaZoControl control )
+		private void DrawTab( Graphics g, DvSlidePanelControl control )
 		{
 			if ( control == _curTab || (_drawer != null && control == _drawer.Control) )
 				g.FillRectangle( SystemBrushes.ControlLightLight, control._tabRect );
@@ -572,7 +572,7 @@ namespace PelteMex.WinControls
 		private void CalcTabVisible()
 		{
 			_tabVisible = false;
-			foreach ( DorlaZoControl control in _controls )
+			foreach ( DvSlidePanelControl control in _controls )
 			{
 				if ( !control._pinned )
 				{

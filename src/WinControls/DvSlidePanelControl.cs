@@ -10,7 +10,7 @@ namespace PelteMex.WinControls
 	/// Wraps one hosted control with a title bar and pin button; its owning panel reads _size and
 	/// _pinned to place it.
 	/// </summary>
-	public class DorlaZoControl : UserControl
+	public class DvSlidePanelControl : UserControl
 	{
 		public const int TITLE_HEIGHT = 20;
 		/// <summary>
@@ -32,7 +32,7 @@ namespace PelteMex.WinControls
 		private bool _pinHot;
 		private bool _showFocused;
 
-		public DorlaZoControl( DvSlidePanel owner, Control control, string name, int size, bool pinned )
+		public DvSlidePanelControl( DvSlidePanel owner, Control control, string name, int size, bool pinned )
 		{
 			_owner = owner;
 			_control = control;
