@@ -37,7 +37,7 @@ namespace PelteMex.WinControls
 		private StringFormat _tabFormat;
 		private DvSlidePanelControl _dragControl;
 		private DvSlidePanelControl _curTab;
-		private DorlaZoDrawer _drawer;
+		private DvSlidePanelDrawer _drawer;
 		private int _mouseOfs;
 
 		public Control HostedControl
@@ -113,8 +113,8 @@ namespace PelteMex.WinControls
 			// Only one drawer exists at a time; a new one replaces any open one.
 			CloseDrawer();
 
-			_drawer = new DorlaZoDrawer( this );
-			_drawer.Closed += new DorlaZoDrawer.ClosedEventHandler( _drawer_Closed );
+			_drawer = new DvSlidePanelDrawer( this );
+			_drawer.Closed += new DvSlidePanelDrawer.ClosedEventHandler( _drawer_Closed );
 
 			Rectangle rect;
 			// The drawer opens right next to the tab strip and spans the whole panel along the

@@ -10,7 +10,7 @@ namespace PelteMex.WinControls
     /// acts as the resize handle. It closes on a click outside it, or when the close timer fires
     /// after the pointer has left.
     /// </summary>
-    public class DorlaZoDrawer : UserControl
+    public class DvSlidePanelDrawer : UserControl
     {
         #region Public
 
@@ -22,7 +22,7 @@ namespace PelteMex.WinControls
 
         #region Constructor
 
-        public DorlaZoDrawer(DvSlidePanel owner)
+        public DvSlidePanelDrawer(DvSlidePanel owner)
         {
             _owner = owner;
 
@@ -125,9 +125,9 @@ namespace PelteMex.WinControls
             const uint WM_RBUTTONDOWN = 0x0204;
             const uint WM_MBUTTONDOWN = 0x0207;
             
-            DorlaZoDrawer _owner;
+            DvSlidePanelDrawer _owner;
 
-            public MouseFilter(DorlaZoDrawer owner)
+            public MouseFilter(DvSlidePanelDrawer owner)
             {
                 _owner = owner;
             }
