@@ -1061,23 +1061,23 @@ namespace PelteMex.WinControls
             int clientWidth = _clientRect.Width;
             int clientHeight = _clientRect.Height;
             int treeWidth = _maxWidth;
-            bool hMska, vMska;
+            bool hScrolling, vScrolling;
 
-            _controlHost.IsScrollEnabled(out hMska, out vMska);
+            _controlHost.IsScrollEnabled(out hScrolling, out vScrolling);
 
             // The host's current bar state is taken into account: space for a bar already shown is
             // already lost, so it is added back when the bar is no longer needed, and space for a
             // newly needed bar is removed.
             bool newNeedVert = (_totHeight > clientHeight);
-            if (newNeedVert && !vMska)        // Need vert but not set
+            if (newNeedVert && !vScrolling)        // Need vert but not set
                 clientWidth -= scrollSize.Width;
-            else if (!newNeedVert && vMska)   // Don't need vert, but did before
+            else if (!newNeedVert && vScrolling)   // Don't need vert, but did before
                 clientWidth += scrollSize.Width;
 
             bool newNeedHorz = (treeWidth > clientWidth);
-            if (newNeedHorz && !hMska)        // Need horz but not set
+            if (newNeedHorz && !hScrolling)        // Need horz but not set
                 clientHeight -= scrollSize.Height;
-            else if (!newNeedHorz && hMska)   // Don't need horz, but did before
+            else if (!newNeedHorz && hScrolling)   // Don't need horz, but did before
                 clientHeight += scrollSize.Height;
 
             // A second pass handles a horizontal bar that has just taken height and now forces a
