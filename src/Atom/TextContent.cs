@@ -3426,8 +3426,8 @@ namespace PelteMex.Atom
 
 		internal void DrawForResize(RectangleF rect, RectangleF refreshRect, ContentChunk chunk)
 		{
-			AtomDcState savePen;
-			AtomDC dc = _owner.GetClientDC(out savePen);
+			AtomDcState prevState;
+			AtomDC dc = _owner.GetClientDC(out prevState);
 			_drawingDC = dc;
 			// The snapshot covers the whole owner, so the source area is moved by the client
 			// rectangle's origin.
@@ -3435,7 +3435,7 @@ namespace PelteMex.Atom
 			((DoubleBuffer)dc).Graphics.DrawImage(_resizingDblBuff, refreshRect.X, refreshRect.Y, srcRect, GraphicsUnit.Pixel);
 			DrawResizeFrame(dc, rect);
 			chunk.DrawTo(dc, rect);
-			dc.SetState(savePen);
+			dc.SetState(prevState);
 			_drawingDC = null;
 		}
 
