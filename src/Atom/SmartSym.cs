@@ -824,8 +824,8 @@ namespace PelteMex.Atom
             clientRect.Y = this.Padding.Top;
             clientRect.Width -= this.Padding.Horizontal;
             clientRect.Height -= this.Padding.Vertical;
-            int maxTextHeight = (clientRect.Height * 0x4b) / 100;
-            int maxTextWidth = (clientRect.Width * 40) / 100;
+            int maxTextHeight = (clientRect.Height * _maxPercTextHeight) / 100;
+            int maxTextWidth = (clientRect.Width * _maxPercTextWidth) / 100;
             int textWidth = 0;
             int textHeight = 0;
             this._symbolVisible = this._symbolRef != null;

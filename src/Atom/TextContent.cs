@@ -565,7 +565,7 @@ namespace PelteMex.Atom
 				return FailQuickText(out text, out vJust, out paraForm, out textForm);
 
 			string[] comps = quickText.Split('|');
-			if (comps.Length != 4 && comps.Length != 9)
+			if (comps.Length != QTMinFields && comps.Length != QTTextFormatFields)
 			{
 				return FailQuickText(out text, out vJust, out paraForm, out textForm);
 			}
@@ -576,30 +576,30 @@ namespace PelteMex.Atom
 
 			// Justification names must be exact enum member names; anything else rejects the whole
 			// string.
-			if (comps[0] != "1" ||
-				!Enum.IsDefined(typeof(VerticalJust), comps[2]) ||
-				!Enum.IsDefined(typeof(HorizontalJust), comps[3]))
+			if (comps[QTVersionField] != "1" ||
+				!Enum.IsDefined(typeof(VerticalJust), comps[QTVertJustField]) ||
+				!Enum.IsDefined(typeof(HorizontalJust), comps[QTHorzJustField]))
 			{
 				return FailQuickText(out text, out vJust, out paraForm, out textForm);
 			}
 
-			if (comps.Length == 9)
+			if (comps.Length == QTTextFormatFields)
 			{
-				if (!ParseColor(comps[4], out forColor) ||
-					!ParseColor(comps[5], out backColor) ||
-					!ParseFontStyle(comps[8], out style))
+				if (!ParseColor(comps[QTColorField], out forColor) ||
+					!ParseColor(comps[QTBkgColorField], out backColor) ||
+					!ParseFontStyle(comps[QTFontStyleField], out style))
 				{
 					return FailQuickText(out text, out vJust, out paraForm, out textForm);
 				}
 			}
 
-			text = comps[1];
-			vJust = (VerticalJust)TextConverter.Enum(typeof(VerticalJust), comps[2], VerticalJust.Top);
-			paraForm = new ParaFormatting(1, 1, (HorizontalJust)TextConverter.Enum(typeof(HorizontalJust), comps[3], HorizontalJust.Left), 0);
-			if (comps.Length == 9)
+			text = comps[QTTextField];
+			vJust = (VerticalJust)TextConverter.Enum(typeof(VerticalJust), comps[QTVertJustField], VerticalJust.Top);
+			paraForm = new ParaFormatting(1, 1, (HorizontalJust)TextConverter.Enum(typeof(HorizontalJust), comps[QTHorzJustField], HorizontalJust.Left), 0);
+			if (comps.Length == QTTextFormatFields)
 				textForm = new TextFormatting(new FontDescr(
-				comps[6],
-				TextConverter.Float(comps[7], 0),
+				comps[QTFontNameField],
+				TextConverter.Float(comps[QTPtSizeField], 0),
 				style),
 				forColor,
 				backColor);
