@@ -56,7 +56,7 @@ namespace PelteMex.Atom
             }
 
             // Misspelling ids start at 2000, separate from the slot id range.
-            id = 2000;
+            id = SpellBaseId;
             foreach (TextRange range in _misspellings)
             {
                 float sx;

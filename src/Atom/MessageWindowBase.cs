@@ -930,9 +930,9 @@ namespace PelteMex.Atom
 				{
 					// Ids from 2000 up pick the misspelling at index id minus 2000, so 2003
 					// handles the fourth.
-					if (id >= 2000)
+					if (id >= SpellBaseId)
 					{
-						ProcessNthMisspelling(id - 2000);
+						ProcessNthMisspelling(id - SpellBaseId);
 						return;
 					}
 
@@ -1145,7 +1145,7 @@ namespace PelteMex.Atom
 			{
 				_symbolWindowTimer = new Timer();
 				// The symbol popup closes itself after 2000 ms.
-				_symbolWindowTimer.Interval = 2000;
+				_symbolWindowTimer.Interval = SymbolWindowDelay;
 				_symbolWindowTimer.Tick += new EventHandler(_symbolWindowTimer_Tick);
 			}
 
