@@ -863,7 +863,7 @@ namespace PelteMex.TitanConverter
     /// <param name="string2">Value of second string found.</param>
     private void GetTwoStringsFromDataBuffer(byte[] data, out string string1, out string string2)
     {
-      Encoding titanTextEncoding = Encoding.GetEncoding(1252);
+      Encoding titanTextEncoding = Encoding.GetEncoding(TitanHelper.CodePage);
 
       int terminationIndex;
       terminationIndex = Array.IndexOf(data, (byte)0);
@@ -888,7 +888,7 @@ namespace PelteMex.TitanConverter
     // this one assumes that there might be more data after the second string
     private void GetTwoStringsFromDataBufferSafely(byte[] data, out string string1, out string string2)
     {
-      Encoding titanTextEncoding = Encoding.GetEncoding(1252);
+      Encoding titanTextEncoding = Encoding.GetEncoding(TitanHelper.CodePage);
 
       int terminationIndex;
       terminationIndex = Array.IndexOf(data, (byte)0);

@@ -283,7 +283,7 @@ namespace PelteMex.TitanConverter
 		public string GetString()
 		{
 			// Without a code page, text is decoded with Windows code page 1252.
-			return this.GetString(1252);
+			return this.GetString(TitanHelper.CodePage);
 		}
 
 		/// <summary>
@@ -302,7 +302,7 @@ namespace PelteMex.TitanConverter
 		/// <param name="text">The text string to be set.</param>
 		public void SetString(string text)
 		{
-			this.SetString(text, 1252);
+			this.SetString(text, TitanHelper.CodePage);
 		}
 
 		/// <summary>
@@ -360,7 +360,7 @@ namespace PelteMex.TitanConverter
 		/// <param name="string2">A string pointer that will be initialized to the second string</param>
 		private void GetTwoStringsFromDataBuffer(byte[] data, out string string1, out string string2)
 		{
-			Encoding enc = Encoding.GetEncoding(1252);
+			Encoding enc = Encoding.GetEncoding(TitanHelper.CodePage);
 			if (data == null)
 			{
 				data = new byte[0];

@@ -81,7 +81,7 @@ namespace PelteMex.TitanConverter
 			this.Type = 19778;
 			// File size is the 14-byte file header, the 40-byte info header and the pixel data;
 			// for 1000 data bytes this is 1054.
-			this.Size = (uint)(14 + 40 + bitmapItem.Data.Length);
+			this.Size = (uint)(TitanBitmapFileHeader.SizeInBytes + TitanBitmapInfoHeader.SizeInBytes + bitmapItem.Data.Length);
 			this.Reserved1 = 0;
 			this.Reserved2 = 0;
 			// Pixel data starts after the file header and the info header plus any masks and

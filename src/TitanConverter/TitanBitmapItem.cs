@@ -58,7 +58,7 @@ namespace PelteMex.TitanConverter
 				this.LocalInfo.Read(br);
 				// subtract the size of the titanbitmapinfoheader
 				// that was read in from the total data length
-				dataLen -= 40;
+				dataLen -= TitanBitmapInfoHeader.SizeInBytes;
 				this.Data = br.ReadBytes(dataLen);
 			}
 			// The bitmap ID is stored only from version 115 on.
@@ -87,7 +87,7 @@ namespace PelteMex.TitanConverter
 			{
 				// The stored length counts the 40-byte header as well as the data, matching the
 				// subtraction in Read.
-				bw.Write(40 + this.Data.Length);
+				bw.Write(TitanBitmapInfoHeader.SizeInBytes + this.Data.Length);
 				this.LocalInfo.Write(bw);
 				bw.Write(this.Data);
 			}
@@ -106,7 +106,7 @@ namespace PelteMex.TitanConverter
 
 			// Data and LocalInfo must both be set; the buffer is sized exactly as the file header,
 			// info header and data.
-			byte[] buffer = new byte[14 + 40 + this.Data.Length];
+			byte[] buffer = new byte[TitanBitmapFileHeader.SizeInBytes + TitanBitmapInfoHeader.SizeInBytes + this.Data.Length];
 			MemoryStream memStream = new MemoryStream(buffer);
 			BinaryWriter bw = new BinaryWriter(memStream);
 
