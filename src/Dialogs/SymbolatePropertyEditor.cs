@@ -207,31 +207,31 @@ namespace PelteMex.Dialogs {
 
 		private Size LayoutControls(int availableWidth) {
 			// Width is capped at 300, so a wider pane still gets a 300-wide editor.
-			if(availableWidth > 300) {
-				availableWidth = 300;
+			if(availableWidth > GenericPropertyEditor.MaximumWidth) {
+				availableWidth = GenericPropertyEditor.MaximumWidth;
 			}
 			Size size = this.Size;
 			// In a narrow pane each label sits above its control at full width. Controls never get
 			// narrower than 30, even if availableWidth is smaller.
-			if(availableWidth <= 150) {
+			if(availableWidth <= GenericPropertyEditor.MinimumWrapWidth) {
 				_locationLabel.TextAlign = ContentAlignment.MiddleLeft;
 				_locationLabel.Width = availableWidth;
 				_locationList.Location = new Point(_locationLabel.Left, _locationLabel.Top + _locationLabel.Height);
-				_locationList.Width = availableWidth < 30 ? 30 : availableWidth;
+				_locationList.Width = availableWidth < GenericPropertyEditor.MinimumComboWidth ? GenericPropertyEditor.MinimumComboWidth : availableWidth;
 				_heightLabel.TextAlign = ContentAlignment.MiddleLeft;
 				_heightLabel.Width = availableWidth;
 				_heightLabel.Top = _locationList.Bottom + this.Padding.All;
 				_heightButton.Location = new Point(_heightLabel.Left, _heightLabel.Top + _heightLabel.Height);
-				_heightButton.Width = availableWidth < 30 ? 30 : availableWidth;
+				_heightButton.Width = availableWidth < GenericPropertyEditor.MinimumComboWidth ? GenericPropertyEditor.MinimumComboWidth : availableWidth;
 				_whatLabel.TextAlign = ContentAlignment.MiddleLeft;
 				_whatLabel.Width = availableWidth;
 				_whatLabel.Top = _heightButton.Bottom + this.Padding.All;
 				_whatList.Location = new Point(_whatLabel.Left, _whatLabel.Top + _whatLabel.Height);
-				_whatList.Width = availableWidth < 30 ? 30 : availableWidth;
+				_whatList.Width = availableWidth < GenericPropertyEditor.MinimumComboWidth ? GenericPropertyEditor.MinimumComboWidth : availableWidth;
 				_wordListButton.Location = new Point(_whatList.Left, _whatList.Top + _whatList.Height + this.Padding.All);
-				_wordListButton.Width = availableWidth < 30 ? 30 : availableWidth;
+				_wordListButton.Width = availableWidth < GenericPropertyEditor.MinimumComboWidth ? GenericPropertyEditor.MinimumComboWidth : availableWidth;
 				_sameWidthBox.Location = new Point(_whatList.Left, _wordListButton.Top + _wordListButton.Height + this.Padding.All);
-				_sameWidthBox.Width = availableWidth < 30 ? 30 : availableWidth;
+				_sameWidthBox.Width = availableWidth < GenericPropertyEditor.MinimumComboWidth ? GenericPropertyEditor.MinimumComboWidth : availableWidth;
 				// The height adds up all eight stacked controls plus five paddings. With every
 				// control 20 high and Padding 3, that is 160 + 15 = 175.
 				size = new Size(availableWidth, _locationLabel.Height + _locationList.Height + _heightLabel.Height + _heightButton.Height + _whatLabel.Height + _whatList.Height + _wordListButton.Height + _sameWidthBox.Height + (5 * this.Padding.All));
@@ -246,8 +246,8 @@ namespace PelteMex.Dialogs {
 				// The 10 reserved here is wider than the Padding.All gap actually placed between
 				// label and control.
 				int ctlWidth = availableWidth - (labelWidth + 10);
-				if(ctlWidth < 30) {
-					ctlWidth = 30;
+				if(ctlWidth < GenericPropertyEditor.MinimumComboWidth) {
+					ctlWidth = GenericPropertyEditor.MinimumComboWidth;
 				}
 				_locationLabel.TextAlign = ContentAlignment.MiddleRight;
 				_locationLabel.Width = labelWidth;

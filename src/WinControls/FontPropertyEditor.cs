@@ -189,9 +189,9 @@ namespace PelteMex.WinControls
 			{
 				// The face list takes whatever width is left, capped at 300. For example 300 - 40
 				// - 3 - 50 = 207, and 193 gives exactly 100.
-				if (availableWidth > 300)
+				if (availableWidth > GenericPropertyEditor.MaximumWidth)
 				{
-					availableWidth = 300;
+					availableWidth = GenericPropertyEditor.MaximumWidth;
 				}
 
 				int faceListWidth = availableWidth - SizeComboWidth - ControlMargin - (2 * ButtonSize);
