@@ -146,17 +146,17 @@ namespace PelteMex.ThemeEditors
 				// Variation 0 is the base theme colour; variations are numbered from 1 below.
 				_items.Add(new ColorItem(colors[i].Name, rect, new ThemeColorRef(null, i, 0), colors[i].Color));
 
-				rect.X += colorSize + 4;
-				width += colorSize + 4;
+				rect.X += colorSize + Margin;
+				width += colorSize + Margin;
 			}
 
 
 			// New row
 			rect.X = x0;
-			height += colorSize + 4;
+			height += colorSize + Margin;
 			for (int i = 0; i < colors.Count; i++)
 			{
-				rect.Y = y0 + colorSize + 4;
+				rect.Y = y0 + colorSize + Margin;
 
 				// Color variations
 				ThemeColor.VariationCollection variations = colors[i].Variations;
@@ -171,7 +171,7 @@ namespace PelteMex.ThemeEditors
 					rect.Y += colorSize;
 				}
 
-				rect.X += colorSize + 4;
+				rect.X += colorSize + Margin;
 			}
 
 
@@ -179,8 +179,8 @@ namespace PelteMex.ThemeEditors
 			_titles.Add(new TitleItem(0, "Theme Colors"));
 			// Assumes colors[0] has as many variations as every colour; an empty colour list
 			// throws here.
-			height += colorSize * colors[0].Variations.Count + 4;
-			rect.Y += 4;
+			height += colorSize * colors[0].Variations.Count + Margin;
+			rect.Y += Margin;
 
 			if (stdColors != null)
 			{
@@ -188,19 +188,19 @@ namespace PelteMex.ThemeEditors
 
 				height += TitleHeight + colorSize + 8;
 				rect.X = x0;
-				rect.Y += TitleHeight + 4;
+				rect.Y += TitleHeight + Margin;
 				for (int row = 0; row < stdColors.Length; row++)
 				{
 					_items.Add(new ColorItem(stdColors[row].ToString(), rect, new ThemeColorRef(stdColors[row], null, 0), stdColors[row]));
 
-					rect.X += colorSize + 4;
+					rect.X += colorSize + Margin;
 					// Standard colours wrap when a swatch reaches the width set by the theme
 					// colour row.
 					if (rect.Right >= width)
 					{
 						rect.X = x0;
-						rect.Y += colorSize + 4;
-						height += colorSize + 4;
+						rect.Y += colorSize + Margin;
+						height += colorSize + Margin;
 					}
 				}
 			}

@@ -26,13 +26,13 @@ namespace PelteMex.ThemeEditors
 		public ThemeGradientPicker(PelteMex.Themes.Theme theme, Color? color1, Color? color2, int ctrlWidth )
             : base( theme )
         {
-			int x = 4;
-			int y = 4;
+			int x = Margin;
+			int y = Margin;
 			int height = 0;
-			int width = 4;
+			int width = Margin;
 
 			if (ctrlWidth <= 0)
-				ctrlWidth = 200;
+				ctrlWidth = DfltWidth;
 
 			Color color1_noNull;
 			if (color1.HasValue)
@@ -69,7 +69,7 @@ namespace PelteMex.ThemeEditors
 			height += 19;
 
 
-			Rectangle rect = new Rectangle( x, y, 40, 40 );
+			Rectangle rect = new Rectangle( x, y, FrameSize, FrameSize );
 			// Reserves the first row, which holds only the first enum value under the "No
 			// Gradient" title.
 			height += 44;

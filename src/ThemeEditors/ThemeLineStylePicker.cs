@@ -22,8 +22,8 @@ namespace PelteMex.ThemeEditors
         public ThemeLineStylePicker(PelteMex.Themes.Theme theme, int ctrlWidth)
             : base(theme)
 		{
-			int itemWidth = 200;
-			int itemHeight = 20;
+			int itemWidth = DfltWidth;
+			int itemHeight = LineHeight;
 			int xItem = 0;
 			int yItem = 0;
 			int height = 0;

@@ -31,8 +31,8 @@ namespace PelteMex.ThemeEditors
 		public ThemeLineWidthPicker(PelteMex.Themes.Theme theme, int[] lineWidths, int ctrlWidth)
             : base(theme)
 		{
-			int itemWidth = 200;
-			int itemHeight = 20;
+			int itemWidth = DfltWidth;
+			int itemHeight = LineHeight;
 			int xItem = 0;
 			int yItem = 0;
 			int height = 0;

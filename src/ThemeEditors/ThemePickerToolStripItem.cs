@@ -399,22 +399,22 @@ namespace PelteMex.ThemeEditors
         public ButtonLayoutPicker(int ctrlWidth)
             : base(null)
         {
-            int xLayout = 4;
-            int yLayout = 4;
+            int xLayout = Margin;
+            int yLayout = Margin;
             int height = 0;
-            int width = 4;
+            int width = Margin;
             // Cell size is the resource image width plus a 4 pixel border, so all layout images
             // are assumed to share that width.
             int itemDim = PelteMex.DesignerCore.ThemeEditors.Resource.button_layout_top_left.Width + 4;
 
             if (ctrlWidth <= 0)
-                ctrlWidth = (itemDim + 4) * 3;
+                ctrlWidth = (itemDim + Margin) * 3;
 
             width = ctrlWidth;
 
             Rectangle rect = new Rectangle(xLayout, yLayout, itemDim, itemDim);
             // Reserves the first row up front; each wrap adds one more row height.
-            height += itemDim + 4;
+            height += itemDim + Margin;
 
             PelteMex.Atom.SmartSymLayout[] layouts = (PelteMex.Atom.SmartSymLayout[])Enum.GetValues(typeof(PelteMex.Atom.SmartSymLayout));
             string[] layoutStrings = Enum.GetNames(typeof(PelteMex.Atom.SmartSymLayout));
@@ -425,13 +425,13 @@ namespace PelteMex.ThemeEditors
                 if (rect.Right > ctrlWidth)
                 {
                     rect.X = xLayout;
-                    rect.Y += itemDim + 4;
-                    height += itemDim + 4;
+                    rect.Y += itemDim + Margin;
+                    height += itemDim + Margin;
                 }
 
                 _items.Add(new LayoutItem(layoutStrings[i], rect, layouts[i]));
 
-                rect.X += itemDim + 4;
+                rect.X += itemDim + Margin;
             }
 
             Size = new Size(width, height);

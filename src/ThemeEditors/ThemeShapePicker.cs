@@ -15,13 +15,13 @@ namespace PelteMex.ThemeEditors
 
 		public ThemeShapePicker( Graphics g, PelteMex.Themes.Theme theme, int ctrlWidth ) : base( theme )
 		{
-			int x = 4;
-			int y = 4;
+			int x = Margin;
+			int y = Margin;
 			int height = 0;
-			int width = 4;
+			int width = Margin;
 
 			if ( ctrlWidth <= 0 )
-				ctrlWidth = 200;
+				ctrlWidth = DfltWidth;
 			// Any passed width is overwritten here, so the grid always wraps at 180 pixels.
 			ctrlWidth = 180;
 			width = ctrlWidth;
@@ -29,9 +29,9 @@ namespace PelteMex.ThemeEditors
 			// One 40x40 off-screen surface is reused for every preview; each item gets its own
 			// Bitmap copy so later redraws don't overwrite earlier ones.
 			PelteMex.Core.AtomDC dc = new PelteMex.Core.AtomDC();
-			dc.Create( g, new Size( 40, 40 ) );
+			dc.Create( g, new Size( FrameSize, FrameSize ) );
 
-			Rectangle rect = new Rectangle( x, y, 40, 40 );
+			Rectangle rect = new Rectangle( x, y, FrameSize, FrameSize );
 
 			foreach ( PelteMex.Themes.ShapeGroup sg in PelteMex.Themes.ShapeGroups.Groups )
 			{

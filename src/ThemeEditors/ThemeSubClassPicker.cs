@@ -85,7 +85,7 @@ namespace PelteMex.ThemeEditors
 
 			// Width widens to fit the longest displayed subgroup in one row. Example: 5 subclasses
 			// give 4 + 5 * 44 = 224, above the default 200.
-			int w = Margin + (maxCount * (imgSize + 4));
+			int w = Margin + (maxCount * (imgSize + Margin));
 			if (w > ctrlWidth)
 				ctrlWidth = w;
 
@@ -146,8 +146,8 @@ namespace PelteMex.ThemeEditors
 						if (rect.X > x0)
 						{
 							rect.X = x0;
-							rect.Y += FrameSize + 4;
-							height += FrameSize + 4;
+							rect.Y += FrameSize + Margin;
+							height += FrameSize + Margin;
 						}
 					}
 
@@ -161,21 +161,21 @@ namespace PelteMex.ThemeEditors
 							if (displayTitles)
 							{
 								_titles.Add(new TitleItem(height, ThemeClass.GetSubClassGroupName(subClassGroup)));
-								rect.Y += TitleHeight + 4;
-								height += TitleHeight + 4;
+								rect.Y += TitleHeight + Margin;
+								height += TitleHeight + Margin;
 							}
 
 							// The first subclass reserves the height of its row here; later rows
 							// add their own height on wrap.
-							height += (FrameSize + 4);
+							height += (FrameSize + Margin);
 						}
 
 						// New row
 						if (rect.Right > ctrlWidth)
 						{
 							rect.X = x0;
-							rect.Y += FrameSize + 4;
-							height += FrameSize + 4;
+							rect.Y += FrameSize + Margin;
+							height += FrameSize + Margin;
 						}
 
 						// Draw the subclass preview onto our double buffer
@@ -188,7 +188,7 @@ namespace PelteMex.ThemeEditors
 						// it later for drawing.
 						_items.Add(new SubClassItem(subClass.Name, subClass.Id, rect, new Bitmap(bitmap.GetBitmap())));
 
-						rect.X += (FrameSize + 4);
+						rect.X += (FrameSize + Margin);
 					}
 
 					prevHasTitle = subGroup.DisplayGroup;
