@@ -112,7 +112,7 @@ namespace PelteMex.LWData
     {
       // This format version is passed to every token's SaveToBinary and must match what LoadData
       // reads back.
-      int version = 11;
+      int version = Token.CurrentFileVersion;
 
       return (SaveSpecificAltStream(0, delegate(BinaryWriter bw, Object tag)
       {

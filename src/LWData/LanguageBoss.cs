@@ -1101,7 +1101,7 @@ namespace PelteMex.LWData
                 libraryManager.Close();
             }
             // Language changes are saved after the library managers are closed.
-            SaveLanguageChangesToBinary(Path.Combine(_userFolderPath, "LanguageChanges.Data"), 11);
+            SaveLanguageChangesToBinary(Path.Combine(_userFolderPath, "LanguageChanges.Data"), Token.CurrentFileVersion);
 
             CultureBoss.Close();
         }
@@ -1178,7 +1178,7 @@ namespace PelteMex.LWData
 
                         // save tags
                         mainWriter.Write(sense.ID);
-                        TagBoss.SaveTagsToBinary(mainWriter, 11, tagList.ToArray());
+                        TagBoss.SaveTagsToBinary(mainWriter, Token.CurrentFileVersion, tagList.ToArray());
 
                         // save lexemes
                         mainWriter.Write((Int16)lexemeList.Count);
@@ -1217,7 +1217,7 @@ namespace PelteMex.LWData
 
                         // save tags
                         mainWriter.Write(symbol.ID);
-                        TagBoss.SaveTagsToBinary(mainWriter, 11, tagList.ToArray());
+                        TagBoss.SaveTagsToBinary(mainWriter, Token.CurrentFileVersion, tagList.ToArray());
                     }
                 }
                 mainWriter.Write(0);

@@ -138,7 +138,7 @@ namespace PelteMex.LWData
     /// <returns></returns>
     public bool SaveData()
     {
-      int version = 11;
+      int version = Token.CurrentFileVersion;
 
       return( SaveSpecificAltStream(0, delegate(BinaryWriter bw, Object tag)
       {

@@ -688,7 +688,7 @@ namespace PelteMex.Prediction
 
 		public void SaveToASCII(string path, bool savePiles)
 		{
-			int version = 5;
+			int version = FileVersion;
 			StreamWriter sw = File.CreateText(path);
 			SaveLexiconToASCII(sw, version);
 			if (savePiles)
@@ -777,7 +777,7 @@ namespace PelteMex.Prediction
 
 		public void SaveToBinary(string path, bool savePiles)
 		{
-			int version = 5;
+			int version = FileVersion;
 			FileStream lexiconFS = File.Create(path);
 			BinaryWriter bw = new BinaryWriter(lexiconFS);
 
