@@ -216,7 +216,7 @@ namespace PelteMex
 
 				// Divides the dialog width among the buttons; for example, with 3 buttons (500 -
 				// 10 - 10) / 3 = 160.
-				int maxWd = (MaxDialogWd - 2*ButtonSepX - (numButtons-1)*5)/numButtons;
+				int maxWd = (MaxDialogWd - 2*ButtonSepX - (numButtons-1)*ButtonSepX)/numButtons;
 
 				// Only the first button's text is measured without ConvertRawText.
 				TextContent.GetTextExtent(this, btn1, format, maxWd, false, out btn1Width, out btn1Height);

@@ -585,7 +585,7 @@ namespace PelteMex.Atom
 
                 // Put in our video slider
                 _timeLine = new DvScrollBar(MainWindow);
-                _timeLine.BoundingBox = new Rectangle(offset, top, volSz, 40);
+                _timeLine.BoundingBox = new Rectangle(offset, top, volSz, _ctrlH);
                 _timeLine.Theme = theme;
                 _timeLine.AddCapabilities(Capability.Selectable | Capability.SystemButton);
                 _timeLine.RemoveCapabilities(Capability.Saveable);
@@ -603,7 +603,7 @@ namespace PelteMex.Atom
                     offset += _ctrlW + _ctrlMargin;
 
                     _volSlider = new DvScrollBar(MainWindow);
-                    _volSlider.BoundingBox = new Rectangle(offset, top, muteSz, 40);
+                    _volSlider.BoundingBox = new Rectangle(offset, top, muteSz, _ctrlH);
                     _volSlider.Theme = theme;
                     _volSlider.AddCapabilities(Capability.Selectable | Capability.SystemButton);
                     _volSlider.RemoveCapabilities(Capability.Saveable);

@@ -122,7 +122,7 @@ namespace PelteMex.Prediction
 			bool found;
 
 			// Words of 6 to 50 characters only; shorter words leave no room for two components.
-			if (word.Length < 6 || word.Length > 50)
+			if (word.Length < 6 || word.Length > CompoundMaximum)
 				return false;
 
 			int cm = word.Length - 3;

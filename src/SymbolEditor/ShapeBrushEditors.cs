@@ -98,7 +98,7 @@ namespace SymbolEditor
         // Wraps before adding an item whose right edge would pass 165. With 27-pixel cells and a
         // 2-pixel gap, cells start at 0, 29, 58, 87 and 116, so five fit per row and each new row
         // adds 29 to the height.
-        if (rect.Right > 165)
+        if (rect.Right > _controlW)
         {
           rect.X = x;
           rect.Y += size + margin;
@@ -109,7 +109,7 @@ namespace SymbolEditor
         rect.X += size + margin;
       }
 
-      this.Size = new Size(165, height);
+      this.Size = new Size(_controlW, height);
     }
 
     public override Control Attach(PropertyCollection propertyCollection, string displayName)
@@ -248,7 +248,7 @@ namespace SymbolEditor
 
       for (int s = 0; s < (int)BrushMngr.Type.MAX_BRUSH_TYPE; s++)
       {
-        if (rect.Right > 165)
+        if (rect.Right > _controlW)
         {
           rect.X = x;
           rect.Y += size + margin;
@@ -269,7 +269,7 @@ namespace SymbolEditor
         rect.X += size + margin;
       }
 
-      this.Size = new Size(165, height);
+      this.Size = new Size(_controlW, height);
     }
 
     public override Control Attach(PropertyCollection propertyCollection, string displayName)

@@ -237,10 +237,9 @@ namespace PelteMex.WinControls
 			flags = flags | Common.TextAlignToTextFormat(TextAlign);
 			
 			Rectangle textRect = _buttonRect;
-			// Insets the text 5 px from the button's left edge, the same value as
-			// TEXT_BORDER_WIDTH.
-			textRect.X += 5;
-			textRect.Width -= 5;
+			// Insets the text TEXT_BORDER_WIDTH px from the button's left edge.
+			textRect.X += TEXT_BORDER_WIDTH;
+			textRect.Width -= TEXT_BORDER_WIDTH;
 			
 			TextRenderer.DrawText(e.Graphics, Text, Font, textRect, ForeColor, flags);
 		}
