@@ -437,9 +437,9 @@ FillColorRefPropMenuBuilder _menu;
 		{
 			// Values are read from the property collection by ID rather than from the value
 			// argument, so the color, gradient and gradient color all reach the menu.
-			_menu = new FillColorRefPropMenuBuilder(new ThemePropMenuValue(0, _propCollection.CurrentValue(0)), 
-											new ThemePropMenuValue(1, _propCollection.CurrentValue(1)), 
-											new ThemePropMenuValue(2, _propCollection.CurrentValue(2)), 
+			_menu = new FillColorRefPropMenuBuilder(new ThemePropMenuValue(ColorPropId, _propCollection.CurrentValue(ColorPropId)), 
+											new ThemePropMenuValue(GradientPropId, _propCollection.CurrentValue(GradientPropId)), 
+											new ThemePropMenuValue(GradientClrPropId, _propCollection.CurrentValue(GradientClrPropId)), 
 											theme, classType);
 			_menu.SetHost(this);
 			_menu.AddMenuItems(menu);

@@ -107,7 +107,7 @@ namespace PelteMex.WinControls
 				_curValue = value;
 				if (PropertyValueChanged != null)
 				{
-					PropertyValueChanged(this, 0, GetValue(value), _incrementalUpdate ? PropertyEditorChangeFlag.Incremental : PropertyEditorChangeFlag.None);
+					PropertyValueChanged(this, ValuePropId, GetValue(value), _incrementalUpdate ? PropertyEditorChangeFlag.Incremental : PropertyEditorChangeFlag.None);
 				}
 			}
 		}

@@ -114,7 +114,7 @@ namespace PelteMex.WinControls
 		//called by our constructor and the reset value
 		protected void SetCurValue(PropertyCollection propertyCollection)
 		{
-			object value = propertyCollection.CurrentValue(0);
+			object value = propertyCollection.CurrentValue(TextPropId);
 			string text;
 			if (value != null)
 				text = value.ToString();
@@ -216,7 +216,7 @@ namespace PelteMex.WinControls
 					if (value != null)
                     {
                         this._attemptingPropSet = true;
-                        PropertyValueChanged(this, 0, value, _incrementalUpdate ? PropertyEditorChangeFlag.Incremental : PropertyEditorChangeFlag.None);
+                        PropertyValueChanged(this, TextPropId, value, _incrementalUpdate ? PropertyEditorChangeFlag.Incremental : PropertyEditorChangeFlag.None);
                         this._attemptingPropSet = false;
                     }
 				}
