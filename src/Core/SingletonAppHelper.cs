@@ -240,7 +240,7 @@ namespace PelteMex.Core
 		{
 			// Access mask passed to OpenProcessToken; the handle is closed only when opening
 			// succeeded.
-			uint dwAccess = 0x0008;
+			uint dwAccess = NativeMethods.TOKEN_QUERY;
 			IntPtr hToken = IntPtr.Zero;
 			bool ok = false;
 			SID = IntPtr.Zero;
