@@ -18,7 +18,7 @@ namespace PelteMex.Dialogs
 		private class DataTreeNode : PelteMex.WinControls.DvStandardTreeNode
 		{
 		#region Properties
-			public virtual DataRecordType RecordType { get { return (DataRecordType)0; } }
+			public virtual DataRecordType RecordType { get { return DataRecordType.None; } }
 			protected DataFolder GetParentFolder()
 			{
 				DataRecordTreeNode node = Parent as DataRecordTreeNode;
@@ -171,7 +171,7 @@ namespace PelteMex.Dialogs
 		{
 		#region Properties
 			public DataRecord Record { get; private set; }
-			public override DataRecordType RecordType { get { return (Record == null) ? (DataRecordType)0 : Record.RecordType; } }
+			public override DataRecordType RecordType { get { return (Record == null) ? DataRecordType.None : Record.RecordType; } }
 			public override bool CanAddChildren { get { return RecordType == DataRecordType.Folder; } }
 		#endregion //Properties
 		#region CTs
