@@ -61,13 +61,13 @@ namespace PelteMex.TitanConverter
                         actionList.Add( String.Format("SetBorderWidth({0}, {1})", objectName, ConvertDimension((int)borderWidth)) );
                     }
                     // Check for visibility flags.
-                    if( (titanAction.Flags & 0x0E) != 0x00 )
+                    if( (titanAction.Flags & TitanAction.UseHiddenBits) != 0x00 )
                     {
-                        if( titanAction.HasFlag(0x02) )
+                        if( titanAction.HasFlag(TitanAction.UseHiddenSetBit) )
                         {
                             actionList.Add( String.Format("Hide({0})", objectName) );
                         }
-                        else if( titanAction.HasFlag(0x04) )
+                        else if( titanAction.HasFlag(TitanAction.UseHiddenUnsetBit) )
                         {
                             actionList.Add( String.Format("Show({0})", objectName) );
                         }
@@ -77,13 +77,13 @@ namespace PelteMex.TitanConverter
                         }
                     }
                     // Check for selectability flags.
-                    if( (titanAction.Flags & 0xE0) != 0x00 )
+                    if( (titanAction.Flags & TitanAction.UseUnselectBits) != 0x00 )
                     {
-                        if( titanAction.HasFlag(0x20) )
+                        if( titanAction.HasFlag(TitanAction.UseUnselectSetBit) )
                         {
                             actionList.Add( String.Format("SetSelectable({0}, FALSE)", objectName ));
                         }
-                        else if( titanAction.HasFlag(0x40) )
+                        else if( titanAction.HasFlag(TitanAction.UseUnselectUnsetBit) )
                         {
                             actionList.Add( String.Format("SetSelectable({0}, TRUE)", objectName ));
                         }
@@ -172,11 +172,11 @@ namespace PelteMex.TitanConverter
                             yPosition = ConvertEmbeddedToExpression(yPosition, titanButton, titanBoard);
                             // Flag 0x04 means a relative move, and flag 0x02 means the point is
                             // the object's center. 0x04 takes precedence.
-                            if (titanAction.HasFlag(0x04))
+                            if (titanAction.HasFlag(TitanAction.UseOffsetBit))
                             {
                                 functionCall = String.Format("MovePosition({0}, {1})", objectName, yPosition);
                             }
-                            else if (titanAction.HasFlag(0x02))
+                            else if (titanAction.HasFlag(TitanAction.UseCenterBit))
                             {
                                 // Position is center.
                                 actionList.Add(String.Format("SetPosition({0}, GetXpos(NewPosition({1})) - GetWidth({0})/2, GetYpos(NewPosition({1})) - GetHeight({0})/2)", objectName, yPosition));
@@ -203,11 +203,11 @@ namespace PelteMex.TitanConverter
                         {
                             yPositionExpression = ConvertDimension(System.Convert.ToInt32(yPositionExpression) * 100).ToString();
                         }
-                        if (titanAction.HasFlag(0x04))
+                        if (titanAction.HasFlag(TitanAction.UseOffsetBit))
                         {
                             functionCall = String.Format("MovePosition({0}, {1}, {2})", objectName, xPosition, yPositionExpression);
                         }
-                        else if (titanAction.HasFlag(0x02))
+                        else if (titanAction.HasFlag(TitanAction.UseCenterBit))
                         {
                             // Position is center.
                             functionCall = String.Format("SetPosition({0}, {1} - GetWidth({0})/2, {2} - GetHeight({0})/2)", objectName, xPosition, yPositionExpression);
@@ -357,7 +357,7 @@ namespace PelteMex.TitanConverter
                     }
                     // Flag 0x02 on SetPicture marks an overlay, which is not carried over, so only
                     // a warning is recorded.
-                    if( titanAction.HasFlag(0x02) )
+                    if( titanAction.HasFlag(TitanAction.AddPictureBit) )
                     {
                         AddWarning(WarningTypeEnum.SetPictureOverlay, titanBoard);
                     }
@@ -371,7 +371,7 @@ namespace PelteMex.TitanConverter
             }
 
             // Check for remote save.
-            if (titanAction.HasFlag(0x01))
+            if (titanAction.HasFlag(TitanAction.SaveChangesBit))
             {
                 AddWarning(WarningTypeEnum.SetButtonXSaveChanges, titanBoard);
                 actionList.Add("SaveChanges()");
@@ -447,7 +447,7 @@ namespace PelteMex.TitanConverter
                         // the message window's rectangle, and flag 0x02 (checked first) plays full
                         // screen.
                         string rectangleTarget = "GetScreenRectangle(thisObject)";
-                        if( titanAction.HasFlag( 0x01 ) )
+                        if( titanAction.HasFlag( TitanAction.PlayMovieInMessageDisplay ) )
                         {
                             // Current Window Object
                             rectangleTarget = "GetScreenRectangle(GetScreenObject(\"message_window\"))";

@@ -628,7 +628,7 @@ namespace PelteMex.TitanConverter
         {
             // bitwise AND mask against comparison flags, then shift down 8 bits to match enum values
 
-            return (TitanComparisonTypeEnum)((titanAction.Flags & 0xF00) >> 8);
+            return (TitanComparisonTypeEnum)((titanAction.Flags & TitanAction.ComparisonTypeMask) >> TitanAction.ComparisonTypeShift);
         }
 
 		public bool BitmapUsesTransparency(Bitmap bitmap, Color transparencyColor)

@@ -326,7 +326,7 @@ namespace PelteMex.TitanConverter
           TitanAction titanAction = GetSpecificAction(titanButton, TitanActionEnum.QuickPicture);
           // Flag 1 on the QuickPicture action asks for a save. SaveChanges is emitted only if
           // every QuickPicture on the board asks for it; otherwise a warning is raised instead.
-          if (titanAction.HasFlag(1))
+          if (titanAction.HasFlag(TitanAction.SaveChangesBit))
           {
             if (AllQuickPicturesSaveChanges(titanBoard))
               scriptList.Add("SaveChanges()");
@@ -844,7 +844,7 @@ namespace PelteMex.TitanConverter
       foreach (TitanAction action in actionList)
       {
         // A single QuickPicture without flag 1 makes the whole board count as not saving.
-        if (!action.HasFlag(1))
+        if (!action.HasFlag(TitanAction.SaveChangesBit))
           return false;
       }
       return true;
