@@ -1,4 +1,4 @@
-// Stand-in, on loopback, for the online services part 001 talks to: the master service (health and
+// Stand-in, on loopback, for the online services that src/Services talks to: the master service (health and
 // the sign-in account's site lookups), a site's activity service (user, folders, activities, upload
 // with conversion status, download conversion), the blob store behind its SAS download links, and
 // the software/symbol update service. It does their work on the files of a BmoOnlineStore.

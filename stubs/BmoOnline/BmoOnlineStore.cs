@@ -1,4 +1,4 @@
-// Stand-in for the online activity services' storage (part 001's server side): the signed-in
+// Stand-in for the online activity services' storage (the server side src/Services talks to): the signed-in
 // account, its folders and activities, uploads waiting for conversion, converted downloads and
 // issued tokens. Everything lives in one folder: store.json for the records, activities/ for the
 // activity files, uploads/ for received uploads and blobs/ for the converted downloads.

@@ -1,4 +1,4 @@
-// Stand-in for the native media player's calls that 002 CLI's CMFPlayerCLI makes (open, play,
+// Stand-in for the native media player's calls that src/CLI's CMFPlayerCLI makes (open, play,
 // pause, stop, volume, mute, repeat, duration, position, state, video window and rectangle,
 // frame, end-of-media callback). The real player renders video and plays sound through devices
 // that are not here, so this one renders nothing: it keeps each player's state and settings and

@@ -1,4 +1,4 @@
-// Stand-in for SpeechLib, the COM interop of the Windows speech API (SAPI) that 006 PelteMexCore's
+// Stand-in for SpeechLib, the COM interop of the Windows speech API (SAPI) that src/Core's
 // SAPISpeechEngine, SAPIVoiceInfo and TextToSpeech use; there is no COM and no SAPI here. This
 // voice does the real speaking through Debian's espeak-ng (see ESpeak.cs): its voices, rate and
 // volume, plain text or SAPI's XML (bookmarks, silences, voice, rate, pitch, emphasis and
