@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 5: an online activity downloaded, as the Dashboard's download dialog runs it.</summary>
+	/// <summary>An online activity downloaded, as the Dashboard's download dialog runs it.</summary>
 	[Collection("Started program")]
 	public class DownloadTests : IClassFixture<OnlineServicesFixture>
 	{

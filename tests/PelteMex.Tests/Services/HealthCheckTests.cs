@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 2: the health check the Dashboard starts, and its offline banner.</summary>
+	/// <summary>The health check the Dashboard starts, and its offline banner.</summary>
 	[Collection("Started program")]
 	public class HealthCheckTests : IClassFixture<OnlineServicesFixture>
 	{

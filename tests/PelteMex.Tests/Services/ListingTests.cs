@@ -7,7 +7,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 3: the online folders and activities, as the Dashboard's online tab loads them.</summary>
+	/// <summary>The online folders and activities, as the Dashboard's online tab loads them.</summary>
 	[Collection("Started program")]
 	public class ListingTests : IClassFixture<OnlineServicesFixture>
 	{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 1: sign in through the sign-in window and out, as the status bar tells, and the token refresh and sign-in again that the requests rest on.</summary>
+	/// <summary>Sign in through the sign-in window and out, as the status bar tells, and the token refresh and sign-in again that the requests rest on.</summary>
 	[Collection("Started program")]
 	public class SignInTests : IClassFixture<OnlineServicesFixture>
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 7: symbol-library and software updates, as the program looks for them once a user is signed in.</summary>
+	/// <summary>Symbol-library and software updates, as the program looks for them once a user is signed in.</summary>
 	[Collection("Started program")]
 	public class SymbolUpdateTests : IClassFixture<OnlineServicesFixture>
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 6: the two-way sync loop the Dashboard starts.</summary>
+	/// <summary>The two-way sync loop the Dashboard starts.</summary>
 	[Collection("Started program")]
 	public class SyncTests : IClassFixture<OnlineServicesFixture>
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelteMex.Tests.Services
 {
-	/// <summary>Job 4: a local activity moved to the online services, as the Dashboard's Move does.</summary>
+	/// <summary>A local activity moved to the online services, as the Dashboard's Move does.</summary>
 	[Collection("Started program")]
 	public class UploadTests : IClassFixture<OnlineServicesFixture>
 	{

@@ -18,7 +18,7 @@ namespace PelteMex.Tests.Start
 {
 	/// <summary>
 	/// The main window as the start opens it behind the licence check (Program.OpenMainWindow),
-	/// and the jobs reached from it through its menus and the Dashboard.
+	/// and the features reached from it through its menus and the Dashboard.
 	/// </summary>
 	[Collection("Started program")]
 	public class MainWindowTests

@@ -18,7 +18,7 @@ using Xunit;
 namespace PelteMex.Tests.Start
 {
 	/// <summary>
-	/// The designer's jobs as a user reaches them in the started main window: its menus and its
+	/// The designer's features as a user reaches them in the started main window: its menus and its
 	/// side panels, each dialog answered as a user would.
 	/// </summary>
 	[Collection("Started program")]

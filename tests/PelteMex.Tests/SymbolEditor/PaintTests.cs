@@ -8,7 +8,7 @@ using ZenreNix.SliderBar;
 namespace PelteMex.Tests.SymbolEditor
 {
 	/// <summary>
-	/// Job 10: painting a symbol image with the pen, fill, erase and shape tools, and undo.
+	/// Painting a symbol image with the pen, fill, erase and shape tools, and undo.
 	/// </summary>
 	public class PaintTests
 	{

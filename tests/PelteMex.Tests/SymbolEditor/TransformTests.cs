@@ -10,7 +10,7 @@ using Editor = SymbolEditor.SymbolEditor;
 namespace PelteMex.Tests.SymbolEditor
 {
 	/// <summary>
-	/// Job 11: colour filters, flips and turns, cut, copy and paste, zoom, and vector images.
+	/// Colour filters, flips and turns, cut, copy and paste, zoom, and vector images.
 	/// </summary>
 	public class TransformTests
 	{
