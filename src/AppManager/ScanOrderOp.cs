@@ -32,7 +32,7 @@ namespace PelteMex.AppManager
 			UpdateShiftState (false);
 
 			//
-			// Prompt QsBug 8683
+			// Prompt
 			// Make the scan order user friendly.  Set a mouse-says-where message.
 			//  
 			_owner.SetStatusText ("Click a group to set the scan order.  Right click for more options.", StatusTextType.StatusHelp);

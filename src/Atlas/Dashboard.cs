@@ -823,7 +823,7 @@ namespace PelteMex.Atlas
       } else
       {
         string title = "Move activity to Evnelia Online";
-        // 802244 move to my evnelia should turn activity to online file
+        // Moving to My Evnelia turns the activity into an online file
         string message = "Do you want to move your activity to Evnelia Online? Doing so will move your activity under My Evnelia and turn your activity into an online file. Once your activity has successfully uploaded you will be notified in the notifications panel.";
 
         using (var confirmMoveDialog = new BaseMessageDialog(title, message, "Move Activity", "Cancel", 700, 272))
@@ -837,7 +837,7 @@ namespace PelteMex.Atlas
               var browserLogin = new BrowserLogin(appMngr);
               if (await browserLogin.Login() == LoginRequiredResult.SwitchToLocal)
               {
-                // DE30555 began cancel move activity with no applicable error message
+                // The sign-in switched to local: the offline dialog says so, and OK there starts the move again
                 if (ShowOfflineDialog() == DialogResult.OK)
                 {
                   MoveActivity(activityId);
@@ -847,7 +847,7 @@ namespace PelteMex.Atlas
 
             }
 
-            // DE30555 began cancel move activity with no applicable error message
+            // The move goes on for a signed-in user only
             if (ServiceSettings.IsUserLoggedIn)
             { 
               var fileInfo = new FileInfo(activity.FullName);

@@ -29,7 +29,7 @@ namespace PelteMex.Atom
                     // line order, so they depend on line and chunk order.
                     if (chunk is SlotButtonChunk || chunk is SlotChunk)
                     {
-                        // TFS [106398] don't include individual TextChunks that are also Selectable
+                        // Don't include individual TextChunks that are also Selectable
                         // A Selectable atom is a "root" object as far as building the ScreenModel is concerned. 
                         // Otherwise it captures the events of the child atom instead.
                         TextPosition pos = new TextPosition(chunk, 0);
@@ -1360,7 +1360,7 @@ namespace PelteMex.Atom
         // extends the current selection - moves the cursor to newPos
         public void ExtendSelection(TextPosition newPos)
         {
-            // TFS#110961: the Good-Enough Selection Algorithm
+            // The Good-Enough Selection Algorithm
 
             bool keyboardHadFocus = HasSelection();
             // Without a real change in position there is no new selection, so nothing but the
@@ -1454,7 +1454,7 @@ namespace PelteMex.Atom
         // without clearing the message window if they can't be saved.
         public void NewFile()
         {
-            // TFS 107948. Never ask to save the window contents if they are empty. This prevents a bug where Save dialog
+            // Never ask to save the window contents if they are empty. This prevents a bug where Save dialog
             // may appear at app startup.
             string t = _textContent.GetText(null, null);
             // Empty content never prompts, even when marked modified.

@@ -753,7 +753,7 @@ namespace PelteMex.Atom
         }
 
         // Get rid of any designer added paragraph tags.  They may have been translated into the auto-generated
-        // speak name and could confuse the manually added form. DE 3113
+        // speak name and could confuse the manually added form.
         static string DefeatureParagraphTags(string text) {
 
             string newText = "";

@@ -40,7 +40,7 @@ namespace PelteMex.Atom
         // in container != movable, page objects cannot be moved but may be selectable
 
         Saveable = 1 << 6, // mark an object as able to be saved to disk
-        // ie: dynamic objects cannot be saved as part of a page definition, per bug: 1035
+        // ie: dynamic objects cannot be saved as part of a page definition
         Savable = Saveable,
 
         EditInPlace = 1 << 7, // mark an object as able to switch to edit mode at runtime

@@ -366,7 +366,7 @@ namespace PelteMex.CoreDialogs
 			}
 		}
 
-        // Fixed bug 44258 to handle when another kind of control updates the color of the control
+        // Handles another kind of control having updated the color of the control
         void combo_DropDown(object sender, EventArgs e)
         {
             (sender as Control).BackColor = SystemColors.Window;

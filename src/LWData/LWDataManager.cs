@@ -893,7 +893,6 @@ System.Console.WriteLine("_windUserPath was null...");
             return loadOK;
         }
 
-        // CQ 8223
         // It is logically reasonable to attempt to fix/recovery files that are not
         // a required part of the application launch.  However if these files still
         // fail to launch, its equally reasonable for the application to simply proceed.
@@ -1466,7 +1465,6 @@ System.Console.WriteLine("_windUserPath was null...");
         /// <summary>
         /// Helper for the 2008 Text Scanner designed to assist in cleanup of the data to be scanned.
         ///
-        /// CQ 1552
         /// SMapper is really awful implementation really.  It has the vocabulary scanner use Double quotes
         /// to identify text that should be ignored.  Meanwhile the writer uses Single Quotes in his standard text
         /// and that becomes generally problematic.
@@ -1474,8 +1472,8 @@ System.Console.WriteLine("_windUserPath was null...");
         /// It was too difficult to figure out how this method is called.  Helpers in VocabularyMsord understand that single-quotes
         /// represent an apostrophe.
         ///
-        /// Apparently it should (CQ says) only apply to word-bound chars.  Which they are presumably anyway since it sits next to
-        /// a word-bound letter and it is the first char in it's group of potential punctuation.  However to remedy the CQ issue
+        /// Apparently it should only apply to word-bound chars.  Which they are presumably anyway since it sits next to
+        /// a word-bound letter and it is the first char in it's group of potential punctuation.  However to remedy this
         /// all that was done was to remove the single quote from the replacement list of punctuation - leaving it alone as a wordbound
         /// char.
         /// </summary>
@@ -1515,7 +1513,7 @@ System.Console.WriteLine("_windUserPath was null...");
             if (filename == null || filename.Length == 0)
                 return "";
 
-            //CQ 2669: Stop Deleting Drive Path
+            //Stop Deleting Drive Path
             //The current implementation wipes out the drive designator on the assumption that it is colon not in the
             //correct position - but is in a position that can be used as white space / path seperation char.  That it is
             //reasonably believed that if a colon isn't where it belongs to be then the intent is for it to not be there
@@ -1544,7 +1542,6 @@ System.Console.WriteLine("_windUserPath was null...");
             return filename;
         }
 
-        // CQ 8712
         // This is used by SaveAs dialogs to protect themselves with an early warning.
         public static bool HasIllegalFileChars(string s)
         {

@@ -262,7 +262,7 @@ namespace PelteMex.TitanConverter
             foreach (TitanAction titanAction in popupActionList)
             {
                 string boardPath = titanAction.GetString().ToLower();
-                // BMPC-2831, do not add variable popup board pathes.
+                // Do not add variable popup board pathes.
                 if (this.ContainsVariable(boardPath))
                 {
                     continue; 
@@ -369,7 +369,7 @@ namespace PelteMex.TitanConverter
         {
             if (targetBlockType == TitanBlockEnum.AnyIf)
             {
-                // BMPC-2264, output string arrangment for if block changed.
+                // Output string arrangment for if block.
                 // if-block & elseif-block have a lot in common with each other
                 if (currentBlockType == TitanBlockEnum.If || currentBlockType == TitanBlockEnum.ElseIf)
                 {
@@ -573,7 +573,7 @@ namespace PelteMex.TitanConverter
 
                 if (titanBoard.HasPreviewDisplay)
                 {
-                    // OPP-3316, HMM-1263
+                    // With a preview display, a highlight clears the preview button's text.
                     this.ImportSimpleScript(this.CurrentAtlasPage, ScriptEventType.Highlighted, "if isHighLight\nSetText(\"preview_button\", \"\")\nend");
                 }
 
@@ -608,7 +608,6 @@ namespace PelteMex.TitanConverter
 
         public void ExportGroup(TitanButton parentButton, TitanBoard titanBoard)
         {
-            // OPP-3331, no idea.
             try
             {
                 List<TitanButton> buttonList = this.GenerateChildList(parentButton, titanBoard, false);
@@ -853,13 +852,13 @@ namespace PelteMex.TitanConverter
         /// </summary>
         public void ExportButtonType(TitanButton titanButton, TitanBoard titanBoard)
         {
-            // HMM-258 : don't affect targets
+            // Don't affect targets
             if (titanButton.IsTarget)
             {
                 return;
             }
 
-            // HMM-1419 : Affect ordinary buttons only. NEVER affect any button that has a child
+            // Affect ordinary buttons only. NEVER affect any button that has a child
             if (null != titanButton.ChildButton)
             {
                 return;
@@ -873,13 +872,13 @@ namespace PelteMex.TitanConverter
                 return;
             }
 
-            // ~OPP-2666, ~OPP-2243 Freeform on import button aligned to top making none aligned to left/right. Marked this out for now.
+            // Freeform on import button aligned to top making none aligned to left/right. Marked this out for now.
             if (titanButton.IsFreeform)
             {
                 return;
             }
 
-            // HMM-1458: Don't try to make symlit buttons when there are more than two items.
+            // Don't try to make symlit buttons when there are more than two items.
             if (titanButton.ItemCount > 2)
             {
                 return;
@@ -891,7 +890,7 @@ namespace PelteMex.TitanConverter
                 return;
             }
 
-            // HMM-283 leave multi-item buttons to their own devices
+            // Leave multi-item buttons to their own devices
             if ((this.FidelityLevel > 45) && (2 == titanButton.ItemCount))
             {
                 return;
