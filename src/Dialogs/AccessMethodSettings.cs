@@ -358,7 +358,7 @@ namespace PelteMex.Dialogs
 		{
 			// Outside build mode, or with no current window, the saved values are only applied the
 			// next time the input method loads.
-			AppManager.BasicMainWndHost basicWndHost = (AppManager.BasicMainWndHost)Owner.AppManager.AppUI.CurrentWindow;
+			AppManager.BasicMainWndHost basicWndHost = Owner.AppManager.AppUI.CurrentWindow;
 			if (basicWndHost == null || basicWndHost.Mode != ApplicationMode.Design)//not in build mode
 			{
 				return;

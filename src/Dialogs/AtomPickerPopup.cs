@@ -107,7 +107,7 @@ namespace PelteMex.Dialogs
 			if (appMngr.AppUI.CurrentWindow != null)
 			{
 				//This creates images for every atom instance on every open page.
-				foreach(Page page in ((AppManager.MainWndHost)appMngr.AppUI.CurrentWindow).MainWindow.GetOpenPages())
+				foreach(Page page in appMngr.AppUI.CurrentWindow.MainWindow.GetOpenPages())
 				{
 					if(page != curPage)
 						AddPageObjects(page);

@@ -21,7 +21,7 @@ namespace PelteMex.Dialogs
         }
 
         public AtomThemePicker(int ctrlWidth, AppMngr appMngr)
-            : base((Theme)null)
+            : base(null)
         {
             _appMngr = appMngr;
 

@@ -71,17 +71,17 @@ namespace PelteMex.Dialogs
         protected virtual void InitControlTree()
         {
             _atlasSettingsTree.Tree.AllowCollapse = false;
-            ((TreeView)_atlasSettingsTree.Tree).ShowLines = true;
-            ((TreeView)_atlasSettingsTree.Tree).ShowRootLines = true;
-            ((TreeView)_atlasSettingsTree.Tree).ShowPlusMinus = false;
-            ((TreeView)_atlasSettingsTree.Tree).HideSelection = false;
-            ((SplitContainer)_atlasSettingsTree).TabStop = false;
+            _atlasSettingsTree.Tree.ShowLines = true;
+            _atlasSettingsTree.Tree.ShowRootLines = true;
+            _atlasSettingsTree.Tree.ShowPlusMinus = false;
+            _atlasSettingsTree.Tree.HideSelection = false;
+            _atlasSettingsTree.TabStop = false;
 
             // A null parent puts the top-level panels at the root; subclasses can override
             // AddPanels to add more.
             AddPanels(null);
 
-            ((TreeView)_atlasSettingsTree.Tree).ExpandAll();
+            _atlasSettingsTree.Tree.ExpandAll();
         }
 
         protected virtual void AddPanels(DvControlTree.DvControlTreeNode parentNode)
@@ -150,12 +150,12 @@ namespace PelteMex.Dialogs
             this._cancelBtn = new System.Windows.Forms.Button();
             this._okBtn = new System.Windows.Forms.Button();
             this._atlasSettingsTree = new PelteMex.WinControls.DvControlTree();
-            ((System.Windows.Forms.Control)this._atlasSettingsTree).SuspendLayout();
+            this._atlasSettingsTree.SuspendLayout();
             this.SuspendLayout();
             // 
             // _cancelBtn
             // 
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(627, 480);
             this._cancelBtn.Name = "_cancelBtn";
@@ -166,7 +166,7 @@ namespace PelteMex.Dialogs
             // 
             // _okBtn
             // 
-            this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._okBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._okBtn.Location = new System.Drawing.Point(546, 480);
             this._okBtn.Name = "_okBtn";
@@ -178,19 +178,19 @@ namespace PelteMex.Dialogs
             // 
             // _atlasSettingsTree
             // 
-            this._atlasSettingsTree.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this._atlasSettingsTree.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._atlasSettingsTree.Location = new System.Drawing.Point(6, 6);
             this._atlasSettingsTree.Name = "_atlasSettingsTree";
             // 
             // _atlasSettingsTree.Panel1
             // 
-            this._atlasSettingsTree.Panel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._atlasSettingsTree.Panel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             // 
             // _atlasSettingsTree.Panel2
             // 
-            this._atlasSettingsTree.Panel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._atlasSettingsTree.Panel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this._atlasSettingsTree.Size = new System.Drawing.Size(703, 450);
             this._atlasSettingsTree.SplitterDistance = 206;
             this._atlasSettingsTree.TabIndex = 0;
@@ -213,7 +213,7 @@ namespace PelteMex.Dialogs
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Setup and Options";
             this.Load += new System.EventHandler(this.AtlasSettings_Load);
-            ((System.Windows.Forms.Control)this._atlasSettingsTree).ResumeLayout(false);
+            this._atlasSettingsTree.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }

@@ -93,7 +93,7 @@ namespace PelteMex.Dialogs
             AppWindow mainAppWindow = Owner.AppManager.AppUI.CurrentWindow;
             // The cast assumes the current window is a MainWndHost, and throws otherwise.
             if (mainAppWindow != null)
-                ((MainWndHost)mainAppWindow).MainWindow.CurrentPage.Invalidate();
+                mainAppWindow.MainWindow.CurrentPage.Invalidate();
         }
 
         /*-----------------------------------------------------------------------------*/
@@ -156,7 +156,7 @@ namespace PelteMex.Dialogs
             // 
             // _clearUsageBtn
             // 
-            this._clearUsageBtn.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._clearUsageBtn.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this._clearUsageBtn.Location = new System.Drawing.Point(16, 76);
             this._clearUsageBtn.Name = "_clearUsageBtn";
             this._clearUsageBtn.Size = new System.Drawing.Size(88, 23);

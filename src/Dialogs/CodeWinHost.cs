@@ -393,7 +393,7 @@ namespace PelteMex.Dialogs
                     if (openPageDlg.PageID >= 0)
                     {
                         // Assumes the current application window is a MainWndHost.
-                        MpsPage page = ((MainWndHost)_appMngr.AppUI.CurrentWindow).MainWindow.ProjectContext.GetPage(openPageDlg.PageID);
+                        MpsPage page = _appMngr.AppUI.CurrentWindow.MainWindow.ProjectContext.GetPage(openPageDlg.PageID);
                         if (page != null)
                         {
                             res = CodeWinHostResult.Done;

@@ -346,7 +346,7 @@ namespace PelteMex.Dialogs
 				string rtrn = null;
 				// rtrn stays null if Load never calls the delegate, which leaves the contents pane
 				// blank.
-				Stream.Load((DataReaderDelegate)delegate(BinaryReader reader,object tag)
+				Stream.Load(delegate(BinaryReader reader,object tag)
 														{
 															int length = (int)reader.BaseStream.Length;
 															// The preview is capped at 10240 bytes, 640 hex
@@ -372,7 +372,7 @@ namespace PelteMex.Dialogs
 						return;
 
 				StreamWriter writer = new StreamWriter(dialog.FileName,false/*Append*/,new UTF8Encoding(false));
-				Stream.Load((DataManager.DataReaderDelegate)delegate(BinaryReader reader,object tag)
+				Stream.Load(delegate(BinaryReader reader,object tag)
 															{
 																// Copies from the reader's current position to the
 																// end, writing raw bytes through BaseStream so the

@@ -184,7 +184,7 @@ namespace PelteMex.Dialogs
 			//_propertyContents
 			//
 			this._propertyContents.Dock = System.Windows.Forms.DockStyle.Fill;
-			this._propertyContents.Font = new System.Drawing.Font("Courier New", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this._propertyContents.Font = new System.Drawing.Font("Courier New", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this._propertyContents.Location = new System.Drawing.Point(0, 0);
 			this._propertyContents.Multiline = true;
 			this._propertyContents.Name = "_propertyContents";

@@ -148,7 +148,7 @@ namespace PelteMex.Dialogs
 				ListViewItem newTagItem = _tagListView.Items.Add(newTagText);
 				// Unknown text is kept as a plain string Tag, so ObjectList can mix TagCore and
 				// string values.
-				TagCore selectedTag = ((TagCore) TagBoss.Instance.GenericTagClass).GetDescendant(newTagText);
+				TagCore selectedTag = TagBoss.Instance.GenericTagClass.GetDescendant(newTagText);
 				if (selectedTag != null)
 				{
 					newTagItem.Tag = selectedTag;	
@@ -221,7 +221,7 @@ namespace PelteMex.Dialogs
 				}
 				ListViewItem listViewItem = _tagListView.SelectedItems[0];
 				listViewItem.Text = newTagText;
-				TagCore selectedTag = ((TagCore)TagBoss.Instance.GenericTagClass).GetDescendant(newTagText);
+				TagCore selectedTag = TagBoss.Instance.GenericTagClass.GetDescendant(newTagText);
 				if (selectedTag != null)
 				{
 					listViewItem.Tag = selectedTag;

@@ -181,7 +181,7 @@ namespace PelteMex.Dialogs
             this._highlightColorBtn2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this._highlightColorBtn2.Location = new System.Drawing.Point(309, 66);
             this._highlightColorBtn2.Name = "_highlightColorBtn2";
-            this._highlightColorBtn2.PreviewColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(255)))));
+            this._highlightColorBtn2.PreviewColor = System.Drawing.Color.FromArgb(0, 0, 255);
             this._highlightColorBtn2.Size = new System.Drawing.Size(21, 21);
             this._highlightColorBtn2.TabIndex = 4;
             this._highlightColorBtn2.TabStop = false;
@@ -193,7 +193,7 @@ namespace PelteMex.Dialogs
             this._highlightColorBtn1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this._highlightColorBtn1.Location = new System.Drawing.Point(309, 36);
             this._highlightColorBtn1.Name = "_highlightColorBtn1";
-            this._highlightColorBtn1.PreviewColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(255)))));
+            this._highlightColorBtn1.PreviewColor = System.Drawing.Color.FromArgb(0, 0, 255);
             this._highlightColorBtn1.Size = new System.Drawing.Size(21, 21);
             this._highlightColorBtn1.TabIndex = 2;
             this._highlightColorBtn1.TabStop = false;

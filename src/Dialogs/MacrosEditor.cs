@@ -466,7 +466,7 @@ namespace PelteMex.Dialogs {
 			// _addMacroBtn
 			// 
 			this._addMacroBtn.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this._addMacroBtn.Image = ((System.Drawing.Image)(PelteMex.CoreDialogs.Resources.Add));
+			this._addMacroBtn.Image = PelteMex.CoreDialogs.Resources.Add;
 			this._addMacroBtn.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this._addMacroBtn.Name = "_addMacroBtn";
 			this._addMacroBtn.Size = new System.Drawing.Size(23, 22);
@@ -476,7 +476,7 @@ namespace PelteMex.Dialogs {
 			// _editMacroBtn
 			// 
 			this._editMacroBtn.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this._editMacroBtn.Image = ((System.Drawing.Image)(PelteMex.CoreDialogs.Resources.PropertiesHS));
+			this._editMacroBtn.Image = PelteMex.CoreDialogs.Resources.PropertiesHS;
 			this._editMacroBtn.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this._editMacroBtn.Name = "_editMacroBtn";
 			this._editMacroBtn.Size = new System.Drawing.Size(23, 22);
@@ -486,7 +486,7 @@ namespace PelteMex.Dialogs {
 			// _deleteMacroBtn
 			// 
 			this._deleteMacroBtn.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this._deleteMacroBtn.Image = ((System.Drawing.Image)(PelteMex.CoreDialogs.Resources.Delete_red));
+			this._deleteMacroBtn.Image = PelteMex.CoreDialogs.Resources.Delete_red;
 			this._deleteMacroBtn.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this._deleteMacroBtn.Name = "_deleteMacroBtn";
 			this._deleteMacroBtn.Size = new System.Drawing.Size(23, 22);
@@ -501,7 +501,7 @@ namespace PelteMex.Dialogs {
 			// _importBtn
 			// 
 			this._importBtn.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this._importBtn.Image = ((System.Drawing.Image)(PelteMex.DesignerCore.Properties.Resources.import16));
+			this._importBtn.Image = PelteMex.DesignerCore.Properties.Resources.import16;
 			this._importBtn.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this._importBtn.Name = "_importBtn";
 			this._importBtn.Size = new System.Drawing.Size(23, 22);
@@ -512,7 +512,7 @@ namespace PelteMex.Dialogs {
 			// _exportBtn
 			// 
 			this._exportBtn.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-			this._exportBtn.Image = ((System.Drawing.Image)(PelteMex.DesignerCore.Properties.Resources.export16));
+			this._exportBtn.Image = PelteMex.DesignerCore.Properties.Resources.export16;
 			this._exportBtn.ImageTransparentColor = System.Drawing.Color.Magenta;
 			this._exportBtn.Name = "_exportBtn";
 			this._exportBtn.Size = new System.Drawing.Size(23, 22);
@@ -563,7 +563,7 @@ namespace PelteMex.Dialogs {
 			// 
 			// _doneBtn
 			// 
-			this._doneBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._doneBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._doneBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._doneBtn.Location = new System.Drawing.Point(437, 508);
 			this._doneBtn.Name = "_doneBtn";
@@ -574,9 +574,9 @@ namespace PelteMex.Dialogs {
 			// 
 			// _macroList
 			// 
-			this._macroList.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this._macroList.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 						| System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+						| System.Windows.Forms.AnchorStyles.Right);
 			this._macroList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this._nameCol,
             this._descCol});

@@ -111,7 +111,7 @@ namespace PelteMex.Dialogs
 			MarkDirty();
 
 			// Milliseconds to seconds for display, e.g. 1500 becomes "(1.5 Sec)".
-			float value = ((float)_holdSlider.Value)/1000.0f;
+			float value = _holdSlider.Value/1000.0f;
 			string display = string.Format("({0:F1} Sec)", value );
 			_holdTimeLabel.Text = display;
 

@@ -211,12 +211,12 @@ namespace PelteMex.Dialogs
                             // the same record does not reopen the file for them.
                             if (record.PropertyList == null)
                             {
-                                 record.PropertyList = (mngr.RootProject as MpsFolder).Properties.Clone();
+                                 record.PropertyList = mngr.RootProject.Properties.Clone();
                              }
 
                             if (thumb == null)
                             {
-                                img = (mngr.RootProject as MpsFolder).LoadThumbnail();
+                                img = mngr.RootProject.LoadThumbnail();
                             }
                             mngr.Close();
                         }
@@ -448,11 +448,11 @@ namespace PelteMex.Dialogs
             // 
             // _viewList
             // 
-            this._viewList.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left)));
+            this._viewList.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left);
             this._viewList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.columnHeader1});
-            this._viewList.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._viewList.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this._viewList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
             this._viewList.HideSelection = false;
             this._viewList.Location = new System.Drawing.Point(12, 42);
@@ -470,7 +470,7 @@ namespace PelteMex.Dialogs
             // 
             // cancelButton
             // 
-            this.cancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.cancelButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.cancelButton.Location = new System.Drawing.Point(871, 627);
             this.cancelButton.Name = "cancelButton";
@@ -481,7 +481,7 @@ namespace PelteMex.Dialogs
             // 
             // createButton
             // 
-            this.createButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.createButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.createButton.Location = new System.Drawing.Point(790, 627);
             this.createButton.Name = "createButton";
             this.createButton.Size = new System.Drawing.Size(75, 25);
@@ -492,9 +492,9 @@ namespace PelteMex.Dialogs
             // 
             // contentPanel
             // 
-            this.contentPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.contentPanel.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this.contentPanel.BackColor = System.Drawing.SystemColors.GradientInactiveCaption;
             this.contentPanel.Location = new System.Drawing.Point(246, 42);
             this.contentPanel.Name = "contentPanel";
@@ -509,8 +509,8 @@ namespace PelteMex.Dialogs
             // 
             // panel1
             // 
-            this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Right);
             this.panel1.BackColor = System.Drawing.SystemColors.Window;
             this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.panel1.Controls.Add(this._accessLbl);
@@ -541,7 +541,7 @@ namespace PelteMex.Dialogs
             // _sampleLbl
             // 
             this._sampleLbl.AutoSize = true;
-            this._sampleLbl.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._sampleLbl.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this._sampleLbl.ForeColor = System.Drawing.Color.ForestGreen;
             this._sampleLbl.Location = new System.Drawing.Point(44, 245);
             this._sampleLbl.Name = "_sampleLbl";
@@ -620,7 +620,7 @@ namespace PelteMex.Dialogs
             // _templateNameLbl
             // 
             this._templateNameLbl.AutoEllipsis = true;
-            this._templateNameLbl.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._templateNameLbl.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this._templateNameLbl.ForeColor = System.Drawing.Color.Navy;
             this._templateNameLbl.Location = new System.Drawing.Point(3, 1);
             this._templateNameLbl.Name = "_templateNameLbl";
@@ -647,13 +647,13 @@ namespace PelteMex.Dialogs
             // 
             // _headerBtn
             // 
-            this._headerBtn.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this._headerBtn.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right);
             this._headerBtn.BackColor = System.Drawing.SystemColors.GradientInactiveCaption;
             this._headerBtn.Enabled = false;
             this._headerBtn.FlatAppearance.BorderColor = System.Drawing.SystemColors.GradientInactiveCaption;
             this._headerBtn.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this._headerBtn.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this._headerBtn.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this._headerBtn.ForeColor = System.Drawing.Color.Navy;
             this._headerBtn.Location = new System.Drawing.Point(246, 5);
             this._headerBtn.Name = "_headerBtn";
@@ -665,8 +665,8 @@ namespace PelteMex.Dialogs
             // 
             // label5
             // 
-            this.label5.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.label5.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right);
             this.label5.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.label5.Location = new System.Drawing.Point(8, 614);
             this.label5.Name = "label5";
@@ -675,7 +675,7 @@ namespace PelteMex.Dialogs
             // 
             // label3
             // 
-            this.label3.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.label3.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this.label3.AutoSize = true;
             this.label3.Location = new System.Drawing.Point(221, 573);
             this.label3.Name = "label3";
@@ -685,8 +685,8 @@ namespace PelteMex.Dialogs
             // 
             // _pageName
             // 
-            this._pageName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this._pageName.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right);
             this._pageName.Location = new System.Drawing.Point(265, 570);
             this._pageName.Name = "_pageName";
             this._pageName.Size = new System.Drawing.Size(442, 20);

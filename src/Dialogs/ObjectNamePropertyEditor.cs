@@ -113,7 +113,7 @@ namespace PelteMex.Dialogs
 					bool success = true;
 					// If the main window cannot be reached, the name is treated as in use, so the
 					// user still has to confirm.
-					if(!NullChecks() || !((MainWndHost)_appMngr.AppUI.CurrentWindow).MainWindow.IsValidName(retVal))
+					if(!NullChecks() || !_appMngr.AppUI.CurrentWindow.MainWindow.IsValidName(retVal))
 					{
 						// Yes keeps the duplicate name, No asks again, and Cancel leaves the value
 						// unchanged.
@@ -141,7 +141,7 @@ namespace PelteMex.Dialogs
 		private bool NullChecks()
 		{
 			if(_appMngr == null || _appMngr.AppUI == null || _appMngr.AppUI.CurrentWindow == null || 
-				((MainWndHost)_appMngr.AppUI.CurrentWindow).MainWindow == null)
+				_appMngr.AppUI.CurrentWindow.MainWindow == null)
 			{
 				return (false);
 			}

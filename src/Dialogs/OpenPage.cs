@@ -98,7 +98,7 @@ namespace PelteMex.Dialogs
             // 
             // _openBtn
             // 
-            this._openBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._openBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._openBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._openBtn.Location = new System.Drawing.Point(624, 538);
             this._openBtn.Name = "_openBtn";
@@ -109,7 +109,7 @@ namespace PelteMex.Dialogs
             // 
             // _cancelBtn
             // 
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(705, 538);
             this._cancelBtn.Name = "_cancelBtn";
@@ -121,9 +121,9 @@ namespace PelteMex.Dialogs
             // _browserCtrl
             // 
             this._browserCtrl.AllowDrop = true;
-            this._browserCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this._browserCtrl.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this._browserCtrl.AppManager = null;
             this._browserCtrl.BackColor = System.Drawing.SystemColors.Control;
             this._browserCtrl.HideTaskPanel = true;

@@ -294,7 +294,7 @@ namespace PelteMex.Dialogs
 
 			// The hard cast assumes the current window is a MainWndHost. Any other window type
 			// throws here.
-			MainWindow window = ((MainWndHost) AppManager.AppUI.CurrentWindow).MainWindow;
+			MainWindow window = AppManager.AppUI.CurrentWindow.MainWindow;
 
 			if (window == null)
 				return;

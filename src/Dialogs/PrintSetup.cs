@@ -596,8 +596,8 @@ namespace PelteMex.Dialogs
 				{
 
 					Rectangle		printable = _printableArea;
-					double			xPages = Math.Ceiling(((double)_atomToPrint.BoundingBox.Width / (double)printable.Width));
-					double			yPages = Math.Ceiling(((double)_atomToPrint.BoundingBox.Height / (double)printable.Height));
+					double			xPages = Math.Ceiling((_atomToPrint.BoundingBox.Width / (double)printable.Width));
+					double			yPages = Math.Ceiling((_atomToPrint.BoundingBox.Height / (double)printable.Height));
 					_numPages = (int)(xPages * yPages);
 				}
 
@@ -1017,8 +1017,8 @@ namespace PelteMex.Dialogs
 				g.FillRectangle(Brushes.White, pictRect);
 
                 // Calc scale wrt the new pictRect dims in pixels and position
-				float	xScale = (float)pictRect.Width / (float)paperRect.Width;
-				float	yScale = (float)pictRect.Height / (float)paperRect.Height;
+				float	xScale = pictRect.Width / (float)paperRect.Width;
+				float	yScale = pictRect.Height / (float)paperRect.Height;
 
 				// Print area on new pic rect dims
 				Rectangle	bmpRect = new Rectangle(
@@ -1063,8 +1063,8 @@ namespace PelteMex.Dialogs
 					// Picks the tile for the current page: column = page % columns, row = page /
 					// columns. With 3 columns, page index 4 is column 1, row 1. A page list always
 					// previews the first tile.
-					int			totalPages = (int)Math.Ceiling(((double)_atomToPrint.BoundingBox.Width / (double)printableArea.Width));
-					int			totalYPages = (int)Math.Ceiling(((double)_atomToPrint.BoundingBox.Height / (double)printableArea.Height));
+					int			totalPages = (int)Math.Ceiling((_atomToPrint.BoundingBox.Width / (double)printableArea.Width));
+					int			totalYPages = (int)Math.Ceiling((_atomToPrint.BoundingBox.Height / (double)printableArea.Height));
 					int			nPageNum = _curPage;
 					if (_workingPageList != null)
 						nPageNum = 0;

@@ -80,7 +80,7 @@ namespace PelteMex.Dialogs {
 		/// </summary>
 		protected override void OnActivated(EventArgs e) {
 			base.OnActivated(e);
-			((Atom.Atom)_richTextEditor.MsgWnd).Focus = true;
+			_richTextEditor.MsgWnd.Focus = true;
 			_richTextEditor.MsgWnd.SpeakOnEntry = false;
 			_richTextEditor.MsgWnd.Autocapitalize = false;
 			_richTextEditor.MsgWnd.Autospace = false;
@@ -119,9 +119,9 @@ namespace PelteMex.Dialogs {
             // 
             // _richTextEditor
             // 
-            this._richTextEditor.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this._richTextEditor.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._richTextEditor.Location = new System.Drawing.Point(0, 0);
             this._richTextEditor.Name = "_richTextEditor";
             this._richTextEditor.Size = new System.Drawing.Size(597, 252);

@@ -257,11 +257,11 @@ namespace PelteMex.Dialogs {
 			if (sym == null) { // must be a plain button
 				PelteMex.Atom.Button butt = l[0].Owner as Atom.Button;
 				if (butt != null) {
-					symRef = butt.SymbolRef as SymbolReference;
+					symRef = butt.SymbolRef;
 				}
 			}
 			else {
-				symRef = sym.SymbolRef as SymbolReference;
+				symRef = sym.SymbolRef;
 			}
 
 			var newRef = _appMngr.AppUI.EditSymbolImage(symRef, true);

@@ -623,12 +623,12 @@ namespace PelteMex.Dialogs
             List<AseActionGroup> actions;
             if (_actionMngr.CategoryLists.TryGetValue(categoryControl.Text, out actions))
             {
-                ((Control)_actionMenu).SuspendLayout();
+                _actionMenu.SuspendLayout();
                 foreach (AseActionGroup action in actions)
                 {
                     AddActionGroupItem(_actionMenu, action);
                 }
-                ((Control)_actionMenu).ResumeLayout();
+                _actionMenu.ResumeLayout();
                 
                 // The popup opens at the right edge of the clicked category, in screen
                 // coordinates.
@@ -950,14 +950,14 @@ namespace PelteMex.Dialogs
             }
             favActions.Sort(delegate(AseAction a, AseAction b) { return a.Name.CompareTo(b.Name); });
 
-            ((Control)_actionMenu).SuspendLayout();
+            _actionMenu.SuspendLayout();
 
             foreach (AseAction curAction in favActions)
             {
                 AddActionItem(_actionMenu, curAction);
             }
 
-            ((Control)_actionMenu).ResumeLayout();
+            _actionMenu.ResumeLayout();
 
             // The popup is placed just below the Favorites button in place of its own drop-down
             // list.

@@ -266,7 +266,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _editButton
 			// 
-			this._editButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._editButton.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._editButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
 			this._editButton.Image = PelteMex.CoreDialogs.Resources.PropertiesHS;
 			this._editButton.Location = new System.Drawing.Point(445, 60);
@@ -278,7 +278,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _removeButton
 			// 
-			this._removeButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._removeButton.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._removeButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
 			this._removeButton.Image = PelteMex.CoreDialogs.Resources.Delete_red;
 			this._removeButton.Location = new System.Drawing.Point(445, 85);
@@ -290,7 +290,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _addButton
 			// 
-			this._addButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._addButton.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._addButton.Image = PelteMex.CoreDialogs.Resources.Add;
 			this._addButton.Location = new System.Drawing.Point(445, 35);
 			this._addButton.Name = "_addButton";
@@ -301,9 +301,9 @@ namespace PelteMex.Dialogs
 			// 
 			// _itemList
 			// 
-			this._itemList.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this._itemList.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 				| System.Windows.Forms.AnchorStyles.Left)
-				| System.Windows.Forms.AnchorStyles.Right)));
+				| System.Windows.Forms.AnchorStyles.Right);
 			this._itemList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 				this.columnHeader1,
 				this.columnHeader2});
@@ -331,7 +331,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _okButton
 			// 
-			this._okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._okButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._okButton.Location = new System.Drawing.Point(405, 275);
 			this._okButton.Name = "_okButton";

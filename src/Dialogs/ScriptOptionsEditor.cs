@@ -113,7 +113,7 @@ namespace PelteMex.Dialogs
             // 
             // _okBtn
             // 
-            this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._okBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._okBtn.Location = new System.Drawing.Point(145, 171);
             this._okBtn.Name = "_okBtn";
@@ -126,7 +126,7 @@ namespace PelteMex.Dialogs
             // 
             // _cancelBtn
             // 
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(230, 171);
             this._cancelBtn.Name = "_cancelBtn";

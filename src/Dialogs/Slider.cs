@@ -136,7 +136,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _cancelBtn
 			// 
-			this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right))));
+			this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
 			this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this._cancelBtn.Location = new System.Drawing.Point(241, 118);
 			this._cancelBtn.Name = "_cancelBtn";
@@ -147,7 +147,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _okBtn
 			// 
-			this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right))));
+			this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
 			this._okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._okBtn.Location = new System.Drawing.Point(160, 118);
 			this._okBtn.Name = "_okBtn";
@@ -158,8 +158,8 @@ namespace PelteMex.Dialogs
 			// 
 			// _valueSlider
 			// 
-			this._valueSlider.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-									| System.Windows.Forms.AnchorStyles.Right))));
+			this._valueSlider.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+									| System.Windows.Forms.AnchorStyles.Right));
 			this._valueSlider.Location = new System.Drawing.Point(38, 14);
 			this._valueSlider.Name = "_valueSlider";
 			this._valueSlider.Size = new System.Drawing.Size(252, 45);
@@ -178,7 +178,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _hiLabel
 			// 
-			this._hiLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._hiLabel.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._hiLabel.AutoSize = true;
 			this._hiLabel.Location = new System.Drawing.Point(255, 53);
 			this._hiLabel.Name = "_hiLabel";
@@ -189,9 +189,9 @@ namespace PelteMex.Dialogs
 			// 
 			// _valueLabel
 			// 
-			this._valueLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-									| System.Windows.Forms.AnchorStyles.Right))));
-			this._valueLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this._valueLabel.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+									| System.Windows.Forms.AnchorStyles.Right));
+			this._valueLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this._valueLabel.Location = new System.Drawing.Point(76, 49);
 			this._valueLabel.Name = "_valueLabel";
 			this._valueLabel.Size = new System.Drawing.Size(173, 22);

@@ -240,7 +240,7 @@ namespace PelteMex.Dialogs
 				// The sentence is deleted before the edited text is inserted, so the old and new
 				// text never both remain.
 				_msgWnd.DeleteSentence();
-				string s = ((PelteMex.Atom.Atom)_msgWndControl.MessageWindow).GetText(GetTextType.DocumentMarkup, true, true, true);
+				string s = _msgWndControl.MessageWindow.GetText(GetTextType.DocumentMarkup, true, true, true);
 				_msgWnd.InsertText(s);
 				_msgWnd.SmartAddSpace();
 
@@ -368,8 +368,8 @@ namespace PelteMex.Dialogs
 			// 
 			// label1
 			// 
-			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-																	   | System.Windows.Forms.AnchorStyles.Right)));
+			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+																	   | System.Windows.Forms.AnchorStyles.Right);
 			this.label1.AutoSize = true;
 			this.label1.Location = new System.Drawing.Point(12, 9);
 			this.label1.Name = "label1";
@@ -379,8 +379,8 @@ namespace PelteMex.Dialogs
 			// 
 			// label2
 			// 
-			this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-																	   | System.Windows.Forms.AnchorStyles.Right)));
+			this.label2.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+																	   | System.Windows.Forms.AnchorStyles.Right);
 			this.label2.AutoSize = true;
 			this.label2.Location = new System.Drawing.Point(13, 206);
 			this.label2.Name = "label2";
@@ -390,7 +390,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _replaceBtn
 			// 
-			this._replaceBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._replaceBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._replaceBtn.Location = new System.Drawing.Point(376, 24);
 			this._replaceBtn.Name = "_replaceBtn";
 			this._replaceBtn.Size = new System.Drawing.Size(111, 23);
@@ -401,7 +401,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _ignoreBtn
 			// 
-			this._ignoreBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._ignoreBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._ignoreBtn.Location = new System.Drawing.Point(376, 53);
 			this._ignoreBtn.Name = "_ignoreBtn";
 			this._ignoreBtn.Size = new System.Drawing.Size(111, 23);
@@ -412,7 +412,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _addToDictBtn
 			// 
-			this._addToDictBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._addToDictBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._addToDictBtn.Location = new System.Drawing.Point(376, 82);
 			this._addToDictBtn.Name = "_addToDictBtn";
 			this._addToDictBtn.Size = new System.Drawing.Size(111, 23);
@@ -423,8 +423,8 @@ namespace PelteMex.Dialogs
 			// 
 			// _suggestionsList
 			// 
-			this._suggestionsList.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-																				 | System.Windows.Forms.AnchorStyles.Right)));
+			this._suggestionsList.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+																				 | System.Windows.Forms.AnchorStyles.Right);
 			this._suggestionsList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.columnHeader1 });
 			this._suggestionsList.FullRowSelect = true;
 			this._suggestionsList.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
@@ -439,8 +439,8 @@ namespace PelteMex.Dialogs
 			// 
 			// _msgWndControl
 			// 
-			this._msgWndControl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-																			  | System.Windows.Forms.AnchorStyles.Right));
+			this._msgWndControl.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+																			  | System.Windows.Forms.AnchorStyles.Right;
 			this._msgWndControl.Location = new System.Drawing.Point(12, 24);
 			this._msgWndControl.Name = "_msgWndControl";
 			this._msgWndControl.Size = new System.Drawing.Size(339, 132);
@@ -448,7 +448,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _cancelBtn
 			// 
-			this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this._cancelBtn.Location = new System.Drawing.Point(376, 365);
 			this._cancelBtn.Name = "_cancelBtn";
@@ -460,7 +460,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _cancelEditBtn
 			// 
-			this._cancelEditBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._cancelEditBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._cancelEditBtn.Location = new System.Drawing.Point(376, 111);
 			this._cancelEditBtn.Name = "_cancelEditBtn";
 			this._cancelEditBtn.Size = new System.Drawing.Size(111, 23);

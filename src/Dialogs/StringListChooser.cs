@@ -199,7 +199,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _cancelBtn
 			// 
-			this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this._cancelBtn.Location = new System.Drawing.Point(349, 406);
 			this._cancelBtn.Name = "_cancelBtn";
@@ -210,7 +210,7 @@ namespace PelteMex.Dialogs
 			// 
 			// _okBtn
 			// 
-			this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._okBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._okBtn.Location = new System.Drawing.Point(271, 406);
 			this._okBtn.Name = "_okBtn";
@@ -221,11 +221,11 @@ namespace PelteMex.Dialogs
 			// 
 			// _stringListBox
 			// 
-			this._stringListBox.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this._stringListBox.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 																				 | System.Windows.Forms.AnchorStyles.Left)
-																				| System.Windows.Forms.AnchorStyles.Right)));
+																				| System.Windows.Forms.AnchorStyles.Right);
 			this._stringListBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular,
-															   System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+															   System.Drawing.GraphicsUnit.Point, 0);
 			this._stringListBox.FormattingEnabled = true;
 			this._stringListBox.ItemHeight = 16;
 			this._stringListBox.Location = new System.Drawing.Point(1, 1);
@@ -480,7 +480,7 @@ namespace PelteMex.Dialogs
 		public bool GetTagFromTagClass(string title, string input, Charity.TagClass tagClass, out string tag)
 		{
 			AutoCompleteStringCollection tagNames = new AutoCompleteStringCollection();
-			foreach (Charity.TagCore tagCore in ((Charity.TagCore)tagClass).GetTagCoreList())
+			foreach (Charity.TagCore tagCore in tagClass.GetTagCoreList())
 			{
 				tagCore.GetFullName(CultureBoss.CurrentLanguage.ISOName,
 									CultureBoss.DefaultLanguage.ISOName);

@@ -134,7 +134,7 @@ namespace PelteMex.Dialogs
 
             foreach (PartOfSpeech pos in (PartOfSpeech[])Enum.GetValues(typeof(PartOfSpeech)))
             {
-                if (pos != PartOfSpeech.Multiple && (PartOfSpeech)pos != PartOfSpeech.ActualWord)
+                if (pos != PartOfSpeech.Multiple && pos != PartOfSpeech.ActualWord)
                 {
                     // All is offered only in read-only mode; the Multiple and ActualWord masks are never
                     // offered.
@@ -926,7 +926,7 @@ namespace PelteMex.Dialogs
 
                         // An existing generic tag of that name is reused. Otherwise the text
                         // itself is the tag until SetInfoFromControls turns it into a custom tag.
-                        TagCore matchingTagCore = (TagBoss.Instance.GenericTagClass as TagCore).GetDescendant(text);
+                        TagCore matchingTagCore = TagBoss.Instance.GenericTagClass.GetDescendant(text);
 
                         if (matchingTagCore != null)
                         {

@@ -87,7 +87,7 @@ namespace PelteMex.Dialogs
         {
             string text = _labelBox.Text;
             // The current label text is passed to the picker.
-            OpenSymbol openSymbol = new OpenSymbol((MpsMediaCacheManager)null, text);
+            OpenSymbol openSymbol = new OpenSymbol(null, text);
             if (openSymbol.ShowDialog() == DialogResult.OK)
             {
                 SymbolReference symbolRef = openSymbol.CurrentSymbolRef;
@@ -378,7 +378,7 @@ namespace PelteMex.Dialogs
             // 
             // _cancelBtn
             // 
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(553, 198);
             this._cancelBtn.Name = "_cancelBtn";
@@ -390,7 +390,7 @@ namespace PelteMex.Dialogs
             // 
             // _okBtn
             // 
-            this._okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._okBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._okBtn.Location = new System.Drawing.Point(472, 198);
             this._okBtn.Name = "_okBtn";
             this._okBtn.Size = new System.Drawing.Size(75, 23);
@@ -401,9 +401,9 @@ namespace PelteMex.Dialogs
             // 
             // _symbolList
             // 
-            this._symbolList.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this._symbolList.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._symbolList.HideSelection = false;
             this._symbolList.LargeImageList = this._symImageList;
             this._symbolList.Location = new System.Drawing.Point(7, 21);
@@ -424,7 +424,7 @@ namespace PelteMex.Dialogs
             // 
             // _addSymBtn
             // 
-            this._addSymBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this._addSymBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this._addSymBtn.Location = new System.Drawing.Point(519, 25);
             this._addSymBtn.Name = "_addSymBtn";
             this._addSymBtn.Size = new System.Drawing.Size(109, 27);
@@ -435,7 +435,7 @@ namespace PelteMex.Dialogs
             // 
             // _makeDefBtn
             // 
-            this._makeDefBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this._makeDefBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this._makeDefBtn.Location = new System.Drawing.Point(519, 56);
             this._makeDefBtn.Name = "_makeDefBtn";
             this._makeDefBtn.Size = new System.Drawing.Size(109, 27);
@@ -446,7 +446,7 @@ namespace PelteMex.Dialogs
             // 
             // _delSymBtn
             // 
-            this._delSymBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this._delSymBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this._delSymBtn.Location = new System.Drawing.Point(519, 87);
             this._delSymBtn.Name = "_delSymBtn";
             this._delSymBtn.Size = new System.Drawing.Size(109, 27);
@@ -457,9 +457,9 @@ namespace PelteMex.Dialogs
             // 
             // groupBox1
             // 
-            this.groupBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.groupBox1.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this.groupBox1.Controls.Add(this._symbolList);
             this.groupBox1.Location = new System.Drawing.Point(8, 4);
             this.groupBox1.Name = "groupBox1";
@@ -470,7 +470,7 @@ namespace PelteMex.Dialogs
             // 
             // _labelBox
             // 
-            this._labelBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this._labelBox.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this._labelBox.Location = new System.Drawing.Point(71, 179);
             this._labelBox.Name = "_labelBox";
             this._labelBox.Size = new System.Drawing.Size(251, 20);
@@ -479,7 +479,7 @@ namespace PelteMex.Dialogs
             // 
             // _labelLabel
             // 
-            this._labelLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this._labelLabel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this._labelLabel.AutoSize = true;
             this._labelLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this._labelLabel.Location = new System.Drawing.Point(16, 180);
@@ -490,7 +490,7 @@ namespace PelteMex.Dialogs
             // 
             // _importSymBtn
             // 
-            this._importSymBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this._importSymBtn.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this._importSymBtn.Location = new System.Drawing.Point(519, 118);
             this._importSymBtn.Name = "_importSymBtn";
             this._importSymBtn.Size = new System.Drawing.Size(109, 27);

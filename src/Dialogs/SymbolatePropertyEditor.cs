@@ -126,8 +126,8 @@ namespace PelteMex.Dialogs {
 			_heightButton.Value = 0;
 			// Setting Minimum after Value = 0 makes NumericUpDown raise Value to the minimum if
 			// zero is below it.
-			_heightButton.Minimum = (decimal) SymbolateProperties.MinSymbolHeight;
-			_heightButton.Maximum = (decimal) SymbolateProperties.MaxSymbolHeight;
+			_heightButton.Minimum = SymbolateProperties.MinSymbolHeight;
+			_heightButton.Maximum = SymbolateProperties.MaxSymbolHeight;
 
 			_locationList = new DvComboBox();
 			_locationList.DropDownHeight = 200;
@@ -158,7 +158,7 @@ namespace PelteMex.Dialogs {
 			// first do wide layout
 			this.Size = new Size(190, 100 + (this.Padding.All * 4));
 
-			int curY = (int) 0;
+			int curY = 0;
 
 			// The label is pushed down by one padding so its text lines up with the control beside
 			// it, which starts at curY.

@@ -106,8 +106,8 @@ namespace PelteMex.Dialogs {
 			// 
 			// _holdTimeLabel
 			// 
-			this._holdTimeLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this._holdTimeLabel.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+						| System.Windows.Forms.AnchorStyles.Right);
 			this._holdTimeLabel.AutoSize = true;
 			this._holdTimeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
 			this._holdTimeLabel.Location = new System.Drawing.Point(219, 43);
@@ -118,8 +118,8 @@ namespace PelteMex.Dialogs {
 			// 
 			// _releaseTimeLabel
 			// 
-			this._releaseTimeLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this._releaseTimeLabel.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+						| System.Windows.Forms.AnchorStyles.Right);
 			this._releaseTimeLabel.AutoSize = true;
 			this._releaseTimeLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
 			this._releaseTimeLabel.Location = new System.Drawing.Point(219, 105);

@@ -37,12 +37,12 @@ namespace PelteMex.Dialogs
     List<Irregular> _variantList;
 
     public VocabularyEditor(List<TagCore> seedTagCoreList)
-      : this((Token)null, seedTagCoreList)
+      : this(null, seedTagCoreList)
     {
     }
 
     public VocabularyEditor(Token token)
-      : this(token, (List<TagCore>)null)
+      : this(token, null)
     {
     }
 
@@ -137,7 +137,7 @@ namespace PelteMex.Dialogs
       {
         // The parteme is read through the Lexeme type for its lemma and frequency, so this relies
         // on every parteme also being a Lexeme.
-        _wordTextBox.Text = ((Lexeme)_parteme).Lemma;
+        _wordTextBox.Text = _parteme.Lemma;
 
         int index = _posComboBox.FindStringExact(CultureBoss.GetReadablePartOfSpeech(_parteme.POS));
         _posComboBox.SelectedIndex = index < 0 ? 0 : index;
@@ -149,7 +149,7 @@ namespace PelteMex.Dialogs
         if (_lexeme != null)
           _freqencyUpDown.Value = _lexeme.Frequency;
         else
-          _freqencyUpDown.Value = ((Lexeme)_parteme).Frequency;
+          _freqencyUpDown.Value = _parteme.Frequency;
 
         List<Lexeme> lexemes = new List<Lexeme>();
         if (_lexeme != null)
@@ -443,7 +443,7 @@ namespace PelteMex.Dialogs
       ListViewItem newItem = _tagListView.Items.Add(tagName);
       newItem.ImageIndex = 1;
 
-      TagCore descendant = TagBoss.Instance.GenericTagClass.GetDescendant(tagName) as TagCore;
+      TagCore descendant = TagBoss.Instance.GenericTagClass.GetDescendant(tagName);
       // A name not found in the catalog is stored as a plain string and turned into a custom tag
       // core on OK.
       if (descendant != null)

@@ -151,8 +151,8 @@ namespace PelteMex.Dialogs {
 			// 
 			// _sampleTxt
 			// 
-			this._sampleTxt.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this._sampleTxt.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+						| System.Windows.Forms.AnchorStyles.Right);
 			this._sampleTxt.Location = new System.Drawing.Point(99, 103);
 			this._sampleTxt.Name = "_sampleTxt";
 			this._sampleTxt.Size = new System.Drawing.Size(237, 20);
@@ -170,7 +170,7 @@ namespace PelteMex.Dialogs {
 			// 
 			// _testSpeechBtn
 			// 
-			this._testSpeechBtn.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this._testSpeechBtn.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this._testSpeechBtn.Location = new System.Drawing.Point(7, 135);
 			this._testSpeechBtn.Name = "_testSpeechBtn";
 			this._testSpeechBtn.Size = new System.Drawing.Size(88, 23);
