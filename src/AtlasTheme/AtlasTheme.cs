@@ -70,7 +70,7 @@ namespace PelteMex.AtlasTheme
 			{
 				// Every template starts as a solid-bordered rectangle, and only items 0, 2 and 3
 				// then override Shape.
-				styleItems[i] = new ThemePropSetup(this,(string)null);
+				styleItems[i] = new ThemePropSetup(this,null);
 				styleItems[i].Shape = ShapeType.Rectangle;
 				styleItems[i].BorderStyle = ThemeLineStyle.Solid;
 			}

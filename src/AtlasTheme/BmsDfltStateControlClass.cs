@@ -154,7 +154,7 @@ namespace PelteMex.AtlasTheme
 				if( bgBrush == null )
 					return;
 
-				ThemeHelper.DrawShape( ( (DoubleBuffer) dc ).Graphics, rect, round, bgBrush, borderPen );
+				ThemeHelper.DrawShape( dc.Graphics, rect, round, bgBrush, borderPen );
 			}
 
 			public override int GetPartThickness()
@@ -212,7 +212,7 @@ namespace PelteMex.AtlasTheme
 				if( path == null )
 					return;
 
-				ThemeHelper.DrawShape( ( (DoubleBuffer) dc ).Graphics, path, bgBrush, borderPen );
+				ThemeHelper.DrawShape( dc.Graphics, path, bgBrush, borderPen );
 			}
 
 			public override int GetPartThickness()
@@ -250,7 +250,7 @@ namespace PelteMex.AtlasTheme
 				if( path == null )
 					return;
 
-				ThemeHelper.DrawShape( ( (DoubleBuffer) dc ).Graphics, path, bgBrush, borderPen );
+				ThemeHelper.DrawShape( dc.Graphics, path, bgBrush, borderPen );
 			}
 		}
 	}

@@ -130,7 +130,7 @@ namespace PelteMex.AtlasTheme
 				}
 				else
 				{
-                    bgBrush = ThemeHelper.CreateBrush(rect, (ThemeGradient)gradType, bgColor,
+                    bgBrush = ThemeHelper.CreateBrush(rect, gradType, bgColor,
 						(Color) _prop.BgGradientColor);
                 }
                 // The border width is cut to a whole number for the pen.
@@ -162,7 +162,7 @@ namespace PelteMex.AtlasTheme
                 if (bgBrush != null)
                 {
                     // The DoubleBuffer cast means the context passed in must be a DoubleBuffer.
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, rect, radius, bgBrush, borderPen);
+                    ThemeHelper.DrawShape(dc.Graphics, rect, radius, bgBrush, borderPen);
                 }
             }
 
@@ -229,7 +229,7 @@ namespace PelteMex.AtlasTheme
                         return;
                     }
 
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, path, bgBrush, borderPen);
+                    ThemeHelper.DrawShape(dc.Graphics, path, bgBrush, borderPen);
                 }
             }
 
@@ -269,7 +269,7 @@ namespace PelteMex.AtlasTheme
                         return;
                     }
 
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, path, bgBrush, borderPen);
+                    ThemeHelper.DrawShape(dc.Graphics, path, bgBrush, borderPen);
                 }
             }
         }

@@ -187,7 +187,7 @@ namespace PelteMex.AtlasTheme
                     Brush bgBrush = ThemeHelper.CreateBrush(rect, (ThemeGradient)prop.BgGradient, ThemeHelper.StateColor((Color)prop.BgColor, state),
                         (Color)prop.BgGradientColor);
                     // Only the top corners are rounded so the tab sits flush on the body.
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, rect, ThemeHelper.RoundRectLocation.Top, radius, bgBrush,
+                    ThemeHelper.DrawShape(dc.Graphics, rect, ThemeHelper.RoundRectLocation.Top, radius, bgBrush,
                         ThemeHelper.CreatePen(ThemeHelper.StateColor((Color)prop.BorderColor, state), width, (ThemeLineStyle)prop.BorderStyle));
                 }
             }

@@ -62,7 +62,7 @@ namespace PelteMex.AtlasTheme
                 _prop.BorderWidth = 0;
                 // The text colour comes from palette slot 1 while the fill stays a fixed light
                 // grey.
-                _prop.FontColor = new ThemeColorRef((Color?)null, 1);
+                _prop.FontColor = new ThemeColorRef(null, 1);
                 _prop.Shape = ShapeType.Rectangle;
             }
         }
@@ -73,7 +73,7 @@ namespace PelteMex.AtlasTheme
                 _prop.BgColor = new ThemeColorRef(Color.FromArgb(0xFF, 0xCC, 0x33), 0);
                 _prop.BorderColor = new ThemeColorRef(Color.Black, 0);
                 _prop.BorderWidth = 0;
-                _prop.FontColor = new ThemeColorRef((Color?)null, 1);
+                _prop.FontColor = new ThemeColorRef(null, 1);
                 _prop.Shape = ShapeType.Rectangle;
             }
         }
@@ -86,7 +86,7 @@ namespace PelteMex.AtlasTheme
                 _prop.BorderWidth = 0;
                 // Text on the blue action button uses palette slot 3, unlike the slot 1 used by
                 // most other buttons.
-                _prop.FontColor = new ThemeColorRef((Color?)null, 3);
+                _prop.FontColor = new ThemeColorRef(null, 3);
                 _prop.Shape = ShapeType.Rectangle;
             }
         }
@@ -110,7 +110,7 @@ namespace PelteMex.AtlasTheme
                 _prop.BgColor = new ThemeColorRef(Color.Transparent, 0);
                 _prop.BorderColor = new ThemeColorRef(Color.Black, 0);
                 _prop.BorderWidth = 0;
-                _prop.FontColor = new ThemeColorRef((Color?)null, 1);
+                _prop.FontColor = new ThemeColorRef(null, 1);
                 _prop.Shape = ShapeType.Rectangle;
             }
         }
@@ -131,10 +131,10 @@ namespace PelteMex.AtlasTheme
             public ActionButton2(ThemeClass themeClass, ThemeSubClassId id) : base(themeClass, "Action Button 2", id)
             {
                 // Fill follows palette slot 2, the same slot as the navigation page background.
-                _prop.BgColor = new ThemeColorRef((Color?)null, 2);
+                _prop.BgColor = new ThemeColorRef(null, 2);
                 _prop.BorderColor = new ThemeColorRef(Color.Black, 0);
                 _prop.BorderWidth = 0;
-                _prop.FontColor = new ThemeColorRef((Color?)null, 1);
+                _prop.FontColor = new ThemeColorRef(null, 1);
                 _prop.Shape = ShapeType.Rectangle;
             }
         }

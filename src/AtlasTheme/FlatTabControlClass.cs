@@ -162,7 +162,7 @@ namespace PelteMex.AtlasTheme
 					// The 2-pixel black line is centered one pixel down, so it covers the top two
 					// rows of the page.
 					Point pt2 = new Point(rect.X + rect.Width, rect.Y + 1);
-					((DoubleBuffer)dc).Graphics.DrawLine(new Pen(Color.Black, 2), pt1, pt2);
+					dc.Graphics.DrawLine(new Pen(Color.Black, 2), pt1, pt2);
 				}
 			}
 
@@ -213,7 +213,7 @@ namespace PelteMex.AtlasTheme
 					Brush brush = ThemeHelper.CreateBrush(rect, prop.BgGradient,
 						ThemeHelper.StateColor(prop.BgColor, state), prop.BgGradientColor);
 					// Only the top corners are rounded, so the tab sits flush on the page.
-					ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, rect,
+					ThemeHelper.DrawShape(dc.Graphics, rect,
 						ThemeHelper.RoundRectLocation.Top, borderRadius,
 						brush, ThemeHelper.CreatePen(ThemeHelper.StateColor(prop.BorderColor, state), borderWidth, prop.BorderStyle));
 				}

@@ -44,11 +44,11 @@ namespace PelteMex.AtlasTheme
                 {
                     // A null colour with an index takes the fill from palette slot 0 rather than a
                     // fixed colour.
-                    _prop.BgColor = new ThemeColorRef((Color?)null, 0);
+                    _prop.BgColor = new ThemeColorRef(null, 0);
                     _prop.BgGradient = ThemeGradient.None;
                     // With both colour and index null and a width of 0, no border colour is set
                     // and none is drawn.
-                    _prop.BorderColor = new ThemeColorRef((Color?)null, (int?)null);
+                    _prop.BorderColor = new ThemeColorRef(null, null);
                     _prop.BorderWidth = 0;
                     _prop.Shape = ShapeType.Rectangle;
                 }
@@ -81,9 +81,9 @@ namespace PelteMex.AtlasTheme
                 public mainPart1(ThemeSubClass subClass)
                     : base(subClass, "Frame")
                 {
-                    _prop.BgColor = new ThemeColorRef((Color?)null, 2);
+                    _prop.BgColor = new ThemeColorRef(null, 2);
                     _prop.BgGradient = ThemeGradient.None;
-                    _prop.BorderColor = new ThemeColorRef((Color?)null, (int?)null);
+                    _prop.BorderColor = new ThemeColorRef(null, null);
                     _prop.BorderWidth = 0;
                     _prop.Shape = ShapeType.Rectangle;
                 }
@@ -121,7 +121,7 @@ namespace PelteMex.AtlasTheme
                 public mainPart2(ThemeSubClass subClass)
                     : base(subClass, "Frame")
                 {
-                    _prop.BgColor = new ThemeColorRef((Color?)null, 0);
+                    _prop.BgColor = new ThemeColorRef(null, 0);
                     _prop.BgGradient = ThemeGradient.None;
                     // The fixed black is set here, unlike the other pages, which take their
                     // colours from the palette only.

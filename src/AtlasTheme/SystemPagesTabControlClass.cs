@@ -178,7 +178,7 @@ namespace PelteMex.AtlasTheme
 					int border = ((BaseTabControl)_subClass).OverrideBorderWidth >= 0 ? ((BaseTabControl)_subClass).OverrideBorderWidth :  (int)bgProp.BorderWidth;
 
 					ThemeHelper.DrawShape(
-									((DoubleBuffer)dc).Graphics,
+									dc.Graphics,
 									rect,
 									ThemeHelper.RoundRectLocation.Bottom,
 									radius,
@@ -209,7 +209,7 @@ namespace PelteMex.AtlasTheme
 					// Fixed dark fill that ignores props and state.
 					Color bgColor = Color.FromArgb( 255, 64, 64, 64 );
 					Brush bgBrush = ThemeHelper.CreateBrush( rect, ThemeGradient.None, bgColor, bgColor );
-					((DoubleBuffer)dc).Graphics.FillRectangle( bgBrush, rect );
+					dc.Graphics.FillRectangle( bgBrush, rect );
 				}
 			}
 
@@ -242,7 +242,7 @@ namespace PelteMex.AtlasTheme
 										);
 
 					ThemeHelper.DrawShape(
-									((DoubleBuffer)dc).Graphics,
+									dc.Graphics,
 									rect,
 									ThemeHelper.RoundRectLocation.Top,
 									radius,
@@ -347,7 +347,7 @@ namespace PelteMex.AtlasTheme
 					int borderRadius = 6;
 					int borderWidth = 0;
 					ThemeHelper.DrawShape(
-									((DoubleBuffer)dc).Graphics,
+									dc.Graphics,
 									rect,
 									ThemeHelper.RoundRectLocation.Top,
 									borderRadius,

@@ -130,11 +130,11 @@ namespace PelteMex.AtlasTheme
                     // The top row gets the darkest line; the two rows below it are successively
                     // lighter.
                     Pen pen = ThemeHelper.CreatePen(Color.FromArgb(128, 0, 0, 0), 1, ThemeLineStyle.Solid);
-                    ((DoubleBuffer)dc).Graphics.DrawLine(pen, rect.X, rect.Y, rect.Right, rect.Y);
+                    dc.Graphics.DrawLine(pen, rect.X, rect.Y, rect.Right, rect.Y);
                     pen = ThemeHelper.CreatePen(Color.FromArgb(64, 0, 0, 0), 1, ThemeLineStyle.Solid);
-                    ((DoubleBuffer)dc).Graphics.DrawLine(pen, rect.X, rect.Y + 1, rect.Right, rect.Y + 1);
+                    dc.Graphics.DrawLine(pen, rect.X, rect.Y + 1, rect.Right, rect.Y + 1);
                     pen = ThemeHelper.CreatePen(Color.FromArgb(32, 0, 0, 0), 1, ThemeLineStyle.Solid);
-                    ((DoubleBuffer)dc).Graphics.DrawLine(pen, rect.X, rect.Y + 2, rect.Right, rect.Y + 2);
+                    dc.Graphics.DrawLine(pen, rect.X, rect.Y + 2, rect.Right, rect.Y + 2);
                 }
             }
         }
@@ -195,7 +195,7 @@ namespace PelteMex.AtlasTheme
                     Pen titlePenBorder = ThemeHelper.CreatePen(Color.Transparent, 0, ThemeLineStyle.Solid);
                     // Only the top corners of the title band are rounded; the band's lower edge
                     // meets the body square.
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, titleRect, ThemeHelper.RoundRectLocation.Top, itsCornersDiameter, titleAreaBrush, titlePenBorder);
+                    ThemeHelper.DrawShape(dc.Graphics, titleRect, ThemeHelper.RoundRectLocation.Top, itsCornersDiameter, titleAreaBrush, titlePenBorder);
 
                     Rectangle area = bgRect;
                     // The body starts at the title height measured from bgRect.Y, so any top
@@ -214,7 +214,7 @@ namespace PelteMex.AtlasTheme
                     Pen bgPen = ThemeHelper.CreatePen(ThemeHelper.StateColor(_prop.GetBorderColor(props), state), borderWidth, ThemeLineStyle.Solid);
 
                     // Draw (bottom part)
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, area, ThemeHelper.RoundRectLocation.Bottom, itsCornersDiameter, bgBrush, bgPen);
+                    ThemeHelper.DrawShape(dc.Graphics, area, ThemeHelper.RoundRectLocation.Bottom, itsCornersDiameter, bgBrush, bgPen);
 
                     // The shadow comes last so it is painted over the edges of the title and body;
                     // it is given the same corner diameter so its curve follows the page's
@@ -266,7 +266,7 @@ namespace PelteMex.AtlasTheme
 
                     int itsCornersDiameter = 6;
                     // Draw
-                    ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, bgRect, ThemeHelper.RoundRectLocation.All, itsCornersDiameter, bgBrush, bgPen);
+                    ThemeHelper.DrawShape(dc.Graphics, bgRect, ThemeHelper.RoundRectLocation.All, itsCornersDiameter, bgBrush, bgPen);
 
                     SystemPagesThemeHelper.DrawPageShadow(dc, rect, itsCornersDiameter);
                 }

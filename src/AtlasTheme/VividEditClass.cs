@@ -20,8 +20,8 @@ namespace PelteMex.AtlasTheme
             public DfltEdit(ThemeClass themeClass, ThemeSubClassId id) :
                 base(themeClass, "Default Text Box", id)
             {
-                _prop.BgColor = new ThemeColorRef((Color?)null, 0);
-                _prop.BorderColor = new ThemeColorRef((Color?)null, 1);
+                _prop.BgColor = new ThemeColorRef(null, 0);
+                _prop.BorderColor = new ThemeColorRef(null, 1);
                 _prop.BorderWidth = 1;
                 _prop.FontSize = 16;
             }

@@ -98,8 +98,8 @@ namespace PelteMex.AtlasTheme
                 // Subtracting and adding back the border width cancels, so y is the band's bottom
                 // truncated to an integer.
                 int y = (int)(titleBounds.Bottom - _prop.GetBorderWidth(props)) + _prop.GetBorderWidth(props);
-                ((DoubleBuffer)dc).Graphics.DrawLine(ThemeHelper.CreatePen(Color.White, 1, ThemeLineStyle.Solid), titleRect.Left, y, titleRect.Width, y);
-                ((DoubleBuffer)dc).Graphics.DrawLine(ThemeHelper.CreatePen(Color.Black, 1, ThemeLineStyle.Solid), titleRect.Left, y, titleRect.Width, y);
+                dc.Graphics.DrawLine(ThemeHelper.CreatePen(Color.White, 1, ThemeLineStyle.Solid), titleRect.Left, y, titleRect.Width, y);
+                dc.Graphics.DrawLine(ThemeHelper.CreatePen(Color.Black, 1, ThemeLineStyle.Solid), titleRect.Left, y, titleRect.Width, y);
 
                 // A clone is changed so the caller's props keep their background colour.
                 ThemeProp bgProp = (ThemeProp)(props == null ? _prop : props).Clone();
@@ -296,7 +296,7 @@ namespace PelteMex.AtlasTheme
                 Rectangle outerPath = ThemeHelper.InsetRect(rect, -extra);
 
                 GraphicsPath path = ThemeHelper.RoundRect(outerPath, ThemeHelper.RoundRectLocation.All, borderRadius, borderWidth);
-                ThemeHelper.DrawShape(((DoubleBuffer)dc).Graphics, path, null, ThemeHelper.CreatePen(OuterBorderColor, OuterBorderWidth, ThemeLineStyle.Solid));
+                ThemeHelper.DrawShape(dc.Graphics, path, null, ThemeHelper.CreatePen(OuterBorderColor, OuterBorderWidth, ThemeLineStyle.Solid));
             }
         }
 

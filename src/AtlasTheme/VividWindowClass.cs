@@ -40,9 +40,9 @@ namespace PelteMex.AtlasTheme
                 {
                     // The frame sets no colour, no gradient and a border width of 0, with a plain
                     // rectangle shape.
-                    _prop.BgColor = new ThemeColorRef((Color?)null, 0);
+                    _prop.BgColor = new ThemeColorRef(null, 0);
                     _prop.BgGradient = ThemeGradient.None;
-                    _prop.BorderColor = new ThemeColorRef((Color?)null);
+                    _prop.BorderColor = new ThemeColorRef(null);
                     _prop.BorderWidth = 0;
                     _prop.Shape = ShapeType.Rectangle;
                 }

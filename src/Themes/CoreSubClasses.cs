@@ -104,19 +104,19 @@ namespace PelteMex.Themes{
 					VisualStyleRenderer vsr = new VisualStyleRenderer(element);
 					// Only the four checked states reach this call; every other state returned
 					// above, so the part draws nothing for an unchecked control.
-					vsr.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					vsr.DrawBackground(dc.Graphics, rect);
 				}
 				else{
 					// Classic drawing has no hot state, so hot reuses the pushed look, the same as
 					// pressed. States that are not checked fall through and draw nothing.
 					if (state == ControlState.CheckedDisabled)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Inactive);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Checked | ButtonState.Inactive);
 					else if (state == ControlState.CheckedHot)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
 					else if (state == ControlState.CheckedNormal)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Checked);
 					else if (state == ControlState.CheckedPressed)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
 				}
 			}
 		}
@@ -142,19 +142,19 @@ namespace PelteMex.Themes{
 						return;
 
 					VisualStyleRenderer vsr = new VisualStyleRenderer(element);
-					vsr.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					vsr.DrawBackground(dc.Graphics, rect);
 				}
 				else{
 					// Classic drawing shows hot and pressed the same way, as pushed without a
 					// check. Checked states draw nothing here.
 					if (state == ControlState.UncheckedDisabled)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Inactive);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Inactive);
 					else if (state == ControlState.UncheckedHot)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Pushed);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Pushed);
 					else if (state == ControlState.UncheckedNormal)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Normal);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Normal);
 					else if (state == ControlState.UncheckedPressed)
-						ControlPaint.DrawCheckBox(((DoubleBuffer)dc).Graphics, rect, ButtonState.Pushed);
+						ControlPaint.DrawCheckBox(dc.Graphics, rect, ButtonState.Pushed);
 				}
 			}
 		}
@@ -182,19 +182,19 @@ namespace PelteMex.Themes{
 						return;
 
 					VisualStyleRenderer vsr = new VisualStyleRenderer(element);
-					vsr.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					vsr.DrawBackground(dc.Graphics, rect);
 				}
 				else{
 					// As with the check box, classic drawing shows hot the same as pressed. States
 					// that are not checked draw nothing.
 					if (state == ControlState.CheckedDisabled)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Inactive);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Checked | ButtonState.Inactive);
 					else if (state == ControlState.CheckedHot)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
 					else if (state == ControlState.CheckedNormal)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Checked);
 					else if (state == ControlState.CheckedPressed)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Checked | ButtonState.Pushed);
 				}
 			}
 		}
@@ -220,17 +220,17 @@ namespace PelteMex.Themes{
 						return;
 
 					VisualStyleRenderer vsr = new VisualStyleRenderer(element);
-					vsr.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					vsr.DrawBackground(dc.Graphics, rect);
 				}
 				else{
 					if (state == ControlState.UncheckedDisabled)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Inactive);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Inactive);
 					else if (state == ControlState.UncheckedHot)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Pushed);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Pushed);
 					else if (state == ControlState.UncheckedNormal)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Normal);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Normal);
 					else if (state == ControlState.UncheckedPressed)
-						ControlPaint.DrawRadioButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Pushed);
+						ControlPaint.DrawRadioButton(dc.Graphics, rect, ButtonState.Pushed);
 				}
 			}
 		}

@@ -384,7 +384,7 @@ namespace PelteMex.Themes
             // The content area is inset by the border plus the bevel. For example, a 200×100 rect
             // with border 2 is inset by 2+20 = 22 horizontally and 2+10 = 12 vertically.
             if (rectType == ThemeRect.Client)
-                return ThemeHelper.InsetRect(rect, new Size(borderWidth + (int)((float)rect.Width * _min), borderWidth + (int)((float)rect.Height * _min)));
+                return ThemeHelper.InsetRect(rect, new Size(borderWidth + (int)(rect.Width * _min), borderWidth + (int)(rect.Height * _min)));
             return base.GetRect(rectType, rect, borderWidth);
         }
     }

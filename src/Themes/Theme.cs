@@ -124,7 +124,7 @@ namespace PelteMex.Themes
 
 			// Reads virtual font members from the base constructor, so overrides must not depend
 			// on fields the derived constructor sets.
-			_defaultTextFormatting = new TextFormatting(new FontDescr(FontFamily, (float)FontSize, this.FontStyle), FontColor, FontBgColor);
+			_defaultTextFormatting = new TextFormatting(new FontDescr(FontFamily, FontSize, this.FontStyle), FontColor, FontBgColor);
 		}
 
 		public string ColorName(ThemeColorRef clrRef)

@@ -212,7 +212,7 @@ namespace PelteMex.Themes
 					if (idx >= _owner._groupList.Count)
 						return null;
 
-					return (Group)_owner._groupList[idx];
+					return _owner._groupList[idx];
 				}
 			}
 		}

@@ -115,7 +115,7 @@ namespace PelteMex.Themes
     /// </summary>
     public virtual void DrawText(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state, string text)
     {
-      ThemeHelper.DrawDefaultText(((DoubleBuffer)dc).Graphics, rect, text);
+      ThemeHelper.DrawDefaultText(dc.Graphics, rect, text);
     }
 		/// <summary>
 		/// Any dimension outside the three listed values gives 0, which is also what the base part

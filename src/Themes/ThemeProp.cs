@@ -50,7 +50,7 @@ namespace PelteMex.Themes
         // theme, presumably so indexed colours can be looked up.
         _fontColor.UpdateCurVal(_theme,
               (_parent != null) ? 
-              (ThemeColorRef?)_parent._fontColor : null);
+              _parent._fontColor : null);
         PropValChanged();
       }
     }
@@ -62,7 +62,7 @@ namespace PelteMex.Themes
         _fontStyle = value;
         _fontStyle.UpdateCurVal(
               (_parent != null) ?
-              (ThemeEnumRef<FontStyle>?)_parent._fontStyle : null);
+              _parent._fontStyle : null);
         PropValChanged();
       }
     }
@@ -74,7 +74,7 @@ namespace PelteMex.Themes
         _fontBgColor = value;
         _fontBgColor.UpdateCurVal(_theme,
               (_parent != null) ?
-              (ThemeColorRef?)_parent._fontBgColor : null);
+              _parent._fontBgColor : null);
         PropValChanged();
       }
     }
@@ -86,7 +86,7 @@ namespace PelteMex.Themes
         _fontSize = value;
         _fontSize.UpdateCurVal(
               (_parent != null) ?
-              (ThemeIntRef?)_parent._fontSize : null);
+              _parent._fontSize : null);
         PropValChanged();
       }
     }
@@ -109,7 +109,7 @@ namespace PelteMex.Themes
       {
         _Shape = value;
         _Shape.UpdateCurVal(
-              (_parent != null) ? (ThemeEnumRef<ShapeType>?)_parent._Shape : null);
+              (_parent != null) ? _parent._Shape : null);
         PropValChanged();
       }
     }
@@ -120,7 +120,7 @@ namespace PelteMex.Themes
       {
         _BgColor = value;
         _BgColor.UpdateCurVal(_theme,
-                  (_parent != null) ? (ThemeColorRef?)_parent._BgColor : null);
+                  (_parent != null) ? _parent._BgColor : null);
         PropValChanged();
       }
     }
@@ -131,7 +131,7 @@ namespace PelteMex.Themes
       {
         _BgGradient = value;
         _BgGradient.UpdateCurVal(
-              (_parent != null) ? (ThemeEnumRef<ThemeGradient>?)_parent._BgGradient : null);
+              (_parent != null) ? _parent._BgGradient : null);
         PropValChanged();
       }
     }
@@ -142,7 +142,7 @@ namespace PelteMex.Themes
       {
         _BgGradientColor = value;
         _BgGradientColor.UpdateCurVal(_theme,
-                           (_parent != null) ? (ThemeColorRef?)_parent._BgGradientColor : null);
+                           (_parent != null) ? _parent._BgGradientColor : null);
         PropValChanged();
       }
     }
@@ -153,7 +153,7 @@ namespace PelteMex.Themes
       {
         _BorderColor = value;
         _BorderColor.UpdateCurVal(_theme,
-                    (_parent != null) ? (ThemeColorRef?)_parent._BorderColor : null);
+                    (_parent != null) ? _parent._BorderColor : null);
         PropValChanged();
       }
     }
@@ -164,7 +164,7 @@ namespace PelteMex.Themes
       {
         _BorderWidth = value;
         _BorderWidth.UpdateCurVal(
-                  (_parent != null) ? (ThemeIntRef?)_parent._BorderWidth : null);
+                  (_parent != null) ? _parent._BorderWidth : null);
         PropValChanged();
       }
     }
@@ -174,7 +174,7 @@ namespace PelteMex.Themes
       set
       {
         _BorderStyle = value;
-        _BorderStyle.UpdateCurVal((_parent != null) ? (ThemeEnumRef<ThemeLineStyle>?)_parent._BorderStyle : null);
+        _BorderStyle.UpdateCurVal((_parent != null) ? _parent._BorderStyle : null);
         PropValChanged();
       }
     }
@@ -312,12 +312,12 @@ namespace PelteMex.Themes
 
 		public Color GetFontColor(ThemeProp overrideProp)
 		{
-			return DerefColor(((overrideProp != null) ? (ThemeColorRef?)overrideProp.FontColor : null), FontColor, Color.Black);
+			return DerefColor(((overrideProp != null) ? overrideProp.FontColor : null), FontColor, Color.Black);
 		}
 
 		public Color GetFontBgColor(ThemeProp overrideProp)
 		{
-			return DerefColor(((overrideProp != null) ? (ThemeColorRef?)overrideProp.FontBgColor : null), FontBgColor, Color.Transparent);
+			return DerefColor(((overrideProp != null) ? overrideProp.FontBgColor : null), FontBgColor, Color.Transparent);
 		}
 
 		/// <summary>
@@ -349,7 +349,7 @@ namespace PelteMex.Themes
 		}
 		public Color GetBgColor(ThemeProp overrideProp)
 		{
-			return DerefColor(((overrideProp != null) ? (ThemeColorRef?)overrideProp.BgColor : null), BgColor, Color.White);
+			return DerefColor(((overrideProp != null) ? overrideProp.BgColor : null), BgColor, Color.White);
 		}
 
     public ThemeGradient GetBgGradient(ThemeProp overrideProp)
@@ -359,12 +359,12 @@ namespace PelteMex.Themes
     }
     public Color GetBgGradientColor(ThemeProp overrideProp)
     {
-      return DerefColor(((overrideProp != null) ? (ThemeColorRef?)overrideProp.BgGradientColor : null), BgGradientColor, Color.White);
+      return DerefColor(((overrideProp != null) ? overrideProp.BgGradientColor : null), BgGradientColor, Color.White);
     }
 
     public Color GetBorderColor(ThemeProp overrideProp)
     {
-      return DerefColor(((overrideProp != null) ? (ThemeColorRef?)overrideProp.BorderColor : null),
+      return DerefColor(((overrideProp != null) ? overrideProp.BorderColor : null),
                         BorderColor, Color.Black);
     }
     public int GetBorderWidth(ThemeProp overrideProp)
@@ -606,7 +606,7 @@ namespace PelteMex.Themes
 			else if ((_class != null) && (_class.Parts[partIdx] != null))
 				_class.Parts[partIdx].Draw(dc, rect, this, state);
 			else
-				ThemeHelper.DrawUnknownShape(((DoubleBuffer)dc).Graphics, rect);
+				ThemeHelper.DrawUnknownShape(dc.Graphics, rect);
 		}
 		public void DrawText(AtomDC dc, Rectangle rect, ControlState state, string text)
 		{

@@ -38,7 +38,7 @@ namespace PelteMex.Themes
 					visualStyleElement = VisualStyleElement.Button.PushButton.Normal;
 				}
 				VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-				visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+				visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 				return;
 			}
 			ButtonState state2;
@@ -51,7 +51,7 @@ namespace PelteMex.Themes
 			{
 				state2 = ((state == ControlState.Pressed) ? ButtonState.Pushed : ButtonState.Normal);
 			}
-			ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, state2);
+			ControlPaint.DrawButton(dc.Graphics, rect, state2);
 		}
 
 		/// <summary>

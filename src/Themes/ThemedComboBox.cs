@@ -69,7 +69,7 @@ namespace PelteMex.Themes
 
 			public override void Draw(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state)
 			{
-				((DoubleBuffer)dc).Graphics.FillRectangle(SystemBrushes.Window, rect);
+				dc.Graphics.FillRectangle(SystemBrushes.Window, rect);
 				Color color;
 				// With visual styles the border colour comes from the drop-down button element.
 				if (Application.RenderWithVisualStyles)
@@ -82,7 +82,7 @@ namespace PelteMex.Themes
 					color = SystemColors.ControlDarkDark;
 				}
 				Pen pen = new Pen(color);
-				ThemeHelper.DrawBorder(((DoubleBuffer)dc).Graphics, rect, pen);
+				ThemeHelper.DrawBorder(dc.Graphics, rect, pen);
 				pen.Dispose();
 			}
 		}
@@ -115,7 +115,7 @@ namespace PelteMex.Themes
 						visualStyleElement = VisualStyleElement.ComboBox.DropDownButton.Disabled;
 					}
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
 				// Classic path: Focused and Default both draw Normal, and only Pressed and
@@ -137,7 +137,7 @@ namespace PelteMex.Themes
 				{
 					state2 = ButtonState.Inactive;
 				}
-				ControlPaint.DrawComboButton(((DoubleBuffer)dc).Graphics, rect, state2);
+				ControlPaint.DrawComboButton(dc.Graphics, rect, state2);
 			}
 		}
 	}

@@ -248,11 +248,11 @@ namespace PelteMex.Themes
 		{
 			if (state == ControlState.Pressed)
 			{
-				((DoubleBuffer)dc).Graphics.FillRectangle(new SolidBrush(SystemColors.ControlDark), rect);
+				dc.Graphics.FillRectangle(new SolidBrush(SystemColors.ControlDark), rect);
 				return;
 			}
 
-			((DoubleBuffer)dc).Graphics.FillRectangle(new HatchBrush(HatchStyle.Percent50, SystemColors.ControlLightLight, SystemColors.ScrollBar), rect);
+			dc.Graphics.FillRectangle(new HatchBrush(HatchStyle.Percent50, SystemColors.ControlLightLight, SystemColors.ScrollBar), rect);
 		}
 
 		#region TrackBarTrack
@@ -272,11 +272,11 @@ namespace PelteMex.Themes
 				if (Application.RenderWithVisualStyles)
 				{
 					VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.TrackBar.Track.Normal);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawBorder3D(((DoubleBuffer)dc).Graphics, rect, Border3DStyle.Sunken);
+					ControlPaint.DrawBorder3D(dc.Graphics, rect, Border3DStyle.Sunken);
 				}
 			}
 
@@ -305,11 +305,11 @@ namespace PelteMex.Themes
 				if (Application.RenderWithVisualStyles)
 				{
 					VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.TrackBar.TrackVertical.Normal);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawBorder3D(((DoubleBuffer)dc).Graphics, rect, Border3DStyle.Sunken);
+					ControlPaint.DrawBorder3D(dc.Graphics, rect, Border3DStyle.Sunken);
 				}
 			}
 
@@ -361,13 +361,13 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
 					// Classic mode shows only pressed or normal; disabled and hover paint as
 					// normal.
-					ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, state == ControlState.Pressed ? ButtonState.Pushed : ButtonState.Normal);
+					ControlPaint.DrawButton(dc.Graphics, rect, state == ControlState.Pressed ? ButtonState.Pushed : ButtonState.Normal);
 				}
 			}
 
@@ -415,11 +415,11 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, state == ControlState.Pressed ? ButtonState.Pushed : ButtonState.Normal);
+					ControlPaint.DrawButton(dc.Graphics, rect, state == ControlState.Pressed ? ButtonState.Pushed : ButtonState.Normal);
 				}
 			}
 
@@ -474,11 +474,11 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawScrollButton(((DoubleBuffer)dc).Graphics, rect, ScrollButton.Left, ConvertState(state));
+					ControlPaint.DrawScrollButton(dc.Graphics, rect, ScrollButton.Left, ConvertState(state));
 				}
 			}
 		}
@@ -518,11 +518,11 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawScrollButton(((DoubleBuffer)dc).Graphics, rect, ScrollButton.Right, ConvertState(state));
+					ControlPaint.DrawScrollButton(dc.Graphics, rect, ScrollButton.Right, ConvertState(state));
 				}
 			}
 		}
@@ -562,11 +562,11 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawScrollButton(((DoubleBuffer)dc).Graphics, rect, ScrollButton.Up, ConvertState(state));
+					ControlPaint.DrawScrollButton(dc.Graphics, rect, ScrollButton.Up, ConvertState(state));
 				}
 			}
 		}
@@ -606,11 +606,11 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
-					ControlPaint.DrawScrollButton(((DoubleBuffer)dc).Graphics, rect, ScrollButton.Down, ConvertState(state));
+					ControlPaint.DrawScrollButton(dc.Graphics, rect, ScrollButton.Down, ConvertState(state));
 				}
 			}
 		}
@@ -653,7 +653,7 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 
 					// Adds the gripper over the thumb only when it is wider than 20 pixels, so a
 					// short thumb shows no gripper.
@@ -661,12 +661,12 @@ namespace PelteMex.Themes
 					{
 						element = VisualStyleElement.ScrollBar.GripperHorizontal.Normal;
 						renderer = new VisualStyleRenderer(element);
-						renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+						renderer.DrawBackground(dc.Graphics, rect);
 					}
 				}
 				else
 				{
-					ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, ConvertState(state));
+					ControlPaint.DrawButton(dc.Graphics, rect, ConvertState(state));
 				}
 			}
 		}
@@ -706,19 +706,19 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 
 					// Adds the gripper only when the thumb is taller than 20 pixels.
 					if (rect.Height > 20)
 					{
 						element = VisualStyleElement.ScrollBar.GripperVertical.Normal;
 						renderer = new VisualStyleRenderer(element);
-						renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+						renderer.DrawBackground(dc.Graphics, rect);
 					}
 				}
 				else
 				{
-					ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, ConvertState(state));
+					ControlPaint.DrawButton(dc.Graphics, rect, ConvertState(state));
 				}
 			}
 		}
@@ -762,7 +762,7 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
@@ -806,7 +806,7 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
@@ -850,7 +850,7 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{
@@ -894,7 +894,7 @@ namespace PelteMex.Themes
 					}
 
 					VisualStyleRenderer renderer = new VisualStyleRenderer(element);
-					renderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					renderer.DrawBackground(dc.Graphics, rect);
 				}
 				else
 				{

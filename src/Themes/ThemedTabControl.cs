@@ -124,10 +124,10 @@ namespace PelteMex.Themes
 				if (Application.RenderWithVisualStyles)
 				{
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(VisualStyleElement.Tab.Pane.Normal);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
-				ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Normal);
+				ControlPaint.DrawButton(dc.Graphics, rect, ButtonState.Normal);
 			}
 		}
 
@@ -145,10 +145,10 @@ namespace PelteMex.Themes
 				if (Application.RenderWithVisualStyles)
 				{
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(VisualStyleElement.Tab.Body.Normal);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
-				ControlPaint.DrawButton(((DoubleBuffer)dc).Graphics, rect, ButtonState.Normal);
+				ControlPaint.DrawButton(dc.Graphics, rect, ButtonState.Normal);
 			}
 		}
 
@@ -199,25 +199,25 @@ namespace PelteMex.Themes
 						visualStyleElement = VisualStyleElement.Tab.TopTabItemLeftEdge.Disabled;
 					}
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
 				Rectangle rectangle = rect;
-				((DoubleBuffer)dc).Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
+				dc.Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
+				dc.Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
 				{
 					new Point(rectangle.X, rectangle.Bottom - 1),
 					new Point(rectangle.X, rectangle.Y + 2),
 					new Point(rectangle.X + 2, rectangle.Y),
 					new Point(rectangle.Right - 3, rectangle.Y)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
+				dc.Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
 				{
 					new Point(rectangle.Right - 2, rectangle.Y + 1),
 					new Point(rectangle.Right - 1, rectangle.Y + 2),
 					new Point(rectangle.Right - 1, rectangle.Bottom - 1)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
+				dc.Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
 			}
 		}
 
@@ -253,25 +253,25 @@ namespace PelteMex.Themes
 						visualStyleElement = VisualStyleElement.Tab.TopTabItemRightEdge.Disabled;
 					}
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
 				Rectangle rectangle = rect;
-				((DoubleBuffer)dc).Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
+				dc.Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
+				dc.Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
 				{
 					new Point(rectangle.X, rectangle.Bottom - 1),
 					new Point(rectangle.X, rectangle.Y + 2),
 					new Point(rectangle.X + 2, rectangle.Y),
 					new Point(rectangle.Right - 3, rectangle.Y)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
+				dc.Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
 				{
 					new Point(rectangle.Right - 2, rectangle.Y + 1),
 					new Point(rectangle.Right - 1, rectangle.Y + 2),
 					new Point(rectangle.Right - 1, rectangle.Bottom - 1)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
+				dc.Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
 			}
 		}
 
@@ -307,27 +307,27 @@ namespace PelteMex.Themes
 						visualStyleElement = VisualStyleElement.Tab.TopTabItem.Disabled;
 					}
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, rect);
+					visualStyleRenderer.DrawBackground(dc.Graphics, rect);
 					return;
 				}
 				// Classic tab: a face with no bottom edge, a light left and top line with a cut
 				// corner, and a dark right edge.
 				Rectangle rectangle = rect;
-				((DoubleBuffer)dc).Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
+				dc.Graphics.FillRectangle(SystemBrushes.Control, rectangle.X + 1, rectangle.Y + 1, rectangle.Width - 2, rectangle.Height - 1);
+				dc.Graphics.DrawLines(SystemPens.ControlLightLight, new Point[]
 				{
 					new Point(rectangle.X, rectangle.Bottom - 1),
 					new Point(rectangle.X, rectangle.Y + 2),
 					new Point(rectangle.X + 2, rectangle.Y),
 					new Point(rectangle.Right - 3, rectangle.Y)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
+				dc.Graphics.DrawLines(SystemPens.ControlDarkDark, new Point[]
 				{
 					new Point(rectangle.Right - 2, rectangle.Y + 1),
 					new Point(rectangle.Right - 1, rectangle.Y + 2),
 					new Point(rectangle.Right - 1, rectangle.Bottom - 1)
 				});
-				((DoubleBuffer)dc).Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
+				dc.Graphics.DrawLine(SystemPens.ControlDark, new Point(rectangle.Right - 2, rectangle.Y + 2), new Point(rectangle.Right - 2, rectangle.Bottom - 1));
 			}
 		}
 

@@ -77,7 +77,7 @@ namespace PelteMex.Themes
 						visualStyleElement = VisualStyleElement.Window.Caption.Active;
 					}
 					VisualStyleRenderer visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-					visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, bounds);
+					visualStyleRenderer.DrawBackground(dc.Graphics, bounds);
 					// Borders and client area are drawn only when something is left below the
 					// caption.
 					if (rect.Height > num)
@@ -95,7 +95,7 @@ namespace PelteMex.Themes
 						visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
 						// The left and right borders are FrameBorderSize.Width wide and run from
 						// below the caption to the bottom.
-						visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, new Rectangle(rect.X, rect.Y, frameBorderSize.Width, rect.Height));
+						visualStyleRenderer.DrawBackground(dc.Graphics, new Rectangle(rect.X, rect.Y, frameBorderSize.Width, rect.Height));
 						if (state == ControlState.Disabled)
 						{
 							visualStyleElement = VisualStyleElement.Window.FrameRight.Inactive;
@@ -105,7 +105,7 @@ namespace PelteMex.Themes
 							visualStyleElement = VisualStyleElement.Window.FrameRight.Active;
 						}
 						visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-						visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, new Rectangle(rect.Right - frameBorderSize.Width, rect.Y, frameBorderSize.Width, rect.Height));
+						visualStyleRenderer.DrawBackground(dc.Graphics, new Rectangle(rect.Right - frameBorderSize.Width, rect.Y, frameBorderSize.Width, rect.Height));
 						if (state == ControlState.Disabled)
 						{
 							visualStyleElement = VisualStyleElement.Window.FrameBottom.Inactive;
@@ -115,7 +115,7 @@ namespace PelteMex.Themes
 							visualStyleElement = VisualStyleElement.Window.FrameBottom.Active;
 						}
 						visualStyleRenderer = new VisualStyleRenderer(visualStyleElement);
-						visualStyleRenderer.DrawBackground(((DoubleBuffer)dc).Graphics, new Rectangle(rect.X, rect.Bottom - frameBorderSize.Height, rect.Width, frameBorderSize.Height));
+						visualStyleRenderer.DrawBackground(dc.Graphics, new Rectangle(rect.X, rect.Bottom - frameBorderSize.Height, rect.Width, frameBorderSize.Height));
 						// The client fill is skipped when the borders would leave no width or
 						// height, so it never gets a negative size.
 						if (rect.Width > frameBorderSize.Width * 2 && rect.Height > frameBorderSize.Height)
@@ -123,7 +123,7 @@ namespace PelteMex.Themes
 							rect.X += frameBorderSize.Width;
 							rect.Width -= frameBorderSize.Width * 2;
 							rect.Height -= frameBorderSize.Height;
-							((DoubleBuffer)dc).Graphics.FillRectangle(new SolidBrush(SystemColors.Window), rect);
+							dc.Graphics.FillRectangle(new SolidBrush(SystemColors.Window), rect);
 							return;
 						}
 					}
@@ -133,9 +133,9 @@ namespace PelteMex.Themes
 					// Classic path: a raised 3D edge, then the ActiveBorder fill inside it, then
 					// the caption painted over that fill.
 					Size border3DSize = SystemInformation.Border3DSize;
-					ControlPaint.DrawBorder3D(((DoubleBuffer)dc).Graphics, rect, Border3DStyle.Raised);
+					ControlPaint.DrawBorder3D(dc.Graphics, rect, Border3DStyle.Raised);
 					Rectangle rectangle = new Rectangle(rect.X + border3DSize.Width, rect.Y + border3DSize.Height, rect.Width - border3DSize.Width * 2, rect.Height - border3DSize.Height * 2);
-					((DoubleBuffer)dc).Graphics.FillRectangle(new SolidBrush(SystemColors.ActiveBorder), rectangle);
+					dc.Graphics.FillRectangle(new SolidBrush(SystemColors.ActiveBorder), rectangle);
 					// Caption area inside the frame border, num minus the top border high; with
 					// num 35 and a 4-pixel border it is 31 high.
 					rectangle = new Rectangle(rect.X + frameBorderSize.Width, rect.Y + frameBorderSize.Height, rect.Width - frameBorderSize.Width * 2, num - frameBorderSize.Height);
@@ -144,13 +144,13 @@ namespace PelteMex.Themes
 					rect2.X--;
 					rect2.Width += 2;
 					LinearGradientBrush brush = new LinearGradientBrush(rect2, (state == ControlState.Disabled) ? SystemColors.InactiveCaption : SystemColors.ActiveCaption, (state == ControlState.Disabled) ? SystemColors.GradientInactiveCaption : SystemColors.GradientActiveCaption, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-					((DoubleBuffer)dc).Graphics.FillRectangle(brush, rectangle);
+					dc.Graphics.FillRectangle(brush, rectangle);
 					if (rect.Height > num)
 					{
 						// Sunken client area spans from the caption bottom to above the bottom
 						// border.
 						rectangle = new Rectangle(rect.X + frameBorderSize.Width, rect.Y + num, rect.Width - frameBorderSize.Width * 2, rect.Height - (num + frameBorderSize.Height));
-						ControlPaint.DrawBorder3D(((DoubleBuffer)dc).Graphics, rectangle, Border3DStyle.Sunken);
+						ControlPaint.DrawBorder3D(dc.Graphics, rectangle, Border3DStyle.Sunken);
 						if (rectangle.Width > border3DSize.Width * 2 && rectangle.Height > border3DSize.Height)
 						{
 							rectangle.X += border3DSize.Width;
@@ -159,7 +159,7 @@ namespace PelteMex.Themes
 							rectangle.Y += border3DSize.Width;
 							rectangle.Width -= border3DSize.Width * 2;
 							rectangle.Height -= border3DSize.Height * 2;
-							((DoubleBuffer)dc).Graphics.FillRectangle(new SolidBrush(SystemColors.Window), rectangle);
+							dc.Graphics.FillRectangle(new SolidBrush(SystemColors.Window), rectangle);
 						}
 					}
 				}
