@@ -44,7 +44,7 @@ namespace PelteMex.AseAtom
                 context.StartWait();
             }
 
-            context.MainWindow.AppMngr.PlaySound(context.MainWindow.ProjectContext.MediaManager, soundId, queue, wait ? context.EndWait : (SoundFinishedCallback)null);
+            context.MainWindow.AppMngr.PlaySound(context.MainWindow.ProjectContext.MediaManager, soundId, queue, wait ? context.EndWait : null);
         }
 
         [ActionAttr(null, "RecordSound1_DescriptionKey")]

@@ -34,7 +34,7 @@ namespace PelteMex.AseAtom
 		{
 			AtomButtonRef button = context.ThisObject as AtomButtonRef;
 			if (button == null)
-				throw new AseCore.Ast.AseScriptException("This action works on the button of its event", (AseCore.Ast.AstNode)null);
+				throw new AseCore.Ast.AseScriptException("This action works on the button of its event", null);
 			return button._button;
 		}
 

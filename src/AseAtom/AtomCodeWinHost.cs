@@ -54,7 +54,7 @@ namespace PelteMex.AseAtom {
 			_themeSubClass.Draw(dc, LocalRect);
 
 			// Now draw the code window
-			_control.OnDraw(((DoubleBuffer)dc).Graphics, 1);
+			_control.OnDraw(dc.Graphics, 1);
 		} // end OnDraw()
 
 		public override Rectangle ClientRect
@@ -443,15 +443,15 @@ namespace PelteMex.AseAtom {
 		private double ConvertSliderOut(ActionNumberSliderType sliderType, int ival)
 		{
 			if(sliderType == ActionNumberSliderType.Pause)
-				return (double)ival / 1000.0;
+				return ival / 1000.0;
 			else
-				return (double)ival;
+				return ival;
 		} // end ConvertSliderOut()
 
 		private static string PauseValueFn(int val)
 		{
 			// Label shown by the pause slider, e.g. 1250 gives "1.3s".
-			double seconds = (double) val / 1000.0;
+			double seconds = val / 1000.0;
 			return string.Format("{0:0.0}s", seconds);
 		} // end PauseValueFn()
 

@@ -137,7 +137,7 @@ namespace PelteMex.AseAtom {
 				// Vertical lines are counted as slope-down, which also stops a division by zero.
 				slopeDown = true;
 			} else {
-				double slope = (double)(y2 - y1) / ((double)(x2 - x1));
+				double slope = (y2 - y1) / ((double)(x2 - x1));
 				// Horizontal lines have slope 0 and therefore count as slope-down.
 				slopeDown = (slope >= 0); // watch out for horz lines with identical y values.
 			} // end if

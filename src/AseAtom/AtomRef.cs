@@ -67,7 +67,7 @@ namespace PelteMex.AseAtom
 		{
 			Page page = context.MainWindow.CurrentPage;
 			if (page == null)
-				throw new AseScriptException("There is no page to add the object to", (AstNode)null);
+				throw new AseScriptException("There is no page to add the object to", null);
 			page.AddChild(atom);
 		}
 

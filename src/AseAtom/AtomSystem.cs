@@ -526,7 +526,7 @@ namespace PelteMex.AseAtom
         {
             // The cast assumes the language manager hands back a List of Parteme; any other
             // collection type throws here.
-            List<Parteme> partemeListFromTag = (List<Parteme>)LWDataManager.LanguageManager.GetPartemeListFromTag(tag);
+            List<Parteme> partemeListFromTag = LWDataManager.LanguageManager.GetPartemeListFromTag(tag);
             List<string> lemmaList = new List<string>();
             foreach (Parteme parteme in partemeListFromTag)
             {
@@ -708,7 +708,7 @@ namespace PelteMex.AseAtom
             
             // The parameterless action prints the root project scaled and in landscape.
             PrintProject(context, mainWin.AppMngr.PrintMngr, 
-                (MpsProject)mainWin.ProjectContext.RootProject, PrintType.Scale, true);
+                mainWin.ProjectContext.RootProject, PrintType.Scale, true);
         }
 
         static void PrintProject(AtomContext context, PrintManager printMngr, 

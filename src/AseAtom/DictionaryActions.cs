@@ -107,7 +107,7 @@ namespace PelteMex.AseAtom
 
                     // A null row key is passed, so rows go in unnamed and in the order the
                     // dictionary manager returned them.
-                    table.AddRow( (string) null, rowList );
+                    table.AddRow( null, rowList );
                 }
             }
 

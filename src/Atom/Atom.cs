@@ -947,7 +947,7 @@ namespace PelteMex.Atom
 
         public virtual Font Font
         {
-            get { return SystemFontManager.GetFont((string)_propHelper.FontFamily, (float)(int)_propHelper.FontSize, (FontStyle)_propHelper.FontStyle); }
+            get { return SystemFontManager.GetFont((string)_propHelper.FontFamily, (int)_propHelper.FontSize, (FontStyle)_propHelper.FontStyle); }
             set { SetThemePropFont(_propHelper, value); }
         }
 
@@ -2068,7 +2068,7 @@ namespace PelteMex.Atom
                 if (style.ThemeSubClassId.HasValue)
                     SubClassId = (ThemeSubClassIdRef)style.ThemeSubClassId.Value;
                 if (style.ThemeProp != null)
-                    ((ThemeProp)_propHelper).Copy(style.ThemeProp);
+                    _propHelper.Copy(style.ThemeProp);
             }
         }
 

@@ -75,7 +75,7 @@ namespace PelteMex.Atom
 
 			// Scales the font's descent-to-height ratio to the item's height. For example, a
 			// 40-pixel item with a font of height 20 and descent 4 gets a descent of 8.
-			descent					= ((float) _atom.BoundingBox.Height) * measureDescent / measureHeight;
+			descent					= _atom.BoundingBox.Height * measureDescent / measureHeight;
 			return atomHeight;
 		}
 

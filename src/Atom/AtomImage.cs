@@ -237,7 +237,7 @@ namespace PelteMex.Atom
                     // loading of saved files.
                     if (string.Equals(nodeName, "symRef" + (AtomImageType)i, StringComparison.OrdinalIgnoreCase))
                     {
-                        _symRef[i] = new SymbolReference(iter.Current as XPathNavigator, mediaMngr);
+                        _symRef[i] = new SymbolReference(iter.Current, mediaMngr);
                         break;
                     }
                 }

@@ -991,7 +991,7 @@ namespace PelteMex.Atom
 
 			// Calculate a progression value for moving around the circle a number of times
 			// equal to the number of child atoms
-			float progressValue = ((float)(Math.PI * 2) / (float)count);
+			float progressValue = ((float)(Math.PI * 2) / count);
 
 			// adjust the starting position so that when there are even numbers of atoms, there
 			// will be two atoms above the center horizontal line. Without this adjustment, there
@@ -1001,7 +1001,7 @@ namespace PelteMex.Atom
 				if (count % 2 > 0)
 					currentAngle = -currentAngle;
 				else
-					currentAngle -= (float)Math.PI / (float)count;
+					currentAngle -= (float)Math.PI / count;
 			}
 
 			// subtracting the starting value can give a negative number, so we uniformly adjust up by 2*PI
@@ -1640,13 +1640,13 @@ namespace PelteMex.Atom
 			int radius2 = Math.Min(halfW - tempW / 2, halfH - tempH / 2);
 
 			float currAng = (float)(-Math.PI / 2);
-			float portion = ((float)(Math.PI * 2) / (float)childCount);
+			float portion = ((float)(Math.PI * 2) / childCount);
 			if (_arrangeType == AtomArrangeType.Column)
 			{
 				if (childCount % 2 > 0)
 					currAng = -currAng;
 				else
-					currAng -= (float)Math.PI / (float)childCount;
+					currAng -= (float)Math.PI / childCount;
 			}
 			// When building the scan model, the slots are offset half a step so targets fall
 			// between children; in that mode atoms are only measured, never moved or added.
@@ -2132,7 +2132,7 @@ namespace PelteMex.Atom
 				OnPostDrawChildren(dc);
 
 			if (bConfigFrame)
-				ThemeHelper.DrawHiddenRect(((DoubleBuffer)dc).Graphics, this.LocalRect);
+				ThemeHelper.DrawHiddenRect(dc.Graphics, this.LocalRect);
 			dc.SetState(s);
 		}
 
@@ -2272,7 +2272,7 @@ namespace PelteMex.Atom
 					{
 						for (int j = 0 ; j < _gridCols ; ++j)
 						{
-							ThemeHelper.DrawBorder(((DoubleBuffer)dc).Graphics, gridRect, pen);
+							ThemeHelper.DrawBorder(dc.Graphics, gridRect, pen);
 							gridRect.X += _gridColWidth + _gridMargin;
 						}
 						gridRect.X = _gridX;
@@ -2288,12 +2288,12 @@ namespace PelteMex.Atom
 					int y = rh;
 					for (int i = 0 ; i < _gridRows - 1 ; ++i)
 					{
-						((DoubleBuffer)dc).Graphics.DrawLine(pen, 0, y, cr.Width, y);
+						dc.Graphics.DrawLine(pen, 0, y, cr.Width, y);
 						y += rh;
 					}
 					for (int i = 0 ; i < _gridCols - 1 ; ++i)
 					{
-						((DoubleBuffer)dc).Graphics.DrawLine(pen, x, 0, x, cr.Height);
+						dc.Graphics.DrawLine(pen, x, 0, x, cr.Height);
 						x += cw;
 					}
 				}

@@ -487,7 +487,7 @@ namespace PelteMex.Atom
 						// 10 on a 200-pixel track with 101 positions gives 10*200/101 = 19 pixels,
 						// then it is raised to at least _minThumbLen. The multiply happens before
 						// the divide to keep integer precision.
-						_thumbRect.Width= (int)(_pageSize * _trackRect.Width / nScrollTotal);
+						_thumbRect.Width= _pageSize * _trackRect.Width / nScrollTotal;
 
 						if (_thumbRect.Width < _minThumbLen) 
 							_thumbRect.Width = _minThumbLen;
@@ -519,7 +519,7 @@ namespace PelteMex.Atom
 
 					if (_resizeThumb)
 					{
-						_thumbRect.Height = (int)(_pageSize * _trackRect.Height / nScrollTotal);
+						_thumbRect.Height = _pageSize * _trackRect.Height / nScrollTotal;
 
 						if (_thumbRect.Height < _minThumbLen) 
 							_thumbRect.Height = _minThumbLen;

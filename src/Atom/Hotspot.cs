@@ -63,7 +63,7 @@ namespace PelteMex.Atom
 				return;
 
 			// draw animated border
-			ThemeHelper.DrawInterleaveBorder(((DoubleBuffer)dc).Graphics,LocalRect,INTERLEAVE_LINE_WIDTH,INTERLEAVE_COLOR1,INTERLEAVE_COLOR2);
+			ThemeHelper.DrawInterleaveBorder(dc.Graphics,LocalRect,INTERLEAVE_LINE_WIDTH,INTERLEAVE_COLOR1,INTERLEAVE_COLOR2);
 		}
 		// Load from a file
 		public override bool Load(XPathNavigator node, bool bDisplay)

@@ -62,7 +62,7 @@ namespace PelteMex.Atom
 				text = format.GetMarkup(null) + text;
 			}
 
-			_textContent = new TextContent(this, text, _boundingBox.Width, (float)_boundingBox.Height,
+			_textContent = new TextContent(this, text, _boundingBox.Width, _boundingBox.Height,
 				new TextFormatting(baseFormat), new ParaFormatting(1.0f, 1.0f, hJust, 0.0f), vJust);
 		}
 
@@ -900,7 +900,7 @@ namespace PelteMex.Atom
 				{
 					// Content is created only if none exists, so a label loaded a second time
 					// keeps its content object and inserts the new text into it.
-					_textContent = new TextContent(this, "", _boundingBox.Width, (float)_boundingBox.Height, baseFormat, new ParaFormatting(1.0f, 1.0f, HorizontalJust.Left, 0.0f), VerticalJust.Top);
+					_textContent = new TextContent(this, "", _boundingBox.Width, _boundingBox.Height, baseFormat, new ParaFormatting(1.0f, 1.0f, HorizontalJust.Left, 0.0f), VerticalJust.Top);
 				}
 				// The content has to take the bounding box size read by base.Load before the text
 				// is inserted, or the text would wrap at the default 100 width.
@@ -917,11 +917,11 @@ namespace PelteMex.Atom
 			{
 				if (bHasQuickTextFormatting)
 				{
-					_textContent = new TextContent(this, _boundingBox.Width, (float)_boundingBox.Height, quickText, baseFormat, quickTextFormatting);
+					_textContent = new TextContent(this, _boundingBox.Width, _boundingBox.Height, quickText, baseFormat, quickTextFormatting);
 				}
 				else
 				{
-					_textContent = new TextContent(this, _boundingBox.Width, (float)_boundingBox.Height, quickText, baseFormat, baseFormat);
+					_textContent = new TextContent(this, _boundingBox.Width, _boundingBox.Height, quickText, baseFormat, baseFormat);
 				}
 				// Quick text is taken to produce at least one paragraph with one line; the cached
 				// start and end lines are set straight from it without asking the content for the
@@ -936,7 +936,7 @@ namespace PelteMex.Atom
 				{
 					// An empty label still gets content so that menus and drawing that need it
 					// keep working.
-					_textContent = new TextContent(this, "", _boundingBox.Width, (float)_boundingBox.Height, baseFormat, new ParaFormatting(1.0f, 1.0f, HorizontalJust.Left, 0.0f), VerticalJust.Top);
+					_textContent = new TextContent(this, "", _boundingBox.Width, _boundingBox.Height, baseFormat, new ParaFormatting(1.0f, 1.0f, HorizontalJust.Left, 0.0f), VerticalJust.Top);
 					ResizeContent();
 				}
 			}
@@ -1300,7 +1300,7 @@ namespace PelteMex.Atom
 			{
 				return false;
 			}
-			string text = _textContent.GetText((TextPosition)null, null, GetTextType.TextMarkup, false, true, true);
+			string text = _textContent.GetText(null, null, GetTextType.TextMarkup, false, true, true);
 			return text != null && text.Length > 0;
 		}
 

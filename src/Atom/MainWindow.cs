@@ -667,12 +667,12 @@ namespace PelteMex.Atom
 		{
 			if (null == eventQueue) return false;
 			if (null == ProjectContext) return false;
-			return (0 != (int)ProjectContext.Execute(eventQueue));
+			return (0 != ProjectContext.Execute(eventQueue));
 		}
 		public bool ExecuteEvent(ScriptEvent atomEvent, EventObjectSetting[] settings)
 		{
 			if (null == ProjectContext) return false;
-			return (0 != (int)ProjectContext.Execute(atomEvent, settings));
+			return (0 != ProjectContext.Execute(atomEvent, settings));
 		}
 		public object EvaluateEvent(ScriptEvent atomEvent, params EventObjectSetting[] settings)
 		{
@@ -2489,9 +2489,9 @@ namespace PelteMex.Atom
 
 			float		scale = 1f;
 			if ((rect.Width >= rect.Height) && (0 != rect.Width))
-				scale = ((float)rect.Width / (float)nativeSrcSize.Width);
+				scale = (rect.Width / (float)nativeSrcSize.Width);
 			else if ((rect.Height > rect.Width) & (0 != rect.Height))
-				scale = ((float)rect.Height / (float)nativeSrcSize.Height);
+				scale = (rect.Height / (float)nativeSrcSize.Height);
 			else
 				scale = 1f;
 			return new PointF(scale, scale);

@@ -895,11 +895,11 @@ namespace PelteMex.Atom
 			{
 				// With hgt == 0 this is an integer division by a float zero, which gives infinity
 				// or NaN before the cast.
-				width = (int)((float)(height * wd) / (float)hgt);
+				width = (int)(height * wd / (float)hgt);
 			}
 			else if (origimalHeight <= 0)
 			{
-				height = (int)((float)(width * hgt) / (float)wd);
+				height = (int)(width * hgt / (float)wd);
 			}
 		}
 
@@ -914,8 +914,8 @@ namespace PelteMex.Atom
 			if (imageWd <= maxImageWd && imageHgt <= maxImageHgt)
 				return false;
 
-			float wdPercent = maxImageWd / (float)imageWd;
-			float hgtPercent = maxImageHgt / (float)imageHgt;
+			float wdPercent = maxImageWd / imageWd;
+			float hgtPercent = maxImageHgt / imageHgt;
 			// The smaller ratio is used so both sides fit; for example, 800x400 in a 380x580 limit
 			// scales by 0.475 to 380x190.
 			if (hgtPercent < wdPercent)

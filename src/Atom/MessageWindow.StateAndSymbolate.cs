@@ -814,7 +814,7 @@ namespace PelteMex.Atom
 			{
 				// One (or more) answers already defined, copy first one
 				m = new MultipleChoiceAnswer(_answers[0].MainWindow);
-				m.Copy(_answers[0] as Atom);
+				m.Copy(_answers[0]);
             }
 
 			// Now assign incoming properties
@@ -1000,7 +1000,7 @@ namespace PelteMex.Atom
 			foreach (MultipleChoiceAnswer src in copy._answers)
 			{
 				MultipleChoiceAnswer a = new MultipleChoiceAnswer(src.MainWindow);
-				a.Copy(src as Atom);
+				a.Copy(src);
 				Add(a);
 			}
 		}

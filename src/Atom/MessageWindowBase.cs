@@ -538,7 +538,7 @@ namespace PelteMex.Atom
 			using (Graphics g = _mainWindow.AppMngr.AppUI.GetWindowsForm().CreateGraphics())
 			{
 				AtomDC dc = new AtomDC();
-				((DoubleBuffer)dc).Create(g, this.ClientRect.Size);
+				dc.Create(g, this.ClientRect.Size);
 				return _textContent.Draw(dc, this.ClientRect, _textContent.GetFirstLine(), _textContent.GetLastLine(), null);
 			}
 		}

@@ -270,7 +270,7 @@ namespace PelteMex.Atom
         public MessageWindow FindMessageWindow()
         {
             return (ChildFind(null, typeof(MessageWindow),
-                              false,(AtomCallbackDelegate)null,
+                              false,null,
                               true, false) as MessageWindow);
         }
 

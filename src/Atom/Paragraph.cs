@@ -1000,9 +1000,9 @@ namespace PelteMex.Atom
 			out TextPosition startMatch, out TextPosition endMatch)
 		{
 			if (startPos == null)
-				startPos = ((Paragraph) this).StartPositionOf();
+				startPos = this.StartPositionOf();
 			if (endPos == null)
-				endPos = ((Paragraph) this).EndPositionOf();
+				endPos = this.EndPositionOf();
 
 			string str = this.GetText(startPos, endPos);
 

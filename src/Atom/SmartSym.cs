@@ -313,7 +313,7 @@ namespace PelteMex.Atom
                     }
                     else
                     {
-                        this._symbolRef.Draw(((DoubleBuffer)dc).Graphics, symImageRect);
+                        this._symbolRef.Draw(dc.Graphics, symImageRect);
                     }
                 }
                 catch

@@ -22,7 +22,7 @@ namespace PelteMex.Atom
             //
             InitializeComponent();
 
-            picture.Image = (Image)symbolRef.GetLibraryBitmap(picture.Width, picture.Height, Brushes.White);
+            picture.Image = symbolRef.GetLibraryBitmap(picture.Width, picture.Height, Brushes.White);
             // Centres the window between lx and rx; with lx 100, rx 300 and a 140-pixel-wide
             // window, x is 130.
             int x = lx + (rx - lx - this.Width)/2;
@@ -31,7 +31,7 @@ namespace PelteMex.Atom
 
             //owner window must be set AFTER positioning the symbol window AND it must remain before
             //calling ShowWindow or weird things will happen with the owner window
-            this.Owner = (Form)appMngr.AppUI.CurrentWindow;
+            this.Owner = appMngr.AppUI.CurrentWindow;
 
             //show and position the window but do not activate it
             NativeMethods.ShowWindow(this.Handle, NativeMethods.SW_SHOWNOACTIVATE);

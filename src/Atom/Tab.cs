@@ -223,7 +223,7 @@ namespace PelteMex.Atom
 				}
 				else
 				{
-					((DoubleBuffer)dc).Graphics.FillRectangle(Brushes.White, LocalRect);
+					dc.Graphics.FillRectangle(Brushes.White, LocalRect);
 				}
 			}
 		}

@@ -2346,7 +2346,7 @@ namespace PelteMex.Atom
 				Paragraph para = _paragraphs[iPara];
 				for (int iLine = 0; iLine < para.Lines.Count; iLine++)
 				{
-					TextLine line = (TextLine)para.Lines[iLine];
+					TextLine line = para.Lines[iLine];
 					if (line == startLine)
 						nStart = nTotal;
 					if (line == endLine)
@@ -2778,7 +2778,7 @@ namespace PelteMex.Atom
 			if (nth < 0 || nth >= _paragraphs.Count)
 				return null;
 
-			return (Paragraph)(_paragraphs[nth]);
+			return _paragraphs[nth];
 		}
 
 		#region Layering methods
@@ -3188,7 +3188,7 @@ namespace PelteMex.Atom
 				return null;
 
 			if (iChunk < (line.Chunks.Count - 1))
-				return (ContentChunk)line.Chunks[iChunk + 1];
+				return line.Chunks[iChunk + 1];
 
 			Paragraph para = line.OwningParagraph;
 			if (para == null)
@@ -3200,11 +3200,11 @@ namespace PelteMex.Atom
 
 			if (iChunk < (para.Lines.Count - 1))
 			{
-				line = (TextLine)para.Lines[iChunk + 1];
+				line = para.Lines[iChunk + 1];
 				if (line.Chunks == null || line.Chunks.Count == 0)
 					return null;
 
-				return (ContentChunk)line.Chunks[0];
+				return line.Chunks[0];
 			}
 
 			int iPara;
@@ -3212,11 +3212,11 @@ namespace PelteMex.Atom
 			if ((iPara < 0) || (iChunk >= this._paragraphs.Count - 1))
 				return null;
 
-			para = (Paragraph)_paragraphs[iChunk + 1];
+			para = _paragraphs[iChunk + 1];
 			if (para.Lines == null || para.Lines.Count == 0 || para.Lines[0].Chunks == null || para.Lines[0].Chunks.Count == 0)
 				return null;
 
-			return (ContentChunk)para.Lines[0].Chunks[0];
+			return para.Lines[0].Chunks[0];
 		}
 		#endregion Position methods
 
@@ -3432,7 +3432,7 @@ namespace PelteMex.Atom
 			// The snapshot covers the whole owner, so the source area is moved by the client
 			// rectangle's origin.
 			RectangleF srcRect = new RectangleF(refreshRect.X + _owner.ClientRect.X, refreshRect.Y + _owner.ClientRect.Y, refreshRect.Width, refreshRect.Height);
-			((DoubleBuffer)dc).Graphics.DrawImage(_resizingDblBuff, refreshRect.X, refreshRect.Y, srcRect, GraphicsUnit.Pixel);
+			dc.Graphics.DrawImage(_resizingDblBuff, refreshRect.X, refreshRect.Y, srcRect, GraphicsUnit.Pixel);
 			DrawResizeFrame(dc, rect);
 			chunk.DrawTo(dc, rect);
 			dc.SetState(prevState);
@@ -3609,8 +3609,8 @@ namespace PelteMex.Atom
 
 			foreach (ResizeFramePart part in parts)
 			{
-				((DoubleBuffer)dc).Graphics.FillRectangle(new SolidBrush(part.FillColorOf), part.Rect);
-				((DoubleBuffer)dc).Graphics.DrawRectangle(new Pen(Color.Black), part.Rect.X, part.Rect.Y, part.Rect.Width, part.Rect.Height);
+				dc.Graphics.FillRectangle(new SolidBrush(part.FillColorOf), part.Rect);
+				dc.Graphics.DrawRectangle(new Pen(Color.Black), part.Rect.X, part.Rect.Y, part.Rect.Width, part.Rect.Height);
 			}
 		}
 		#endregion

@@ -139,7 +139,7 @@ namespace PelteMex.Atom
                 // here throws.
                 this._lineIdx = p.Lines.IndexOf(tl);
                 this._paraIdx = p.OwningContent.Paragraphs.IndexOf(p);
-                this._content = (TextContent)p.OwningContent;
+                this._content = p.OwningContent;
             }
         }
 

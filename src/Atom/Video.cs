@@ -1023,7 +1023,7 @@ namespace PelteMex.Atom
 		{
 			try
             {
-				int e = (int)_mediaPlayer.LastErrorCode;
+				int e = _mediaPlayer.LastErrorCode;
             }
 			catch (Exception e)
             {

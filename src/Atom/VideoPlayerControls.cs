@@ -459,7 +459,7 @@ namespace PelteMex.Atom
 			}
 
 			// Player time to percent, the inverse of the seek: position 800 of 2000 gives 40.
-			double pct = ((double)_videoBox.GetPosition() / (double)_videoBox.GetDuration()) * 100.0;
+			double pct = (_videoBox.GetPosition() / (double)_videoBox.GetDuration()) * 100.0;
 
 			if(_timeLine != null)
 			{

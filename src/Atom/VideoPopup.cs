@@ -82,7 +82,7 @@ namespace PelteMex.Atom
 		/// <summary>
 		/// The video player dialog as the system dialog factory makes it, with no clip yet.
 		/// </summary>
-		public VideoPopup(MainWindow mainWindow, bool display) : this(mainWindow, (string)null)
+		public VideoPopup(MainWindow mainWindow, bool display) : this(mainWindow, null)
 		{
 		}
 		#endregion

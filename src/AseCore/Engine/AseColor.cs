@@ -28,7 +28,7 @@ namespace PelteMex.AseCore.Engine
 		{
 			Color? color = Parse(colorName);
 			if (color == null)
-				throw new Ast.AseScriptException("Unknown colour " + colorName, (Ast.AstNode)null);
+				throw new Ast.AseScriptException("Unknown colour " + colorName, null);
 			return new AseColor(color.Value);
 		}
 
@@ -51,7 +51,7 @@ namespace PelteMex.AseCore.Engine
 
 		public override object ConvertToType(Type destType)
 		{
-			return destType == typeof(Color) ? (object)_color : base.ConvertToType(destType);
+			return destType == typeof(Color) ? _color : base.ConvertToType(destType);
 		}
 
 		public override AseType Clone() { return new AseColor(_color); }
@@ -91,7 +91,7 @@ namespace PelteMex.AseCore.Engine
 				return System.Drawing.Color.FromArgb(unchecked((int)argb));
 			}
 			Color named = System.Drawing.Color.FromName(text);
-			return named.IsKnownColor ? named : (Color?)null;
+			return named.IsKnownColor ? named : null;
 		}
 
 		private static int Clamp(double value)

@@ -45,7 +45,7 @@ namespace PelteMex.AseCore.Engine
 
 		public override object ConvertToType(Type destType)
 		{
-			return destType == typeof(Point) ? (object)(Point)this : base.ConvertToType(destType);
+			return destType == typeof(Point) ? (Point)this : base.ConvertToType(destType);
 		}
 
 		public override AseType Clone() { return new AsePosition(_x, _y); }

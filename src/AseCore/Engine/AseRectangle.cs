@@ -57,7 +57,7 @@ namespace PelteMex.AseCore.Engine
 
 		public override object ConvertToType(Type destType)
 		{
-			return destType == typeof(Rectangle) ? (object)(Rectangle)this : base.ConvertToType(destType);
+			return destType == typeof(Rectangle) ? (Rectangle)this : base.ConvertToType(destType);
 		}
 
 		public override AseType Clone() { return new AseRectangle(_x, _y, _width, _height); }

@@ -38,7 +38,7 @@ namespace PelteMex.AseCore.Engine
 
 		public override object ConvertToType(Type destType)
 		{
-			return destType == typeof(Size) ? (object)(Size)this : base.ConvertToType(destType);
+			return destType == typeof(Size) ? (Size)this : base.ConvertToType(destType);
 		}
 
 		public override AseType Clone() { return new AseSize(_width, _height); }

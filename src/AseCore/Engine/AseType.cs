@@ -69,7 +69,7 @@ namespace PelteMex.AseCore.Engine
 
 		protected AseScriptException NotSupported(string property)
 		{
-			return new AseScriptException(string.Format("A {0} has no {1}", Name, property), (AstNode)null);
+			return new AseScriptException(string.Format("A {0} has no {1}", Name, property), null);
 		}
 
 		#region Shared properties

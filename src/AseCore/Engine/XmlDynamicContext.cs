@@ -67,7 +67,7 @@ namespace PelteMex.AseCore.Engine
 			else if (!(value is string || value is bool || value is XPathNavigator))
 			{
 				double? number = Ast.AstOperator.ToNumber(value);
-				value = number.HasValue ? (object)number.Value : value.ToString();
+				value = number.HasValue ? number.Value : value.ToString();
 			}
 			_variables[name] = new Variable(value);
 		}
