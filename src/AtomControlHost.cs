@@ -87,7 +87,7 @@ namespace PelteMex
 
 			protected override void OnDraw(AtomDC dc)
 			{
-				_control.OnDraw(((DoubleBuffer)dc).Graphics, 1);
+				_control.OnDraw(dc.Graphics, 1);
 			}
 
 			public override void OnActivate(bool bActivate)
@@ -268,7 +268,7 @@ namespace PelteMex
 			
 			public Graphics CreateGraphics()
 			{
-				return ((DoubleBuffer)DC).Graphics;
+				return DC.Graphics;
 			}
 
 			public Control.ControlCollection Controls

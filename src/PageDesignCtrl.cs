@@ -485,8 +485,8 @@ namespace PelteMex
             // Scroll is in screen pixels at the current zoom. Dividing by scale gives unscaled
             // page pixels. For example, scroll 300 at scale 1.5 gives 200 pixels, which are then
             // converted to the ruler's unit.
-            Unit hUnit = new Unit((double)hScroll / (double)page.Scale.X, UnitType.Pixels);
-            Unit vUnit = new Unit((double)vScroll / (double)page.Scale.Y, UnitType.Pixels);
+            Unit hUnit = new Unit(hScroll / (double)page.Scale.X, UnitType.Pixels);
+            Unit vUnit = new Unit(vScroll / (double)page.Scale.Y, UnitType.Pixels);
 
             _hRuler.StartValue = hUnit.To(_hRuler.ScaleMode).Value;
             _hRuler.Update();

@@ -47,7 +47,7 @@ namespace PelteMex
 			{
 				// Mouse moves are handled here and never passed on, so the base class does not
 				// apply its own item highlighting.
-				case ( int )0x0200: // WM_MOUSEMOVE
+				case 0x0200: // WM_MOUSEMOVE
 					{
 						int newSelectedIdx = CurIdx();
 						if( newSelectedIdx != selectedIdx )
@@ -59,7 +59,7 @@ namespace PelteMex
 					}
 					return;
 
-				case ( int )0x0202: // WM_LBUTTONUP
+				case 0x0202: // WM_LBUTTONUP
 					{
 						int mouseIdx = CurIdx();
 						// A release on the footer row closes the menu without choosing anything.

@@ -193,7 +193,7 @@ namespace PelteMex.AppManager
 
         private AppWindow(
             AppMngr appMngr, ProjectSys.MpsManager projectMngr, bool exclusive, int x, int y, int width, int height, FormBorderStyle borderStyle, bool topLevelWindow, string title)
-            : base(appMngr, new ProjectSys.MpsContext(projectMngr, (AseCore.Engine.AseEngine)appMngr.ScriptEngine, null), null, x, y, width, height, borderStyle, title)
+            : base(appMngr, new ProjectSys.MpsContext(projectMngr, appMngr.ScriptEngine, null), null, x, y, width, height, borderStyle, title)
         {
 			this.BackColor = Color.Black;
 

@@ -122,7 +122,7 @@ namespace PelteMex.AppManager
 					PointF tmpPoint = _verticies[index];
 					float deltaX = (float)(e.X - tmpPoint.X);
 					float deltaY = (float)(e.Y - tmpPoint.Y);
-					if ((float)Math.Sqrt((double)((deltaX * deltaX) + (deltaY * deltaY))) < (float)_minPointDelta)
+					if ((float)Math.Sqrt((double)((deltaX * deltaX) + (deltaY * deltaY))) < _minPointDelta)
 						return OpResult.Continue;
 					AddVertex(e.Location, _ctrlState);
 				}
@@ -220,8 +220,8 @@ namespace PelteMex.AppManager
 
 				this.DoInvalidate();
 
-				if ((double)_verticies.BoundingBox.Width >= (double)_minAtomSize 
-					&& (double)_verticies.BoundingBox.Height >= (double)_minAtomSize)
+				if ((double)_verticies.BoundingBox.Width >= _minAtomSize 
+					&& (double)_verticies.BoundingBox.Height >= _minAtomSize)
 				{
 					_created = true;
 				}

@@ -1774,7 +1774,7 @@ namespace PelteMex.AppManager
         {
             // The frame holds the whole top page and replaces the current undo entry rather than
             // adding one.
-            UndoFrame frame = new UndoFrame((string)null);
+            UndoFrame frame = new UndoFrame(null);
             frame.Add(_owner.MainWindow.TopPage);
             _owner.UndoStack.UpdateCurrentItem(frame);
         }
@@ -2130,7 +2130,7 @@ namespace PelteMex.AppManager
                 return false;
 
             SelectionAdd(atom, false, true);
-            if (_owner.AppMngr.EditActionScript((Atom.IScriptEventOwner)atom, atom.Events.Default))
+            if (_owner.AppMngr.EditActionScript(atom, atom.Events.Default))
             {
                 MakeDirty(atom);
                 SelectionChangeNotify();
@@ -2511,7 +2511,7 @@ namespace PelteMex.AppManager
             foreach (DesignSelection sel in _selectionList)
             {
                 if (sel.Atom != null)
-                    scriptOwners.Add((Atom.IScriptEventOwner)sel.Atom);
+                    scriptOwners.Add(sel.Atom);
             }
 
             if (_owner.AppMngr.EditActionScript(scriptOwners))

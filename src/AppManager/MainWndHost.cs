@@ -236,7 +236,7 @@ namespace PelteMex.AppManager
 			// set up paint steps for _mainWindow, so we don't tell _mainWindow to BeginPaint() again
 			_mainWindow.OnPaint(e);
             // update gdi+ display
-            ((DoubleBuffer)_mainWindow.DC).UpdateDisplay(e.Graphics);
+            _mainWindow.DC.UpdateDisplay(e.Graphics);
             // caret support - draw caret on the screen if needed
             _mainWindow.TryDrawCaret(e.Graphics);
         }

@@ -263,7 +263,7 @@ namespace PelteMex.AppManager
 			// 
 			// cancelButton
 			// 
-			this.cancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.cancelButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.cancelButton.Location = new System.Drawing.Point(579, 438);
 			this.cancelButton.Name = "cancelButton";
@@ -274,7 +274,7 @@ namespace PelteMex.AppManager
 			// 
 			// saveButton
 			// 
-			this.saveButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.saveButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.saveButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.saveButton.Location = new System.Drawing.Point(498, 438);
 			this.saveButton.Name = "saveButton";
@@ -286,7 +286,7 @@ namespace PelteMex.AppManager
 			// 
 			// label1
 			// 
-			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.label1.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.label1.Location = new System.Drawing.Point(301, 408);
 			this.label1.Name = "label1";
 			this.label1.Size = new System.Drawing.Size(100, 17);
@@ -296,8 +296,8 @@ namespace PelteMex.AppManager
 			// 
 			// pageName
 			// 
-			this.pageName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+			this.pageName.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+						| System.Windows.Forms.AnchorStyles.Right);
 			this.pageName.Location = new System.Drawing.Point(405, 404);
 			this.pageName.Name = "pageName";
 			this.pageName.Size = new System.Drawing.Size(249, 20);
@@ -306,9 +306,9 @@ namespace PelteMex.AppManager
 			// _browserCtrl
 			// 
 			this._browserCtrl.AllowDrop = true;
-			this._browserCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+			this._browserCtrl.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
 						| System.Windows.Forms.AnchorStyles.Left)
-						| System.Windows.Forms.AnchorStyles.Right)));
+						| System.Windows.Forms.AnchorStyles.Right);
 			this._browserCtrl.AppManager = null;
 			this._browserCtrl.BackColor = System.Drawing.SystemColors.Control;
 			this._browserCtrl.HideTaskPanel = true;

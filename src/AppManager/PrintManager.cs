@@ -170,7 +170,7 @@ namespace PelteMex.AppManager
             {
                 PrinterResolution pr = printerSettings.PrinterResolutions[i];
                 // Kind 0 is the custom kind; only those give a concrete DPI to compare.
-                if ((int)pr.Kind == 0)  // we only want custom resolutions, not high or low or what not
+                if (pr.Kind == 0)  // we only want custom resolutions, not high or low or what not
                 { 
                     if (pr.X == dpiToMatch)	// return best match
                         return pr;				
@@ -202,7 +202,7 @@ namespace PelteMex.AppManager
                 return;
 
             // A temporary window gives closed project pages a context to open into.
-            MainWindow tmpMainWindow = new MainWindow(_appMngr, new MpsContext((proj.DataManager as MpsManager), (PelteMex.AseCore.Engine.AseEngine)_appMngr.ScriptEngine, null), new BasicMainWndHost());
+            MainWindow tmpMainWindow = new MainWindow(_appMngr, new MpsContext((proj.DataManager as MpsManager), _appMngr.ScriptEngine, null), new BasicMainWndHost());
             List<IPrintItem> pageList = new List<IPrintItem>();
             // Add the project's pages to the page list
             GetProjectPages(proj, tmpMainWindow, _appMngr.AppUI.OpenWindows, pageList, recurseProjects);

@@ -919,8 +919,8 @@ namespace PelteMex.AppManager
 
                     // The offset from the extents' origin is scaled and then placed relative to a
                     // client origin of 0,0. The result is rounded to whole pixels.
-                    RectangleF newItemRect = new RectangleF(curBinRect.X + ((float)(rc.X - curBin.ExtentsRect.X) * xFactor),
-                                                        curBinRect.Y + ((float)(rc.Y - curBin.ExtentsRect.Y) * yFactor),
+                    RectangleF newItemRect = new RectangleF(curBinRect.X + ((rc.X - curBin.ExtentsRect.X) * xFactor),
+                                                        curBinRect.Y + ((rc.Y - curBin.ExtentsRect.Y) * yFactor),
                                                                     xGrow, yGrow);
 
                     curItem.Atom.BoundingBox = Rectangle.Round(newItemRect);

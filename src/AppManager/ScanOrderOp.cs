@@ -37,7 +37,7 @@ namespace PelteMex.AppManager
 			//  
 			_owner.SetStatusText ("Click a group to set the scan order.  Right click for more options.", StatusTextType.StatusHelp);
 
-			SetActiveGroup ((AtomOpen) mainWnd.TopPage);
+			SetActiveGroup (mainWnd.TopPage);
 		}
 
 		//

@@ -98,7 +98,7 @@ namespace PelteMex.AppManager
 		{
 			for (int i = 0; i < Count; ++i)
 			{
-				DesignSelection selection = this[i] as DesignSelection;
+				DesignSelection selection = this[i];
 				if (selection.Atom == atom)
 					return selection;
 			}
@@ -109,7 +109,7 @@ namespace PelteMex.AppManager
 		{
 			for (int i = 0; i < Count; ++i)
 			{
-				DesignSelection selection = this[i] as DesignSelection;
+				DesignSelection selection = this[i];
 				if (selection.HitTest(p, ref mode))
 					return selection;
 			}
@@ -123,13 +123,13 @@ namespace PelteMex.AppManager
 		public void Update(Atom.Atom displayAtom)
 		{
 			for (int i = 0; i < Count; ++i)
-				((DesignSelection)this[i]).Update(displayAtom);
+				this[i].Update(displayAtom);
 		}
 
 		public void Invalidate(Atom.Atom displayAtom)
 		{
 			for (int i = 0; i < Count; ++i)
-				((DesignSelection)this[i]).Invalidate(displayAtom);
+				this[i].Invalidate(displayAtom);
 		}
 
 		public void Draw(Graphics g)
@@ -148,7 +148,7 @@ namespace PelteMex.AppManager
 			Atom.Atom[] array = new Atom.Atom[Count];
 			for (int i = 0; i < Count; ++i)
 			{
-				array[i] = ((DesignSelection)this[i]).Atom;
+				array[i] = this[i].Atom;
 			}
 			return array;
 		}

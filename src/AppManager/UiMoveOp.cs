@@ -96,7 +96,7 @@ namespace PelteMex.AppManager
 					}
 				};
 				menu.Closed += menu_Closed;
-				menu.Show((System.Windows.Forms.Control)_owner.Owner, e.Location);
+				menu.Show(_owner.Owner, e.Location);
 			} else {
 				DoDone();
 				// recompute to get cliprect, etc.

@@ -278,9 +278,9 @@ namespace PelteMex.AppManager
 				// cannot be taken.
 				float fYScale = 1.0f / items.Count;
 				if ( bin.ExtentsRect.Width > 0 )
-					fXScale = (float)rect.Width / (float)bin.ExtentsRect.Width;
+					fXScale = rect.Width / (float)bin.ExtentsRect.Width;
 				if ( bin.ExtentsRect.Height > 0 )
-					fYScale = (float)rect.Height / (float)bin.ExtentsRect.Height;
+					fYScale = rect.Height / (float)bin.ExtentsRect.Height;
 
 				// transform each atom in bin
 				for ( int i = 0; i < items.Count; i++ )

@@ -125,12 +125,12 @@ namespace PelteMex.AppManager
 
             if(_hoverFrame != null)
             {
-                _hoverFrame.Update((Atom.Atom)child.MainWindow);
+                _hoverFrame.Update(child.MainWindow);
             }
 
             if(_curSelFrame != null)
             {
-                _curSelFrame.Update((Atom.Atom)child.MainWindow);
+                _curSelFrame.Update(child.MainWindow);
             }
         }
 
@@ -811,7 +811,7 @@ namespace PelteMex.AppManager
             // selection.
             ContextMenuStrip menu = new ContextMenuStrip();
             _owner.SelectionMenu(menu);
-            menu.Show((Control)_owner.Owner, _owner.PageToScreen(e.Location));
+            menu.Show(_owner.Owner, _owner.PageToScreen(e.Location));
         }
 
         private void menu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)

@@ -546,9 +546,9 @@ namespace PelteMex.AppManager
 			FireDragAction( ScriptEventType.DragDrop, _moveItem.Atom, _moveItem.CurParent, false );
 
 			// handle the two different adds/removes
-			if ( (object)_moveItem.OrigParent != (object)_moveItem.CurParent || isCopy )
+			if ( _moveItem.OrigParent != _moveItem.CurParent || isCopy )
 				FireTargetAction( ScriptEventType.TargetAdd, _moveItem.Atom, _moveItem.CurParent, false );
-			if ( (object)_moveItem.OrigParent != (object)_moveItem.CurParent && !isCopy )
+			if ( _moveItem.OrigParent != _moveItem.CurParent && !isCopy )
 				FireTargetAction( ScriptEventType.TargetRemove, _moveItem.Atom, _moveItem.OrigParent, false );
 
 			return true;

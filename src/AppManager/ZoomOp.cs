@@ -67,8 +67,8 @@ namespace PelteMex.AppManager
                     Rectangle pageRect = _appWin.MainWindow.CurrentPage.ScreenRect;
 					// Page size divided by marquee size gives the scale that makes the marquee
 					// fill the view, e.g. a 1000-wide page and 250-wide marquee gives 4.
-					float newXScale = (float)pageRect.Width / (float)_marqueeRect.Width;
-					float newYScale = (float)pageRect.Height / (float)_marqueeRect.Height;
+					float newXScale = pageRect.Width / (float)_marqueeRect.Width;
+					float newYScale = pageRect.Height / (float)_marqueeRect.Height;
 					float scaleFactorInc;
 					
 					// figure out what smallest scaling factor is that keeps user in area where marquee is done...
@@ -131,7 +131,7 @@ namespace PelteMex.AppManager
 			_owner.DesignToolsContextMenu(cmenu);
 			// The menu is placed by mapping the click point with PageToScreen, shown relative to
 			// the owning window.
-			cmenu.Show((Control)_owner.Owner, _owner.PageToScreen(e.Location));
+			cmenu.Show(_owner.Owner, _owner.PageToScreen(e.Location));
 		}
 
         /// <summary>

@@ -332,7 +332,7 @@ namespace PelteMex.Atlas
                 var time = File.GetLastWriteTime(fileName);
                 if (mpsManager.Open(fileName))
                 {
-                    img = ((MpsFolder)mpsManager.RootProject).LoadThumbnail();
+                    img = mpsManager.RootProject.LoadThumbnail();
 
                     mpsManager.Close();
                     File.SetLastWriteTime(fileName, time);

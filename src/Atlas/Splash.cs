@@ -111,11 +111,11 @@ namespace PelteMex.Atlas
 
             _buildLbl.Location = new Point(539, 9);
             _buildLbl.Size = new Size(89,13);
-            _buildLbl.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            _buildLbl.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 
             _copywriteLabel.Size = new Size(300, 16);
             _copywriteLabel.Location = new Point(328, 440);
-            _copywriteLabel.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            _copywriteLabel.Font = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 
             _statusLbl.Location = new Point(33,357);
             _statusLbl.Size = new Size(311,23);

@@ -142,7 +142,7 @@ namespace PelteMex.Atlas
 				if (Hot)
 				{
 					Size border;
-					GadgetToolListView.DrawBackgroundSwatch(((DoubleBuffer)dc).Graphics, BoundingBox, ListViewItemStates.Hot, false, out border);
+					GadgetToolListView.DrawBackgroundSwatch(dc.Graphics, BoundingBox, ListViewItemStates.Hot, false, out border);
 				}
 				else
 				{
@@ -303,7 +303,7 @@ namespace PelteMex.Atlas
 						Rectangle destRect = new Rectangle(rc.X + (rc.Width - cx) / 2, 
 															rc.Y + (rc.Height - cy) / 2, cx, cy);
 						destRect = WinControl.GetScaledRect(destRect, scale);
-						il.Draw(g, destRect.X, destRect.Y, destRect.Width, destRect.Height, (int)item.ImageIndex);
+						il.Draw(g, destRect.X, destRect.Y, destRect.Width, destRect.Height, item.ImageIndex);
 					}
 				}
 

@@ -177,7 +177,7 @@ namespace PelteMex.Atlas
 
 		protected void RegenerateImages()
 		{
-            if ((object)_searchEntry == null)
+            if (_searchEntry == null)
                 return;
 
 			DvListView.SelectedItemCollection selects = _searchResultList.ListView.SelectedItems;
@@ -204,7 +204,7 @@ namespace PelteMex.Atlas
 
 		protected void PopulateItemList()
 		{
-			if ((object)_searchEntry == null)
+			if (_searchEntry == null)
                 return;
 
 			_searchResultList.ListView.DoSearch(_searchEntry);
@@ -271,7 +271,7 @@ namespace PelteMex.Atlas
 				_labelCombo.Enabled = _includeLblCheck.Checked;
 
 				Symbol sym = result.ResultObject as Symbol;
-                if ((object)sym == null)
+                if (sym == null)
                     return;
 
 				List<string> labelList = sym.GetLabelList( result.ResultSense, CultureBoss.Line1Language.ISOName, true );
@@ -348,7 +348,7 @@ namespace PelteMex.Atlas
 			}
 			else if( result.ResultType == SearchResultType.Symbol )
 			{
-                if ((object)_atlas.CurrentWindow == null)
+                if (_atlas.CurrentWindow == null)
 					return false;
 
                 DesignMode mode = _atlas.CurrentWindow.DesignModeHandler;
@@ -548,7 +548,7 @@ namespace PelteMex.Atlas
 
 		private SearchResult GetSearchItem( DvListViewItem item )
 		{
-            if ((object)item == null)
+            if (item == null)
 				return null;
 
 			return item.Tag as SearchResult;
@@ -559,7 +559,7 @@ namespace PelteMex.Atlas
 			SearchResult sr = GetCurSearchItem();
             // Selection events fire for both deselecting and selecting. The reference comparison
             // skips repeats so the preview and tool are not reset twice.
-            if ((object)_curItem == (object)sr)
+            if (_curItem == sr)
 				return;
             
             _curItem = sr;
@@ -628,7 +628,7 @@ namespace PelteMex.Atlas
 			// The stack only ever holds SearchStackItem entries, since SetSearch is what adds
 			// them, so this cast holds.
 			SearchStackItem ssi = (SearchStackItem)_searchStack.CurrentItem;
-            if ((object)ssi == null)
+            if (ssi == null)
 				return;
 
 			_searchEntry = ssi.SearchEntry;
@@ -719,7 +719,7 @@ namespace PelteMex.Atlas
 			// _helpLbl
 			// 
 			this._helpLbl.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-			this._helpLbl.Font = new System.Drawing.Font( "Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ( (byte)( 0 ) ) );
+			this._helpLbl.Font = new System.Drawing.Font( "Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0 );
 			this._helpLbl.Location = new System.Drawing.Point( 9, 37 );
 			this._helpLbl.Name = "_helpLbl";
 			this._helpLbl.Size = new System.Drawing.Size( 172, 56 );
@@ -897,7 +897,7 @@ namespace PelteMex.Atlas
 
 			SearchResult item = GetSearchItem( dItem );
 
-            if ((object)item == null)
+            if (item == null)
                 return;
 
 			if( !(item.ResultObject is Symbol) )
@@ -1074,7 +1074,7 @@ namespace PelteMex.Atlas
             // gives exactly 1.0 and the designer sizes (50 line height, 50 column spacing, 40x40
             // images) are the baseline. For example, a value of 10 gives 2.0, so lines of 100,
             // spacing of 100 and 80x80 images.
-            double val_percentref = ((double)val * 0.1111111111111111) + 0.8888888888888888;
+            double val_percentref = (val * 0.1111111111111111) + 0.8888888888888888;
 			_searchResultList.ListView.MinLineHeight = (int)(50.0 * val_percentref);
 			_searchResultList.ListView.ColumnSpacing = (int)(50.0 * val_percentref);
 			_searchResultList.ListView.SmallImgSize = new Size( (int)(40.0 * val_percentref),(int)(40.0 * val_percentref));

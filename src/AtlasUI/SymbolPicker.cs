@@ -43,7 +43,7 @@ namespace PelteMex.AtlasUI {
         /// </summary>
         protected override void CustomizeForSearchType()
         {
-            ((DvListView)_itemList.ListView).View = System.Windows.Forms.View.LargeIcon;
+            _itemList.ListView.View = System.Windows.Forms.View.LargeIcon;
         }
 
         public SymbolReference CurrentSymbolRef

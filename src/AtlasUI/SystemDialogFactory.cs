@@ -143,7 +143,7 @@ namespace PelteMex.AtlasUI
 					// Dictionary.Add throws if two menus claim the same atom type.
 					_atomTypeToEditorTypeMap.Add(modifiedType, c);
 				}
-				((IDisposable)instance).Dispose();
+				instance.Dispose();
 			}
 
 			// with sys dlg types, we need to get the constructor with the proper param signature.  Since 

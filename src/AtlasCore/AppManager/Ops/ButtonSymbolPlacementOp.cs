@@ -50,14 +50,14 @@ namespace PelteMex.AtlasCore.AppManager.Ops
             // Placement on the parent button that it came from is always allowed
             if (ChildSmartSym != null && OrigParent != null && ParentButton == OrigParent)
             {
-                ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, (PelteMex.Atom.Atom)ParentButton);
+                ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, ParentButton);
 
                 OpResult = ButtonPlacementOpResult.AddTo;
             }
             else if (ParentButton != null && ParentButton.SymbolRef == null)
             {
                 // Always place symbol-only smart syms on the target button if no symbol already
-                ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, (PelteMex.Atom.Atom)ParentButton);
+                ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, ParentButton);
 
                 OpResult = ButtonPlacementOpResult.Replace;
             }
@@ -92,7 +92,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
                         // client width less both borders.
                         Rectangle rect = new Rectangle(x, y, width, (int)f.PtSize + 10);
                         AtomInsertPos pos = ParentButton.GetInsertPos(ParentButton.ScreenRect);
-                        ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, (PelteMex.Atom.Atom)ParentButton);
+                        ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, ParentButton);
 
                         if (ChildSmartSym.Size.Width >= ParentButton.ClientRect.Width || ChildSmartSym.Size.Height >= ParentButton.ClientRect.Height) //make resizable
                         {
@@ -138,7 +138,7 @@ namespace PelteMex.AtlasCore.AppManager.Ops
 
                         Rectangle rect = new Rectangle(x, y, width, (int)f.PtSize + 10);
 
-                        ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, (PelteMex.Atom.Atom)ParentButton);
+                        ChildSmartSym.SymbolRef = EmbedMySymbolsItem(ChildSmartSym.SymbolRef, ParentButton);
                         ChildSmartSym.SymbolLayout = SmartSymLayout.SymbolOnly;
                         ParentButton.SymbolLayout = SmartSymLayout.SymbolOnly;
                         // The button becomes a Group with a symbol-only layout, so the new label
