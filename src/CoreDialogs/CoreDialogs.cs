@@ -268,9 +268,9 @@ namespace PelteMex.CoreDialogs
             // 
             // _controlPanel
             // 
-            this._controlPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this._controlPanel.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._controlPanel.AutoScroll = true;
             this._controlPanel.Location = new System.Drawing.Point(0, 25);
             this._controlPanel.Name = "_controlPanel";
@@ -342,7 +342,7 @@ namespace PelteMex.CoreDialogs
             e.Graphics.FillRectangle(new SolidBrush(BackColor), 0, 0, Width, Height);
 
             SizeF size = e.Graphics.MeasureString(_title, _titleFont);
-            e.Graphics.DrawString(_title, _titleFont, new SolidBrush(_titleColor), (float)1, (float)1);
+            e.Graphics.DrawString(_title, _titleFont, new SolidBrush(_titleColor), 1, 1);
 
             // The rule runs from 3 px past the title to 5 px short of the right edge, at half the
             // text height. A 100 x 18 title gives a line from x = 103 at y = 10.
@@ -634,7 +634,7 @@ namespace PelteMex.CoreDialogs
             // 
             // _okButton
             // 
-            this._okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._okButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._okButton.Location = new System.Drawing.Point(193, 219);
             this._okButton.Name = "_okButton";
@@ -646,7 +646,7 @@ namespace PelteMex.CoreDialogs
             // 
             // _cancelBtn
             // 
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(268, 219);
             this._cancelBtn.Name = "_cancelBtn";

@@ -26,7 +26,7 @@ namespace PelteMex.CoreDialogs
 				return;
 			}
 
-			FileDialog dialog = op == FilePickerOperation.SaveFile ? (FileDialog)new SaveFileDialog() :
+			FileDialog dialog = op == FilePickerOperation.SaveFile ? new SaveFileDialog() :
 				new OpenFileDialog() { Multiselect = op == FilePickerOperation.OpenMultiple };
 			dialog.InitialDirectory = startDir;
 			dialog.FileName = startFile;

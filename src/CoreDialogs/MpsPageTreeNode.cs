@@ -72,7 +72,7 @@ namespace PelteMex.CoreDialogs
          {
             MpsManager mngr = _page.DataManager as MpsManager;
 				AppMngr appMngr = Owner.AppMngr;
-				MpsContext context = new MpsContext(mngr, (AseEngine)appMngr.ScriptEngine, null);
+				MpsContext context = new MpsContext(mngr, appMngr.ScriptEngine, null);
 				PelteMex.Atom.Page p = PelteMex.Atom.Page.OpenPage(new MainWindow(appMngr, context, new BasicMainWndHost()), _page);
 
             if (p != null)

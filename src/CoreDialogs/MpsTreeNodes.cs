@@ -353,7 +353,7 @@ namespace PelteMex.CoreDialogs
                 if (curEvent != null)
                 {
                     List<IScriptEventOwner> evtOwners = new List<IScriptEventOwner>();
-                    evtOwners.Add(_project as IScriptEventOwner);
+                    evtOwners.Add(_project);
 
                     if (_owner.AppMngr.AppUI.EditActionScript(evtOwners, curEvent, false))
                         _project.Save();

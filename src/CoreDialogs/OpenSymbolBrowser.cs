@@ -150,9 +150,9 @@ namespace PelteMex.CoreDialogs
             //
             this.SuspendLayout();
             this._browserCtrl.AllowDrop = true;
-            this._browserCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this._browserCtrl.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._browserCtrl.AppManager = null;
             this._browserCtrl.BackColor = System.Drawing.SystemColors.Control;
             this._browserCtrl.HideTaskPanel = true;
@@ -366,7 +366,7 @@ namespace PelteMex.CoreDialogs
             //
             // _cancelBtn
             //
-            this._cancelBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._cancelBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._cancelBtn.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this._cancelBtn.Location = new System.Drawing.Point(705, 541);
             this._cancelBtn.Name = "_cancelBtn";
@@ -377,7 +377,7 @@ namespace PelteMex.CoreDialogs
             //
             // _openBtn
             //
-            this._openBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._openBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this._openBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._openBtn.Location = new System.Drawing.Point(624, 541);
             this._openBtn.Name = "_openBtn";
@@ -389,7 +389,7 @@ namespace PelteMex.CoreDialogs
             //
             // _fromFileBtn
             //
-            this._fromFileBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this._fromFileBtn.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this._fromFileBtn.Location = new System.Drawing.Point(10, 540);
             this._fromFileBtn.Name = "_fromFileBtn";
             this._fromFileBtn.Size = new System.Drawing.Size(100, 23);

@@ -120,7 +120,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _timeLbl
 			// 
-			this._timeLbl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._timeLbl.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._timeLbl.Location = new System.Drawing.Point(163, 64);
 			this._timeLbl.Name = "_timeLbl";
 			this._timeLbl.Size = new System.Drawing.Size(206, 13);

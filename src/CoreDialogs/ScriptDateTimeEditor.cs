@@ -94,7 +94,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _saveButton
 			// 
-			this._saveButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._saveButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._saveButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this._saveButton.Location = new System.Drawing.Point(85, 95);
 			this._saveButton.Name = "_saveButton";
@@ -105,7 +105,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _cancelButton
 			// 
-			this._cancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._cancelButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this._cancelButton.Location = new System.Drawing.Point(160, 95);
 			this._cancelButton.Name = "_cancelButton";

@@ -92,8 +92,8 @@ namespace PelteMex.CoreDialogs
                     _showValuesAsList.Checked = (constraint.Type == AseVarConstraintType.NumericList);
                     // NumericUpDown throws if the value lies outside its Minimum and Maximum, so
                     // the stored limits must fall within -100000 to 100000 set in the constructor.
-                    _minValue.Value = (decimal)constraint.MinValue;
-                    _maxValue.Value = (decimal)constraint.MaxValue;
+                    _minValue.Value = constraint.MinValue;
+                    _maxValue.Value = constraint.MaxValue;
                     // Called directly because setting Checked to its current value raises no
                     // CheckedChanged event.
                     EnableValues();

@@ -592,9 +592,9 @@ namespace PelteMex.CoreDialogs
 				DataGridViewCell cell = dataRow.Cells[colIdx];
 
 				if (type == AseValueType.Text)
-					_dataGrid.SetCellVar(cell, (AseVariable)var);
+					_dataGrid.SetCellVar(cell, var);
 				else
-					_dataGrid.SetCellVar(_cacheMngr, _project, colData.Constraint, cell as DvCustomImageCell, (AseVariable)var, type, _setupOnly);
+					_dataGrid.SetCellVar(_cacheMngr, _project, colData.Constraint, cell as DvCustomImageCell, var, type, _setupOnly);
 			}
 		}
 

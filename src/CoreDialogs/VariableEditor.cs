@@ -644,7 +644,7 @@ namespace PelteMex.CoreDialogs
 			if (valueCell == null || typeCell == null || scriptData == null)
 				return;
 			AseValueType type = (AseValueType )typeCell.Value;
-            _dataGrid.EditCellVar(_appMngr as AppMngr, _cacheMngr, _rootProject, valueCell, type, scriptData.Constraint, scriptData.Flags, _setupOnly, _editorSupplier);
+            _dataGrid.EditCellVar(_appMngr, _cacheMngr, _rootProject, valueCell, type, scriptData.Constraint, scriptData.Flags, _setupOnly, _editorSupplier);
 		}
 
 		/// <summary>
@@ -667,7 +667,7 @@ namespace PelteMex.CoreDialogs
 			if (var != null)
 			{
 				// Type 0 is shown as Text, because the type combo never lists the zero value.
-				row.Cells[_typeColumn.Index].Value = (int)var.Type == 0 ? AseValueType.Text : var.Type;
+				row.Cells[_typeColumn.Index].Value = var.Type == 0 ? AseValueType.Text : var.Type;
                 // Setup mode labels the row with the prompt, or with the name plus a colon when
                 // there is no prompt.
                 row.Cells[_nameColumn.Index].Value = (_setupOnly ? (!string.IsNullOrEmpty(var.Prompt) ? var.Prompt : var.Name + ":") : var.Name);
@@ -966,7 +966,7 @@ namespace PelteMex.CoreDialogs
 			// The zero value of AseValueType is never offered as a type.
 			foreach (AseValueType type in Enum.GetValues(typeof(AseValueType)))
 			{
-				if ((int)type != 0)
+				if (type != 0)
 					_typeColumn.Items.Add(type);
 			}
 		}
@@ -1292,7 +1292,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _doneButton
 			// 
-			this._doneButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+			this._doneButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this._doneButton.DialogResult = DialogResult.OK;
 			this._doneButton.Location = new Point(675, 505);
 			this._doneButton.Name = "_doneButton";
@@ -1349,7 +1349,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// onScreenKeyboardButton
 			// 
-			this.onScreenKeyboardButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+			this.onScreenKeyboardButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
 			this.onScreenKeyboardButton.Location = new Point(101, 505);
 			this.onScreenKeyboardButton.Name = "onScreenKeyboardButton";
 			this.onScreenKeyboardButton.Size = new Size(64, 24);
@@ -1366,9 +1366,9 @@ namespace PelteMex.CoreDialogs
 			this._dataGrid.AllowUserToResizeRows = false;
 			alternatingStyle.BackColor = SystemColors.ControlLight;
 			this._dataGrid.AlternatingRowsDefaultCellStyle = alternatingStyle;
-			this._dataGrid.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+			this._dataGrid.Anchor = (((AnchorStyles.Top | AnchorStyles.Bottom)
 				| AnchorStyles.Left)
-				| AnchorStyles.Right)));
+				| AnchorStyles.Right);
 			this._dataGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 			this._dataGrid.BackgroundColor = SystemColors.Window;
 			this._dataGrid.BorderStyle = BorderStyle.Fixed3D;
@@ -1389,7 +1389,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _helpButton
 			// 
-			this._helpButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+			this._helpButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
 			this._helpButton.Image = Resources.Help16;
 			this._helpButton.ImageAlign = ContentAlignment.MiddleLeft;
 			this._helpButton.Location = new Point(5, 505);
@@ -1403,7 +1403,7 @@ namespace PelteMex.CoreDialogs
 			// 
 			// _playButton
 			// 
-			this._playButton.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+			this._playButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this._playButton.Image = Resources.FormRunHS;
 			this._playButton.ImageAlign = ContentAlignment.MiddleLeft;
 			this._playButton.Location = new Point(340, 505);

@@ -71,7 +71,7 @@ namespace SymbolEditor
 		{
 			// The strength becomes the alpha of an otherwise zero colour, and the colour channels
 			// are ignored.
-			return _Fill(bmp, clip_rect, x, y, Color.FromArgb(((int) strength) << 24), continuous, true);
+			return _Fill(bmp, clip_rect, x, y, Color.FromArgb(strength << 24), continuous, true);
 		}
 
 		private Rectangle _Fill(Bitmap bmp, Rectangle? clip_rect, int x, int y, Color color, bool continuous, bool erase)
@@ -427,7 +427,7 @@ namespace SymbolEditor
 			uint* ptr = (uint *) _bmpData.Scan0 + y * _bmpData.Width + x;
 			while (x <= xmax)
 			{
-				uint c = (uint) *ptr;
+				uint c = *ptr;
 				if ((c & _testMask) != _testClr || (c & 0xFF000000) == _testAlpha)
 					return x;
 
@@ -442,7 +442,7 @@ namespace SymbolEditor
 			uint* ptr = (uint *) _bmpData.Scan0 + y * _bmpData.Width + x;
 			while (x <= xmax)
 			{
-				uint c = (uint) *ptr;
+				uint c = *ptr;
 				if ((c & _testMask) == _testClr && (c & 0xFF000000) != _testAlpha)
 					return x;
 

@@ -228,7 +228,7 @@ namespace SymbolEditor
                 m_image.RotateFlip(type == RotateType.CW ? RotateFlipType.Rotate90FlipNone : RotateFlipType.Rotate270FlipNone);
                 NewGraphics();
             }
-            else Rotate((float)(type == RotateType.CW ? 90 : -90));
+            else Rotate(type == RotateType.CW ? 90 : -90);
         }
 
         public void Rotate(float angle)

@@ -183,7 +183,7 @@ namespace SymbolEditor
 			g.SmoothingMode = SmoothingMode.None;
 			// Layer width divided by screen width; at 200% zoom a 40 pixel screen marquee over 20
 			// layer pixels gives 0.5, so the shape clip fits the layer scale.
-			float scale = (float)rect.Width / (float)_drawRect.Width;
+			float scale = rect.Width / (float)_drawRect.Width;
 			SetClip(g, true, scale);
 			g.DrawImage(layer.Bitmap, new Rectangle(0, 0, rect.Width, rect.Height), rect, GraphicsUnit.Pixel);
 			g.ResetClip();

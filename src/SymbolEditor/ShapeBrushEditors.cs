@@ -244,7 +244,7 @@ namespace SymbolEditor
       // Maps brush sizes linearly onto button pixels, so the largest brush fills the 27-pixel cell
       // and the smallest keeps its own size. With brushes from 1 to 40, minImg is 1, maxImg is 40
       // and imgScale is (27 - 1) / (40 - 1), about 0.667.
-      float imgScale = ((float)size - (float)minImg) / ((float)maxImg - (float)minImg);
+      float imgScale = (size - (float)minImg) / (maxImg - (float)minImg);
 
       for (int s = 0; s < (int)BrushMngr.Type.MAX_BRUSH_TYPE; s++)
       {

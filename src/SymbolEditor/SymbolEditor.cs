@@ -1064,9 +1064,9 @@ namespace SymbolEditor
             // 
             // _splitMain
             // 
-            this._splitMain.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this._splitMain.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._splitMain.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this._splitMain.FixedPanel = System.Windows.Forms.FixedPanel.Panel2;
             this._splitMain.IsSplitterFixed = true;
@@ -1084,7 +1084,7 @@ namespace SymbolEditor
             // 
             // _showBkgColor
             // 
-            this._showBkgColor.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this._showBkgColor.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this._showBkgColor.AutoSize = true;
             this._showBkgColor.Location = new System.Drawing.Point(7, 590);
             this._showBkgColor.Name = "_showBkgColor";
@@ -1096,9 +1096,9 @@ namespace SymbolEditor
             // 
             // _propPane
             // 
-            this._propPane.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this._propPane.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this._propPane.BackColor = System.Drawing.Color.Transparent;
             this._propPane.CanUnDock = false;
             this._propPane.Location = new System.Drawing.Point(0, 0);
@@ -1109,8 +1109,8 @@ namespace SymbolEditor
             // 
             // _mainToolbar
             // 
-            this._mainToolbar.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this._mainToolbar.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right);
             this._mainToolbar.BackColor = System.Drawing.SystemColors.MenuHighlight;
             this._mainToolbar.Location = new System.Drawing.Point(0, 22);
             this._mainToolbar.Margin = new System.Windows.Forms.Padding(2);

@@ -110,7 +110,7 @@ namespace SymbolEditor
 		}
 		static public GraphicsPath RoundRect(int x, int y, int width, int height, int radius)
 		{
-			return RoundRect((float)x, (float)y, (float)width, (float)height, (float)radius);
+			return RoundRect(x, y, width, height, (float)radius);
 		}
 		static public GraphicsPath RoundRect(float x, float y, float width, float height, float radius)
 		{
@@ -179,10 +179,10 @@ namespace SymbolEditor
 			// change nothing; callers must accept null attributes.
 			if (color.A <= 0 || (color.A >= 255 && color.R == 255 && color.G == 255 && color.B == 255))
 				return null;
-			float a = ((float)color.A / 255.0f);
-			float r = ((float)color.R / 255.0f);
-			float g = ((float)color.G / 255.0f);
-			float b = ((float)color.B / 255.0f);
+			float a = (color.A / 255.0f);
+			float r = (color.R / 255.0f);
+			float g = (color.G / 255.0f);
+			float b = (color.B / 255.0f);
 			return Create(new ColorMatrix(
 				new float[][] {	new float[] {r, 0,  0, 0, 0},
 												new float[] { 0, g,  0, 0, 0},
@@ -206,7 +206,7 @@ namespace SymbolEditor
 			// Returns null at zero opacity; null also comes back for an unknown filter.
 			if (opacity <= 0)
 				return null;
-			float alpha = ((float)opacity / 255.0f);
+			float alpha = (opacity / 255.0f);
 			ColorMatrix matrix;
 
 			if (filter == ColorFilter.Gray)

@@ -1086,7 +1086,7 @@ namespace PelteMex.WinControls
 
 		protected virtual void DoDrawGridLines(Graphics g, int scale)
 		{
-			Pen pen = new Pen(_GridColor, (float)scale);
+			Pen pen = new Pen(_GridColor, scale);
 			Rectangle rc = _ContentRect;
 			// Horizontal grid lines sit on the last pixel of each row, matching the one pixel
 			// DoDrawDetailItems takes off each row.
@@ -1143,7 +1143,7 @@ namespace PelteMex.WinControls
 		protected virtual void DoDrawBackground(Graphics g, int scale)
 		{
 			// Draw edges
-			Pen pn = new Pen(VisualStyleInformation.TextControlBorder, (float)(scale * _BorderWidth));
+			Pen pn = new Pen(VisualStyleInformation.TextControlBorder, scale * _BorderWidth);
 			DrawBorder(g, new Rectangle(0, 0, _boundingBox.Width, _boundingBox.Height), pn, scale);
 
 
@@ -2819,7 +2819,7 @@ namespace PelteMex.WinControls
 
 			public IEnumerator GetEnumerator()
 			{
-				return (IEnumerator)_Columns.GetEnumerator();
+				return _Columns.GetEnumerator();
 			}
 
 			public int IndexOf(DvColumnHeader value)
@@ -3054,7 +3054,7 @@ namespace PelteMex.WinControls
 
 			public IEnumerator GetEnumerator()
 			{
-				return (IEnumerator)_Items.GetEnumerator();
+				return _Items.GetEnumerator();
 			}
 
 			public int IndexOf(DvListViewItem item)
@@ -3158,7 +3158,7 @@ namespace PelteMex.WinControls
 			public DvListViewItem this[int index] {
 				get
 				{
-					return (DvListViewItem)_Items[index];
+					return _Items[index];
 				}
 			}
 
@@ -3183,7 +3183,7 @@ namespace PelteMex.WinControls
 
 			public IEnumerator GetEnumerator()
 			{
-				return (IEnumerator)_Items.GetEnumerator();
+				return _Items.GetEnumerator();
 			}
 
 			public int IndexOf(DvListViewItem item)
@@ -3219,7 +3219,7 @@ namespace PelteMex.WinControls
 			public int this [int index] {
 				get
 				{
-					return (int)_Items[index];
+					return _Items[index];
 				}
 			}
 
@@ -3245,7 +3245,7 @@ namespace PelteMex.WinControls
 
 			public IEnumerator GetEnumerator()
 			{
-				return (IEnumerator)_Items.GetEnumerator();
+				return _Items.GetEnumerator();
 			}
 
 			public int IndexOf(int selectedIndex)

@@ -256,7 +256,7 @@ public class DvListViewItem : IComparable {
 		}
 
 		public IEnumerator GetEnumerator() {
-			return (IEnumerator)_Items.GetEnumerator();
+			return _Items.GetEnumerator();
 		}
 
 		public int IndexOf(ListViewSubItem subItem) {

@@ -314,7 +314,7 @@ namespace PelteMex.WinControls {
 				_insertionIdx = -1;
 			}
 			else {
-				_insertionIdx = _owner.TabPages.IndexOf((DvTabPage)overTab);
+				_insertionIdx = _owner.TabPages.IndexOf(overTab);
 				// Dropping on the right half of a tab inserts after it.
 				int center = overTab._boundingBox.X + (overTab._boundingBox.Width / 2);
 				if (e.X > center) {

@@ -479,7 +479,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // cancelButton
             // 
             this.cancelButton.BackColor = System.Drawing.Color.White;
-            this.cancelButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.cancelButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.cancelButton.Location = new System.Drawing.Point(726, 423);
             this.cancelButton.Name = "cancelButton";
             this.cancelButton.Size = new System.Drawing.Size(96, 42);
@@ -491,7 +491,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // editButton
             // 
             this.editButton.BackColor = System.Drawing.Color.Black;
-            this.editButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.editButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.editButton.ForeColor = System.Drawing.Color.White;
             this.editButton.Location = new System.Drawing.Point(613, 423);
             this.editButton.Name = "editButton";
@@ -504,9 +504,9 @@ namespace PelteMex.DesignerCore.Dashboard
             // 
             // closeButton
             // 
-            this.closeButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.closeButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.closeButton.BackColor = System.Drawing.Color.White;
-            this.closeButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.closeButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.closeButton.Location = new System.Drawing.Point(726, 423);
             this.closeButton.Name = "closeButton";
             this.closeButton.Size = new System.Drawing.Size(96, 42);
@@ -533,7 +533,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // downloadLabel
             // 
             this.downloadLabel.AutoSize = true;
-            this.downloadLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.downloadLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.downloadLabel.Location = new System.Drawing.Point(29, 87);
             this.downloadLabel.Name = "downloadLabel";
             this.downloadLabel.Size = new System.Drawing.Size(80, 20);
@@ -543,7 +543,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // conversionLabel
             // 
             this.conversionLabel.AutoSize = true;
-            this.conversionLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.conversionLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.conversionLabel.Location = new System.Drawing.Point(29, 9);
             this.conversionLabel.Name = "conversionLabel";
             this.conversionLabel.Size = new System.Drawing.Size(88, 20);
@@ -553,7 +553,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // titleLabel
             // 
             this.titleLabel.AutoSize = true;
-            this.titleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 18F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.titleLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 18F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.titleLabel.Location = new System.Drawing.Point(79, 59);
             this.titleLabel.Name = "titleLabel";
             this.titleLabel.Size = new System.Drawing.Size(455, 29);
@@ -563,7 +563,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // conversionInfoLabel
             // 
             this.conversionInfoLabel.AutoSize = true;
-            this.conversionInfoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.conversionInfoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.conversionInfoLabel.Location = new System.Drawing.Point(633, 43);
             this.conversionInfoLabel.Name = "conversionInfoLabel";
             this.conversionInfoLabel.Size = new System.Drawing.Size(32, 20);
@@ -573,7 +573,7 @@ namespace PelteMex.DesignerCore.Dashboard
             // downloadInfoLabel
             // 
             this.downloadInfoLabel.AutoSize = true;
-            this.downloadInfoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.downloadInfoLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.downloadInfoLabel.Location = new System.Drawing.Point(633, 118);
             this.downloadInfoLabel.Name = "downloadInfoLabel";
             this.downloadInfoLabel.Size = new System.Drawing.Size(32, 20);
@@ -593,9 +593,9 @@ namespace PelteMex.DesignerCore.Dashboard
             // 
             // tryAgainButton
             // 
-            this.tryAgainButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.tryAgainButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.tryAgainButton.BackColor = System.Drawing.Color.Black;
-            this.tryAgainButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.tryAgainButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.tryAgainButton.ForeColor = System.Drawing.Color.White;
             this.tryAgainButton.Location = new System.Drawing.Point(613, 423);
             this.tryAgainButton.Name = "tryAgainButton";
@@ -621,9 +621,9 @@ namespace PelteMex.DesignerCore.Dashboard
             // 
             // refreshButton
             // 
-            this.refreshButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.refreshButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.refreshButton.BackColor = System.Drawing.Color.Black;
-            this.refreshButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.refreshButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.refreshButton.ForeColor = System.Drawing.Color.White;
             this.refreshButton.Location = new System.Drawing.Point(688, 423);
             this.refreshButton.Name = "refreshButton";

@@ -210,7 +210,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			if (record.ObjectTypeID == (int)MpsObjectType.Page)
 			{
 				// A page's reference path is taken through its MpsFolder view.
-				mngr.RemoveReferenceBranch(((MpsFolder)(MpsPage)record).GetRefPath());
+				mngr.RemoveReferenceBranch(((MpsPage)record).GetRefPath());
 			}
 			else if (record.ObjectTypeID == (int)MpsObjectType.Macro)
 			{
@@ -321,7 +321,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// label1
 			// 
-			this.label1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.label1.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.label1.Location = new System.Drawing.Point(5, 499);
 			this.label1.Name = "label1";
 			this.label1.Size = new System.Drawing.Size(70, 23);
@@ -331,7 +331,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// _exportFile
 			// 
-			this._exportFile.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+			this._exportFile.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
 			this._exportFile.Location = new System.Drawing.Point(75, 500);
 			this._exportFile.Name = "_exportFile";
 			this._exportFile.Size = new System.Drawing.Size(225, 20);
@@ -339,7 +339,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// _browseButton
 			// 
-			this._browseButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this._browseButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this._browseButton.Location = new System.Drawing.Point(305, 500);
 			this._browseButton.Name = "_browseButton";
 			this._browseButton.Size = new System.Drawing.Size(75, 23);
@@ -361,7 +361,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// _treeView
 			// 
-			this._treeView.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+			this._treeView.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
 			this._treeView.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this._treeView.Location = new System.Drawing.Point(5, 20);
 			this._treeView.Name = "_treeView";
@@ -392,7 +392,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// _checkAllLink
 			// 
-			this._checkAllLink.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._checkAllLink.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._checkAllLink.AutoSize = true;
 			this._checkAllLink.Location = new System.Drawing.Point(315, 5);
 			this._checkAllLink.Name = "_checkAllLink";
@@ -404,7 +404,7 @@ namespace PelteMex.DesignerCore.Dialogs
 			// 
 			// _uncheckAllLink
 			// 
-			this._uncheckAllLink.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+			this._uncheckAllLink.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
 			this._uncheckAllLink.AutoSize = true;
 			this._uncheckAllLink.Location = new System.Drawing.Point(345, 5);
 			this._uncheckAllLink.Name = "_uncheckAllLink";

@@ -25,10 +25,10 @@ namespace PelteMex.DesignerCore.LCL
             try
             {
                 return new HierarchyNode() {
-                    NodeId = dataReader.IsDBNull(0) ? (int?)null : dataReader.GetInt32(0),
-                    LanguageElementId = dataReader.IsDBNull(1) ? (int?)null : dataReader.GetInt32(1),
+                    NodeId = dataReader.IsDBNull(0) ? null : dataReader.GetInt32(0),
+                    LanguageElementId = dataReader.IsDBNull(1) ? null : dataReader.GetInt32(1),
                     Name = dataReader.IsDBNull(2) ? null : dataReader.GetString(2),
-                    LanguageElementTypeId = dataReader.IsDBNull(3) ? (int?)null : dataReader.GetInt32(3),
+                    LanguageElementTypeId = dataReader.IsDBNull(3) ? null : dataReader.GetInt32(3),
                 };
             }
             catch

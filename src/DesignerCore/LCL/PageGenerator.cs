@@ -290,7 +290,7 @@ namespace PelteMex.DesignerCore.LCL
 				}
 				else if (dataFolder[i].ObjectTypeID == MpsProject.TREE_ID)
 				{
-					((MpsFolder)(MpsProject)dataFolder[i]).ResetAllVariables(true);
+					((MpsProject)dataFolder[i]).ResetAllVariables(true);
 					// A "DesignModeTemplates" folder is not recursed into, so template pages
 					// inside it never run their own scripts; it is queued for deletion after
 					// queued pages have been created from it.

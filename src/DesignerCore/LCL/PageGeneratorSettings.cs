@@ -36,8 +36,8 @@ namespace PelteMex.DesignerCore.LCL
             int arrayNum = 0;
             foreach (KeyValuePair<string, T> kvp in dict)
             {
-                array[arrayNum].Key = kvp.Key as object;
-                array[arrayNum].Value = kvp.Value as object;
+                array[arrayNum].Key = kvp.Key;
+                array[arrayNum].Value = kvp.Value;
                 arrayNum++;
             }
             return array;
