@@ -618,7 +618,7 @@ namespace Charity
 						// Each parteme is also indexed under its irregular forms, so it is
 						// collected only from the entry keyed by its own word; this lists each
 						// parteme once.
-						if (!string.Equals(parteme.Word, (string) entry.Key, StringComparison.Ordinal)) continue;
+						if (!string.Equals(parteme.Word, entry.Key, StringComparison.Ordinal)) continue;
 
 						entryList.Add(parteme);
 					}

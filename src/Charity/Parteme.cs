@@ -555,9 +555,9 @@ namespace Charity
             // If not then depending on which is lower, prepare for either a share or a partial return.
 
             if (freqSum == 0)
-                adjustedLexemeFrequency = (int)(this.Frequency / this.LexemeCount); // Rounding error, but what the hey?
+                adjustedLexemeFrequency = this.Frequency / this.LexemeCount; // Rounding error, but what the hey?
             else
-                adjustedLexemeFrequency = (int)(this.Frequency * targetLexeme.Frequency / freqSum); // Rounding error, but what the hey?
+                adjustedLexemeFrequency = this.Frequency * targetLexeme.Frequency / freqSum; // Rounding error, but what the hey?
 
             if (adjustedLexemeFrequency != 0)
                 return adjustedLexemeFrequency;

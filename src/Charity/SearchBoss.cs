@@ -841,7 +841,7 @@ public void DoTokenBrowse(TagCore baseTagCore,TokenTypeEnum targetTokenType,bool
 				resultOrigin=ResultOriginEnum.CurrentTagMatch;
 			}
 			foreach(TagCore tagCore in baseTagCore.ChildList) {
-				SearchResult searchResult=new SearchResult((Tag)tagCore);
+				SearchResult searchResult=new SearchResult(tagCore);
 				// Child tags are listed at the full score of 5 ahead of the tokens, but the final
 				// sort still decides their position.
 				searchResult.MatchScore=5;
@@ -947,7 +947,7 @@ public void DoTagSearch(List<TagClass> tagClassInclusionList) {
 
 		// ResultList is not sorted when browsing tags? Correct, because they
 		// always go to the end of the list [2011.10.25]
-		SearchResult searchResult=new SearchResult((Tag)tag);
+		SearchResult searchResult=new SearchResult(tag);
 		searchResult.MatchScore=score;
 		searchResult.BestString=tag.GetFullName(SearchLanguage.ISOName,CultureBoss.DefaultLanguage.ISOName);
 		searchResult.SearchSource=currentSearchSource;
@@ -1092,7 +1092,7 @@ public void DoTokenSearch(SearchMethodEnum searchMethod,bool includeTags,bool us
 
 		// Check specifically for the equals condition so that the loop occurs only during the first
 		// iteration (with the first entry, if any, in the search-entry list).
-		if (includeTags && ((object)searchEntry==(object)searchEntryList[0]) && searchEntry.SearchType!=SearchTypeEnum.IDList) {
+		if (includeTags && (searchEntry==searchEntryList[0]) && searchEntry.SearchType!=SearchTypeEnum.IDList) {
 			// If loop-back search is on, search tags also //
 			List<TagClass> tagClassInclusionList=new List<TagClass>();
 			tagClassInclusionList.Add(TagBoss.Instance.CategoryTagClass);
@@ -1875,7 +1875,7 @@ public bool SearchSenseForSense(Sense sense) {
 	// Apply all symbolic units to results list //
 	if (bestScore>=0) {
 		// Create a searchresult that associates this symbol with this search //
-		SearchResult searchResult=new SearchResult((Symbol)null,sense);
+		SearchResult searchResult=new SearchResult(null,sense);
 		searchResult.MatchScore=bestScore;
 		searchResult.BestString=bestSearchLabel;
 		searchResult.SearchSource=this.currentSearchSource;
@@ -1928,16 +1928,16 @@ public void ResetSearchOrder(SortTypeEnum primarySortType,TagClass primaryTagCla
 
 	// The fallback sort types and every symbol-focused class of interest are added once. Repeat
 	// calls do not stack duplicates.
-	dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.Alphabetic,(TagCore)null);
-	dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.SymbolID,(TagCore)null);
+	dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.Alphabetic,null);
+	dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.SymbolID,null);
 
 	foreach (TagClass tagClass in TagBoss.Instance.TagClassList) {
 		// NOTE Similar code in TagBrowser and SearchBoss
 		if (tagClass.HasFocus(TagFocusEnum.Symbol) && tagClass.IsInteresting) {
 			if (tagClass.SupportsCompound) {
-				dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.TagClassPlus,(TagCore)tagClass);
+				dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.TagClassPlus,tagClass);
 			} else {
-				dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.TagClass,(TagCore)tagClass);
+				dynamicMediaSorter.AddSortTypeIfNovel(SortTypeEnum.TagClass,tagClass);
 			}
 		}
 	}

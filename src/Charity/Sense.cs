@@ -461,7 +461,7 @@ namespace Charity
           if (SymbolCount > 0)
             bw.Write(Symbols[0].ID);
           else
-            bw.Write((Int32)(-1));
+            bw.Write(-1);
         }          
       }
 

@@ -15,7 +15,7 @@ namespace Charity
 
         //---------INITIALIZE----------
 
-        public SortRule(SortTypeEnum sortType) : this((TagCore)null, sortType)
+        public SortRule(SortTypeEnum sortType) : this(null, sortType)
         {
         }
 

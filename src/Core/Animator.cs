@@ -373,7 +373,7 @@ namespace PelteMex.Core
 					float deltaTLimit = 0.01f;
 
 					// This is in seconds.
-					float deltaT = (float)(curTic - _startTic) / 1000.0f;
+					float deltaT = (curTic - _startTic) / 1000.0f;
 					_startTic = curTic;
 
 					// The step size is fixed once for the whole interval.
@@ -411,7 +411,7 @@ namespace PelteMex.Core
 				else
 				{
 					// We're doing some other type of Timed Motion.
-					float t = (float)(curTic - _startTic) / (float)_totalTics;
+					float t = (curTic - _startTic) / (float)_totalTics;
 					if (t > 1.0f)
 					{
 						t = 1.0f;

@@ -52,9 +52,9 @@ namespace PelteMex.Core
 		{
 			// Channels are read as floats so the hue, lightness and saturation arithmetic below
 			// works in fractions rather than truncating integers.
-			float R = (float)color.R;
-			float G = (float)color.G;
-			float B = (float)color.B;
+			float R = color.R;
+			float G = color.G;
+			float B = color.B;
 
 			float Max = Math.Max(R, G);
 			Max = Math.Max(Max, B);

@@ -39,9 +39,9 @@ namespace PelteMex.Core
 		/// <param name="color">The color</param>
 		public ColorYCbCr(System.Drawing.Color color)
 		{
-			float r = (float)color.R;
-			float g = (float)color.G;
-			float b = (float)color.B;
+			float r = color.R;
+			float g = color.G;
+			float b = color.B;
 
 			// Y is offset into 16..235 and Cb and Cr are centered on 128, so pure black maps to Y
 			// 16, Cb 128, Cr 128.

@@ -305,7 +305,7 @@ namespace PelteMex.Core
 			// treated as square.
 			float srcAspect = 0.0F;
 			if (srcH != 0)
-				srcAspect = (float)srcW / (float)srcH;
+				srcAspect = srcW / (float)srcH;
 			else if (srcW == 0)
 				srcAspect = 1;
 
@@ -456,8 +456,8 @@ namespace PelteMex.Core
 
 				// limit the image to at most 500 by 500. we can scale down from here
 				// for any purpose. so create a new image that is scaled correctly
-				float imgWidth = (float)workImage.Width;
-				float imgHeight = (float)workImage.Height;
+				float imgWidth = workImage.Width;
+				float imgHeight = workImage.Height;
 				// Left/Top justification with allowGrow false makes the rect start at 0,0, so the
 				// bitmap is exactly the scaled size and is never enlarged beyond the source.
 				Rectangle drawRect = Common.AspectRect(
@@ -590,9 +590,9 @@ namespace PelteMex.Core
 				height = fromImage.Height;
 			}
 			else if (width <= 0) // calc width
-				width = (int)(((float)(height * fromImage.Width)) / ((float)fromImage.Height));
+				width = (int)(height * fromImage.Width / ((float)fromImage.Height));
 			else if (height <= 0) // calc height
-				height = (int)(((float)(width * fromImage.Height)) / ((float)fromImage.Width));
+				height = (int)(width * fromImage.Height / ((float)fromImage.Width));
 
 			// The requested size is kept so the fallback retry below can use it.
 			int origWidth = width;

@@ -156,7 +156,7 @@ namespace PelteMex.Core
 				int tickCount = Environment.TickCount;
 
 				// This is in seconds.
-				float deltaT = (float)(tickCount - _startTic);
+				float deltaT = tickCount - _startTic;
 				// The elapsed time is floored at 1000/30 = 33 ms, so fast events can't produce
 				// huge speeds. For example 10 px in 5 ms counts as 33 ms, giving about 303 px/s.
 				if (deltaT < _ticsPerSec / 30)
@@ -164,7 +164,7 @@ namespace PelteMex.Core
 					deltaT = _ticsPerSec / 30;
 				}
 
-				deltaT = (float)deltaT / (float)_ticsPerSec;
+				deltaT = (float)deltaT / _ticsPerSec;
 
 				_velocity.X = _xEnabled ?
 					(float)(p.X - _cur.X) / deltaT : 0.0f;
@@ -322,7 +322,7 @@ namespace PelteMex.Core
 			int tickCount = Environment.TickCount;
 
 			// This is in seconds.
-			float deltaT = (float)(tickCount - _startTic);
+			float deltaT = tickCount - _startTic;
 
 			if (deltaT < (_ticsPerSec / 30))
 			{

@@ -101,7 +101,7 @@ namespace PelteMex.Core
                     var stream = new System.IO.MemoryStream(returnArray);
 
                     var writer = new System.IO.BinaryWriter(stream);
-                    writer.Write((UInt32)0x9AC6CDD7); //placeable
+                    writer.Write(0x9AC6CDD7); //placeable
                     writer.Write((UInt16)0x0); //handle
                     writer.Write((Int16)header.Bounds.Left);
                     writer.Write((Int16)header.Bounds.Top);
@@ -123,7 +123,7 @@ namespace PelteMex.Core
                     checksum ^= BitConverter.ToUInt16(returnArray, 16);
                     checksum ^= BitConverter.ToUInt16(returnArray, 18);
 
-                    writer.Write((UInt16)checksum);
+                    writer.Write(checksum);
 
                     // clean up
                     writer.Close();

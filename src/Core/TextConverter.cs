@@ -490,7 +490,7 @@ namespace PelteMex.Core
                 if (values.Length > 1) family = (values[1]);
                 if (values.Length > 2) style = (FontStyle)TextConverter.Enum(typeof(FontStyle), values[2], style);
             }
-            return SystemFontManager.GetFont(family, (float)size, style);
+            return SystemFontManager.GetFont(family, size, style);
         }
 
         public static System.DateTime DateTime(string val)

@@ -130,7 +130,7 @@ namespace PelteMex.Core
 
             SpeechLib.SpVoice voice = new SpeechLib.SpVoiceClass();
 
-            ISpeechObjectTokens ts = (SpeechLib.ISpeechObjectTokens) voice.GetVoices(null, null);
+            ISpeechObjectTokens ts = voice.GetVoices(null, null);
             foreach (SpeechLib.SpObjectToken o in ts)
             {
                 SAPIVoiceInfo v = new SAPIVoiceInfo(o);

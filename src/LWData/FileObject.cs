@@ -588,7 +588,7 @@ namespace PelteMex.LWData
                         int newFreePos = position + nBytes;
                         int newSz = sz - nBytes;
                         bw.BaseStream.Seek(newFreePos, SeekOrigin.Begin);
-                        bw.Write((short)CurrentVersionNumber);
+                        bw.Write(CurrentVersionNumber);
                         bw.Write(RecordFree);
                         bw.Write(newSz);
                         AddFreeRecord(newFreePos, newSz);
@@ -601,7 +601,7 @@ namespace PelteMex.LWData
             int retVal = (int)file.Length;
             file.SetLength(retVal + nBytes);
             bw.BaseStream.Seek(retVal, SeekOrigin.Begin);
-            bw.Write((short)CurrentVersionNumber);
+            bw.Write(CurrentVersionNumber);
             bw.Write(RecordInUse);
             bw.Write(nBytes);
             Flush();

@@ -127,7 +127,7 @@ namespace PelteMex.LWData
 
 			// The properties are cloned so the record keeps its own copy after the manager is
 			// closed.
-			ProjectCacheRecord projectRef = new ProjectCacheRecord(project, Path.GetFileNameWithoutExtension(project), (ContentPropertyList)mpsManager.RootProject.Properties.Clone());
+			ProjectCacheRecord projectRef = new ProjectCacheRecord(project, Path.GetFileNameWithoutExtension(project), mpsManager.RootProject.Properties.Clone());
 			int numPages = mpsManager.GetTotalNumPages();
 			mpsManager.Close();
 			AddProject(projectRef, numPages);
@@ -456,7 +456,7 @@ namespace PelteMex.LWData
 				if (!mpsManager.Open(recent, FileAccess.Read))
 					continue;
 
-				ProjectCacheRecord projectRef = new ProjectCacheRecord(recent, Path.GetFileNameWithoutExtension(recent), (ContentPropertyList)mpsManager.RootProject.Properties.Clone());
+				ProjectCacheRecord projectRef = new ProjectCacheRecord(recent, Path.GetFileNameWithoutExtension(recent), mpsManager.RootProject.Properties.Clone());
 				int numPages = mpsManager.GetTotalNumPages();
 				mpsManager.Close();
 

@@ -62,7 +62,7 @@ namespace PelteMex.LWData {
                 return TokenType.NoMoreTokens;
 
             switch (ch) {
-                case (char)'\"':
+                case '\"':
                     token = "";
                     while (true) {
                         ch = NextChar();
@@ -78,19 +78,19 @@ namespace PelteMex.LWData {
                     }
                     return TokenType.String;
 
-                case (char)'=':
+                case '=':
                     return TokenType.Equals;
 
-                case (char)',':
+                case ',':
                     return TokenType.Comma;
 
-                case (char)';':
+                case ';':
                     return TokenType.Semicolon;
 
-                case (char)':':
+                case ':':
                     return TokenType.Colon;
 
-                case (char)'.':
+                case '.':
                     return TokenType.Period;
 
                 default:
@@ -187,13 +187,13 @@ namespace PelteMex.LWData {
         private char SkipWhiteSpaceOrComment() {
             char ch;
 
-            while ((ch = NextChar()) != (char)'\0') {
+            while ((ch = NextChar()) != '\0') {
                 // Found start of comment sequence?
-                if ((ch == (char)'/') && (br.PeekChar() == (char)'/')) {
+                if ((ch == '/') && (br.PeekChar() == '/')) {
                     // A comment runs to the end of its line. The '\n' that ends it is blank space,
                     // so the outer loop goes on to the next line.
-                    while ((ch = NextChar()) != (char)'\n') {
-                        if (ch == (char)'\0')
+                    while ((ch = NextChar()) != '\n') {
+                        if (ch == '\0')
                             return '\0';
                     }
                 }
@@ -208,7 +208,7 @@ namespace PelteMex.LWData {
         }
 
         private char NextChar() {
-            if (prevChar != (char)'\0') {
+            if (prevChar != '\0') {
                 char ch = prevChar;
                 prevChar = '\0';
                 return ch;

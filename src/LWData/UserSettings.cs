@@ -762,7 +762,7 @@ namespace PelteMex.LWData
 				// it didn't exist...
 				IntegerSetting numSetting = new IntegerSetting(setting);
 				numSetting.SettingValue = val;
-				settings.Add(setting, (UserSetting)numSetting);
+				settings.Add(setting, numSetting);
 				return;
 			}
 			((IntegerSetting)v).SettingValue = val;
@@ -775,7 +775,7 @@ namespace PelteMex.LWData
 			{
 				StringSetting stringSetting = new StringSetting(setting);
 				stringSetting.SettingValue = val;
-				settings.Add(setting, (UserSetting)stringSetting);
+				settings.Add(setting, stringSetting);
 				return;
 			}
 			((StringSetting)v).SettingValue = val;
@@ -788,7 +788,7 @@ namespace PelteMex.LWData
 			{
 				BooleanSetting booleanSetting = new BooleanSetting(setting);
 				booleanSetting.SettingValue = val;
-				settings.Add(setting, (UserSetting)booleanSetting);
+				settings.Add(setting, booleanSetting);
 				return;
 			}
 			((BooleanSetting)v).SettingValue = val;

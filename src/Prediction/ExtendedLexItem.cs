@@ -143,10 +143,10 @@ namespace PelteMex.Prediction
          }
 
          int totalHits = NormalHitCount + ProperHitCount + AcronymHitCount + CustomHitCount;
-         double normalPercentage = (double)NormalHitCount / (double)totalHits;
-         double properPercentage = (double)ProperHitCount / (double)totalHits;
-         double acronymPercentage = (double)AcronymHitCount / (double)totalHits;
-         double customPercentage = (double)CustomHitCount / (double)totalHits;
+         double normalPercentage = NormalHitCount / (double)totalHits;
+         double properPercentage = ProperHitCount / (double)totalHits;
+         double acronymPercentage = AcronymHitCount / (double)totalHits;
+         double customPercentage = CustomHitCount / (double)totalHits;
 
          // If there are only a few cases, and they're not custom, just make it a dual
          if (AcronymHitCount == 0 && CustomHitCount == 0) {

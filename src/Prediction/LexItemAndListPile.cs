@@ -827,7 +827,7 @@ namespace PelteMex.Prediction
 				if ((best.LocalLexicon != null) && (best.LocalLexicon.WordCount > 0) &&
 					(minID > 0) && (maxID > 0))
 				{
-					numNodes = (int)((((double)(maxID - minID) / (double)best.LocalLexicon.WordCount) * (double)this.NodeCount) + 0.5);
+					numNodes = (int)((((maxID - minID) / (double)best.LocalLexicon.WordCount) * this.NodeCount) + 0.5);
 				}
 				if (numNodes > validator.PostValidationThreshold)
 				{
@@ -928,7 +928,7 @@ namespace PelteMex.Prediction
 				if (nodeHit > 1)
 				{
 					// after validation and capCorrection, we may need to recompute certainties (scale them down).
-					best.CorrectProbabilities(1.0 / (double)nodeHit);
+					best.CorrectProbabilities(1.0 / nodeHit);
 				}
 				best.RawItemCount = this.NodeCount;
 				best.LiteralMatchItemCount = litItem;
@@ -951,7 +951,7 @@ namespace PelteMex.Prediction
 			}
 			// TotalHitCount of zero gives NaN or infinity here; callers are expected to avoid
 			// empty piles.
-			return ((double)node.HitCount / (double)this.TotalHitCount);
+			return (node.HitCount / (double)this.TotalHitCount);
 		}
 
 		public double GetProbability(LexItem item, int minID, int maxID, Validator validator, ref int rangeHitCount)
@@ -997,7 +997,7 @@ namespace PelteMex.Prediction
 				return 0.0;
 			}
 
-			return (validity * (double)hitCount / (double)rangeHitCount);
+			return (validity * hitCount / rangeHitCount);
 		}
 
 		public void RescaleCount(double factor)

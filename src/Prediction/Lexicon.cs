@@ -1300,7 +1300,7 @@ namespace PelteMex.Prediction
 
 		public double GetProbability(LexItem item)
 		{
-			return (double)item.HitCount / (double)TotalHitCount;
+			return item.HitCount / (double)TotalHitCount;
 		}
 
 		/// <summary>
@@ -1317,14 +1317,14 @@ namespace PelteMex.Prediction
 			{
 				if (item.ConditionalPile != null)
 				{
-					return (double)item.ConditionalPile.TotalHitCount / (double)this.TotalHitCount;
+					return item.ConditionalPile.TotalHitCount / (double)this.TotalHitCount;
 				}
 				else
 				{
 					return 0.5 / this.TotalHitCount;
 				}
 			}
-			return (double)item.HitCount / (double)this.TotalHitCount;
+			return item.HitCount / (double)this.TotalHitCount;
 		}
 
 		public double GetProbability(LexItem item, string prefix, Validator validator)

@@ -341,7 +341,7 @@ namespace PelteMex.Prediction
           // A zero match count gives a zero ratio instead of dividing by zero.
           if( _matchCounts[ classNode.ID ] > 0 )
           {
-            biasProbability = (double) classNode.HitCount / (double) _matchCounts[ classNode.ID ];
+            biasProbability = classNode.HitCount / (double) _matchCounts[ classNode.ID ];
           }
           else
           {
@@ -350,7 +350,7 @@ namespace PelteMex.Prediction
         }
         else
         {
-          biasProbability = (double) classNode.HitCount / (double) ClassLexicon.GetItem( classNode.ID ).HitCount;
+          biasProbability = classNode.HitCount / (double) ClassLexicon.GetItem( classNode.ID ).HitCount;
         }
         probability += classBest.GetProbability( classNode.ID ) * biasProbability; // current word|prev word * prev word.
       }
@@ -552,7 +552,7 @@ namespace PelteMex.Prediction
               {
                 if( _matchCounts[ tempClassID ] > 0 )
                 {
-                  mismatch = (double) node.HitCount / (double) _matchCounts[ tempClassID ];
+                  mismatch = node.HitCount / (double) _matchCounts[ tempClassID ];
                 }
                 else
                 {
@@ -561,7 +561,7 @@ namespace PelteMex.Prediction
               }
               else
               {
-                mismatch = (double) node.HitCount / (double) tempItem.HitCount;
+                mismatch = node.HitCount / (double) tempItem.HitCount;
               }
 
               thisP = classBest.GetProbability( tempClassID );
@@ -625,7 +625,7 @@ namespace PelteMex.Prediction
       for ( int i = _depth - 1; i >= 0; i-- )
       {
         product /= _classCounts[i];
-        _classBubbles[i] = (int)( ( permutationIndex / product ) );
+        _classBubbles[i] = ( permutationIndex / product );
         permutationIndex -= _classBubbles[i]*product;
       }
     }

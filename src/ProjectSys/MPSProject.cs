@@ -525,7 +525,7 @@ namespace ProjectSys {
             public BasicMainWndHost MainWindowHost;
 //=============================================================================================
             public ImportInfo(AppMngr appMngr, MpsManager mpsMngr) {
-                Context = new MpsContext(mpsMngr, (AseEngine)appMngr.ScriptEngine, null);
+                Context = new MpsContext(mpsMngr, appMngr.ScriptEngine, null);
 
                 MainWindowHost = new PelteMex.AppManager.BasicMainWndHost();
                 MainWindow = new MainWindow(appMngr, Context, MainWindowHost);

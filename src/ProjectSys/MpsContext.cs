@@ -280,7 +280,7 @@ namespace ProjectSys
         {
             if (string.IsNullOrEmpty(script))
                 return null;
-            return _evaluator.EvaluateExpression(script) ?? (AstNode)_evaluator.EvaluateScript(script);
+            return _evaluator.EvaluateExpression(script) ?? _evaluator.EvaluateScript(script);
         }
 
         private object Evaluate(AstNode node, MpsFolder scope, EventObjectSetting[] settings)

@@ -189,7 +189,7 @@ namespace ProjectSys
             {
                 MpsUserVariable userVarEntry;
                 if (varSet.TryGetValue(keyVal.Value.Name, out userVarEntry))
-                    keyVal.Value.CurrentValue = (AseVariable)userVarEntry.Variable.Clone();
+                    keyVal.Value.CurrentValue = userVarEntry.Variable.Clone();
                 else
                     keyVal.Value.Reset(resetSavedVars);
             }
@@ -341,7 +341,7 @@ namespace ProjectSys
             {
                 _variables = new Dictionary<string, MpsVariable>(srcStore._variables.Count, StringComparer.OrdinalIgnoreCase);
                 foreach (var keyVal in srcStore._variables)
-                    _variables.Add(keyVal.Key, (MpsVariable)keyVal.Value.Clone());
+                    _variables.Add(keyVal.Key, keyVal.Value.Clone());
             }
 
             return true;

@@ -24,7 +24,7 @@ namespace PelteMex.Services
             {
                 if (Total > 0)
                 {
-                    return (decimal)Sent / (decimal)Total * 100;
+                    return Sent / (decimal)Total * 100;
                 }
                 else
                 {

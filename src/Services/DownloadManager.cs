@@ -174,7 +174,7 @@ namespace PelteMex.Services
                     DownloadActivityID = ActivityID,
                     Error = true,
                     ErrorMessage = ex.Message,
-                    ErrorCode = ex is HttpException ? (HttpStatusCode?)((HttpStatusCode)((HttpException)ex).GetHttpCode()) : null
+                    ErrorCode = ex is HttpException ? (HttpStatusCode)((HttpException)ex).GetHttpCode() : null
                 });
 
                 return new ActivityDownloadResponse();

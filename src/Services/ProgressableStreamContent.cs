@@ -66,7 +66,7 @@ namespace PelteMex.Services
 
                     // The running total is an int, so progress counts past about 2 GB would
                     // overflow.
-                    uploaded += (int)length;
+                    uploaded += length;
                     // Reported before the chunk is written, so a value can show a chunk that has
                     // not been sent yet.
                     progress?.Invoke(uploaded, size);

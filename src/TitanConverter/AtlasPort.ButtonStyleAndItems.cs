@@ -232,9 +232,9 @@ namespace PelteMex.TitanConverter
         for (int v = 0; v < titanButton.VertexCount - 1; v++)
         {
           PointF point = new PointF();
-          point.X = (float)titanButton.Vertices[v].X /
+          point.X = titanButton.Vertices[v].X /
               (float)titanButton.BoundingBox.Width;
-          point.Y = (float)titanButton.Vertices[v].Y /
+          point.Y = titanButton.Vertices[v].Y /
               (float)titanButton.BoundingBox.Height;
           vertexArray[v] = point;
 

@@ -519,7 +519,7 @@ namespace PelteMex.TitanConverter
                 {
                     if (this.HasBackgroundImage(titanBoard))
                     {
-                        TitanItem graphicItem = this.GetBackgroundGraphic(titanBoard) as TitanItem;
+                        TitanItem graphicItem = this.GetBackgroundGraphic(titanBoard);
                         if (graphicItem != null)
                         {
                             this.CurrentAtlasPage.BkgImage = this.CreateSymbolRef(graphicItem);
@@ -689,7 +689,7 @@ namespace PelteMex.TitanConverter
             {
                 fontName = "Arial";
             }
-            return new PelteMex.Atom.FontDescr(fontName, (float)titanFont.Size, this.GetFontStyle(titanFont));
+            return new PelteMex.Atom.FontDescr(fontName, titanFont.Size, this.GetFontStyle(titanFont));
         }
 
         public void ExportBox(TitanButton titanButton, TitanButton parentButton, TitanBoard titanBoard)
@@ -896,8 +896,8 @@ namespace PelteMex.TitanConverter
                 return;
             }
 
-            TitanTextItem textItem0 = titanButton.GetTextItem(0) as TitanTextItem;
-            TitanTextItem textItem1 = titanButton.GetTextItem(1) as TitanTextItem;
+            TitanTextItem textItem0 = titanButton.GetTextItem(0);
+            TitanTextItem textItem1 = titanButton.GetTextItem(1);
             TitanItem graphicItem0 = titanButton.GetGraphicItem(0);
 
             // should either have a text item or a graphic item (not both)
@@ -1050,7 +1050,7 @@ namespace PelteMex.TitanConverter
         public void ExportNormalButton(TitanButton titanButton, TitanBoard titanBoard)
         {
             // Label
-            TitanTextItem firstTextItem = titanButton.GetFirstTextItem() as TitanTextItem;
+            TitanTextItem firstTextItem = titanButton.GetFirstTextItem();
             if (null != firstTextItem)
             {
                 string atlasMarkedUp = ConvertTitanTextToAtlasText(firstTextItem.Text, titanButton, titanBoard);
@@ -1061,14 +1061,14 @@ namespace PelteMex.TitanConverter
             }
 
             // Alternative label - no equivalent
-            firstTextItem = titanButton.GetTextItem(1) as TitanTextItem;
+            firstTextItem = titanButton.GetTextItem(1);
             if (null != firstTextItem)
             {
                 this.ConvertTitanTextToAtlasText(firstTextItem.Text, titanButton, titanBoard);
             }
 
             // Symbol
-            TitanItem firstGraphicItem = titanButton.GetFirstGraphicItem() as TitanItem;
+            TitanItem firstGraphicItem = titanButton.GetFirstGraphicItem();
             if (null != firstGraphicItem)
             {
                 this.CurrentAtlasButton.SymbolRef = this.CreateSymbolRef(firstGraphicItem);
@@ -1213,12 +1213,12 @@ namespace PelteMex.TitanConverter
             }
 
             // important to dispose of Fonts created with new Font
-            Font tempFont = new Font(titanButton.Status.Font.Name, (float)titanButton.Status.Font.Size, this.GetFontStyle(titanButton.Status.Font));
+            Font tempFont = new Font(titanButton.Status.Font.Name, titanButton.Status.Font.Size, this.GetFontStyle(titanButton.Status.Font));
             int fontHeight = tempFont.Height;
             tempFont.Dispose();
             // LineBuffer is scaled to 100000 as a fraction of the font height and rounded.
             // Example: 50000 with a height of 20 gives 0.5 * 20 + 0.5 = 10.5, which becomes 10.
-            int lineSpacing = (int)((double)titanInfo.LineBuffer / 100000.0 * fontHeight + .5);
+            int lineSpacing = (int)(titanInfo.LineBuffer / 100000.0 * fontHeight + .5);
 
             this.CurrentAtlasButton.PropertyLineLeading = lineSpacing;
 

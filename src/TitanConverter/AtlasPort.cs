@@ -21,8 +21,8 @@ namespace PelteMex.TitanConverter
         //If the simple algorithm finds text, it asumes it's fixed length.
         //So we need to calculate the width and height.
         //(Actually, Titan seems to have an arbitrary length limit.)
-        public const double TextWidthFactor = (double)0.15;
-        public const double TextHeightFactor = (double)0.15;
+        public const double TextWidthFactor = 0.15;
+        public const double TextHeightFactor = 0.15;
         public const UInt16 UnknownID = 0;  //unknown id gets replaced later with unique id
         public const int ExplosionLimit = 15; //limit the number of buttons we create in a column
         public string correlationID;

@@ -52,8 +52,8 @@ namespace PelteMex.TitanConverter
             // The symbol keeps its aspect only when image and box aspects differ by at most 5%.
             // For example, a 200x100 image in a 190x100 box gives a ratio of 2.0/1.9, about 1.053,
             // so the aspect is not kept.
-            double imageAspect = ((double)metafile.Width) / ((double)metafile.Height);
-            double displayAspect = ((double)metafileItem.BoundingBox.Width) / ((double)metafileItem.BoundingBox.Height);
+            double imageAspect = metafile.Width / ((double)metafile.Height);
+            double displayAspect = metafileItem.BoundingBox.Width / ((double)metafileItem.BoundingBox.Height);
             double ratio = imageAspect / displayAspect;
             if ((ratio < 0.95) || (ratio > 1.05))
               smartSym.MaintainAspect = false;
@@ -94,8 +94,8 @@ namespace PelteMex.TitanConverter
       }
       else
       {
-        double imageAspect = ((double)bitmapItem.LocalInfo.Width) / ((double)bitmapItem.LocalInfo.Height);
-        double displayAspect = ((double)bitmapItem.BoundingBox.Width) / ((double)bitmapItem.BoundingBox.Height);
+        double imageAspect = bitmapItem.LocalInfo.Width / ((double)bitmapItem.LocalInfo.Height);
+        double displayAspect = bitmapItem.BoundingBox.Width / ((double)bitmapItem.BoundingBox.Height);
         double ratio = imageAspect / displayAspect;
         if ((ratio < 0.95) || (ratio > 1.05))
           smartSym.MaintainAspect = false;
@@ -273,7 +273,7 @@ namespace PelteMex.TitanConverter
       if (actionList == null)
         return;
       RemoveBlocks();
-      Atom atom = CurrentAtlasButton as Atom;
+      Atom atom = CurrentAtlasButton;
       // Actions on the background button belong to the page, so they attach to CurrentAtlasPage,
       // and a Selected event becomes PageOpen.
       if (titanButton == titanBoard.BackgroundButton)       // must be an action list for a board - the only remaining boardscript

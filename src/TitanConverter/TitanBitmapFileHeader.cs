@@ -86,7 +86,7 @@ namespace PelteMex.TitanConverter
 			this.Reserved2 = 0;
 			// Pixel data starts after the file header and the info header plus any masks and
 			// palette.
-			this.OffsetBits = (uint)(TitanBitmapFileHeader.SizeInBytes) + bitmapItem.LocalInfo.GetBitmapDataOffset();
+			this.OffsetBits = TitanBitmapFileHeader.SizeInBytes + bitmapItem.LocalInfo.GetBitmapDataOffset();
 		}
 		/// <summary>
 		/// A constructor that takes in an array of bytes (the buffer of the bitmap)
@@ -107,7 +107,7 @@ namespace PelteMex.TitanConverter
 			this.Size = (uint)(TitanBitmapFileHeader.SizeInBytes + buffer.Length);
 			this.Reserved1 = 0;
 			this.Reserved2 = 0;
-			this.OffsetBits = (uint)(TitanBitmapFileHeader.SizeInBytes) + tempInfo.GetBitmapDataOffset();
+			this.OffsetBits = TitanBitmapFileHeader.SizeInBytes + tempInfo.GetBitmapDataOffset();
 		}
 		/// <summary>
 		/// Writes the header out to a file

@@ -190,7 +190,7 @@ namespace PelteMex.TitanConverter
 		{
 			if(text == null || text.Length == 0)
 			{
-				bw.Write((int)0);
+				bw.Write(0);
 				return;
 			}
 			
@@ -205,7 +205,7 @@ namespace PelteMex.TitanConverter
 		{
 			if(text == null || text.Length == 0)
 			{
-				bw.Write((int)0);
+				bw.Write(0);
 				return;
 			}
 			byte[] data = System.Text.Encoding.GetEncoding(CodePage).GetBytes(text);

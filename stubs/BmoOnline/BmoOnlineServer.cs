@@ -161,7 +161,7 @@ namespace PelteMex.Stubs.BmoOnline
                 }
                 else if (path[2] == "activities" && (method == "POST" && path.Length == 3 || method == "PUT" && path.Length == 4))
                 {
-                    Upload(context, path.Length == 4 ? long.Parse(path[3]) : (long?)null);
+                    Upload(context, path.Length == 4 ? long.Parse(path[3]) : null);
                 }
                 else if (path.Length == 5 && path[2] == "activities" && path[4] == "download")
                 {
@@ -226,7 +226,7 @@ namespace PelteMex.Stubs.BmoOnline
                 FileId = Guid.NewGuid().ToString("N"),
                 ActivityId = activityId,
                 Name = Path.GetFileNameWithoutExtension(form.Fields["activityName"]),
-                FolderId = form.Fields.TryGetValue("folderId", out folder) ? long.Parse(folder) : (long?)null,
+                FolderId = form.Fields.TryGetValue("folderId", out folder) ? long.Parse(folder) : null,
                 ServerTicks = long.Parse(form.Fields["updatetime"]),
                 Received = TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneInfo.Utc, ServerZone).ToString("yyyy-MM-dd'T'HH:mm:ss.fff")
             };
