@@ -524,8 +524,6 @@ namespace PelteMex.AseAtom
         static public AseListVar WordsFromTag(
             [ActionParam("WordsFromTag_tag_desc")] string tag)
         {
-            // The cast assumes the language manager hands back a List of Parteme; any other
-            // collection type throws here.
             List<Parteme> partemeListFromTag = LWDataManager.LanguageManager.GetPartemeListFromTag(tag);
             List<string> lemmaList = new List<string>();
             foreach (Parteme parteme in partemeListFromTag)

@@ -161,7 +161,6 @@ namespace PelteMex.AtlasTheme
 
                 if (bgBrush != null)
                 {
-                    // The DoubleBuffer cast means the context passed in must be a DoubleBuffer.
                     ThemeHelper.DrawShape(dc.Graphics, rect, radius, bgBrush, borderPen);
                 }
             }

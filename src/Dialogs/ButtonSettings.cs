@@ -91,7 +91,6 @@ namespace PelteMex.Dialogs
         private void InvalidateTopPage()
         {
             AppWindow mainAppWindow = Owner.AppManager.AppUI.CurrentWindow;
-            // The cast assumes the current window is a MainWndHost, and throws otherwise.
             if (mainAppWindow != null)
                 mainAppWindow.MainWindow.CurrentPage.Invalidate();
         }

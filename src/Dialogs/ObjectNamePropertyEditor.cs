@@ -135,9 +135,6 @@ namespace PelteMex.Dialogs
 		}
 		#endregion
 
-		/// <summary>
-		/// CurrentWindow must be a MainWndHost, or the cast throws.
-		/// </summary>
 		private bool NullChecks()
 		{
 			if(_appMngr == null || _appMngr.AppUI == null || _appMngr.AppUI.CurrentWindow == null || 

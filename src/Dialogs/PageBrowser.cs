@@ -292,8 +292,6 @@ namespace PelteMex.Dialogs
 			if (AppManager.AppUI.CurrentWindow == null)
 				return;
 
-			// The hard cast assumes the current window is a MainWndHost. Any other window type
-			// throws here.
 			MainWindow window = AppManager.AppUI.CurrentWindow.MainWindow;
 
 			if (window == null)

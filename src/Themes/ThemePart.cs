@@ -110,8 +110,7 @@ namespace PelteMex.Themes
       DrawText(dc, rect, null, state, text);
     }
     /// <summary>
-    /// The base version draws plain default text and ignores props and state. The dc is cast to
-    /// DoubleBuffer, so any other AtomDC throws InvalidCastException.
+    /// The base version draws plain default text and ignores props and state.
     /// </summary>
     public virtual void DrawText(AtomDC dc, Rectangle rect, ThemeProp props, ControlState state, string text)
     {
