@@ -190,8 +190,7 @@ namespace PelteMex.AtlasTheme
 			{
 				if (part == Part.TrackBarThumb)
 				{
-					ThemePart themePart = new MyTrackBarThumbPart(this);
-					return themePart;
+					return new MyTrackBarThumbPart(this);
 				}
 				return base.CreatePart(part);
 			}
@@ -276,13 +275,11 @@ namespace PelteMex.AtlasTheme
 				{
 					case Part.TrackBarTrack:
 						{
-							ThemePart themePart = new MyTrackBarTrackPart(this);
-							return themePart;
+							return new MyTrackBarTrackPart(this);
 						}
 					case Part.TrackBarThumb:
 						{
-							ThemePart themePart = new MyTrackBarThumbPart(this);
-							return themePart;
+							return new MyTrackBarThumbPart(this);
 						}
 					default:
 						return base.CreatePart(part);
