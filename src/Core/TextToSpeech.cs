@@ -50,11 +50,8 @@ namespace PelteMex.Core
                         if (_instance == null) 
                         {
                             _instance = new TextToSpeech();
+                            _instance.InitializeVoices();
                         }
-
-                        // This runs inside the lock whenever the outer check saw null, so the
-                        // voice and engine lists are rebuilt before any caller gets the instance.
-                        _instance.InitializeVoices();
                     }
                 }
     
