@@ -1076,11 +1076,9 @@ namespace PelteMex.AppManager
 
             MyPromptBuilder pb = new MyPromptBuilder();
 
+            int markIdx = 0;
             do
             {
-                // markIdx restarts at zero on every pass, so bookmark numbers repeat after each
-                // tag rather than counting across the whole text.
-                int markIdx = 0;
                 // Consume any plain text
                 string txt = TextMarkupTag.ConsumeUpToTag(TextMarkupTagType.AnyTag, true, ref text);
                 if ((txt != null) && (txt.Length > 0))

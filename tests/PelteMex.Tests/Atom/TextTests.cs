@@ -190,6 +190,25 @@ namespace PelteMex.Tests.Atom
 		}
 
 		[Fact]
+		public void SpokenTextMarksEachWordWithItsOwnBookmarkAcrossATag()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				List<string> marks = new List<string>();
+				bool spoken = false;
+				TTSBookmarkInfo info = new TTSBookmarkInfo(TTSHighlightType.Word, TTSRangeHighlightType.Bold, Color.Yellow,
+					TTSRangeHighlightType.None, Color.Empty, (type, mark, i) => { if (type == TTSBookmarkCallbackType.Mark) marks.Add(mark); });
+				app.AppMngr.ProcessAndSpeakText(null, "one two{:silence=10} three four", true, false, info, () => spoken = true);
+				for (int i = 0; i < 100 && !spoken; i++)
+				{
+					System.Windows.Forms.Application.DoEvents();
+					System.Threading.Thread.Sleep(50);
+				}
+				Assert.Equal(new[] { "highlight#0", "highlight#1", "highlight#2", "highlight#3" }, marks);
+			}
+		}
+
+		[Fact]
 		public void DeleteParagraphTakesTheParagraphWithItsBreak()
 		{
 			using (AtomApp app = new AtomApp())
