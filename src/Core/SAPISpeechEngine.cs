@@ -132,8 +132,8 @@ namespace PelteMex.Core
             else if (bookmark == "ExitAudioCue")
             {
                 _inAudioCue = false;
-                // The closing marker of a cue calls Halt, so a synchronous Speak still waiting in
-                // AfterSpeech purges its remaining speech once the cue finishes.
+                // The closing marker of a cue calls Halt, so the speech left after the cue is
+                // purged once the cue finishes.
                 Halt();
             }
             else
@@ -277,6 +277,13 @@ namespace PelteMex.Core
 
         public override void Halt()
         {
+            // Purges what is queued or speaking, async speech included, and lifts a pause that
+            // would hold back the next speech.
+            _spVoice.Speak(null, SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak);
+            if (_paused)
+            {
+                _spVoice.Resume();
+            }
             _forceHalt = true;
             _paused = false;
         }
