@@ -56,7 +56,8 @@ namespace PelteMex.Core
         // Write out an element (and possibly its end) with an element value.
         // Each element of "attrParams" is the values of attributes associated with the element.
         // So it takes a pair of values per attribute, i.e., the attr name and the attr value.
-        public static void WriteElement(XmlWriter writer, String elementName, String elementValue, params String[] attrParams)
+        // The pairs come as an array, so loose strings reach the overload above as attributes.
+        public static void WriteElement(XmlWriter writer, String elementName, String elementValue, String[] attrParams)
         {
             WriteElement(writer, elementName, elementValue, true, attrParams);
         }

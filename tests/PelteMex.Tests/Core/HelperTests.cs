@@ -121,6 +121,15 @@ namespace PelteMex.Tests.Core
 			Assert.False(MetafileHelper.IsClassicMetafile(enhanced));
 		}
 
+		[Fact]
+		public void AnElementIsWrittenWithItsAttributePairs()
+		{
+			System.Text.StringBuilder xml = new System.Text.StringBuilder();
+			using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+				XmlHelper.WriteElement(writer, "size", "width", "3", "height", "4");
+			Assert.Equal("<size width=\"3\" height=\"4\" />", xml.ToString());
+		}
+
 		class Count : Task
 		{
 			public static int Runs;
