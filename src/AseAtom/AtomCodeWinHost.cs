@@ -392,7 +392,7 @@ namespace PelteMex.AseAtom {
 				if(_mainWindow.KeyboardManager.GetStringWithSysKeyboard("Enter Text", param.Node.NodeString, false, out str))
 				{
 					res = CodeWinHostResult.OK;
-					return string.Format("\"{0}\"", str);
+					return string.Format("\"{0}\"", AseCore.Compiler.AseTokenizer.EscapeString(str, 0, str.Length));
 				} // end if
 			} // end if
 			else if(paramType == ActionParamType.Color)

@@ -64,5 +64,29 @@ namespace PelteMex.Tests.AtlasUI
 				}
 			}
 		}
+
+		[Fact]
+		public void TextTypedWithQuotesForASpokenTextStaysOneStringInTheCode()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				AseCodeGen codeGen = new AseCodeGen(((AseEngine)app.AppMngr.ScriptEngine).FunctionTable);
+				using (AtomCodeWinHost host = new AtomCodeWinHost(app.Main, codeGen))
+				{
+					host.CodeWin.AutoEditParam = false;
+					host.CodeWin.SetEditCode("SpeakText(\"hi\")");
+					Application.DoEvents();
+					// in Design the picker shows in a form of its own
+					PelteMex.Tests.CoreDialogs.Modal.WhenShown<SysPopupHost>(form =>
+					{
+						IStringPicker picker = (IStringPicker)form.MainWindow.Children[0];
+						((PelteMex.Atom.TextBox)StartedAtlas.Child(picker, "textBox")).SetText("say \"hi\"", true, SymbolateType.OnTop);
+						StartedAtlas.Press(picker, "okBtn");
+					});
+					host.CodeWin.EditLine();
+					Assert.Equal("SpeakText(\"say ~\"hi~\"\")", host.CodeWin.Items.GenCode(codeGen).Trim());
+				}
+			}
+		}
 	}
 }
