@@ -306,9 +306,9 @@ namespace PelteMex.AseAtom {
             DescriptionC = "TogglePlayPause_object_desc")]
         public bool TogglePlayPause() {
             var state = _video.GetState();
-            // Plays only from the uninitialised or loaded (stopped) states; every other state,
-            // including paused, goes to Pause, so this does not resume a paused video.
-            if (state == PlayerState.Uninitialized || state == PlayerState.Loaded)
+            // Plays from the uninitialised, loaded (stopped) and paused states; a playing video
+            // goes to Pause.
+            if (state == PlayerState.Uninitialized || state == PlayerState.Loaded || state == PlayerState.Paused)
                 return _video.Play();
             return _video.Pause(); 
 

@@ -106,6 +106,27 @@ namespace PelteMex.Tests.Atom
 		}
 	
 		[Fact]
+		public void ThePlayPauseToggleResumesAPausedVideo()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				string clip = System.IO.Path.Combine(app.Dir, "clip.wav");
+				System.IO.File.WriteAllBytes(clip, PelteMex.Tests.Core.MediaPlayerTests.Wave(16000));
+				Video video = new Video(app.Main) { BoundingBox = new Rectangle(10, 10, 320, 240), Name = "clip" };
+				video.FileId = app.Main.MediaManager.CreateEmbeddedLink(clip);
+				Page page = app.PlayHome(video, app.Scripted(10, 260, "Toggle", "TogglePlayPause(GetScreenObject(\"clip\"))"));
+				video = Assert.IsType<Video>(page.Children[0]);
+
+				app.Click(page.Children[1]);
+				Assert.Equal(PelteMex.Core.MediaPlayer.PlayerState.Running, video.GetState());
+				app.Click(page.Children[1]);
+				Assert.Equal(PelteMex.Core.MediaPlayer.PlayerState.Paused, video.GetState());
+				app.Click(page.Children[1]);
+				Assert.Equal(PelteMex.Core.MediaPlayer.PlayerState.Running, video.GetState());
+			}
+		}
+	
+		[Fact]
 		public void TheVideoPlayerActionPlaysTheClipOverThePageUntilEscape()
 		{
 			using (AtomApp app = new AtomApp())
