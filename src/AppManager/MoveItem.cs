@@ -264,7 +264,7 @@ namespace PelteMex.AppManager
 			// about the Z-Index.
 			// Need to clear the placeholder first so that we don't have extra items
 			// in the atom container that get considered when computing layout.
-			if (_curParent == _origParent && _modeHandler.ModeType != ApplicationMode.Design && !_curParent.IsAutoArrange()) {
+			if (_curParent == _origParent && _modeHandler.ModeType == ApplicationMode.Design && !_curParent.IsAutoArrange()) {
 				// Z is restored to the original before Clear runs; the placeholder has to be gone
 				// before layout is recomputed on insert.
 				insertPos.Z = _origPos.Z;

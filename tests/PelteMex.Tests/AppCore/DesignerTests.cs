@@ -159,7 +159,7 @@ namespace PelteMex.Tests.AppCore
 			using (AtomApp app = new AtomApp())
 			{
 				Label a = NewLabel(app, 10, 10);
-				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a);
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", a, NewLabel(app, 200, 10));
 
 				app.Click(a);
 				Assert.Same(a, app.Window.DesignModeHandler.SelectionList.Single().Atom);
@@ -167,6 +167,7 @@ namespace PelteMex.Tests.AppCore
 				Point from = Centre(a);
 				Drag(app, from, new Point(from.X + 50, from.Y + 30));
 				Assert.Equal(new Point(60, 40), a.BoundingBox.Location);
+				Assert.Same(a, page.Children[0]);
 				Assert.True(page.IsDirty);
 			}
 		}
