@@ -145,8 +145,8 @@ namespace PelteMex.Atom
             {   // this is a font that I created
                 _font.Dispose();
                 _createdFont = false;
-                _font = null;
             }
+            _font = null;
         }
 
         /// <summary>
@@ -156,8 +156,6 @@ namespace PelteMex.Atom
         public void ResetFont()
         {
             ClearFont();
-            // ClearFont leaves a font it does not own in place, so the reference is cleared here
-            // to force GetFont to build a new one even then.
             _font = null;
             GetFont();
         }

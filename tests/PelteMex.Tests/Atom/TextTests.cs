@@ -265,6 +265,19 @@ namespace PelteMex.Tests.Atom
 		}
 
 		[Fact]
+		public void ALabelsFontTakesTheNewSizeGivenToItsFontDescription()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				Label label = new Label(app.Main, "cat", app.Main.GetTextFormattingStyle(), HorizontalJust.Left, VerticalJust.Top, new Rectangle(10, 10, 300, 60));
+				FontDescr font = label.PropertyFont;
+				font.PtSize += 10;
+				label.PropertyFont = font;
+				Assert.Equal(font.PtSize, label.Font.SizeInPoints);
+			}
+		}
+
+		[Fact]
 		public void UndoAfterDesymbolateBringsTheSymbolsBack()
 		{
 			using (AtomApp app = new AtomApp())
