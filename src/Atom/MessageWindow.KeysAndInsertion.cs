@@ -1036,8 +1036,7 @@ namespace PelteMex.Atom
 			DataObjectHelper helper = new DataObjectHelper(e.Data);
 			if (_mainWindow.InSystemDialog())
 				return;
-			// Design-mode edits are wrapped in pre and post page-edit calls; the SymbolReference
-			// and text branches return early and skip the post call.
+			// Design-mode edits are wrapped in pre and post page-edit calls.
 			if (Mode == ApplicationMode.Design)
 				MainWindowHost.OnPrePageEdit(PageOf(), "Drag & Drop");
 			if (helper.HasImage())
@@ -1057,7 +1056,6 @@ namespace PelteMex.Atom
 				symbolRef = (SymbolReference)helper.GetData(typeof(SymbolReference));		// Use data directly if has type SymbolReference
 				MoveToXY(e.X, e.Y);
 				InsertImage(symbolRef);
-				return;
 			}
 			else if (helper.HasText())
 			{
@@ -1068,7 +1066,6 @@ namespace PelteMex.Atom
 					MoveToXY(e.X, e.Y);
 					InsertText(TextContent.ConvertRawText(text));
 				}
-				return;
 			}
 			else if (helper.HasSound())
 			{

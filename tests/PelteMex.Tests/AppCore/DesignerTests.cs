@@ -173,6 +173,21 @@ namespace PelteMex.Tests.AppCore
 		}
 
 		[Fact]
+		public void TextDroppedOnAMessageWindowIsAnEditOfThePage()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				MessageWindow mw = new MessageWindow(app.Main) { BoundingBox = new Rectangle(10, 10, 300, 100) };
+				Page page = app.NewPage(app.Window.ProjectManager.RootProject, "Home", mw);
+
+				Point p = app.Window.PointToScreen(Centre(mw));
+				app.Raise("OnDragDrop", new DragEventArgs(new DataObject("hello"), 0, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+				Assert.Equal("hello", mw.GetText(GetTextType.Plain, false, false, false));
+				Assert.True(page.IsDirty);
+			}
+		}
+
+		[Fact]
 		public void AMarqueeSelectsWhatItCrossesAndALeftClickPassesOverALockedObject()
 		{
 			using (AtomApp app = new AtomApp())
