@@ -243,6 +243,11 @@ namespace Charity
                 xw.WriteAttributeString("TagCore", rule.TagCore.GetCompositeName());
                 xw.WriteAttributeString("Relation", rule.TagRelation.ToString());
             }
+            else if (rule.FilterType == FilterTypeEnum.MembershipTag)
+            {
+                xw.WriteAttributeString("TagCore", rule.TagCore.GetCompositeName());
+                xw.WriteAttributeString("Membership", rule.MembershipThreshold.ToString());
+            }
 
             xw.WriteEndElement();
         }
@@ -267,6 +272,7 @@ namespace Charity
                     filterRule = new FilterRule(filterType, TagBoss.Instance.GetTagCore(node.Attributes["TagCore"].Value), null);
                     filterRule.Value = node.Attributes["Value"].Value;
                     break;
+                case FilterTypeEnum.ExactRelationTag:
                 case FilterTypeEnum.FamilyRelationTag:
                     filterRule = new FilterRule(filterType, TagBoss.Instance.GetTagCore(node.Attributes["TagCore"].Value), null);
                     filterRule.TagRelation = (TagRelationEnum)Enum.Parse(typeof(TagRelationEnum), node.Attributes["Relation"].Value);
@@ -279,7 +285,7 @@ namespace Charity
                     break;
             }
 
-            // Filter types that are not handled, including ExactRelationTag, load as null.
+            // Filter types that are not handled load as null.
             if (filterRule == null)
                 return null;
 

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Xml;
 using Charity;
 using PelteMex.LWData;
 using Xunit;
@@ -142,6 +144,24 @@ namespace PelteMex.Tests.Language
 			var loadedSymbols = new SymbolBoss();
 			loadedSymbols.LoadSymbolsFromXML(symbolXml);
 			Assert.Equal(new[] { "cat", "dog" }, loadedSymbols.SymbolList.Select(s => s.SafetyLabel));
+		}
+
+		[Fact]
+		public void FiltersOfMembershipAndExactRelationRulesSurviveSavingToXml()
+		{
+			Assert.NotNull(LanguageData.Folder);
+			TagCore custom = TagBoss.Instance.GetTagCore("Generic:Custom");
+			FilterRule membership = new FilterRule(FilterTypeEnum.MembershipTag, custom, null) { MembershipThreshold = 0.5f };
+			FilterRule relation = new FilterRule(FilterTypeEnum.ExactRelationTag, custom, null) { TagRelation = TagRelationEnum.PartOf };
+			foreach (FilterRule rule in new[] { membership, relation })
+			{
+				StringBuilder xml = new StringBuilder();
+				using (XmlWriter writer = XmlWriter.Create(xml))
+					new Filter(rule).SaveToXML(writer);
+				XmlDocument document = new XmlDocument();
+				document.LoadXml(xml.ToString());
+				Assert.Equal(rule.ToString(), Filter.LoadFromXML(document.DocumentElement).FilterRuleList[0].ToString());
+			}
 		}
 	}
 }
