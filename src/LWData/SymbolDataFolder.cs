@@ -146,10 +146,6 @@ namespace PelteMex.LWData
           sym = LWDataManager.LanguageManager.GetSymbol(symbolRecord.Name);
           try
           {
-            // The symbol is added before the sense check, so a null entry can still land in the
-            // list when the lookup failed.
-            symbolList.Add(sym);
-
             // a symbol can end up with more than one sense (e.g. when the same symbol was picked
             // from another library in the Add Symbol window).  Saving the custom language data record
             // would then fail with "Sense count != 1: Symbols must have exactly 1 sense.", so such
@@ -160,6 +156,8 @@ namespace PelteMex.LWData
               // the whole save rather than skipping the symbol.
               throw new Exception("Illegal sense-symbol combination");
             }
+
+            symbolList.Add(sym);
           }
           catch (NullReferenceException)
           {

@@ -81,5 +81,15 @@ namespace PelteMex.Tests.Language
 			Assert.True(choices.Last().HasBlankSymbol);
 			Assert.Null(LWDataManager.GetBestSymbolRef("zzyzx", null));
 		}
+
+		[Fact]
+		public void AUserLibraryHoldingARecordWhoseSymbolIsGoneStillSavesItsSymbols()
+		{
+			string folder = LanguageData.Folder;
+			Symbol owl = AddSymbol("Nocturnal", new Bitmap(3, 3), "owl");
+			LWDataManager.LanguageManager.GetSymbolManager("Nocturnal").AddSymbolRecord(new SymbolDataRecord("999999"));
+			LanguageData.Reopen();
+			Assert.Equal("owl", LWDataManager.LanguageManager.GetSymbol(owl.ID.ToString()).GetBestLabel("en-US"));
+		}
 	}
 }
