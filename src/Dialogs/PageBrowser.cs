@@ -308,9 +308,9 @@ namespace PelteMex.Dialogs
 			if (folder == null)
 				return;
 
-            // The name is checked against the activity itself (ofChild false), so uniqueness is
-            // tested in the activity's parent, not among its pages.
-            string nameString = GetNameString(folder, GetFriendlyName((int)MpsObjectType.Page), false);
+            // The name is checked among the activity's pages (ofChild true), which also offers a
+            // unique default name.
+            string nameString = GetNameString(folder, GetFriendlyName((int)MpsObjectType.Page), true);
 
 			if (string.IsNullOrEmpty(nameString))
 				return;
