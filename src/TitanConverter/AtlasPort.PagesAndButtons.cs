@@ -653,6 +653,7 @@ namespace PelteMex.TitanConverter
             }
             catch (Exception ex)
             {
+                AddWarning(WarningTypeEnum.ButtonExport, titanBoard);
             }
         }
 

@@ -250,6 +250,9 @@ namespace PelteMex.TitanConverter
 				case WarningTypeEnum.InvalidBoard:
 					text = ConverterResources.InvalidBoard;
 					break;
+				case WarningTypeEnum.ButtonExport:
+					text = ConverterResources.ButtonExport;
+					break;
 				case WarningTypeEnum.Unknown:
 					text = ConverterResources.Unknown;
 					break;
@@ -390,6 +393,8 @@ namespace PelteMex.TitanConverter
 				case WarningTypeEnum.LaunchApplication:
 					return 6;
 				case WarningTypeEnum.InvalidBoard:
+					return 9;
+				case WarningTypeEnum.ButtonExport:
 					return 9;
 				case WarningTypeEnum.Unknown:
 					return 9;

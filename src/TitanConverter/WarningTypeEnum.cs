@@ -67,6 +67,7 @@ namespace PelteMex.TitanConverter
 		NormalVolume,
 		LaunchApplication,
 		InvalidBoard,
+		ButtonExport,
 		Unknown
 	}
 }

@@ -96,6 +96,12 @@ namespace PelteMex.AtlasCore.TitanConverter {
             }
         }
         
+        internal static string ButtonExport {
+            get {
+                return ResourceManager.GetString("ButtonExport", resourceCulture);
+            }
+        }
+        
         internal static string ButtonKey {
             get {
                 return ResourceManager.GetString("ButtonKey", resourceCulture);

@@ -79,6 +79,19 @@ namespace PelteMex.Tests.TitanConverter
 		}
 
 		[Fact]
+		public void AButtonThatFailsToConvertIsReportedAsAWarning()
+		{
+			// a message display whose button has no status record
+			TitanButton window = BoardFiles.Button("", -1, new Rectangle(0, 0, 400000, 100000));
+			window.ButtonType = TitanButtonType.Message;
+			string board = BoardFiles.Save(BoardFiles.Board(window), Path.Combine(_dir, "Note.bm2"));
+			AtlasPort porter = new AtlasPort(_mngr.RootProject, StartedProgram.AppMngr);
+			porter.IsConsoleApp = true;
+			porter.Import(new List<string> { board }, null, "Boards");
+			Assert.Contains(porter.WarningList, w => w.WarningType == WarningTypeEnum.ButtonExport && w.BoardPathList.Contains(board));
+		}
+
+		[Fact]
 		public void TheMainWindowConvertsAPackageIntoAnActivityAndReportsTheBoardsThatDoNotLoad()
 		{
 			string[] boards = TwoBoards(Path.Combine(_dir, "boards"));
