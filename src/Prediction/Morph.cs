@@ -144,12 +144,12 @@ namespace PelteMex.Prediction
 				{
 					string word2;
 
-					// A hyphen one character past the split is skipped; otherwise the character at
-					// that position is dropped and the rest becomes the second word.
-					if (word[iComponent1 + 1] == '-')
-						word2 = word.Substring(iComponent1 + 2);
-					else
+					// A hyphen at the split is skipped; otherwise the rest from the split becomes
+					// the second word.
+					if (word[iComponent1] == '-')
 						word2 = word.Substring(iComponent1 + 1);
+					else
+						word2 = word.Substring(iComponent1);
 
 					LexItem item3 = WordLexicon.GetItem(word2);
 

@@ -37,6 +37,23 @@ namespace PelteMex.Tests.Language
 		}
 	
 		[Fact]
+		public void CompoundWordTakesTheTagsOfItsSecondWord()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			string corpus = Path.Combine(folder, "tagged.txt");
+			File.WriteAllLines(corpus, new[] { "door\tJJB", "step\tNN", ".\tYF" });
+			var words = new Lexicon("Global Lexicon");
+			words.CreateDatabase(corpus, 1);
+			var classes = new Lexicon("Class Lexicon");
+			classes.CreateClassDatabase(corpus, 1, words, 0);
+			var morph = new Morph { WordLexicon = words, ClassLexicon = classes };
+			var item = new LexItem("doorstep", 1) { ConditionalPile = new ListPile() };
+
+			Assert.True(morph.ClassifyWord("doorstep", item, false));
+			Assert.True(item.ConditionalPile.HasNode(classes.GetItem("NN")));
+		}
+
+		[Fact]
 		public void UserWordsAreSavedBesideTheWordDataAndCanBeDeleted()
 		{
 			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
