@@ -40,6 +40,14 @@ namespace PelteMex.Prediction
             set { _staticContext = value; }
         }
         /// <summary>
+        /// Accessor for the tagger that models with class input share to tag the word context.
+        /// </summary>
+        public static Tagger StaticTagger
+        {
+            get { return _staticTagger; }
+            set { _staticTagger = value; }
+        }
+        /// <summary>
         /// Returns true if the initial and final element types of the Model differ.
         /// </summary>
         public bool HasMixedElementTypes
@@ -292,6 +300,7 @@ namespace PelteMex.Prediction
         protected Lexicon _initialLexicon;
         protected Lexicon _finalLexicon;
         protected static Context _staticContext;
+        protected static Tagger _staticTagger;
         /// <summary>
         /// Public static field with no initializer, so it is zero unless assigned; MultiModel
         /// compares DropDepth against it to mean no depth limit.

@@ -237,7 +237,7 @@ namespace PelteMex.Prediction
 						}
 						else
 						{
-							Tagger tagger = null;
+							Tagger tagger = StaticTagger;
 							if (LocalContext.CharacterCount > 0 || validator != null)
 							{
 								Probability = tagger.GetProbability(directItem, InitialBest, LocalContext.CharacterContext, validator);
@@ -449,7 +449,7 @@ namespace PelteMex.Prediction
 		/// <returns></returns>
 		public void ConvertClassesToWords(Validator validator)
 		{
-			Tagger tagger = null;
+			Tagger tagger = StaticTagger;
 			tagger.ConvertClasses(FinalBest, InitialBest, null, validator);
 		}
 		/// <summary>
@@ -457,7 +457,7 @@ namespace PelteMex.Prediction
 		/// </summary>
 		public void TagWords()
 		{
-			Tagger tagger = null;
+			Tagger tagger = StaticTagger;
 			if (tagger.IsValid)
 				return;
 

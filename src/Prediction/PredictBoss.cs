@@ -94,6 +94,11 @@ namespace PelteMex.Prediction
                 // Word and class lexicons point at each other so either can consult the other.
                 globalLexicon.HelperLexicon = classLexicon;
                 classLexicon.HelperLexicon = globalLexicon;
+
+                // Models with class input tag the word context through this tagger.
+                Model.StaticTagger = new Tagger();
+                Model.StaticTagger.WordLexicon = globalLexicon;
+                Model.StaticTagger.ClassLexicon = classLexicon;
                 }
 
 			// Statics
@@ -286,6 +291,8 @@ namespace PelteMex.Prediction
 				lexicon.PredictContext.SetWordContext(context); 
 				}
 			if (GlobalRecency != null && GlobalRecency.IsActive) GlobalRecency.Update();
+			// The tags of the last context no longer hold.
+			if (Model.StaticTagger != null) Model.StaticTagger.IsValid = false;
 			WordModel.GenerateList(null, WordValidator);
 			}
 

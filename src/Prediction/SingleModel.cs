@@ -184,7 +184,7 @@ namespace PelteMex.Prediction
 		//*******************************************************************************
 		public bool GenerateClass(LexItem directItem, PelteMex.Prediction.Validator validator)
 		{
-			Tagger	tagger = null;
+			Tagger	tagger = StaticTagger;
 
 			if (tagger.IsClassPredictionValid)
 				IsValid = true;
