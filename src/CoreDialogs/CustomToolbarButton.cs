@@ -317,8 +317,8 @@ namespace PelteMex.CoreDialogs
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
-			// Moves outside Bounds are ignored and never reach the base handler.
-			if (!this.Bounds.Contains(e.Location))
+			// Moves outside the menu's client area are ignored and never reach the base handler.
+			if (!this.ClientRectangle.Contains(e.Location))
 				return;
 
 			int dir, inset, arrowh;
@@ -354,7 +354,7 @@ namespace PelteMex.CoreDialogs
 		}
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			if (!this.Bounds.Contains(e.Location))
+			if (!this.ClientRectangle.Contains(e.Location))
 				return;
 
 			int dir, inset, arrowh;

@@ -618,7 +618,7 @@ namespace PelteMex.WinControls
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			if (!Bounds.Contains(e.Location))
+			if (!ClientRectangle.Contains(e.Location))
 			{
 				return;
 			}
@@ -644,7 +644,7 @@ namespace PelteMex.WinControls
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			if (!Bounds.Contains(e.Location))
+			if (!ClientRectangle.Contains(e.Location))
 			{
 				return;
 			}
@@ -726,7 +726,7 @@ namespace PelteMex.WinControls
 
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			if (!Bounds.Contains(e.Location))
+			if (!ClientRectangle.Contains(e.Location))
 			{
 				return;
 			}

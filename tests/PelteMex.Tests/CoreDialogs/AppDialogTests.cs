@@ -155,8 +155,10 @@ namespace PelteMex.Tests.CoreDialogs
 			Assert.Equal(new Size(DVNotificationMenu.MENU_WIDTH, menu.Height), menu.DropMenu.Items[0].Size);
 			menu.SelectItem(_appMngr.NotificationMngr.GetNotifications().ToList().IndexOf(backup));
 			Assert.Same(backup, acted);
-			// a click on the strip at the list's foot dismisses them all
-			ShellWindow.Raise(menu, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 10, menu.Height - 10, 0));
+			// the strip at the list's foot lights under the pointer, to its left edge, and a click there dismisses them all
+			ShellWindow.Raise(menu, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, menu.Height - 10, 0));
+			Assert.True(ShellWindow.Field<bool>(menu, "_dismissHovered"));
+			ShellWindow.Raise(menu, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, menu.Height - 10, 0));
 			Assert.Equal(0, _appMngr.NotificationMngr.Count);
 			menu.Close();
 			ShellWindow.WaitFor(() => button.NotificationCount == 0);

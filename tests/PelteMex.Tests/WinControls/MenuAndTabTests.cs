@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using PelteMex.Tests.Shell;
 using PelteMex.WinControls;
 using Xunit;
 
@@ -25,6 +26,21 @@ namespace PelteMex.Tests.WinControls
 
 			Assert.Equal("copy", picked.Tag);
 			Assert.True(closed);
+			menu.Dispose();
+		}
+
+		[Fact]
+		public void AClickAtAPopupMenusLeftEdgePicksTheItemThere()
+		{
+			DvPopupMenu menu = new DvPopupMenu(null);
+			menu.Add("Cut", null, "cut");
+			DvMenuItem picked = null;
+			menu.ItemSelected += (item, index) => picked = item;
+			menu.Show(10, 10);
+
+			ShellWindow.Raise(menu, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+
+			Assert.Equal("cut", picked?.Tag);
 			menu.Dispose();
 		}
 
