@@ -1168,9 +1168,12 @@ namespace PelteMex.Atlas
       // ignore clicks when already loading.
       if (isLocal && !isModeChanging)
       {
-        // The mode flips to online before login, so a failed login that falls back through
-        // ShowOfflineMessageAndReload sees the online state.
+        // The mode flips to online and the mode change starts before login, so a failed login that
+        // falls back through ShowOfflineMessageAndReload sees the online state and shows its dialog.
         isLocal = false;
+        isModeChanging = true;
+        // False once the dialog has reloaded (Try Again) or gone back to the local tab.
+        bool loadOnline = true;
 
         if (!appMngr.IsUserLoggedInToSSO())
         {
@@ -1180,20 +1183,22 @@ namespace PelteMex.Atlas
             var loginResult = await browserLogin.Login();
             if (loginResult != LoginRequiredResult.SwitchToOnline)
             {
-              await ShowOfflineMessageAndReload();
+              loadOnline = await ShowOfflineMessageAndReload();
             }
           } catch(Exception)
           {
-            await ShowOfflineMessageAndReload();
+            loadOnline = await ShowOfflineMessageAndReload();
           }
         }
 
-        // might need to start the load process over because the user logged into a different BMO account
-        isModeChanging = true;
-        currentFolder = ServiceSettings.BmoRootFolderServiceValue;
-        ResetPaginationControls();
+        if (loadOnline)
+        {
+          // might need to start the load process over because the user logged into a different BMO account
+          currentFolder = ServiceSettings.BmoRootFolderServiceValue;
+          ResetPaginationControls();
 
-        await LoadDisplay(true, true, true, true);
+          await LoadDisplay(true, true, true, true);
+        }
         isModeChanging = false;
       }
     }
