@@ -76,9 +76,12 @@ namespace PelteMex.TitanConverter
 			// CreateAndRead.
 			bw.Write(1);
 			base.Write(bw, version, true);
-			// The text is written with the helper string writer rather than through the character
-			// set used when reading.
-			TitanHelper.WriteString(bw, this.Text);
+			// The text is encoded with the code page of the font's character set, as Read decodes it.
+			byte[] stringData = TitanHelper.GetMultiByteFromUnicode(this.Text,
+				TitanHelper.GetCodePageFromCharSet(this.Font.CharacterSet));
+			bw.Write(stringData == null ? 0 : stringData.Length);
+			if (stringData != null)
+				bw.Write(stringData);
 			this.Font.Write(bw, version);
 			if (this.horizontalAlign == StringAlignment.Near)
 			{

@@ -56,6 +56,19 @@ namespace PelteMex.Tests.TitanConverter
 		}
 
 		[Fact]
+		public void ALabelInAFontOfAnotherCharacterSetReadsBackAsWritten()
+		{
+			TitanButton button = BoardFiles.Button("privet", -1, new Rectangle(0, 0, 200000, 100000));
+			TitanTextItem label = BoardFiles.Text("\u041f\u0440\u0438\u0432\u0435\u0442", 100000, 10000);
+			label.Font.CharacterSet = 204;
+			button.ItemList.Add(label);
+
+			TitanBoard read = TitanHelper.LoadBoard(new MemoryStream(BoardFiles.Bytes(BoardFiles.Board(button), BoardFiles.Version)));
+
+			Assert.Equal("\u041f\u0440\u0438\u0432\u0435\u0442", read.ButtonList.Single().GetFirstTextItem().Text);
+		}
+
+		[Fact]
 		public void BoardsOfUnknownVersionsOrGroupedInThemselvesDoNotLoad()
 		{
 			TitanBoard board = BoardFiles.Board(BoardFiles.Button("a", -1, new Rectangle(0, 0, 10, 10)));
