@@ -1985,7 +1985,7 @@ namespace PelteMex.Atom
 				{
 					// The phrase form unwraps a nested predictor node; returns null when it has
 					// none.
-					return LoadOldPredictor(nodeChild, mainWindow, bDisplay, ButtonType.WordPredictor);
+					return LoadOldPredictor(nodeChild, mainWindow, bDisplay, ButtonType.PhrasePredictor);
 				}
 			}
 			return null;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.IO;
+using System.Xml;
 using PelteMex.AppManager;
 using PelteMex.Atom;
 using PelteMex.Core;
@@ -117,6 +119,28 @@ namespace PelteMex.Tests.Atom
 				Assert.Null(app.Var("corner"));
 				app.Click(new Point(r.X + 10, r.Y + 10));
 				Assert.Equal("hit", app.Var("corner"));
+			}
+		}
+
+		[Fact]
+		public void AnOldPagesPhrasePredictorIsTakenInAsAPhrasePredictor()
+		{
+			using (AtomApp app = new AtomApp())
+			{
+				// an old page file, whose button is wrapped in a phrase predictor and has no type of its own
+				string file = Path.Combine(app.Dir, "Old.xml");
+				Assert.True(app.NewPage(app.Window.ProjectManager.RootProject, "Home", new Button(app.Main, new Rectangle(20, 20, 120, 60), (Bitmap)null, "", SmartSymLayout.LabelOnlyCenter, null)).Save(file, false));
+				XmlDocument doc = new XmlDocument();
+				doc.Load(file);
+				XmlNode button = doc.SelectSingleNode("//button");
+				button.RemoveChild(button.SelectSingleNode("buttonType"));
+				XmlElement phrase = doc.CreateElement("phrasePredictor");
+				button.ParentNode.ReplaceChild(phrase, button);
+				phrase.AppendChild(doc.CreateElement("predictor")).AppendChild(button);
+				doc.Save(file);
+
+				Page page = app.Main.PageImportAndOpen(file, "Old", app.Window.ProjectManager.RootProject);
+				Assert.Equal(ButtonType.PhrasePredictor, Assert.IsType<Button>(Assert.Single(page.Children)).ButtonType);
 			}
 		}
 	}
