@@ -669,9 +669,10 @@ namespace PelteMex.Dialogs
         }
 
         /// <summary>
-        /// Copies the control contents into the public lists. A list is replaced only when its view
-        /// has items; otherwise the value from construction stays. Both a part of speech and a
-        /// library must be selected, since both selections are cast without a check.
+        /// Copies the control contents into the public lists. The label and category lists are
+        /// replaced only when their view has items; otherwise the value from construction stays.
+        /// Both a part of speech and a library must be selected, since both selections are cast
+        /// without a check.
         /// </summary>
         public void SetInfoFromControls()
         {
@@ -701,10 +702,11 @@ namespace PelteMex.Dialogs
 
             int iTagCount = _tagListView.Items.Count;
 
+            // Replaced even when empty, as generic tags are optional: all removed means none.
+            _genericTagCoreList = new List<TagCore>(iTagCount);
+
             if (iTagCount > 0)
             {
-                _genericTagCoreList = new List<TagCore>(iTagCount);
-
                 for (int iTag = 0; iTag < iTagCount; iTag++)
                 {
                     // Tag items hold either a TagCore or, for typed text with no matching tag, a

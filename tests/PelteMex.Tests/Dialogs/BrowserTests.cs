@@ -85,6 +85,23 @@ namespace PelteMex.Tests.Dialogs
 			}
 		}
 
+		[Fact]
+		public void GenericTagsAllRemovedInTheSymbolDataEditorAreGoneFromItsList()
+		{
+			SettingsTests.OpenData();
+			List<Charity.TagCore> tags = new List<Charity.TagCore> { Charity.TagBoss.Instance.GetTagCore("Generic:Custom") };
+			using (Bitmap picture = new Bitmap(32, 32))
+			using (SymbolDataEditor editor = new SymbolDataEditor(picture, new List<string> { "kite" },
+				new List<Charity.TagCore> { Charity.TagBoss.Instance.GetTagCore("Cat:Imported Symbols") }, tags, PartOfSpeech.Noun))
+			{
+				editor.Show();
+				ShellWindow.All<ListView>(editor).Single(l => l.Name == "_tagListView").Items[0].Selected = true;
+				DialogDriver.Click(editor, "_removeTagButton");
+				DialogDriver.Click(editor, "_okButton");
+				Assert.Empty(editor.GenericTagCoreList);
+			}
+		}
+
 		[Theory]
 		[InlineData("okapi", null, 1)]
 		// an animated GIF of three frames: each frame is an image of the symbol
