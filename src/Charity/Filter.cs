@@ -153,6 +153,8 @@ namespace Charity
                     case FilterTypeEnum.FamilyTag:
                     case FilterTypeEnum.MembershipTag:
                     case FilterTypeEnum.ValueTag:
+                    case FilterTypeEnum.ExactRelationTag:
+                    case FilterTypeEnum.FamilyRelationTag:
                         if (filterRule.TagCore != null && filterRule.PassesRule(token.Tags))
                             return (IsNegated == false);
                         else

@@ -163,5 +163,17 @@ namespace PelteMex.Tests.Language
 				Assert.Equal(rule.ToString(), Filter.LoadFromXML(document.DocumentElement).FilterRuleList[0].ToString());
 			}
 		}
+
+		[Fact]
+		public void AFilterMixingARelationRuleWithASenseIdRulePassesASenseOfThatRelation()
+		{
+			Assert.NotNull(LanguageData.Folder);
+			TagCore custom = TagBoss.Instance.GetTagCore("Generic:Custom");
+			var media = new MediaFilter();
+			media.AddTag(custom, FilterTypeEnum.ExactRelationTag, FilterGrabEnum.New, TokenTypeEnum.Sense);
+			media.MostRecentFilterRule.TagRelation = TagRelationEnum.PartOf;
+			media.AddTag(custom, FilterTypeEnum.SenseID, FilterGrabEnum.Recent, TokenTypeEnum.Sense);
+			Assert.True(media.PassesSenseFilter(new Sense(1) { Tags = new Tag[] { new RelationTag(custom, TagRelationEnum.PartOf) } }));
+		}
 	}
 }
