@@ -1217,7 +1217,7 @@ namespace PelteMex.Prediction
         order = _depth;
       }
 
-      if ( order == 2 )
+      if ( order == 1 || order == 2 )
       {
         return GetFirstOrderViterbiIndex();
       }
@@ -1558,7 +1558,7 @@ namespace PelteMex.Prediction
         prevIndexCount--;
       }
 
-      for ( int i = 0; i < childPile.NodeCount; i++ )
+      for ( int i = 0; i < _conditionalPiles[0].NodeCount; i++ )
       {
         if ( ( i == 0 ) || ( currentList[i] > squarePairMax ) )
         {

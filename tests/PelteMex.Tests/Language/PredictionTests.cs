@@ -54,6 +54,20 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
+		public void TheMostLikelyTagOfASingleWordIsItsCommonestTag()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			string corpus = Path.Combine(folder, "tagged.txt");
+			File.WriteAllLines(corpus, new[] { "walk\tNN", "walk\tVB", "walk\tVB", "stop\tYF" });
+			var boss = new PredictBoss { ClassLexicon = new Lexicon("Class Lexicon") };
+			boss.WordLexiconList.Add(new Lexicon("Global Lexicon"));
+			boss.WordLexicon.CreateDatabase(corpus, 1);
+			boss.ClassLexicon.CreateClassDatabase(corpus, 2, boss.WordLexicon, 0);
+
+			Assert.Equal("VB", boss.GetMostLikelyTag("walk").Text);
+		}
+
+		[Fact]
 		public void UserWordsAreSavedBesideTheWordDataAndCanBeDeleted()
 		{
 			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
