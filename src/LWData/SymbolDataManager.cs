@@ -181,14 +181,14 @@ namespace PelteMex.LWData
 			
 			if (colorPreference == ColorPreferenceEnum.MonoOnly)
 			{
-				return symbolRecord.LoadImage(1);
+				return symbolRecord.LoadImage(symbolRecord.MonoFrameOffset);
 			}
 
-			// Any other preference takes the mono image (index 1) if there is one, else the colour
-			// image (index 0).
+			// Any other preference takes the mono image (the first frame after the colour frames)
+			// if there is one, else the colour image (index 0).
 			if (symbolRecord.HasMonoImage)
 			{
-				return symbolRecord.LoadImage(1);
+				return symbolRecord.LoadImage(symbolRecord.MonoFrameOffset);
 			}
 			else
 			{

@@ -83,6 +83,21 @@ namespace PelteMex.Tests.Language
 		}
 
 		[Fact]
+		public void TheMonoImageOfASymbolWithTwoColourFramesIsItsMonoFrame()
+		{
+			string folder = LanguageData.Folder;
+			LanguageBoss language = LWDataManager.LanguageManager;
+			SymbolDataManager library = language.AddUserLibrary("Flags.library", "Flags", "Custom", "test");
+			var mono = new Bitmap(4, 4);
+			mono.SetPixel(1, 1, Color.Black);
+			Symbol flag = language.AddSymbol(library, new List<string> { "flag" }, null, new List<TagCore>(),
+				new List<object> { new Bitmap(4, 4), new Bitmap(4, 4), mono }, PartOfSpeech.Noun);
+			// The last frame is the mono one, as the legacy import marks its mono frame.
+			library.GetSymbolRecord(flag.ID.ToString()).MonoFrameCount = 1;
+			Assert.Equal(Color.Black.ToArgb(), ((Bitmap)library.GetImage(flag.ID.ToString(), ColorPreferenceEnum.MonoOnly)).GetPixel(1, 1).ToArgb());
+		}
+
+		[Fact]
 		public void AUserLibraryHoldingARecordWhoseSymbolIsGoneStillSavesItsSymbols()
 		{
 			string folder = LanguageData.Folder;
