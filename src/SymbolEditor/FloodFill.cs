@@ -158,16 +158,16 @@ namespace SymbolEditor
 			int top		= 0;
 			if (clip_rect != null)
 			{
-				// Each clip edge is used only when it lies strictly inside the bitmap. Otherwise
-				// the bitmap edge stays.
+				// Each clip edge is used only when it lies inside the bitmap. Otherwise the bitmap
+				// edge stays. The clip's right and bottom are exclusive, the limits here inclusive.
 				if ((clip_rect.Value.Left > 0) && (clip_rect.Value.Left < right))
 					left		= clip_rect.Value.Left;
-				if ((clip_rect.Value.Right > 0) && (clip_rect.Value.Right < right))
-					right		= clip_rect.Value.Right;
+				if ((clip_rect.Value.Right > 0) && (clip_rect.Value.Right <= right))
+					right		= clip_rect.Value.Right - 1;
 				if ((clip_rect.Value.Top > 0) && (clip_rect.Value.Top < bottom))
 					top			= clip_rect.Value.Top;
-				if ((clip_rect.Value.Bottom > 0) && (clip_rect.Value.Bottom < bottom))
-					bottom	= clip_rect.Value.Bottom;
+				if ((clip_rect.Value.Bottom > 0) && (clip_rect.Value.Bottom <= bottom))
+					bottom	= clip_rect.Value.Bottom - 1;
 			}
 
 			if ((x < left) || (right < x) || (y < top) || (bottom < y))
@@ -179,7 +179,7 @@ namespace SymbolEditor
 				{
 					// The non-continuous mode scans every row of the clip area and fills each
 					// matching run.
-					for (x = 0; x < right; )
+					for (x = left; x < right; )
 					{
 						/* Find left bounds */
 						x = SearchRight(x, y, right);

@@ -87,6 +87,20 @@ namespace PelteMex.Tests.SymbolEditor
 		}
 
 		[Fact]
+		public void AFillClippedToARectanglePaintsNothingOutsideIt()
+		{
+			foreach (bool continuous in new[] { true, false })
+			{
+				Bitmap image = SplitByABlackBar(40, 20);
+				new FloodFill().Fill(image, new Rectangle(2, 5, 10, 10), 5, 8, Color.Red, continuous);
+				Assert.Equal(Color.Red.ToArgb(), image.GetPixel(11, 14).ToArgb());
+				Assert.Equal(White, image.GetPixel(12, 8).ToArgb());
+				Assert.Equal(White, image.GetPixel(5, 15).ToArgb());
+				Assert.Equal(White, image.GetPixel(1, 8).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void ErasingLeavesTheImageClear()
 		{
 			using (EditorDriver d = new EditorDriver(new global::SymbolEditor.SymbolEditor(SplitByABlackBar(100, 60), 100, 60)))
