@@ -37,6 +37,8 @@ namespace PelteMex.CoreDialogs
 		// notifications from different threads (QueueMessage means that the message is pumped via the
 		// main Window message loop and ensure's the add's all happening on the main thread).
 		IProgress<CustomToolbarNotificationButton> updateIcon = new Progress<CustomToolbarNotificationButton>((p) => p.UpdateNotificationState());
+		// The same for the open menu's list, which is drawn and enumerated on the main thread.
+		IProgress<NotificationItem> removeMenuItem;
 
 		/// <summary>
 		/// The three null checks guard the event hookups only; the count lines below dereference
@@ -52,6 +54,7 @@ namespace PelteMex.CoreDialogs
 			if (atlas != null && atlas.AppMngr != null)
 				atlas.AppMngr.NotificationMngr.NotificationViewedEvent += new NotificationViewedEventHanadler(NotificationMngr_NotificationViewedEvent);
 
+			removeMenuItem = new Progress<NotificationItem>(item => _popupMenu.RemoveItem(item));
 			ReNotificationTimer.Elapsed += new System.Timers.ElapsedEventHandler(ReNotificationTimer_Elapsed);
 			ReNotificationTimer.Start();
 
@@ -129,13 +132,13 @@ namespace PelteMex.CoreDialogs
 		private void NotificationMngr_NotificationRemovedEvent(NotificationItem item, int notificationCount, int unviewedNotificationCount)
 		{
 			if (_popupMenu != null && item != null)
-				_popupMenu.RemoveItem(item);
+				removeMenuItem.Report(item);
 
 			NotificationCount = notificationCount;
 			UnviewedNotificationCount = unviewedNotificationCount;
-			// The counts come from the event arguments rather than being re-read, and the redraw
-			// is marshalled through updateIcon because these events may be raised from other
-			// threads.
+			// The counts come from the event arguments rather than being re-read, and the removal
+			// and the redraw are marshalled through removeMenuItem and updateIcon because these
+			// events may be raised from other threads.
 			updateIcon.Report(this);
 		}
 		private void NotificationMngr_NotificationAddedEvent(NotificationItem item, int notificationCount, int unviewedNotificationCount)

@@ -163,5 +163,25 @@ namespace PelteMex.Tests.CoreDialogs
 			menu.Close();
 			ShellWindow.WaitFor(() => button.NotificationCount == 0);
 		}
+
+		[Fact]
+		public void ANotificationRemovedOnAnotherThreadLeavesTheOpenListToTheWindowsThread()
+		{
+			CustomToolbarNotificationButton button = ShellWindow.All<WinDvToolbar>(StartedProgram.Atlas)
+				.Select(bar => bar.Toolbar.FindItem(item => item is CustomToolbarNotificationButton, true)).OfType<CustomToolbarNotificationButton>().Single();
+			NotificationItem saved = _appMngr.NotificationMngr.AddNotification(NotificationType.Information, "Backup", "Saved " + _file);
+			typeof(DvToolbarItem).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+			DVNotificationMenu menu = ShellWindow.Field<DVNotificationMenu>(button, "_popupMenu");
+			List<DvMenuItem> items = ShellWindow.Field<List<DvMenuItem>>(menu, "_items");
+			int count = items.Count;
+
+			// the list the menu draws changes on the window's thread alone, when its messages run
+			Thread remover = new Thread(() => _appMngr.NotificationMngr.DismissNotification(saved));
+			remover.Start();
+			remover.Join();
+			Assert.Equal(count, items.Count);
+			ShellWindow.WaitFor(() => items.Count == count - 1);
+			menu.Close();
+		}
 	}
 }
