@@ -1885,12 +1885,15 @@ namespace PelteMex.AseCodeEditor {
    if(_minSelectionIdx < 0 || _maxSelectionIdx < 0) return;
    Graphics graphics = ControlHost.CreateGraphics();
    // Each line is turned back into text, commented or uncommented, then parsed and rebuilt, so its
-   // chunks match the new source.
+   // chunks match the new source. The line takes the statement parsed, not the script block around
+   // it; a line whose new text holds none (an empty comment uncommented) stays as it was.
    for(int i=_minSelectionIdx;i<=_maxSelectionIdx;i++) {
     string line = this.Items.GenCode(_codeGen, i, i);
     if(comment) line = MaybeCommentString(line);
     else line = MaybeUnCommentString(line);
-    CodeLineChunk node = _codeGen.GenCodeLine(_evaluator.EvaluateScript(line));
+    AstScriptBlock block = _evaluator.EvaluateScript(line);
+    CodeLineChunk node = block == null ? null : _codeGen.GenCodeLine(block.Children.First);
+    if(node == null) continue;
     node.Resize(graphics, new Point(), _font, _spaceWidth);
     _items[i] = node;
    }

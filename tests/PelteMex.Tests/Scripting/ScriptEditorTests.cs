@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using PelteMex.AseActionCommon;
+using PelteMex.AseCore.Ast;
 using PelteMex.AseCodeEditor;
 using PelteMex.AseCodeGenerator;
 using PelteMex.WinControls;
@@ -59,6 +60,21 @@ namespace PelteMex.Tests.Scripting
 				// A variable slot refuses anything but a variable.
 				codeWin.CommentSelection(true);
 				Assert.StartsWith("x = 1\n' Say(", codeWin.Items.GenCode(codeGen).Replace(System.Environment.NewLine, "\n"));
+			}
+		}
+
+		[Fact]
+		public void UncommentingAnEmptyCommentLeavesTheLineAStatement()
+		{
+			using (TestCodeWinHost host = new TestCodeWinHost())
+			{
+				CodeWin codeWin = new CodeWin(host, new AseCodeGen(new TestEngine().FunctionTable));
+				host.Host(codeWin);
+				codeWin.SetEditCode("x = 1\r\n'");
+				// an empty comment has no statement to take its place, and stays
+				codeWin.SelectLine(1);
+				codeWin.CommentSelection(false);
+				Assert.Equal(AstType.Comment, codeWin.Items[1].Node.Type);
 			}
 		}
 	}
