@@ -1153,9 +1153,10 @@ namespace PelteMex.AseCodeEditor {
     System.Drawing.Drawing2D.HatchBrush hb = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, SystemColors.ControlLightLight, SystemColors.ControlDark);
     g.FillRectangle(hb, _topRect);
     g.FillRectangle(hb, _bottomRect);
+    hb.Dispose();
 
     Rectangle bgRect = _clientRect; bgRect.Inflate(1, 1);
-    g.FillRectangle(new SolidBrush(BackColor), bgRect);
+    using(Brush bgBrush = new SolidBrush(BackColor)) g.FillRectangle(bgBrush, bgRect);
     int yOfs, topItemIdx, i=0;
     int lineHeight = LineHeight;
     if(BackStripeColor != BackColor) {
@@ -1190,8 +1191,9 @@ namespace PelteMex.AseCodeEditor {
        g.FillRectangle(brush, lineRect.X, y, lineRect.Width, h);
        lineRect.Y += lineHeight*2;
       }
+      brush.Dispose();
      }
-    g.DrawLine(new Pen(LineNumberColor), _clientRect.X + _leftMargin - 2, _clientRect.Y, _clientRect.X + _leftMargin - 2, _clientRect.Bottom);
+    using(Pen linePen = new Pen(LineNumberColor)) g.DrawLine(linePen, _clientRect.X + _leftMargin - 2, _clientRect.Y, _clientRect.X + _leftMargin - 2, _clientRect.Bottom);
     if(HasLineNumbers) {
      // get line number offset
      topItemIdx = GetTopItem(lineHeight, out yOfs);
@@ -1264,6 +1266,7 @@ namespace PelteMex.AseCodeEditor {
      );
 
      g.DrawImage(Watermark, wmRect, 0, 0, wx, hy, GraphicsUnit.Pixel, ia);
+     ia.Dispose();
     }
   }
   protected void DoDrawItems(Graphics g) {
@@ -1306,7 +1309,10 @@ namespace PelteMex.AseCodeEditor {
      // Drawing stops after the first line that starts below the client area.
      if(lineRect.Y > _clientRect.Bottom) break;
     }
+    selectBrush.Dispose();
+    selectPen.Dispose();
     g.Clip = oldClip;
+    oldClip.Dispose();
     _doubleBuffer.GdiClearClipping();
   }
   protected void DoDrawEdit(Graphics g) {

@@ -370,11 +370,13 @@ namespace PelteMex.AseCodeGenerator
             // the outline off.
             if( ParamBgColor != Color.Transparent)
             {
-                g.FillRectangle(new SolidBrush(ParamBgColor), rect);
+                using (Brush paramBrush = new SolidBrush(ParamBgColor))
+                    g.FillRectangle(paramBrush, rect);
             }
             if (ParamFgColor != Color.Transparent)
             {
-                g.DrawRectangle(new Pen(ParamFgColor), rect);
+                using (Pen paramPen = new Pen(ParamFgColor))
+                    g.DrawRectangle(paramPen, rect);
             }
 
             DrawNode(g, offset, OffsetRect(offset), font);
