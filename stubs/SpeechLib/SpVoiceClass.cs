@@ -99,7 +99,7 @@ namespace SpeechLib
 		/// <summary>
 		/// Queues the text and returns its stream number, waiting until it has been spoken unless
 		/// SVSFlagsAsync is given. SVSFPurgeBeforeSpeak first drops what is queued and cuts off
-		/// what is being spoken; a null text then speaks nothing.
+		/// what is being spoken; a null text then speaks nothing and is not waited on.
 		/// </summary>
 		public int Speak(string text, SpeechVoiceSpeakFlags flags)
 		{
@@ -130,7 +130,7 @@ namespace SpeechLib
 					Monitor.PulseAll(_lock);
 				}
 			}
-			if ((flags & SpeechVoiceSpeakFlags.SVSFlagsAsync) == 0)
+			if (utterance != null && (flags & SpeechVoiceSpeakFlags.SVSFlagsAsync) == 0)
 				WaitUntilDone(Timeout.Infinite);
 			return utterance == null ? 0 : utterance.Stream;
 		}
